@@ -1,0 +1,107 @@
+using UnityEngine;
+
+public class GUIInventory_Char_Tab_Brendan : GUIInventory_Char_Tab_Base
+{
+
+    public GUIInventory_Char_Tab_Brendan(bool buyChar_, BRENDAN_IDX brendanIdx) : base()
+    {
+        this.buyChar = buyChar_;
+        if (false == buyChar)
+        {
+            brendanIdx = BRENDAN_IDX.NOT;
+        }        
+        this.sprIcon = SpritePlay.CreateSpritePlay(GUIInventory.shared.GetPanel(), BF2FilePath.INVENTORY + GUIInventory.InvenSprFile, (int)brendanIdx);        
+        this.sprIcon.SetPosition(new Vector2(-401.0f, -23.0f));
+
+        InputControl.shared.ADD_DelegateMethod(TouchBegin, TouchMove, TouchEnd, INPUT_EVENT_PLANE_ORDER.GUISTAGE_ITEM_TAP_BRANDEN);
+    }
+
+    public bool TouchBegin(Vector2 vLTPos, BF2Touch touch)
+    {
+        if (GUIStagePause.shared != null  &&  GUIStagePause.shared.GetbShow()) {
+            return false;
+        }
+
+        SERect sRect;
+        sprIcon.GetBoundaryRect(out sRect);
+        if (sRect.PtInRect(touch.GetLTScreenPositionRate()))
+        {
+            GUIInventory.shared.PlayButtonSound();
+
+            if (buyChar)
+                GUIInventory_Character.shared.SetActiveCharControlState(enANGLER.BRANDEN);
+            else
+            {
+                //캐릭터 구매하기
+                BF2TableElementEquip eleEquip = BF2Table.shared.GetElement_EQUIP(UserInventoryItemID.CHAR_BRENDAN);
+                BF2TableElementString eleString = BF2Table.shared.GetElement_STRING(401070030);
+                if (eleEquip != null && eleEquip.HasItemInfo && null != eleString)
+                {
+                    eleString.SetAppendFormatString(0, eleEquip.ItemInfo.BuyPrice);
+                    GUIGlobalDialog.Create_YesNo(this.BuyCharacterOK).Show(401070030, eleString.GetString());
+                }
+            }
+
+            return true;
+        }
+
+        return false;
+    }
+    public void TouchMove(Vector2 vLTPos, BF2Touch touch) { }
+    public void TouchEnd(Vector2 vLTPos, BF2Touch touch) { }
+
+    //Change Action
+    public void SetControlState(BRENDAN_IDX brendanIdx)
+    {
+        if (buyChar)
+            sprIcon.SetMotion((int)brendanIdx);
+        else
+            sprIcon.SetMotion((int)BRENDAN_IDX.NOT);
+    }
+
+    private void BuyResult(enPACKET_HANDLER_BUY_GOODS_RESULT nResult, object param1)
+    {
+        if (nResult == enPACKET_HANDLER_BUY_GOODS_RESULT.Success)
+        {
+            BF2Sound.PlayBuyItem();
+            BF2TableElementEquip eleEquip = UserInventoryInfo.shared.GetTableEquipCharacter(enANGLER.BRANDEN);
+            GUIGlobalDialog.Create_Confirm(null).Show(405060040, BF2Table.shared.GetElement_STRING(405060040).AppendFormat(0, eleEquip.ItemInfo.EleStrName.GetString()));
+            buyChar = true;
+            GUIInventory_Character.shared.SetActiveCharControlState(enANGLER.BRANDEN);
+        }
+    }
+
+    public bool BuyCharacterOK()
+    {
+        BF2TableElementEquip eleEquip = UserInventoryInfo.shared.GetTableEquipCharacter(enANGLER.BRANDEN);
+
+        if (UserProfileInfo.shared.GetCoin() < eleEquip.ItemInfo.BuyPrice)
+            GUIGlobalDialog.Create_YesNo(this.OnOpenCoinShopOK_BuyChar).Show(404070040);
+        else
+            PacketHandler_BuyGoods.BuyGoods(eleEquip.ItemInfo.GoodsCode, false, BuyResult);
+
+        return true;
+    }
+
+    public bool OnOpenCoinShopOK_BuyChar()
+    {
+        GUIInventory.shared.OnOpenCoinShopOK(CoinChargeResult);
+        return true;
+    }
+
+    //BuyCharacter
+    public void CoinChargeResult(bool buyItem)
+    {
+        if (buyItem == true)
+        {
+            this.BuyCharacterOK();
+            return;
+        }
+    }
+
+    public void Clear()
+    {
+        base.Clear();
+        InputControl.shared.DEL_DelegateMethod(INPUT_EVENT_PLANE_ORDER.GUISTAGE_ITEM_TAP_BRANDEN);
+    }
+}

@@ -1,0 +1,5 @@
+public class Facebook_WaitingProfilePicture
+{
+	public string								facebookID;
+	public Facebook_ProfilePictureLoadInterface	obj;
+}

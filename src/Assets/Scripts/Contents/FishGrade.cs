@@ -1,0 +1,10 @@
+using UnityEngine;
+using ENUM;
+
+public class FishGrade
+{
+    public static bool isBigFish(enFISH_GRADE fishGrade)
+    {
+        return fishGrade >= enFISH_GRADE.BIG;
+    }
+}

@@ -1,0 +1,11 @@
+namespace CyleDor.Foundation.Network.NWI
+{
+	public abstract class ObjectInfo
+	{
+		protected uint m_dataFlag;
+
+		protected ObjectInfo()
+		{
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class PlayObjectRootCreate : MonoBehaviour
+{
+	// Use this for initialization
+	void Awake () {
+		gameObject.AddComponent<PlayObjectRoot>();
+	}
+}

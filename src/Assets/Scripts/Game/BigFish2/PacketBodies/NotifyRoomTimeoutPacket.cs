@@ -1,0 +1,34 @@
+using CyleDor.Foundation.Network.NWI;
+
+namespace ElmeMex.Game.BigFish2.Packet
+{
+	internal class NotifyRoomTimeoutPacket: SmartPacket
+	{
+		public ushort m_transNum;
+		public ushort m_remainedSeconds;
+
+		public NotifyRoomTimeoutPacket()
+		{
+			m_code = (int)FirstCode.NotifyRoomClosed;
+		}
+
+		public override void DoEncoding( OSmartStream ossStream )
+		{
+		}
+
+		public override bool DoDecoding( ISmartStream issStream )
+		{
+			bool bCheckSign = true;
+
+			m_transNum			= issStream.Decode2();
+			m_remainedSeconds	= issStream.Decode2();
+			
+			if (bCheckSign)
+			{
+				bCheckSign = issStream.CheckSignature();
+			}
+
+			return bCheckSign;
+		}
+	}
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+
+public class ActionStepStateBase {
+	//--------------------------------------------------------------------
+	public virtual void FixedUpdate()
+	{
+	}
+	//--------------------------------------------------------------------
+	public virtual void StateOn()
+	{
+	}
+	//--------------------------------------------------------------------
+	public virtual void StateOff()
+	{
+	}
+	//--------------------------------------------------------------------
+	public virtual bool TouchBegin(Vector2 vLTPos, BF2Touch touch)
+	{
+		return false;
+	}
+	//--------------------------------------------------------------------
+	public virtual void OnDestroy()
+	{
+	}
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+
+public class PhotoStudioManager : MonoBehaviour
+{
+	static public	PhotoStudioManager	shared;
+	
+	void	Awake()
+	{
+		shared = this;
+	}
+	
+	void	OnDestroy()
+	{
+		shared = null;
+	}	
+}

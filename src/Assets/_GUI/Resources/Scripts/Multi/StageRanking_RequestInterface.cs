@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface StageRanking_RequestInterface
+{
+    void Result(bool bFromServer, StageRankingData stageRankingData);
+}

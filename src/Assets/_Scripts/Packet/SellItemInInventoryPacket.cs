@@ -1,0 +1,57 @@
+using UnityEngine;
+using CyleDor;
+using CyleDor.Foundation.Network.NWI;
+using CyleDor.Foundation.ThreadPool;
+
+namespace ElmeMex.Game.BigFish2.Packet
+{
+    class SellItemInInventoryPacket : CloneableSmartPacket
+    {
+        public uint m_resultCode;
+
+        public byte m_invenNum;
+        public byte m_slotNum;
+        public byte m_itemCnt;
+		public byte m_isUnequipped;
+		public byte m_itemSlotID;
+
+        public SellItemInInventoryPacket()
+        {
+            m_code = (uint)PACKET_CODE.SELL_ITEM_IN_INVENTORY;
+        }
+
+        #region Implementation of ICloneable
+
+        public override object Clone()
+        {
+            return new SellItemInInventoryPacket(){ 
+                m_transNum = this.m_transNum,
+                m_invenNum = this.m_invenNum,
+                m_slotNum = this.m_slotNum,
+                m_itemCnt = this.m_itemCnt
+            };
+        }
+
+        #endregion
+        
+        public override void DoEncoding(OSmartStream ossStream)
+        {
+            ossStream.Encode2(m_transNum);
+            ossStream.Encode1(m_invenNum);
+            ossStream.Encode1(m_slotNum);
+            ossStream.Encode1(m_itemCnt);
+        }
+
+        public override bool DoDecoding(ISmartStream issStream)
+        {
+            m_transNum = issStream.Decode2();
+            m_resultCode = issStream.Decode4();
+            if (m_resultCode == 0)
+            {
+                m_isUnequipped = issStream.Decode1();
+			    m_itemSlotID = issStream.Decode1();
+            }
+            return issStream.CheckSignature();
+        }
+    }
+}

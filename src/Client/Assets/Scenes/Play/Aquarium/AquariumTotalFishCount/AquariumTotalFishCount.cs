@@ -1,0 +1,46 @@
+using UnityEngine;
+
+public class AquariumTotalFishCount
+{
+    private SETextMesh_Play txtAquariumTotalFishCount;
+
+    public AquariumTotalFishCount()
+    {
+        txtAquariumTotalFishCount = SETextMesh_Play.CreateTextMeshPlay( BF2Global.shared.GetCurrentGUICustum(), 404040110 );
+        txtAquariumTotalFishCount.SetRightCenterAlignment();
+        txtAquariumTotalFishCount.SetPosition( new Vector2( ( BF2Screen.center.x - 30.0f ), 295.0f ) );        
+    }
+
+    public void SetAquariumTotalFishCount( int totalFishCount, int currentFishCount )
+    {
+        txtAquariumTotalFishCount.textMesh.SetText( BF2Table.shared.GetElement_STRING( 404040110 ).AppendFormat( 0, currentFishCount, totalFishCount ) );
+    }
+
+    public void ShowAquariumTotalFishCount()
+    {
+        PlayObjectTransitionPosition.CreateTransition( txtAquariumTotalFishCount, new Vector2( ( BF2Screen.center.x - 30.0f ), 295.0f ), 0.5f );
+    }
+
+    public void HideAquariumTotalFishCount()
+    {
+        PlayObjectTransitionPosition.CreateTransition( txtAquariumTotalFishCount, new Vector2( ( BF2Screen.center.x - 30.0f ), 360.0f ), 0.5f );
+    }
+
+    public void ShowAquariumTotalFishCountImmediate()
+    {
+        if( PlayObjectTransitionManager.shared.IsContain( txtAquariumTotalFishCount ) == true )
+        {
+            PlayObjectTransitionManager.shared.Remove( txtAquariumTotalFishCount );
+        }
+        txtAquariumTotalFishCount.SetPosition( ( BF2Screen.center.x - 30.0f ), 295.0f );
+    }
+
+    public void HideAquariumTotalFishCountImmediate()
+    {
+        if( PlayObjectTransitionManager.shared.IsContain( txtAquariumTotalFishCount ) == true )
+        {
+            PlayObjectTransitionManager.shared.Remove( txtAquariumTotalFishCount );
+        }
+        txtAquariumTotalFishCount.SetPosition( ( BF2Screen.center.x - 30.0f ), 360.0f );
+    }
+}

@@ -1,0 +1,27 @@
+using CyleDor.Foundation.Network.NWI;
+
+namespace CyleDor.Ranking.Prilevik.Comm2Prilevik.Packet
+{
+    class KeepAlivePacket : CloneableSmartPacket
+    {
+        public KeepAlivePacket()
+        {
+            m_code = (uint)Define.SSAGAR_COMM_SYSTEM_CODE.CS_COMMON_PRILEVIK_KEEP_ALIVE;
+        }
+
+        public override object Clone()
+        {
+            KeepAlivePacket cloned = new KeepAlivePacket();
+            return cloned;
+        }
+
+        public override void DoEncoding(OSmartStream stream)
+        {
+        }
+
+        public override bool DoDecoding(ISmartStream stream)
+        {
+            return stream.CheckSignature();
+        }
+    }
+}

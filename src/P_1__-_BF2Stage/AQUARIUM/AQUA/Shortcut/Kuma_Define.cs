@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public enum MESSAGE_CONTAINER
+{
+    SIZE_MIN_HEIGHT = 28,
+    INTERVAL_HEIGHT = 10,
+}
+
+public enum MESSAGE_TEXT_IDs
+{
+	AQUA_OK1 = 40406,
+	AQUA_OK2 = 40407,
+	AQUA_OK3 = 40408,
+	
+	SHOP_OK1 = 40506,
+	SHOP_OK2 = 40507,
+	SHOP_OK3 = 40508,
+
+}

@@ -1,0 +1,3 @@
+using UnityEngine;
+
+public delegate UnityEngine.Object AssetLoaderDelegate( string path, System.Type type );

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum SETextMesh_Outline_Style
+{
+	NONE = 0,
+	OUTLINE,
+	SHADOW,
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public enum SMOOTH_SPEED
+{
+	VALUE = 4,
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class StageCustumMainMenu : MonoBehaviour
+{
+	void Awake()
+	{
+		gameObject.AddComponent<StageCustumMainMenuTitle>();
+	}
+}

@@ -1,0 +1,500 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class GUIGlobalDialog : MonoBehaviour
+{
+	public static uint stringTable_OK = 401010010U;
+
+	public static uint stringTable_CANCEL = 401010020U;
+
+	private int inputLayerID;
+
+	protected bool bShowing;
+
+	protected bool bHiding;
+
+	private bool bDisableInputControl;
+
+	protected SESoundInfo soundBtn;
+
+	protected SpritePlay[] sprEdges = new SpritePlay[4];
+
+	protected SpritePlay[] sprSides = new SpritePlay[4];
+
+	public Vector2 vPos;
+
+	protected List<SpritePlay> listSprBtns = new List<SpritePlay>();
+
+	private List<DelegateMethod_Dialog_Btn> listDelegateBtns = new List<DelegateMethod_Dialog_Btn>();
+
+	protected internal PlayObjectPanel panel;
+
+	protected SpritePlay sprMain;
+
+	protected internal SETextMesh_Play text;
+
+	protected internal SERect boundaryRect;
+
+	private bool bToScaleZero;
+
+	protected internal DelegateMethod_TouchBegin deleBeginMethod_Intercept;
+
+	protected internal DelegateMethod_TouchMove deleMoveMethod_Intercept;
+
+	protected internal DelegateMethod_TouchEnd deleEndMethod_Intercept;
+
+	protected internal DelegateMethod_BackPressed deleBackPressedMethod_Intercept;
+
+	protected internal DelegateMethod_GLOBAL_DIALOG_HIDE_END deleHide_End;
+
+	public static bool bIsShowingDialog()
+	{
+		return GameObject.Find("GUIGlobalDialog") != null;
+	}
+
+	public static GUIGlobalDialog Create_YesNo(DelegateMethod_Dialog_Btn btnYes, DelegateMethod_Dialog_Btn btnNo)
+	{
+		GUIGlobalDialog result = null;
+		GameObject gameObject = new GameObject("GUIGlobalDialog");
+		result = gameObject.AddComponent<GUIGlobalDialog>();
+		result.AddButton(enGUI_GLOBAL_DIALOG_BTN.YES, btnYes, stringTable_OK);
+		result.AddButton(enGUI_GLOBAL_DIALOG_BTN.NO, btnNo, stringTable_CANCEL);
+		return result;
+	}
+
+	public static GUIGlobalDialog Create_Confirm(DelegateMethod_Dialog_Btn btn)
+	{
+		GUIGlobalDialog result = null;
+		GameObject gameObject = new GameObject("GUIGlobalDialog");
+		result = gameObject.AddComponent<GUIGlobalDialog>();
+		result.AddButton(enGUI_GLOBAL_DIALOG_BTN.YES, btn, stringTable_OK);
+		return result;
+	}
+
+	public static GUIGlobalDialog Create()
+	{
+		GUIGlobalDialog result = null;
+		GameObject gameObject = new GameObject("GUIGlobalDialog");
+		result = gameObject.AddComponent<GUIGlobalDialog>();
+		return result;
+	}
+
+	private bool DefaultConfirm()
+	{
+		return true;
+	}
+
+	private void Reset()
+	{
+		foreach (SpritePlay item in listSprBtns)
+		{
+			item.Destroy();
+		}
+		listSprBtns.Clear();
+		listDelegateBtns.Clear();
+		panel.SetColor(Color.white);
+	}
+
+	public SpritePlay AddButton(enGUI_GLOBAL_DIALOG_BTN nBtnStyle, DelegateMethod_Dialog_Btn delegateBtn, uint tableString)
+	{
+		return AddButton(nBtnStyle, delegateBtn, tableString, BF2Table.shared.GetElement_STRING(tableString).GetString());
+	}
+
+	private SpritePlay AddButton(enGUI_GLOBAL_DIALOG_BTN nBtnStyle, DelegateMethod_Dialog_Btn delegateBtn, uint tableStringStyle, string strContent)
+	{
+		SpritePlay spritePlay = GUIHelperClass.CreateButton(panel, nBtnStyle, tableStringStyle, strContent);
+		if (delegateBtn == null)
+		{
+			delegateBtn = new DelegateMethod_Dialog_Btn(DefaultConfirm);
+		}
+		listSprBtns.Add(spritePlay);
+		listDelegateBtns.Add(delegateBtn);
+		return spritePlay;
+	}
+
+	protected virtual void Awake()
+	{
+		soundBtn = SESoundTable.shared.GetSoundInfo(enSoundType.GUI, 28u);
+		PlayObjectBase currentGUICustum = BF2Global.shared.GetCurrentGUICustum();
+		panel = PlayObjectPanel.CreatePanel(currentGUICustum);
+		panel.name = "GUIGlobalDialog_Panel";
+		for (int i = 0; i < 4; i++)
+		{
+			sprEdges[i] = SpritePlay.CreateSpritePlay(panel, BF2FilePath.HUD + "UI_POPUP_WINDOW.ISP", 0);
+			sprSides[i] = SpritePlay.CreateSpritePlay(sprEdges[i], BF2FilePath.HUD + "UI_POPUP_WINDOW.ISP", 1);
+		}
+		sprMain = SpritePlay.CreateSpritePlay(panel, BF2FilePath.HUD + "UI_POPUP_WINDOW.ISP", 2);
+		text = SETextMesh_Play.CreateTextMeshPlay(panel, 0u);
+		text.SetCenterAlignment();
+		panel.gameObject.SetActive(false);
+		if (currentGUICustum == PlayObjectRootGUI.shared)
+		{
+			panel.SetWorldPosition(Vector2.zero);
+			vPos = Vector2.zero;
+		}
+		else
+		{
+			panel.SetWorldPosition(BF2Screen.center);
+			vPos = BF2Screen.center;
+		}
+	}
+
+	public void SetPosition(float fX, float fY)
+	{
+		panel.SetWorldPosition(fX, fY);
+		vPos.x = fX;
+		vPos.y = fY;
+	}
+
+	public void SetPosition(Vector2 vPos_)
+	{
+		panel.SetWorldPosition(vPos_);
+		vPos = vPos_;
+	}
+
+	public GUIGlobalDialog Show(uint stringTableID)
+	{
+		return Show(stringTableID, 0f, 0f);
+	}
+
+	public GUIGlobalDialog Show(uint stringTableID, string strText)
+	{
+		if (BF2Table.shared.GetElement_STRING(stringTableID) == null)
+		{
+			stringTableID = 408050010u;
+		}
+		return Show(stringTableID, strText, 0f, 0f);
+	}
+
+	public GUIGlobalDialog Show(uint stringTableID, float fMinWidth, float fMinHeight)
+	{
+		if (BF2Table.shared.GetElement_STRING(stringTableID) == null)
+		{
+			return Show(408050010u, string.Empty, fMinWidth, fMinHeight);
+		}
+		if (stringTableID == 0)
+		{
+			return Show(stringTableID, string.Empty, fMinWidth, fMinHeight);
+		}
+		return Show(stringTableID, BF2Table.shared.GetElement_STRING(stringTableID).GetString(), fMinWidth, fMinHeight);
+	}
+
+	public GUIGlobalDialog Show(uint stringTableID ,string strText, float fMinWidth, float fMinHeight)
+	{
+		PlayObjectTransitionManager.shared.Remove(panel);
+		bShowing = true;
+		bHiding = false;
+		text.textMesh.SetTable_PropertyOnly(stringTableID);
+		text.textMesh.SetText(strText);
+		SERect rect;
+		text.GetBoundaryRect(out rect);
+		Vector2 size = rect.Size;
+		size.x = Mathf.Max(size.x + 60f, fMinWidth);
+		size.y = Mathf.Max(size.y, fMinHeight);
+		SERect rect2;
+		sprMain.GetBoundaryRect(out rect2);
+		SERect rect3;
+		sprEdges[0].GetBoundaryRect(out rect3);
+		SERect rect4;
+		sprSides[0].GetBoundaryRect(out rect4);
+		Vector2 vector = new Vector2(size.x, size.y + 86f);
+		SERect rect5 = new SERect(0f, 0f, 0f, 0f);
+		if (listSprBtns.Count == 0)
+		{
+			text.SetPosition(Vector2.zero);
+			vector = new Vector2(size.x, size.y);
+		}
+		else
+		{
+			listSprBtns[0].GetBoundaryRect(out rect5);
+			int num = listSprBtns.Count;
+			float num2 = (rect5.width + rect4.height * 2f) * (float)num + rect4.height * 2f;
+			text.SetPosition(new Vector2(0f, (0f - (rect5.height + rect4.height)) / 2f));
+			vector = new Vector2(Mathf.Max(size.x, num2), size.y + rect5.height + rect4.height);
+		}
+		Vector2 vector2 = vector / 2f;
+		sprMain.SetPosition(-vector2);
+		sprMain.SetScalePixel(vector);
+		sprEdges[0].SetPosition(-vector2);
+		sprSides[0].SetScalePixel(new Vector2(vector.x, rect4.height));
+		sprEdges[1].SetRotate(90f);
+		sprEdges[1].SetPosition(new Vector2(vector2.x, 0f - vector2.y));
+		sprSides[1].SetScalePixel(new Vector2(vector.y, rect4.height));
+		sprEdges[2].SetRotate(180f);
+		sprEdges[2].SetPosition(vector2);
+		sprSides[2].SetScalePixel(new Vector2(vector.x, rect4.height));
+		sprEdges[3].SetRotate(270f);
+		sprEdges[3].SetPosition(new Vector2(0f - vector2.x, vector2.y));
+		sprSides[3].SetScalePixel(new Vector2(vector.y, rect4.height));
+		if (listSprBtns.Count > 0)
+		{
+			float num3 = vector.x + rect4.height * 2f;
+			float num4 = (num3 - rect5.width * (float)listSprBtns.Count) / (float)(listSprBtns.Count + 1);
+			for (int i = 0; i < listSprBtns.Count; i++)
+			{
+				if (i == 0)
+				{
+					listSprBtns[i].SetPosition((0f - num3) / 2f + num4 + rect5.width / 2f, vector.y / 2f - rect5.height / 2f);
+				}
+				else
+				{
+					listSprBtns[i].SetPosition(listSprBtns[i - 1].GetPosition().x + (num4 + rect5.width), vector.y / 2f - rect5.height / 2f);
+				}
+			}
+		}
+		panel.UpdateAnimationRecursively();
+		panel.GetBoundaryRect(out boundaryRect);
+		panel.SetScale(0f);
+		panel.UpdateAnimationRecursively();
+		panel.gameObject.SetActive(true);
+		PlayObjectTransitionScale playObjectTransitionScale = PlayObjectTransitionScale.CreateTransition(panel, new Vector2(1.07f, 1.07f), 0.15f, 1000, PlayObjectTransitionEndDelegate_ScaleUP);
+		int num5 = 0;
+		if (panel.parentPlayObject != PlayObjectRootGUI.shared)
+		{
+			num5 = -89999;
+			for (int j = -90000; j >= -110000; j--)
+			{
+				foreach (DelegateMethod listDelegateMethod in InputControl.listDelegateMethod)
+				{
+					if (listDelegateMethod.iLayerIndex == j && num5 > listDelegateMethod.iLayerIndex)
+					{
+						num5 = listDelegateMethod.iLayerIndex;
+						break;
+					}
+				}
+			}
+			if (num5 == -110000)
+			{
+				for (int k = -90000; k >= -110000; k--)
+				{
+					bool flag = false;
+					foreach (DelegateMethod listDelegateMethod2 in InputControl.listDelegateMethod)
+					{
+						if (listDelegateMethod2.iLayerIndex == k && num5 > listDelegateMethod2.iLayerIndex)
+						{
+							num5 = listDelegateMethod2.iLayerIndex;
+							flag = true;
+							break;
+						}
+					}
+					if (!flag)
+					{
+						inputLayerID = k;
+						break;
+					}
+				}
+			}
+			else
+			{
+				inputLayerID = num5 - 1;
+			}
+			InputControl.shared.ADD_DelegateMethod(TouchBegin, TouchMove, TouchEnd, inputLayerID);
+			InputControl.shared.ADD_DelegateMethod_BackPressed(BackPressed, inputLayerID);
+		}
+		else
+		{
+			num5 = -8999;
+			for (int num6 = -9000; num6 >= -11000; num6--)
+			{
+				foreach (DelegateMethod listDelegateMethod_Override_GUI in InputControl.listDelegateMethod_Override_GUI)
+				{
+					if (listDelegateMethod_Override_GUI.iLayerIndex == num6 && num5 > listDelegateMethod_Override_GUI.iLayerIndex)
+					{
+						num5 = listDelegateMethod_Override_GUI.iLayerIndex;
+						break;
+					}
+				}
+			}
+			if (num5 == -11000)
+			{
+				for (int l = -9000; l >= -11000; l--)
+				{
+					bool flag2 = false;
+					foreach (DelegateMethod listDelegateMethod_Override_GUI2 in InputControl.listDelegateMethod_Override_GUI)
+					{
+						if (listDelegateMethod_Override_GUI2.iLayerIndex == l && num5 > listDelegateMethod_Override_GUI2.iLayerIndex)
+						{
+							num5 = listDelegateMethod_Override_GUI2.iLayerIndex;
+							flag2 = true;
+							break;
+						}
+					}
+					if (!flag2)
+					{
+						inputLayerID = l;
+						break;
+					}
+				}
+			}
+			else
+			{
+				inputLayerID = num5 - 1;
+			}
+			InputControl.shared.ADD_DelegateMethod_Override_GUI(TouchBegin, TouchMove, TouchEnd, inputLayerID, false);
+			InputControl.shared.ADD_DelegateMethod_BackPressed(BackPressed, inputLayerID);
+		}
+		return this;
+	}
+
+	protected void PlayObjectTransitionEndDelegate_ScaleUP(enPLAYOBJECT_TRANSITION transitionType, PlayObjectBase playObjectBase)
+	{
+		bShowing = false;
+	}
+
+	private void PlayObjectTransitionEndDelegate_FadeOut(enPLAYOBJECT_TRANSITION transitionType, PlayObjectBase playObjectBase)
+	{
+		bHiding = false;
+		panel.gameObject.SetActive(false);
+		if (deleHide_End != null)
+		{
+			deleHide_End();
+		}
+		panel.Destroy();
+		panel = null;
+		Object.DestroyImmediate(gameObject);
+	}
+
+	protected virtual void OnDestroy()
+	{
+		InputControl.shared.DEL_DelegateMethod(inputLayerID);
+		InputControl.shared.DEL_DelegateMethod_Override_GUI(inputLayerID);
+		InputControl.shared.DEL_DelegateMethod_BackPressed(inputLayerID);
+	}
+
+	public bool isShowing()
+	{
+		return bShowing;
+	}
+
+	public bool isHiding()
+	{
+		return bHiding;
+	}
+
+	private void FixedUpdate()
+	{
+		if (bShowing)
+		{
+			if (!PlayObjectTransitionManager.shared.IsContain(panel))
+			{
+				PlayObjectTransitionScale playObjectTransitionScale = PlayObjectTransitionScale.CreateTransition(panel, Vector2.one, 0.15f, 1000, PlayObjectTransitionEndDelegate_ScaleUP);
+			}
+		}
+		else if (bHiding)
+		{
+			if (!PlayObjectTransitionManager.shared.IsContain(panel))
+			{
+				if (!bToScaleZero)
+				{
+					Vector2 scale = panel.GetScale();
+					if (scale.x < 1.1f)
+					{
+						scale.x += Time.deltaTime * 0.25f;
+						if (scale.x < 1.1f)
+						{
+							scale.x = 1.1f;
+							bToScaleZero = true;
+							PlayObjectTransitionScale playObjectTransitionScale = PlayObjectTransitionScale.CreateTransition(panel, Vector2.zero, 0.15f, 1000, PlayObjectTransitionEndDelegate_FadeOut);
+						}
+						panel.SetScale(scale.x);
+					}
+				}
+				else
+				{
+					PlayObjectTransitionScale playObjectTransitionScale2 = PlayObjectTransitionScale.CreateTransition(panel, Vector2.zero, 0.15f, 1000, PlayObjectTransitionEndDelegate_FadeOut);
+				}
+			}
+		}
+		else
+		{
+			Vector2 scale2 = panel.GetScale();
+			if (scale2.x > 1f)
+			{
+				scale2.x -= Time.deltaTime * 0.5f;
+				if (scale2.x < 1f)
+				{
+					scale2.x = 1f;
+				}
+				panel.SetScale(scale2.x);
+			}
+		}
+		panel.SetWorldPosition(vPos);
+	}
+
+	public void Hide()
+	{
+		bShowing = false;
+		bHiding = true;
+		bToScaleZero = false;
+		deleBeginMethod_Intercept = null;
+		deleMoveMethod_Intercept = null;
+		deleEndMethod_Intercept = null;
+		deleBackPressedMethod_Intercept = null;
+	}
+
+	public void DisableInputControl()
+	{
+		bDisableInputControl = true;
+	}
+
+	private bool BackPressed()
+	{
+		if (deleBackPressedMethod_Intercept != null)
+		{
+			return deleBackPressedMethod_Intercept();
+		}
+		return true;
+	}
+
+	public bool TouchBegin(Vector2 vLTPos, BF2Touch touch)
+	{
+		if (bDisableInputControl)
+		{
+			return false;
+		}
+		if (isShowing())
+		{
+			return true;
+		}
+		if (isHiding())
+		{
+			return true;
+		}
+		if (deleBeginMethod_Intercept != null)
+		{
+			return deleBeginMethod_Intercept(vLTPos, touch);
+		}
+		if (PlayObjectTransitionManager.shared.IsContain(panel))
+		{
+			return true;
+		}
+		for (int i = 0; i < listSprBtns.Count; i++)
+		{
+			if (listSprBtns[i].checkCollisionWithPoint(touch.GetLTScreenPositionRate()) != -1)
+			{
+				SESoundManager.shared.PlayClip(soundBtn);
+				if (listDelegateBtns[i]())
+				{
+					Hide();
+				}
+			}
+		}
+		return true;
+	}
+
+	public void TouchMove(Vector2 vLTPos, BF2Touch touch)
+	{
+		if (deleMoveMethod_Intercept != null)
+		{
+			deleMoveMethod_Intercept(vLTPos, touch);
+		}
+	}
+
+	public void TouchEnd(Vector2 vLTPos, BF2Touch touch)
+	{
+		if (deleEndMethod_Intercept != null)
+		{
+			deleEndMethod_Intercept(vLTPos, touch);
+		}
+	}
+}
