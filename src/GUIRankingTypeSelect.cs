@@ -1,6 +1,5 @@
 using UnityEngine;
 using CyleDor.Ranking.Prilevik;
-using ElmeMex.Communication;
 using ElmeMex.Game.BigFish2;
 
 public class GUIRankingTypeSelect : MonoBehaviour

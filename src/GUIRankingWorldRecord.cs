@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using CyleDor.Ranking.Prilevik;
-using ElmeMex.Communication;
 using ElmeMex.Game.BigFish2;
 
 public class GUIRankingWorldRecord_Fish

@@ -1,17 +1,5 @@
 using UnityEngine;
 
-public enum enANGLER_FISHING_DIRECTION
-{
-	LEFT = -1,
-	CENTER = 0,
-	RIGHT = 1,	
-}
-public enum enANGLER_FISHING_FORWARD
-{
-	BACK = -1,
-	NONE = 0,
-	FORWARD = 1,
-}
 
 public class AnglerActionFishing : AnglerActionBase
 {

@@ -1,11 +1,6 @@
 using System.Net.Sockets;
-using CyleDor.Commons.Internal;
-using CyleDor.Commons.Internal.LocalJsonPackage;
-using CyleDor.Foundation.Logger;
-using CyleDor.Foundation.Utility;
 using CyleDor.Foundation.Network.NWI;
 using ElmeMex.Game.BigFish2;
-using CyleDor.Bigfish.Comm2Nwas;
 
 namespace ElmeMex.Game.BigFish2
 {

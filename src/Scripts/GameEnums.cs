@@ -168,31 +168,6 @@ public enum enPACKET_HANDLER_BUY_GOODS_RESULT
     FAIL = 2,
 }
 
-public enum enPACKET_HANDLER_BUY_MULTIPLES_RESULT
-{
-    SUCCESS = 0,
-    CONNECT_FAIL = 1,
-    FAIL = 2,
-}
-
-public enum enPACKET_HANDLER_FISH_CREATE_COIN_RESULT
-{
-    NOTIFY = 0,
-}
-
-public enum enPACKET_HANDLER_MOVE_FISH_RESULT
-{
-    SUCCESS = 0,
-    CONNECT_FAIL = 1,
-    FAIL = 2,
-}
-
-public enum enPACKET_HANDLER_SELL_GOODS_RESULT
-{
-    SUCCESS = 0,
-    CONNECT_FAIL = 1,
-    FAIL = 2,
-}
 
 public enum enPERFECT_MOVEMENT
 {

@@ -1,11 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public enum UI_ICON_FLAG
-{
-	HIDE = 0,
-	SHOW,
-}
 
 // Aquarium UI Panel
 public class AquariumUI : SEUIBase

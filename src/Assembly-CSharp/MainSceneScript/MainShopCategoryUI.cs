@@ -3,8 +3,6 @@ using System;
 using System.Collections.Generic;
 
 using ElmeMex.Game.BigFish2;
-using ElmeMex.Server.packet;
-using com.raldaren.bf2.wrapper.packet;
 
 public class MainShopCategoryUI : BFPacketHandler
 {

@@ -4,7 +4,6 @@ using UnityEngine;
 using System.Collections.Generic;
 
 using ElmeMex.Game.BigFish2;
-using ElmeMex.Framework.Net;
 
 
 public class MessageTypeMatch : MessageTypeBase

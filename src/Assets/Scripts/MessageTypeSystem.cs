@@ -2,10 +2,8 @@
 
 using UnityEngine;
 
-using ElmeMex.Framework;
 
 using ElmeMex.Game.BigFish2;
-using ElmeMex.Framework.Net;
 
 public class MessageTypeSystem : MessageTypeBase
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ElmeMex.Collection; 
 
 public class LoadingSnapShot : MonoBehaviour 
 {

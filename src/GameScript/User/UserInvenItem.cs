@@ -109,10 +109,3 @@ public class UserInvenItem {
 }
 
 
-// 로드가 될 수도있는 장비 슬롯 정보. 최초 계정 생성시 초기화가 됨.
-public class LocalEquipInfoForSync{
-	public enTABLE_EQUIP_SUB					nEquipSubType;
-	public uint									id;
-	public int									tab;
-	public int									slot;
-}

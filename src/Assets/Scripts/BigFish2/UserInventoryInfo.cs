@@ -4,13 +4,6 @@ using System.IO;
 using ElmeMex.Game.BigFish2;
 
 
-public enum BUY_ITEM_RESULT
-{
-	SUCCESS,
-	NOT_COIN,
-	INVEN_FULL,
-	ERROR
-}
 public enum USE_ITEM_RESULT
 {
 	SUCCESS,

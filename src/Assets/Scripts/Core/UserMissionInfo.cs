@@ -1,10 +1,8 @@
 using System;
 using System.IO;
 
-using ElmeMex.Utility.Log;
 
 using ElmeMex.Game.BigFish2;
-using ElmeMex.Game.BigFish2.Entity.Table;
 
 public class BFUserMission
 {

@@ -4,10 +4,8 @@ using System.IO;
 
 using UnityEngine;
 
-using ElmeMex.Utility.Log;
 
 using ElmeMex.Game.BigFish2;
-using ElmeMex.Game.BigFish2.Entity.Table;
 
 public class UserStageInfo : BFPacketHandler
 {

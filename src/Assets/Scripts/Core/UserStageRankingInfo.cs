@@ -4,13 +4,12 @@ using System.IO;
 
 using UnityEngine;
 
-using ElmeMex.Utility.Log;
 
 using ElmeMex.Game.BigFish2;
 
 using CyleDor.Ranking.Prilevik;
 using CyleDor.Ranking.Prilevik.Comm2Prilevik;
-using ElmeMex.Game.BigFish2.Entity.Table;
+using NOTIFY_EVENT_CODE = ElmeMex.Game.BigFish2.NOTIFY_EVENT_CODE;
 
 public class StageRankingData
 {

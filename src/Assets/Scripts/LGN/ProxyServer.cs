@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using CyleDor.Foundation.Network.NWI;
-using CyleDor.Foundation.Network.NWI.SimpleStream;
+using static CyleDor.Foundation.Network.NWI.SimpleStream;
 using CyleDor.Ranking.Prilevik.Comm2Prilevik;
 
 namespace    ElmeMex.Game.BigFish2

@@ -1,7 +1,6 @@
 using UnityEngine;
 using CyleDor;
 using CyleDor.Foundation.Network.NWI;
-using CyleDor.Foundation.ThreadPool;
 
 namespace ElmeMex.Game.BigFish2.Packet
 {

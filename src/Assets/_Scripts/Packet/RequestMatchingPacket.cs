@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using CyleDor;
 using CyleDor.Foundation.Network.NWI;
-using CyleDor.Foundation.ThreadPool;
 
 namespace ElmeMex.Game.BigFish2.Packet
 {

@@ -1,6 +1,5 @@
 using CyleDor;
 using CyleDor.Foundation.Network.NWI;
-using CyleDor.Foundation.ThreadPool;
 
 namespace ElmeMex.Game.BigFish2.Packet
 {

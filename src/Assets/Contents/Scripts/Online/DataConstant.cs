@@ -1,6 +1,5 @@
 using UnityEngine;
 using CyleDor.Foundation.Network.NWI;
-using CyleDor.Foundation.Textual;
 
 namespace ElmeMex.Game.BigFish2 {
 public enum POINT_TYPE {

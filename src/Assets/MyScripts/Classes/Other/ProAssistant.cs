@@ -1,13 +1,5 @@
 using UnityEngine;
 
-public enum enASSISTANT_ACTION_STATE
-{
-	NONE = 0,
-	STAND = 1,
-	MOVE_IN = 2,
-	MOVE_OUT = 3,
-	MAX
-};
 
 public class ProAssistant : MonoBehaviour
 {

@@ -1,6 +1,6 @@
 using UnityEngine;
 using CyleDor.Foundation.Network.NWI;
-using CyleDor.Foundation.Network.NWI.SimpleStream;
+using static CyleDor.Foundation.Network.NWI.SimpleStream;
 
 namespace ElmeMex.Game.BigFish2
 {

@@ -1,5 +1,5 @@
 using CyleDor.Foundation.Network.NWI;
-using CyleDor.Foundation.Network.NWI.SimpleStream;
+using static CyleDor.Foundation.Network.NWI.SimpleStream;
 using System;
 using System.Collections.Generic;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System;
 using UnityEngine;
 using ElmeMex.Game.BigFish2;
-using ElmeMex.Common;
 using SEResource;
 
 public class MultiplayData : BFPacketHandler {

@@ -426,7 +426,7 @@ public class AquariumInfo
             this.dicCatchedFishInfo.Remove(removeInfo.sn);
         }
 
-        foreach (CaughtFish caughtFish in aquarium.CaughtFishes.Values)
+        foreach (ElmeMex.Game.BigFish2.CaughtFish caughtFish in aquarium.CaughtFishes.Values)
         {
             if (!this.dicCatchedFishInfo.ContainsKey(caughtFish.SN))
             {

@@ -1,12 +1,5 @@
 using UnityEngine;
 
-public enum enGUI_FISHING_FONT_ANI
-{
-	COMBO,
-	SUCCESS,
-	FEVERTIME,
-	SUCCESS_PRIZE,
-};
 
 public enum enGUI_FISHING_FONT_DATA_SET_EVENT
 {

@@ -1,12 +1,5 @@
 using UnityEngine;
 
-public enum enGUI_WATER_DEPTH_STATE
-{
-	NONE,
-	SHOW,
-	READY,
-	HIDE,
-};
 
 public class GUIWaterDepth : MonoBehaviour
 {

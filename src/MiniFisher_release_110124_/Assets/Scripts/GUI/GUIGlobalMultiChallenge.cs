@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using ElmeMex.Baas;
 using ElmeMex.Game.BigFish2;
 
 public class GUIGlobalMultiChallenge : BFPacketHandler

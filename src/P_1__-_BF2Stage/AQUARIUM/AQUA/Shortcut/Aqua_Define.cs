@@ -353,17 +353,6 @@ public enum INVENTORY_ACTIVE_ITEM
 	ETC,
 }
 
-public enum INVENTORY_TAB
-{
-	MIN = 0,
-
-	_1 = MIN,
-	_2,
-	_3,
-	_4,
-
-	MAX,
-}
 
 public enum INVENTORY_TAB_STATE
 {

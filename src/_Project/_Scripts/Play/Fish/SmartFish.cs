@@ -1,12 +1,6 @@
 using System;
 using UnityEngine;
 
-public enum enSMART_FISH_SHAKE
-{
-	NONE,
-	CLIP,
-	ROT
-}
 
 public class SmartFish : MonoBehaviour
 {

@@ -282,12 +282,6 @@ public enum enEFFECT_TUBE_SIZE
 	BIG
 }
 
-public enum enENTIRE_FADE_METHOD
-{
-	NONE,
-	IN,
-	OUT,
-}
 
 public enum enFACEBOOK_ERROR_CODE
 {

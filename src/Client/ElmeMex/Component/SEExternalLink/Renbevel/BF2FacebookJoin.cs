@@ -1,5 +1,4 @@
 using UnityEngine;
-using ElmeMex.Collection;
 using ElmeMex.Game.BigFish2;  
 
 public class BF2FacebookJoin : MonoBehaviour 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using ElmeMex.Collection;
 using ElmeMex.Game.BigFish2;  
 
 public class BF2FacebookValidateCheck : MonoBehaviour 

@@ -3,15 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum enASSISTANT
-{
-    NONE = -1,
-
-    XANDER,
-    ELECTRA,
-
-    COUNT,
-};
 
 public class GUIWorldMapSelectDetail : MonoBehaviour, StageRanking_RequestInterface
 {
@@ -54,7 +45,7 @@ public class GUIWorldMapSelectDetail : MonoBehaviour, StageRanking_RequestInterf
 
     SpritePlay[]            sprCharacters       = new SpritePlay[3];
 
-    SpritePlay[]            sprAssistants       = new SpritePlay[(int)enASSISTANT.COUNT];
+    SpritePlay[]            sprAssistants       = new SpritePlay[(int)enASSISTANT.MAX];
 
     uint[] fishIDs                          = new uint[6];
     AnimationPlay[]         aniFishs            = new AnimationPlay[6];
@@ -130,12 +121,12 @@ public class GUIWorldMapSelectDetail : MonoBehaviour, StageRanking_RequestInterf
         sprCharacters[(int)enANGLER.BRANDEN].SetPosition(156.0f, 294.0f);
         sprCharacters[(int)enANGLER.JOE].SetPosition(240.0f, 294.0f);
 
-        sprAssistants[(int)enASSISTANT.XANDER] = SpritePlay.CreateSpritePlay(panel, BF2FilePath.BUTTON + "UI_LOCALMAP_INFO.ISP", 7);
+        sprAssistants[(int)enASSISTANT.AL] = SpritePlay.CreateSpritePlay(panel, BF2FilePath.BUTTON + "UI_LOCALMAP_INFO.ISP", 7);
         sprAssistants[(int)enASSISTANT.ELECTRA] = SpritePlay.CreateSpritePlay(panel, BF2FilePath.BUTTON + "UI_LOCALMAP_INFO.ISP", 9);
 
         UpdateAssistants();
 
-        sprAssistants[(int)enASSISTANT.XANDER].SetPosition(450.0f, 294.0f);
+        sprAssistants[(int)enASSISTANT.AL].SetPosition(450.0f, 294.0f);
         sprAssistants[(int)enASSISTANT.ELECTRA].SetPosition(530.0f, 294.0f);
         sprAssistantNone = SpritePlay.CreateSpritePlay(panel, BF2FilePath.BUTTON + "UI_LOCALMAP_INFO.ISP", 10);
         sprAssistantNone.SetPosition(610.0f, 294.0f);

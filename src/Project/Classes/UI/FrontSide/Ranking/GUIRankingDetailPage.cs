@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using ElmeMex.Game.BigFish2;
 
 using CyleDor.Ranking.Prilevik.Comm2Prilevik;
+using NOTIFY_EVENT_CODE = ElmeMex.Game.BigFish2.NOTIFY_EVENT_CODE;
 
 /*
  * 랭킹 상세 보기

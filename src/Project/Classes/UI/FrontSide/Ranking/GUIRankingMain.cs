@@ -1,6 +1,7 @@
 using UnityEngine;
 using ElmeMex.Game.BigFish2;
 using CyleDor.Ranking.Prilevik.Comm2Prilevik;
+using NOTIFY_EVENT_CODE = ElmeMex.Game.BigFish2.NOTIFY_EVENT_CODE;
 
 /* 
  * 랭킹 UI 매인.

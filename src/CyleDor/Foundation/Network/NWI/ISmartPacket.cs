@@ -1,0 +1,7 @@
+namespace CyleDor.Foundation.Network.NWI
+{
+	// The packet interface that SmartPacket implements and PacketFactory looks up by name.
+	public interface ISmartPacket
+	{
+	}
+}
