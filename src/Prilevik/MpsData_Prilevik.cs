@@ -66,6 +66,12 @@ namespace CyleDor.Ranking.Prilevik.Comm2Prilevik
 		ERR_WRONG_PACKET_CODE				= 110152002,
 		ERR_PACKET_DATA						= 110152003,
 		ERR_PACKET_SIZE						= 110152004,
+
+		// Codes PrilevikServer uses that had no value here (the originals are unknown)
+		ERR_NETWORK_INVALID_SOCKET			= 110151010,
+		ERR_NETWORK_SOCKET_ERROR			= 110151011,
+		ERR_NETWORK_CONNECT					= 110151012,
+		ERR_NETWORK_AUTH_TIMEOUT			= 110151013,
 	}
 
 	internal delegate void ErrorHandler(ERR_CODE errCode);

@@ -340,5 +340,33 @@ namespace ElmeMex.Game.BigFish2
         
         ERR_FRIEND_SN_IS_NOT_MINE = 120153010,
         ////////////////////////////////////////////////////////////
+
+        // Codes the clients use that had no value here. Four are the same codes under another name: where MakaraServer
+        // names them, VarunaServer has the values (120151002, 120152006, 120152007) or ERR_TIMEOUT_PACKET for ERR_NETWORK_TIMEOUT.
+        ERR_NETWORK_CONNECT = ERR_NETWORK_CANT_CONNECT,
+        ERR_TIMEOUT_PACKET = ERR_NETWORK_TIMEOUT,
+        ERR_INVALIDE_THREAD_EVENT = ERR_SEND_PACKET_THREAD_TERMINATED,
+        ERR_INVALIDE_WATCH_THREAD_EVENT = ERR_WATCH_PACKET_THREAD_TERMINATED,
+
+        // The others are unknown: each takes the next free value of its group.
+        ERR_NETWORK_DNS = 120151010,
+        ERR_TIMEOUT_CONNECT_INGAME = 120151011,
+        ERR_INVALID_CONNECT = 120151012,
+        ERR_ALREADY_CONNECTED = 120151013,
+
+        ERR_INVALIDE_SOCKET = 120152010,
+        ERR_INVALID_RESULT = 120152011,
+
+        SERVER_IS_NOT_INITIALIZED = 120153011,
+        NOT_LOGGED_IN = 120153012,
+        INVALID_ARGUMENT_VALUE = 120153013,
+        NULL_REFERENCED = 120153014,
+        STAGE_LEVELS_EMPTY = 120153015,
+        STAGE_DOES_NOT_EXIST = 120153016,
+        REQ_STAGE_DETAIL_FIRST = 120153017,
+        INVALID_AQUATORIUM_NUM = 120153018,
+        AQUARIUM_INFO_EMPTY = 120153019,
+        FRIEND_DOES_NOT_EXIST = 120153020,
+        FRIEND_CNT_FULL = 120153021,
     }
 }

@@ -1,3 +1,4 @@
+using UnityEngine;
 public class GUIStagePause : MonoBehaviour
 {
     public static GUIStagePause shared = null;

@@ -1,3 +1,4 @@
+using UnityEngine;
 public class StageLeftMode : PlayObjectPanel
 {
     public static StageLeftMode shared;

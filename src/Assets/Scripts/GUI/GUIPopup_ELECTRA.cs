@@ -1,3 +1,4 @@
+using UnityEngine;
 public class GUIPopup_ELECTRA : GUIPopupFishingPlayInfo_Minigame
 {
 

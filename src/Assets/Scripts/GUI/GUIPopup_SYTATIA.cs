@@ -1,3 +1,4 @@
+using UnityEngine;
 public class GUIPopup_SYTATIA : GUIPopupFishingPlayInfo_Minigame
 {
 

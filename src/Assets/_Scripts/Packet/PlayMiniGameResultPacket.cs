@@ -13,7 +13,7 @@ namespace ElmeMex.Game.BigFish2.Packet
         
         public PlayMiniGameResultPacket()
         {
-            m_code = (uint)PACKET_CODE.PLAY_MINI_GAME_RESULT;
+            m_code = (uint)PACKET_CODE.PLAY_MINIGAME_RESULT;
         }
 
         #region Implementation of ICloneable

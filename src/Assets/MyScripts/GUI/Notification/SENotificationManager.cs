@@ -19,6 +19,10 @@ public class SENotificationManager : MonoBehaviour {
 	int registered_LocaleCode;
 
 	public static SENotificationManager shared = null;
+
+	// PMS (push registration) base URL: a setting, so that runs and tests can point it at a local server
+	public static string pmsBaseURL = "http://pms.push-server.example:9092";
+
 	void Awake()
 	{
 		shared = this;
@@ -89,7 +93,7 @@ public class SENotificationManager : MonoBehaviour {
 	{
 		int apiver = 1;
 		string os = "ANDROID";
-		string wwwPath = "http://pms.push-server.example:9092/registeruser.aspx?"
+		string wwwPath = pmsBaseURL + "/registeruser.aspx?"
 			+ "apiver=" + apiver
 			+ "&os=" + os
 			+ "&gc=" + BF2Global.server_gameCode

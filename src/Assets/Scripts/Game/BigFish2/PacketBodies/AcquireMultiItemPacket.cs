@@ -10,7 +10,7 @@ namespace ElmeMex.Game.BigFish2.Packet
 
 		public AcquireMultiItemPacket()
 		{
-			m_code = (int)FirstCode.AcquireMultiItem;
+			m_code = (int)PACKET_CODE.ACQUIRE_MULTI_ITEM;
 		}
 
 		public override object Clone()

@@ -8,7 +8,7 @@ namespace ElmeMex.Game.BigFish2.Packet
 
 		public ExitRoomPacket()
 		{
-			m_code = (int)FirstCode.ExitRoom;
+			m_code = (int)PACKET_CODE.EXIT_ROOM;
 		}
 
 		public override object Clone()

@@ -15,7 +15,7 @@ namespace ElmeMex.Game.BigFish2.Packet
 
 		public FindRoomPacket()
 		{
-			m_code = (int)FirstCode.FindRoom;
+			m_code = (int)PACKET_CODE.FIND_ROOM;
 		}
 
 		public override object Clone()

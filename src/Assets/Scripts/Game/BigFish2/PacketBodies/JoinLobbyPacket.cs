@@ -12,7 +12,7 @@ namespace ElmeMex.Game.BigFish2.Packet
 
 		public JoinLobbyPacket()
 		{
-			m_code = (int)FirstCode.JoinLobby;
+			m_code = (int)PACKET_CODE.JOIN_LOBBY;
 		}
 
 		public override object Clone()

@@ -8,7 +8,7 @@ namespace ElmeMex.Game.BigFish2.Packet
 
 		public LeaveLobbyPacket()
 		{
-			m_code = (int)FirstCode.LeaveLobby;
+			m_code = (int)PACKET_CODE.LEAVE_LOBBY;
 		}
 
 		public override object Clone()

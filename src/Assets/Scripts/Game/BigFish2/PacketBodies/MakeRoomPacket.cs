@@ -14,7 +14,7 @@ namespace ElmeMex.Game.BigFish2.Packet
 
 		public MakeRoomPacket()
 		{
-			m_code = (int)FirstCode.MakeRoom;
+			m_code = (int)PACKET_CODE.MAKE_ROOM;
 		}
 
 		public override object Clone()

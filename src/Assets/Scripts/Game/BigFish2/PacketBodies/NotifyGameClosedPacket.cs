@@ -14,7 +14,7 @@ namespace ElmeMex.Game.BigFish2.Packet
 		public List<MultiGameResult> m_results;
 		public NotifyGameClosedPacket()
 		{
-			m_code = (int)FirstCode.NotifyGameClosed;
+			m_code = (int)PACKET_CODE.NOTIFY_GAME_CLOSED;
 		}
 
 		public override void DoEncoding( OSmartStream ossStream )

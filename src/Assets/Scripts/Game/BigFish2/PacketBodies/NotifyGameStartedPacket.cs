@@ -8,7 +8,7 @@ namespace ElmeMex.Game.BigFish2.Packet
 
 		public NotifyGameStartedPacket()
 		{
-			m_code = (int)FirstCode.NotifyGameStarted;
+			m_code = (int)PACKET_CODE.NOTIFY_GAME_STARTED;
 		}
 
 		public override void DoEncoding( OSmartStream ossStream )

@@ -13,7 +13,7 @@ namespace ElmeMex.Game.BigFish2.Packet
 
 		public NotifyOppoEnteredRoomPacket()
 		{
-			m_code = (int)FirstCode.NotifyOppoEnteredRoom;
+			m_code = (int)PACKET_CODE.NOTIFY_OPPO_ENTERED_ROOM;
 		}
 
 		public override void DoEncoding( OSmartStream ossStream )

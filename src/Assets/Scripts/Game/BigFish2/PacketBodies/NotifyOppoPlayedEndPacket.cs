@@ -17,7 +17,7 @@ namespace ElmeMex.Game.BigFish2.Packet
 
 		public NotifyOppoPlayedEndPacket()
 		{
-			m_code = (int)FirstCode.NotifyOppoPlayedEnd;
+			m_code = (int)PACKET_CODE.NOTIFY_OPPO_PLAYED_END;
 		}
 
 		public override void DoEncoding( OSmartStream ossStream )

@@ -18,7 +18,7 @@ namespace ElmeMex.Game.BigFish2.Packet
 
 		public NotifyOppoPlayedItemPacket()
 		{
-			m_code = (int)FirstCode.NotifyOppoPlayedItem;
+			m_code = (int)PACKET_CODE.NOTIFY_OPPO_PLAYED_ITEM;
 		}
 
 		public override void DoEncoding( OSmartStream ossStream )

@@ -10,7 +10,7 @@ namespace ElmeMex.Game.BigFish2.Packet
 
 		public NotifyOppoPlayedStartPacket()
 		{
-			m_code = (int)FirstCode.NotifyOppoPlayedStart;
+			m_code = (int)PACKET_CODE.NOTIFY_OPPO_PLAYED_START;
 		}
 
 		public override void DoEncoding( OSmartStream ossStream )

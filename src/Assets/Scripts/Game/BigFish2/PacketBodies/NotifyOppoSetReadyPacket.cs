@@ -11,7 +11,7 @@ namespace ElmeMex.Game.BigFish2.Packet
 
 		public NotifyOppoSetReadyPacket()
 		{
-			m_code = (int)FirstCode.NotifyOppoSetReady;
+			m_code = (int)PACKET_CODE.NOTIFY_OPPO_SET_READY;
 		}
 
 		public override void DoEncoding( OSmartStream ossStream )

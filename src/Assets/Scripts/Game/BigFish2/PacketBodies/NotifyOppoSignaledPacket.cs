@@ -10,7 +10,7 @@ namespace ElmeMex.Game.BigFish2.Packet
 
 		public NotifyOppoSignaledPacket()
 		{
-			m_code = (int)FirstCode.NotifyOppoSignaled;
+			m_code = (int)PACKET_CODE.NOTIFY_OPPO_SIGNALED;
 		}
 
 		public override void DoEncoding( OSmartStream ossStream )

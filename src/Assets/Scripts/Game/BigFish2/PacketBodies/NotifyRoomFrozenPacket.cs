@@ -8,7 +8,7 @@ namespace ElmeMex.Game.BigFish2.Packet
 		
 		public NotifyRoomFrozenPacket()
 		{
-			m_code = (int)FirstCode.NotifyRoomFrozen;
+			m_code = (int)PACKET_CODE.NOTIFY_ROOM_FROZEN;
 		}
 
 		public override void DoEncoding( OSmartStream ossStream )

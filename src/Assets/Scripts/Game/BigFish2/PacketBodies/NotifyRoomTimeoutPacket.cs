@@ -9,7 +9,7 @@ namespace ElmeMex.Game.BigFish2.Packet
 
 		public NotifyRoomTimeoutPacket()
 		{
-			m_code = (int)FirstCode.NotifyRoomClosed;
+			m_code = (int)PACKET_CODE.NOTIFY_ROOM_TIMEOUT;
 		}
 
 		public override void DoEncoding( OSmartStream ossStream )

@@ -17,7 +17,7 @@ namespace ElmeMex.Game.BigFish2.Packet
 
 		public NotifyUserEnteredRoomPacket()
 		{
-			m_code = (int)FirstCode.NotifyUserEnteredRoom;
+			m_code = (int)PACKET_CODE.NOTIFY_USER_ENTERED_ROOM;
 		}
 
 		public override void DoEncoding( OSmartStream ossStream )

@@ -8,7 +8,7 @@ namespace ElmeMex.Game.BigFish2.Packet
 		
 		public NotifyUserLeftLobbyPacket()
 		{
-			m_code = (int)FirstCode.NotifyUserLeftLobby;
+			m_code = (int)PACKET_CODE.NOTIFY_USER_LEFT_LOBBY;
 		}
 
 		public override void DoEncoding( OSmartStream ossStream )

@@ -16,7 +16,7 @@ namespace ElmeMex.Game.BigFish2.Packet
 
 		public PlayMultiEndPacket()
 		{
-			m_code = (int)FirstCode.PlayMultiEnd;
+			m_code = (int)PACKET_CODE.PLAY_MULTI_END;
 		}
 
 		public override object Clone()

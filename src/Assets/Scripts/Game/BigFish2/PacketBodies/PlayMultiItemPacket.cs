@@ -9,7 +9,7 @@ namespace ElmeMex.Game.BigFish2.Packet
 
 		public PlayMultiItemPacket()
 		{
-			m_code = (int)FirstCode.PlayMultiItem;
+			m_code = (int)PACKET_CODE.PLAY_MULTI_ITEM;
 		}
 
 		public override object Clone()

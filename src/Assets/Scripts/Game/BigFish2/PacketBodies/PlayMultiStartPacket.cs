@@ -8,7 +8,7 @@ namespace ElmeMex.Game.BigFish2.Packet
 		
 		public PlayMultiStartPacket()
 		{
-			m_code = (int)FirstCode.PlayMultiStart;
+			m_code = (int)PACKET_CODE.PLAY_MULTI_START;
 		}
 
 		public override object Clone()

@@ -9,7 +9,7 @@ namespace ElmeMex.Game.BigFish2.Packet
 
 		public SetReadyPacket()
 		{
-			m_code = (int)FirstCode.SetReady;
+			m_code = (int)PACKET_CODE.SET_READY;
 		}
 
 		public override object Clone()

@@ -7,7 +7,7 @@ namespace ElmeMex.Game.BigFish2.Packet
 		public uint m_resultCode;
 		public SignalOthersPacket()
 		{
-			m_code = (int)FirstCode.SignalOthers;
+			m_code = (int)PACKET_CODE.SIGNAL_OTHERS;
 		}
 
 		public override object Clone()

@@ -166,7 +166,7 @@ public class BFPacketHandler : MonoBehaviour
             CallDelegate(false);
 			break;
 
-		case NOTIFY_EVENT_CODE.LOGIN_WITH_GAME_ID_AND_KEY:
+		case NOTIFY_EVENT_CODE.LOGIN:
 		default:
 			break;
 		}

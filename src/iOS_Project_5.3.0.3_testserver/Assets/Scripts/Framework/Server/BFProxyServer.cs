@@ -117,7 +117,7 @@ public class BFProxyServer : MonoBehaviour
         if (BF2Global.shared.isCommercial()) { productVersion = 0x80; }
         if (BF2Global.shared.isPaidVersion()) { productVersion = 0x40; }
 
-        if (BF2Global.serviceMarket == enSERVICE_MARKET.OLLEH_MARKET)
+        if (BF2Global.serviceMarket == enSERVICE_MARKET.OLLEH)
         {
             productVersion |= 0x01;
             Debug.Log("productVersion Set Olleh");

@@ -52,6 +52,9 @@ public class GLSLoader : MonoBehaviour
 {
 	public static GLSLoader shared;
 
+	// GLS base URL: a setting, so that runs and tests can point it at a local server
+	public static string glsBaseURL = "http://gls.example:9091";
+
 	string clientver = "1.0.0.0";
 
     private System.Action<bool> actionResult;
@@ -150,7 +153,7 @@ public class GLSLoader : MonoBehaviour
 		int marketCode = 3; // marketCode // BigFish1.0 강제 3
 		int localeCode = BF2TableElementString.LocaleCode;
 		
-		if( BF2Global.serviceMarket == enSERVICE_MARKET.OLLEH_MARKET )
+		if( BF2Global.serviceMarket == enSERVICE_MARKET.OLLEH )
 		{
 			marketCode = 1;
 		}
@@ -163,7 +166,7 @@ public class GLSLoader : MonoBehaviour
 			marketCode = 3;
 		}
 
-		return string.Format( "http://gls.example:9091/getgameinfo.aspx?apiver={0}&gamecode={1}&marketcode={2}&localeCode={3}&clientver={4}",apiVersion, BF2Global.server_gameCode ,marketCode , localeCode , clientver );
+		return string.Format( glsBaseURL + "/getgameinfo.aspx?apiver={0}&gamecode={1}&marketcode={2}&localeCode={3}&clientver={4}",apiVersion, BF2Global.server_gameCode ,marketCode , localeCode , clientver );
 	}
 
 	// Console App에서는 모든 예외처리 구문에서 로그를 찍어준다. Catch

@@ -13,7 +13,7 @@ namespace ElmeMex.Game.BigFish2.Packet
 
 		public AchieveMissionPacket()
 		{
-			m_code = (int)FirstCode.AchieveMission;
+			m_code = (int)PACKET_CODE.ACHIEVE_MISSION;
 		}
 
 		public override object Clone()

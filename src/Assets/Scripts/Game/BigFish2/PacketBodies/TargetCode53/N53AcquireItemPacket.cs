@@ -9,7 +9,7 @@ namespace ElmeMex.Game.BigFish2.Packet
 
 		public AcquireItemPacket()
 		{
-			m_code = (int)FirstCode.AcquireItem;
+			m_code = (int)PACKET_CODE.ACQUIRE_ITEM;
 		}
 
 		public override object Clone()

@@ -11,7 +11,7 @@ namespace ElmeMex.Game.BigFish2.Packet
 
 		public ActivateItemPacket()
 		{
-			m_code = (int)FirstCode.ActivateItem;
+			m_code = (int)PACKET_CODE.ACTIVATE_ITEM;
 		}
 
 		public override object Clone()

@@ -11,7 +11,7 @@ namespace ElmeMex.Game.BigFish2.Packet
 
 		public AddFriendWithNicknamePacket()
 		{
-			m_code = (int)FirstCode.AddFriendWithNickname;
+			m_code = (int)PACKET_CODE.ADD_FRIEND_WITH_NICKNAME;
 		}
 
 		public override object Clone()

@@ -11,7 +11,7 @@ namespace ElmeMex.Game.BigFish2.Packet
 
 		public AddFriendsPacket()
 		{
-			m_code = (int)FirstCode.AddFriends;
+			m_code = (int)PACKET_CODE.ADD_FRIENDS;
 		}
 
 		public override object Clone()

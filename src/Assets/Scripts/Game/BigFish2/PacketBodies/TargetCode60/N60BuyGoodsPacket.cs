@@ -18,7 +18,7 @@ namespace ElmeMex.Game.BigFish2.Packet
 
 		public BuyGoodsPacket()
 		{
-			m_code = (int)FirstCode.BuyGoods;
+			m_code = (int)PACKET_CODE.BUY_GOODS;
 		}
 
 		public override object Clone()

@@ -4,6 +4,8 @@ namespace CyleDor.Foundation.Network.NWI
 {
 	public abstract class NwiWaitHandle
 	{
+		public const int WAIT_TIMEOUT = WaitHandle.WaitTimeout;
+
 		protected int m_state;
 
 		protected NwiWaitHandle()

@@ -13,7 +13,7 @@ namespace CyleDor.Ranking.Prilevik.Comm2Prilevik.Packet
 
         public GetTopRankingPacket()
         {
-            m_code = (uint)Define.SSAGAR_COMM_PACKETCODE.CS_COMMON_PRILEVIK_GET_TOP_RANKING;
+            m_code = (uint)PACKET_CODE.GET_TOP_RANKING;
         }
 
         public override object Clone()
@@ -40,7 +40,7 @@ namespace CyleDor.Ranking.Prilevik.Comm2Prilevik.Packet
         {
             m_resultCode = issStream.Decode4();
 
-            if (m_resultCode == (uint)Define.SSAGAR_RESULTCODE.SRESULT_SUCCESS)
+            if (m_resultCode == (uint)ERR_CODE.ERR_SUCCESS)
             {
                 byte cnt = issStream.Decode1();
                 m_infos = new UserRankingInfo[cnt];

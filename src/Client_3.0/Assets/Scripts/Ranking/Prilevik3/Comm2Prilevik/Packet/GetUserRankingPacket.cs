@@ -17,7 +17,7 @@ namespace CyleDor.Ranking.Prilevik.Comm2Prilevik.Packet
 
         public GetUserRankingPacket()
         {
-            m_code = (uint)Define.SSAGAR_COMM_PACKETCODE.CS_COMMON_PRILEVIK_GET_USER_RANKING;
+            m_code = (uint)PACKET_CODE.GET_USER_RANKING;
         }
 
         public override object Clone()
@@ -44,7 +44,7 @@ namespace CyleDor.Ranking.Prilevik.Comm2Prilevik.Packet
             m_gameMode = issStream.Decode1();
             m_userSN = issStream.Decode4();
 
-            if (m_resultCode == (uint)Define.SSAGAR_RESULTCODE.SRESULT_SUCCESS)
+            if (m_resultCode == (uint)ERR_CODE.ERR_SUCCESS)
             {
                 m_topRankCnt = issStream.Decode1();
                 m_userRanking = issStream.Decode4();

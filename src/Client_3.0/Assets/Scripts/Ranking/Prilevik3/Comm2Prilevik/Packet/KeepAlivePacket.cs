@@ -6,7 +6,7 @@ namespace CyleDor.Ranking.Prilevik.Comm2Prilevik.Packet
     {
         public KeepAlivePacket()
         {
-            m_code = (uint)Define.SSAGAR_COMM_SYSTEM_CODE.CS_COMMON_PRILEVIK_KEEP_ALIVE;
+            m_code = (uint)PACKET_CODE.KEEP_ALIVE;
         }
 
         public override object Clone()

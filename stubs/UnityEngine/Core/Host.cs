@@ -1,0 +1,292 @@
+// Part of the stand-in for the Unity engine: Host, not Unity API but how the host program and the tests drive it (frames, scenes, input, folders).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public static class Host
+	{
+		// Builds the named scene's objects (as Unity's scene file would hold them); false for a scene the table lacks.
+		public static Func<string, bool> SceneLoader;
+		public static string ResourcesPath;
+		public static string PersistentDataPath;
+		public static string TemporaryCachePath;
+		public static readonly Dictionary<string, Func<GameObject>> Prefabs = new Dictionary<string, Func<GameObject>>(StringComparer.OrdinalIgnoreCase);
+		public static NetworkReachability Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+
+		// Input of the coming frame: touches are cleared after it, the mouse button stays as set.
+		public static readonly List<Touch> Touches = new List<Touch>();
+		public static Vector3 MousePosition;
+		public static bool MouseButton;
+		public static Vector3 Acceleration;
+
+		public static bool QuitRequested;
+		public static bool LogToConsole = true;
+		public static event Action<LogType, string> Logged;
+
+		internal static readonly List<GameObject> objects = new List<GameObject>();
+		internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+		internal static readonly List<Object> destroyQueue = new List<Object>();
+		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
+		internal static readonly List<InvokeTimer> invokes = new List<InvokeTimer>();
+		internal static readonly List<KeyValuePair<string, AsyncOperation>> loads = new List<KeyValuePair<string, AsyncOperation>>();
+		internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
+		internal static readonly HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
+		internal static bool mouseWasDown;
+		internal static int buildingAsset;
+		static int batchDepth;
+		static readonly List<Component> batch = new List<Component>();
+
+		// The live objects at the top of the tree, in creation order.
+		public static List<GameObject> Roots
+		{
+			get { return objects.FindAll(go => go && go.transform.parent == null); }
+		}
+
+		// A key goes down in the coming frame (GetKeyDown) and up in the one after (GetKeyUp).
+		public static void PressKey(KeyCode key)
+		{
+			keysDown.Add(key);
+		}
+
+		// Loads a scene now (the host's first scene, or a jump): a single load first destroys every object not kept by
+		// DontDestroyOnLoad. OnLevelWasLoaded follows every load but the first, as in Unity.
+		public static bool LoadLevel(string name, bool additive = false)
+		{
+			bool first = Application.loadedLevelName == null;
+			if (!additive)
+			{
+				foreach (GameObject go in objects.ToArray())
+				{
+					if (go && go.transform.parent == null && !go.keepOnLoad)
+					{
+						go.DestroyNow();
+					}
+				}
+				Application.loadedLevelName = name;
+			}
+			BeginBatch();
+			bool found = SceneLoader != null && SceneLoader(name);
+			EndBatch();
+			if (!found)
+			{
+				Debug.LogError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings.");
+				return false;
+			}
+			foreach (MonoBehaviour b in behaviours.ToArray())
+			{
+				if (b.live && !first)
+				{
+					b.CallMagic("OnLevelWasLoaded", 0);
+				}
+			}
+			return true;
+		}
+
+		public static void Frame()
+		{
+			Time.frameCount++;
+			Time.now += Time.step * Time.timeScale;
+			behaviours.RemoveAll(b => b.destroyed);
+			MonoBehaviour[] frame = behaviours.ToArray();
+			foreach (MonoBehaviour b in frame)
+			{
+				if (b.live && !b.started && !b.destroyed)
+				{
+					b.started = true;
+					b.CallMagic("Start");
+				}
+			}
+			Time.inFixedUpdate = true;
+			while (Time.fixedNow + Time.step <= Time.now + 1e-9)
+			{
+				Time.fixedNow += Time.step;
+				Call(frame, "FixedUpdate");
+			}
+			Time.inFixedUpdate = false;
+			Call(frame, "Update");
+			foreach (InvokeTimer timer in invokes.ToArray())
+			{
+				if (timer.due > Time.now + 1e-6 || !invokes.Contains(timer))
+				{
+					continue;
+				}
+				if (timer.rate > 0f)
+				{
+					timer.due += timer.rate;
+				}
+				else
+				{
+					invokes.Remove(timer);
+				}
+				object result;
+				if (timer.owner && !timer.owner.CallByName(timer.method, null, out result))
+				{
+					Debug.LogError("Trying to Invoke method: " + timer.owner.GetType().Name + "." + timer.method + " couldn't be called.");
+				}
+			}
+			invokes.RemoveAll(i => !i.owner);
+			foreach (Coroutine c in coroutines.ToArray())
+			{
+				c.Step();
+			}
+			coroutines.RemoveAll(c => c.done || !c.owner);
+			Call(frame, "LateUpdate");
+			while (destroyQueue.Count > 0)
+			{
+				Object obj = destroyQueue[0];
+				destroyQueue.RemoveAt(0);
+				obj.DestroyNow();
+			}
+			objects.RemoveAll(go => go.destroyed);
+			for (int n = loads.Count; n > 0; n--)
+			{
+				KeyValuePair<string, AsyncOperation> load = loads[0];
+				LoadLevel(load.Key, true);
+				loads.RemoveAt(0);
+				load.Value.done = true;
+			}
+			Touches.Clear();
+			keysUp.Clear();
+			keysUp.UnionWith(keysDown);
+			keysDown.Clear();
+			mouseWasDown = MouseButton;
+		}
+
+		public static void Run(int frames)
+		{
+			for (int i = 0; i < frames; i++)
+			{
+				Frame();
+			}
+		}
+
+		// What the player does when the application is paused, resumed or closed.
+		public static void Pause(bool paused)
+		{
+			foreach (MonoBehaviour b in behaviours.ToArray())
+			{
+				if (b.awoken && !b.destroyed)
+				{
+					b.CallMagic("OnApplicationPause", paused);
+				}
+			}
+		}
+
+		public static void Quit()
+		{
+			foreach (MonoBehaviour b in behaviours.ToArray())
+			{
+				if (b.awoken && !b.destroyed)
+				{
+					b.CallMagic("OnApplicationQuit");
+				}
+			}
+		}
+
+		// Destroys every object at once (OnDisable, OnDestroy) and clears time, input, loads and loaded assets, for a clean start.
+		public static void Reset()
+		{
+			foreach (GameObject go in objects.ToArray())
+			{
+				if (go && go.transform.parent == null)
+				{
+					go.DestroyNow();
+				}
+			}
+			objects.Clear();
+			behaviours.Clear();
+			destroyQueue.Clear();
+			coroutines.Clear();
+			invokes.Clear();
+			loads.Clear();
+			batch.Clear();
+			batchDepth = 0;
+			buildingAsset = 0;
+			Touches.Clear();
+			keysDown.Clear();
+			keysUp.Clear();
+			MousePosition = Acceleration = Vector3.zero;
+			MouseButton = mouseWasDown = false;
+			QuitRequested = false;
+			Time.Reset();
+			Application.Reset();
+			Resources.Reset();
+		}
+
+		static void Call(MonoBehaviour[] frame, string method)
+		{
+			foreach (MonoBehaviour b in frame)
+			{
+				if (b.live && b.started && !b.destroyed)
+				{
+					b.CallMagic(method);
+				}
+			}
+		}
+
+		// Application.LoadLevelAdditive*: the load happens at the end of the frame.
+		internal static AsyncOperation RequestLoad(string name)
+		{
+			AsyncOperation op = new AsyncOperation();
+			loads.Add(new KeyValuePair<string, AsyncOperation>(name, op));
+			return op;
+		}
+
+		// Objects built together (a scene, a clone) all exist before the first Awake, as Unity's Inspector values are set before it.
+		internal static void BeginBatch()
+		{
+			batchDepth++;
+		}
+
+		internal static void EndBatch()
+		{
+			if (--batchDepth > 0)
+			{
+				return;
+			}
+			Component[] built = batch.ToArray();
+			batch.Clear();
+			foreach (Component c in built)
+			{
+				c.pending = false;
+			}
+			foreach (Component c in built)
+			{
+				c.Refresh();
+			}
+		}
+
+		internal static void Awaken(Component c)
+		{
+			if (batchDepth > 0)
+			{
+				c.pending = true;
+				batch.Add(c);
+			}
+			else
+			{
+				c.Refresh();
+			}
+		}
+
+		internal static void StopCoroutines(MonoBehaviour owner)
+		{
+			foreach (Coroutine c in coroutines)
+			{
+				if (c.owner == (object)owner)
+				{
+					c.done = true;
+				}
+			}
+		}
+
+		internal static void RaiseLogged(LogType type, string message)
+		{
+			if (Logged != null)
+			{
+				Logged(type, message);
+			}
+		}
+	}
+}
