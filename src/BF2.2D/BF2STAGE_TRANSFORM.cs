@@ -81,7 +81,7 @@ public class BF2Stage_Transform : PlayObjectBase, IPlayObjectManager
 		FocusRect(new SERect(0, 0, 960f, 640f), SmoothLevel, fTime);
 	}
 
-	public void SetDrawRect(SERect rc, SERect screen, int SmoothLevel, float fTime)
+	public void SetDrawRect(SERect rc, SERect screen, int SmoothLevel = 0, float fTime = 0f)
 	{
 		FocusRect(rc, SmoothLevel, fTime);
 		bFocusScreen = true;
@@ -199,7 +199,7 @@ public class BF2Stage_Transform : PlayObjectBase, IPlayObjectManager
 	public Texture renderTexture_StaticImage;
 	MonoBehaviour scriptWithSetStaticImageModeComplete;
 
-	public void SetStaticImageMode(float fFadeTime, MonoBehaviour scriptWithSetStaticImageModeComplete_)
+	public void SetStaticImageMode(float fFadeTime, MonoBehaviour scriptWithSetStaticImageModeComplete_ = null)
 	{
 		if (this.renderTexture_StaticImage != null)
 			return;

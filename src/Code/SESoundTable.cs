@@ -63,7 +63,7 @@ public class SESoundTable : MonoBehaviour
     {
         switch (nPublicSoundType)
         {
-            case enSoundPublicType.Button:
+            case enSoundPublicType.UI_BTN_CLICK:
                 return GetSoundInfo(enSoundType.GUI, (int)GUI_SOUND_TYPE.BUTTON);
             default:
                 break;

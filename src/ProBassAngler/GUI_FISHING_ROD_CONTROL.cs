@@ -371,7 +371,7 @@ public class GUIFishingRodControl : MonoBehaviour
 					new DelegateMethod_TouchBegin(TouchBegin),
 					new DelegateMethod_TouchMove(TouchMove),
 					new DelegateMethod_TouchEnd(TouchEnd),
-					(int)enGUI_INPUT_DELEGATE_PRIORITY.INGAME_FISHING_ROD_CONTROL);
+					(int)enINPUT_LAYER.ROD_CONTROL);
 			}
 			else if (aniUP.CurrAniIdx == 1)
 			{
@@ -392,7 +392,7 @@ public class GUIFishingRodControl : MonoBehaviour
                     new DelegateMethod_TouchBegin(TouchBegin),
                     new DelegateMethod_TouchMove(TouchMove),
                     new DelegateMethod_TouchEnd(TouchEnd),
-                    (int)enGUI_INPUT_DELEGATE_PRIORITY.INGAME_FISHING_ROD_CONTROL);
+                    (int)enINPUT_LAYER.ROD_CONTROL);
             }
             else if (aniDOWN.CurrAniIdx == 1)
             {
@@ -435,7 +435,7 @@ public class GUIFishingRodControl : MonoBehaviour
         aniDOWN.SetMaxLoopCnt(1);
 
         InputControl.shared.DEL_DelegateMethod(
-			(int)enGUI_INPUT_DELEGATE_PRIORITY.INGAME_FISHING_ROD_CONTROL);
+			(int)enINPUT_LAYER.ROD_CONTROL);
 	}
 
 	// 소멸되면서 호출
@@ -444,6 +444,6 @@ public class GUIFishingRodControl : MonoBehaviour
 		shared = null;
 		
 		InputControl.shared.DEL_DelegateMethod(
-			(int)enGUI_INPUT_DELEGATE_PRIORITY.INGAME_FISHING_ROD_CONTROL);
+			(int)enINPUT_LAYER.ROD_CONTROL);
 	}
 }

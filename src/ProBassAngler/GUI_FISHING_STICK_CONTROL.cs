@@ -37,7 +37,7 @@ public class GUIFishingStickControl : MonoBehaviour
 			new DelegateMethod_TouchBegin(TouchBegin),
 			new DelegateMethod_TouchMove(TouchMove),
 			new DelegateMethod_TouchEnd(TouchEnd),
-			(int)enGUI_INPUT_DELEGATE_PRIORITY.INGAME_FISHING_STICK_CONTROL);
+			(int)enINPUT_LAYER.STICK_CONTROL);
 	}
 	
 	void SetControl(Vector2 vector)
@@ -154,6 +154,6 @@ public class GUIFishingStickControl : MonoBehaviour
 		shared = null;
 		
 		InputControl.shared.DEL_DelegateMethod(
-			(int)enGUI_INPUT_DELEGATE_PRIORITY.INGAME_FISHING_STICK_CONTROL);
+			(int)enINPUT_LAYER.STICK_CONTROL);
 	}
 }

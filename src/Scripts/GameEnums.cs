@@ -16,6 +16,12 @@ public enum enMESSAGE_LIMIT_NUMBER
     SEND_MESSAGE = 5,
 }
 
+// MESSENGER.ISP 의 모션 번호.
+public enum enMESSENGER_SPRITE_ID
+{
+    MESSENGER_MSG_WRITE_BG = 0,
+}
+
 public enum enMINIGAME_GRADE
 {
     NONE = -1,
@@ -325,6 +331,13 @@ public enum enSEPLAY_BUTTON_STYLE
     NEUTRAL = 2,
 }
 
+// SESoundManager.PlayClip(enSoundType.CHARACTER, ..) 의 클립 번호.
+public enum enSECharacter
+{
+    VOICE_Bad_Middle = 0,
+    VOICE_Bad_Small = 1,
+}
+
 public enum enSERVER_EVENT_HANDLER_ORDER
 {
     NOT_IMPORTANT = 0,
@@ -487,6 +500,26 @@ public enum enSoundType
     OBJECT = 3,
     GUI = 4,
     ETC = 5,
+}
+
+// SESoundManager.PlayClip(enSoundType.OBJECT, ..) 의 클립 번호 (게이지가 차는 소리 = OBJECT 9).
+public enum enSoundObjectIndex
+{
+    GAUGE = 9,
+}
+
+// MESSENGER.ISP 의 목록 탭 모션 번호 (13 점수, 16 아이디, 19 순위/상태).
+public enum enSPRITE_FRIENDLISTTABLE
+{
+    eMultiStep = 13,
+    eID = 16,
+    eFriendState = 19,
+}
+
+// UI_BACK_BUTTON.ISP 의 모션 번호.
+public enum enSpriteButtonStep
+{
+    Normal = 0,
 }
 
 public enum enTABLE_ELEMENT_DATA_TYPE

@@ -838,7 +838,7 @@ public class AquariumUI : SEUIBase
 	// 일단 독립적으로 사용하니까 여기서 UI추가 삭제를...
 	public override void RemoveAllControlObject()
 	{
-		InputControl.shared.DEL_DelegateMethod_Override_GUI( (int)BUTTON_LEVEL.NORMAL );
+		InputControl.shared.DEL_DelegateMethod_Override_GUI( (int)UI_TOUCH.AQUA_MAIN_UI );
 		CloseSubMenuWindow();
 		GameObject.Destroy(gameObject);
 	}
@@ -1206,7 +1206,7 @@ public class AquariumUI : SEUIBase
 			Init_UIs();
 		}
 		
-		InputControl.shared.ADD_DelegateMethod_Override_GUI( new DelegateMethod_TouchBegin(beginTouch), null, null, (int)BUTTON_LEVEL.NORMAL, false );
+		InputControl.shared.ADD_DelegateMethod_Override_GUI( new DelegateMethod_TouchBegin(beginTouch), null, null, (int)UI_TOUCH.AQUA_MAIN_UI, false );
 		
 		AquariumPlay.shared.AquariumUIShared = this;
 	}
@@ -1225,7 +1225,7 @@ public class AquariumUI : SEUIBase
 			txtArrFFRootPanel = null;
 		}           
 		
-		InputControl.shared.DEL_DelegateMethod_Override_GUI( (int)BUTTON_LEVEL.NORMAL );
+		InputControl.shared.DEL_DelegateMethod_Override_GUI( (int)UI_TOUCH.AQUA_MAIN_UI );
 		
 		base.OnDestroy();
 	}

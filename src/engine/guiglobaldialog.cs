@@ -114,7 +114,7 @@ public class GUIGlobalDialog : MonoBehaviour
 
 	protected virtual void Awake()
 	{
-		soundBtn = SESoundTable.shared.GetSoundInfo(enSoundType.GUI, 28u);
+		soundBtn = SESoundTable.shared.GetSoundInfo(enSoundType.GUI, 28);
 		PlayObjectBase currentGUICustum = BF2Global.shared.GetCurrentGUICustum();
 		panel = PlayObjectPanel.CreatePanel(currentGUICustum);
 		panel.name = "GUIGlobalDialog_Panel";

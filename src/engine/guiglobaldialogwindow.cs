@@ -20,7 +20,7 @@ public class GUIGlobalDialogWindow : GUIGlobalDialog
 
 	private void Init()
 	{
-		soundBtn = SESoundTable.shared.GetSoundInfo(enSoundType.GUI, 28u);
+		soundBtn = SESoundTable.shared.GetSoundInfo(enSoundType.GUI, 28);
 		panel = PlayObjectPanel.CreatePanel(parentBase);
 		panel.name = "GUIGlobalDialog_Panel";
 		for (int i = 0; i < 4; i++)

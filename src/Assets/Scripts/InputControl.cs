@@ -197,7 +197,7 @@ public class InputControl : MonoBehaviour
 		ADD_DelegateMethod(deleBeginMethod, deleMoveMethod, deleEndMethod, iLayerIndex, bMultiTouchEnable, false);
 	}
 	
-	public void ADD_DelegateMethod_Override_GUI(DelegateMethod_TouchBegin deleBeginMethod, DelegateMethod_TouchMove deleMoveMethod, DelegateMethod_TouchEnd deleEndMethod, int iLayerIndex, bool bMultiTouchEnable)
+	public void ADD_DelegateMethod_Override_GUI(DelegateMethod_TouchBegin deleBeginMethod, DelegateMethod_TouchMove deleMoveMethod, DelegateMethod_TouchEnd deleEndMethod, int iLayerIndex, bool bMultiTouchEnable = false)
 	{
 		DelegateMethod pMethod = new DelegateMethod();
 		pMethod.deleTouchBegin = deleBeginMethod;

@@ -378,7 +378,7 @@ public class SmartFishActionSwim : SmartFishActionBase
 			bool isFirst = false;
 			
 			//첫요청 튜토리얼 인지 판단
-			if( (int)StageManager.shared.playMode == (int)enPLAY_MODE.ARCADE )
+			if( (int)StageManager.shared.playMode == (int)enSTAGE_PLAY_MODE.ARCADE )
 			{
 				isFirst = UserProfileInfo.shared.iShakingSuccess_Aracde_Count == 0;
 			}
@@ -416,7 +416,7 @@ public class SmartFishActionSwim : SmartFishActionBase
 				//튜토리얼때 튜토리얼 카운트 증가(깜빡임 효과 끄기 용도)
 				if( fUnstableTime < 0.1f )
 				{
-					if( (int)StageManager.shared.playMode == (int)enPLAY_MODE.ARCADE )
+					if( (int)StageManager.shared.playMode == (int)enSTAGE_PLAY_MODE.ARCADE )
 					{
 						UserProfileInfo.shared.iShakingSuccess_Aracde_Count ++;
 					}
@@ -529,7 +529,7 @@ public class SmartFishActionSwim : SmartFishActionBase
 
 		if (behaviourState == enSMART_FISH_BEHAVIOUR.HEAD_SHAKE)
 		{
-			if (StageManager.shared.tableStage.GetCurrentWorldStage() >= 4 && smartFish.userFishInfo.grade >= enRARE_DISTINCTION.ANCIENT
+			if (StageManager.shared.tableStage.GetCurrentWorldStage() >= 4 && smartFish.userFishInfo.grade >= enFISH_GRADE.GIANT
 				&& UnityEngine.Random.Range(0, 100) < FishDifficultInfo.shared.shakingSwim_EventRatio
 				&& bShakingMoving_Occur == false)
 			{

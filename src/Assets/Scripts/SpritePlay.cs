@@ -322,7 +322,7 @@ public class SpritePlay : PlayObjectBase, IPlayObjectManager
         return spriteplay;
     }
 
-    public static SpritePlay CreateSpritePlay(PlayObjectBase parentPlayObject, string strResPath, int motionIndex)
+    public static SpritePlay CreateSpritePlay(PlayObjectBase parentPlayObject, string strResPath, int motionIndex = 0)
     {
 
         SpritePlay spritePlay = CreateSpritePlay(strResPath, motionIndex);

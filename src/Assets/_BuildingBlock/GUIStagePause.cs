@@ -188,7 +188,7 @@ public class GUIStagePause : MonoBehaviour
             bool bPass = false;
 
             // 토비와 최초 플레이 튜토리얼의 경우 예외처리
-            if (StageManager.shared.playMode == enPlayMode.Normal)
+            if (StageManager.shared.playMode == enSTAGE_PLAY_MODE.ARCADE)
             {
                 if(UserAchievement.shared.GetAchievementState(701010010) == enACHIEVEMENT_STATE.COMPLETE)
                 {

@@ -101,7 +101,7 @@ public class BF2Table : MonoBehaviour {
 
 	public BF2TableElementFish GetElement_FISH(uint uiID)
 	{
-		BF2TableElementFish element = (BF2TableElementFish)hashTableElement[(int)TABLE_ELEMENT_TYPE.FISH][uiID];
+		BF2TableElementFish element = (BF2TableElementFish)hashTableElement[(int)TABLE_ELEMENT_TYPE.BF_FISH][uiID];
 		
 		return element;
 		
@@ -175,13 +175,13 @@ public class BF2Table : MonoBehaviour {
 			hashTableFolder[iElementType] = new Hashtable();
 			
 			BF2TableFolder folder = new BF2TableFolder();
-			if(iElementType == (int)TABLE_ELEMENT_TYPE.BASE)
+			if(iElementType == (int)TABLE_ELEMENT_TYPE.NONE)
 				folder.Load<BF2TableElement>(br);
 			else
 				if(iElementType == (int)TABLE_ELEMENT_TYPE.OBJ_ENV)
 					folder.Load<BF2TableElementObjEnv>(br);
 				else
-					if(iElementType == (int)TABLE_ELEMENT_TYPE.FISH)
+					if(iElementType == (int)TABLE_ELEMENT_TYPE.BF_FISH)
 						folder.Load<BF2TableElementFish>(br);
 					else
 						if(iElementType == (int)TABLE_ELEMENT_TYPE.BF_STAGE)

@@ -13,6 +13,20 @@ public class SESoundSource
 
 public class SESoundManager : MonoBehaviour
 {
+	// PlayClip(enSoundType.OBJECT, ..) : 점수가 올라가는 소리 (OBJECT 9).
+	public enum enClipOBJECT_ID
+	{
+		COUNT = 9,
+	}
+
+	// PlayClip(enSoundType.ETC, ..) : 카운트다운 (ETC 11, 12, 13).
+	public enum enClipETC_ID
+	{
+		READY = 11,
+		GO = 12,
+		START = 13,
+	}
+
 	public static SESoundManager shared;
 	
 	public UnityEngine.Object prefabAudioSource;

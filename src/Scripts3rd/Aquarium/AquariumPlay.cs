@@ -534,34 +534,34 @@ public class AquariumPlay : MonoBehaviour
 
     public void InitInputDelegate()
     {
-        InputControl.shared.ADD_DelegateMethod(TouchBegin_AquaMainMenu, null, null, (int)PRIORITY_TOUCH.AQUARIUM_MAGIN_MENU);
-        InputControl.shared.ADD_DelegateMethod_BackPressed(BackPressed_AquaMainMenu, (int)PRIORITY_TOUCH.AQUARIUM_MAGIN_MENU);
+        InputControl.shared.ADD_DelegateMethod(TouchBegin_AquaMainMenu, null, null, (int)enINPUT_LAYER.AQUA_MAINMENU);
+        InputControl.shared.ADD_DelegateMethod_BackPressed(BackPressed_AquaMainMenu, (int)enINPUT_LAYER.AQUA_MAINMENU);
 
-        InputControl.shared.ADD_DelegateMethod(TouchBegin_AquaFishFood, null, null, (int)PRIORITY_TOUCH.AQUARIUM_FISH_FOOD);
-        InputControl.shared.ADD_DelegateMethod_BackPressed(BackPressed_AquaFishFood, (int)PRIORITY_TOUCH.AQUARIUM_FISH_FOOD);
+        InputControl.shared.ADD_DelegateMethod(TouchBegin_AquaFishFood, null, null, (int)enINPUT_LAYER.AQUA_FISHFOOD);
+        InputControl.shared.ADD_DelegateMethod_BackPressed(BackPressed_AquaFishFood, (int)enINPUT_LAYER.AQUA_FISHFOOD);
 
-        InputControl.shared.ADD_DelegateMethod(TouchBegin_AquaActive, TouchMove_AquaActive, TouchEnd_AquaActive, (int)PRIORITY_TOUCH.AQUARIUM_EDITOR_ACTIVE);
+        InputControl.shared.ADD_DelegateMethod(TouchBegin_AquaActive, TouchMove_AquaActive, TouchEnd_AquaActive, (int)enINPUT_LAYER.AQUA_ACTIVE);
 
-        InputControl.shared.ADD_DelegateMethod(TouchBegin_FishObj, null, null, (int)PRIORITY_TOUCH.AQUARIUM_FISH_OBJ);
-        InputControl.shared.ADD_DelegateMethod_BackPressed(BackPressed_FishObj, (int)PRIORITY_TOUCH.AQUARIUM_FISH_OBJ);
-        InputControl.shared.ADD_DelegateMethod(TouchBegin_ItemObj, TouchMove_ItemObj, TouchEnd_ItemObj, (int)PRIORITY_TOUCH.AQUARIUM_ITEM_OBJ);
-        InputControl.shared.ADD_DelegateMethod(TouchBegin_TombStoneObj, null, TouchEnd_TombStoneObj, (int)PRIORITY_TOUCH.AQUARIUM_TOMBSTONE_OBJ);
+        InputControl.shared.ADD_DelegateMethod(TouchBegin_FishObj, null, null, (int)enINPUT_LAYER.AQUA_FISH);
+        InputControl.shared.ADD_DelegateMethod_BackPressed(BackPressed_FishObj, (int)enINPUT_LAYER.AQUA_FISH);
+        InputControl.shared.ADD_DelegateMethod(TouchBegin_ItemObj, TouchMove_ItemObj, TouchEnd_ItemObj, (int)enINPUT_LAYER.AQUA_ITEM);
+        InputControl.shared.ADD_DelegateMethod(TouchBegin_TombStoneObj, null, TouchEnd_TombStoneObj, (int)enINPUT_LAYER.AQUA_TOMBSTONE);
     }
 
     public void ClearInputDelegate()
     {
-        InputControl.shared.DEL_DelegateMethod((int)PRIORITY_TOUCH.AQUARIUM_MAGIN_MENU);
-        InputControl.shared.DEL_DelegateMethod_BackPressed((int)PRIORITY_TOUCH.AQUARIUM_MAGIN_MENU);
+        InputControl.shared.DEL_DelegateMethod((int)enINPUT_LAYER.AQUA_MAINMENU);
+        InputControl.shared.DEL_DelegateMethod_BackPressed((int)enINPUT_LAYER.AQUA_MAINMENU);
 
-        InputControl.shared.DEL_DelegateMethod((int)PRIORITY_TOUCH.AQUARIUM_FISH_FOOD);
-        InputControl.shared.DEL_DelegateMethod_BackPressed((int)PRIORITY_TOUCH.AQUARIUM_FISH_FOOD);
+        InputControl.shared.DEL_DelegateMethod((int)enINPUT_LAYER.AQUA_FISHFOOD);
+        InputControl.shared.DEL_DelegateMethod_BackPressed((int)enINPUT_LAYER.AQUA_FISHFOOD);
 
-        InputControl.shared.DEL_DelegateMethod((int)PRIORITY_TOUCH.AQUARIUM_EDITOR_ACTIVE);
+        InputControl.shared.DEL_DelegateMethod((int)enINPUT_LAYER.AQUA_ACTIVE);
         
-        InputControl.shared.DEL_DelegateMethod((int)PRIORITY_TOUCH.AQUARIUM_FISH_OBJ);
-        InputControl.shared.DEL_DelegateMethod_BackPressed((int)PRIORITY_TOUCH.AQUARIUM_FISH_OBJ);
-        InputControl.shared.DEL_DelegateMethod((int)PRIORITY_TOUCH.AQUARIUM_ITEM_OBJ);
-        InputControl.shared.DEL_DelegateMethod((int)PRIORITY_TOUCH.AQUARIUM_TOMBSTONE_OBJ);
+        InputControl.shared.DEL_DelegateMethod((int)enINPUT_LAYER.AQUA_FISH);
+        InputControl.shared.DEL_DelegateMethod_BackPressed((int)enINPUT_LAYER.AQUA_FISH);
+        InputControl.shared.DEL_DelegateMethod((int)enINPUT_LAYER.AQUA_ITEM);
+        InputControl.shared.DEL_DelegateMethod((int)enINPUT_LAYER.AQUA_TOMBSTONE);
     }
 
     #region LRU 테스트코드

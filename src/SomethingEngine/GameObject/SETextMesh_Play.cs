@@ -61,7 +61,7 @@ public class SETextMesh_Play : PlayObjectBase, IPlayObjectManager
         return textMeshTemp;
     }
 
-    public static SETextMesh_Play CreateTextMeshPlay(PlayObjectBase playParentObject , uint tableID)
+    public static SETextMesh_Play CreateTextMeshPlay(PlayObjectBase playParentObject , uint tableID = 0)
     {
         GameObject objTemp = GameObject.Instantiate(SETextMesh.prefab_play) as GameObject;
         SETextMesh_Play textMeshTemp = objTemp.GetComponent<SETextMesh_Play>();

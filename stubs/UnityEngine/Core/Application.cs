@@ -17,6 +17,11 @@ namespace UnityEngine
 		public static bool isLoadingLevel { get { return Host.loads.Count > 0; } }
 		public static ThreadPriority backgroundLoadingPriority { get; set; }
 
+		public static void LoadLevel(string name)
+		{
+			Host.RequestLoad(name, false);
+		}
+
 		public static void LoadLevelAdditive(string name)
 		{
 			Host.RequestLoad(name);

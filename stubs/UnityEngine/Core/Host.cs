@@ -29,7 +29,7 @@ namespace UnityEngine
 		internal static readonly List<Object> destroyQueue = new List<Object>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static readonly List<InvokeTimer> invokes = new List<InvokeTimer>();
-		internal static readonly List<KeyValuePair<string, AsyncOperation>> loads = new List<KeyValuePair<string, AsyncOperation>>();
+		internal static readonly List<(string name, bool additive, AsyncOperation op)> loads = new List<(string, bool, AsyncOperation)>();
 		internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 		internal static readonly HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
 		internal static bool mouseWasDown;
@@ -141,10 +141,10 @@ namespace UnityEngine
 			objects.RemoveAll(go => go.destroyed);
 			for (int n = loads.Count; n > 0; n--)
 			{
-				KeyValuePair<string, AsyncOperation> load = loads[0];
-				LoadLevel(load.Key, true);
+				var load = loads[0];
+				LoadLevel(load.name, load.additive);
 				loads.RemoveAt(0);
-				load.Value.done = true;
+				load.op.done = true;
 			}
 			Touches.Clear();
 			keysUp.Clear();
@@ -225,11 +225,11 @@ namespace UnityEngine
 			}
 		}
 
-		// Application.LoadLevelAdditive*: the load happens at the end of the frame.
-		internal static AsyncOperation RequestLoad(string name)
+		// Application.LoadLevel*: the load happens at the end of the frame.
+		internal static AsyncOperation RequestLoad(string name, bool additive = true)
 		{
 			AsyncOperation op = new AsyncOperation();
-			loads.Add(new KeyValuePair<string, AsyncOperation>(name, op));
+			loads.Add((name, additive, op));
 			return op;
 		}
 

@@ -16,6 +16,7 @@ namespace UnityEngine
 	public class Texture2D : Texture
 	{
 		Color[] m_Pixels;
+		Color m_Fill;
 
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, true)
 		{
@@ -29,14 +30,25 @@ namespace UnityEngine
 
 		TextureFormat format { get; set; }
 
+		// The pixel array is made on first write, so a blank placeholder costs nothing.
 		void Resize(int width, int height, Color fill)
 		{
 			m_Width = width;
 			m_Height = height;
-			m_Pixels = new Color[width * height];
-			for (int i = 0; i < m_Pixels.Length; i++)
+			m_Fill = fill;
+			m_Pixels = null;
+		}
+
+		Color[] pixels
+		{
+			get
 			{
-				m_Pixels[i] = fill;
+				if (m_Pixels == null)
+				{
+					m_Pixels = new Color[m_Width * m_Height];
+					Array.Fill(m_Pixels, m_Fill);
+				}
+				return m_Pixels;
 			}
 		}
 
@@ -60,18 +72,22 @@ namespace UnityEngine
 
 		public Color GetPixel(int x, int y)
 		{
-			return m_Pixels.Length == 0 ? Color.clear : m_Pixels[Index(x, y)];
+			if (m_Width * m_Height == 0)
+			{
+				return Color.clear;
+			}
+			return m_Pixels == null ? m_Fill : m_Pixels[Index(x, y)];
 		}
 
 		public void SetPixel(int x, int y, Color color)
 		{
-			if (m_Pixels.Length > 0)
+			if (m_Width * m_Height > 0)
 			{
 				if (!hasAlpha)
 				{
 					color.a = 1f;
 				}
-				m_Pixels[Index(x, y)] = color;
+				pixels[Index(x, y)] = color;
 			}
 		}
 
@@ -90,7 +106,7 @@ namespace UnityEngine
 
 		public byte[] EncodeToPNG()
 		{
-			return PngCodec.Encode(m_Pixels, m_Width, m_Height, hasAlpha);
+			return PngCodec.Encode(pixels, m_Width, m_Height, hasAlpha);
 		}
 
 		// PNG is decoded for real; for JPEG (or a PNG form the decoder does not handle) only the size is taken and the pixels are grey.

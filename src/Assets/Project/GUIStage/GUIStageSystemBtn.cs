@@ -22,7 +22,7 @@ public class GUIStageSystemBtn : MonoBehaviour
 		sprPause = SpritePlay.CreateSpritePlay(GUIStageCustum.shared.panelController, BF2FilePath.BUTTON + "UI_PAUSE_BUTTON.ISP", 0);
 		sprPause.SetPosition(50.0f, 50.0f);
 		
-		InputControl.shared.ADD_DelegateMethod(this.TouchBegin, null, null, InputControl.TouchPriority.TOUCH_SYSTEM);
+		InputControl.shared.ADD_DelegateMethod(this.TouchBegin, null, null, (int)enINPUT_LAYER.INGAME_SYSTEM_BTN);
 
 		bHide = true;
 		sprPause.SetColor(new Color(1f, 1f, 1f, 0f));
@@ -118,6 +118,6 @@ public class GUIStageSystemBtn : MonoBehaviour
 	{
 		shared = null;
 		
-		InputControl.shared.DEL_DelegateMethod(InputControl.TouchPriority.TOUCH_SYSTEM);
+		InputControl.shared.DEL_DelegateMethod((int)enINPUT_LAYER.INGAME_SYSTEM_BTN);
 	}
 }

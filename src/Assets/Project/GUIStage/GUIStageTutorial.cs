@@ -231,7 +231,7 @@ public class GUIStageLightTutorial : MonoBehaviour
         }
         else
         {
-			if (StageManager.shared.playMode == PLAY_MODE.BASIC)
+			if (StageManager.shared.playMode == enSTAGE_PLAY_MODE.ARCADE)
 			{
 				if (blinkTouchDown != null)
 				{
@@ -396,7 +396,7 @@ public class GUIStageShakingTutorial : MonoBehaviour
 			blinkTouchDown.End();
 		}
 		
-		if (StageManager.shared.playMode == PLAY_MODE.BASIC)
+		if (StageManager.shared.playMode == enSTAGE_PLAY_MODE.ARCADE)
 		{
 			if (blinkTouchDown != null)
 			{

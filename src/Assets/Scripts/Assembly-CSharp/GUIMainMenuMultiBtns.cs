@@ -52,7 +52,7 @@ public class GUIMainMenuMultiBtns : BFPacketHandler
 			if(aniSytatiaBack.CurrAniIdx == COMMON_ANIMATION_IDX.SELECT)
 			{
 				aniSytatiaBack.SetAnimation(COMMON_ANIMATION_IDX.SELECT_STAND);
-				InputControl.shared.ADD_DelegateMethod_BackPressed(BackPressed, InputControl.DELEGATE_ORDER.MENU_MULTI);
+				InputControl.shared.ADD_DelegateMethod_BackPressed(BackPressed, (int)enINPUT_LAYER.MAINMENU_MULTI_BTNS);
 			}
 			else if(aniSytatiaBack.CurrAniIdx == COMMON_ANIMATION_IDX.HIDE)
 			{
@@ -230,7 +230,7 @@ public class GUIMainMenuMultiBtns : BFPacketHandler
 		aniSytatiaBack.gameObject.SetActive ( true );
 		aniSytatiaBack.SetWorldPosition(new Vector2(85,600));
 		
-		InputControl.shared.ADD_DelegateMethod(TouchBegin, null, null, InputControl.DELEGATE_ORDER.MENU_MULTI);
+		InputControl.shared.ADD_DelegateMethod(TouchBegin, null, null, (int)enINPUT_LAYER.MAINMENU_MULTI_BTNS);
 	}
 	
 	public void Hide()
@@ -244,15 +244,15 @@ public class GUIMainMenuMultiBtns : BFPacketHandler
 		PlayObjectTransitionColor.CreateTransition(aniInven, new Color(1,1,1,0), 0.5f, -1000, null);
 		
 		aniSytatiaBack.SetAnimation(COMMON_ANIMATION_IDX.HIDE);
-		InputControl.shared.DEL_DelegateMethod( InputControl.DELEGATE_ORDER.MENU_MULTI ) ;
-		InputControl.shared.DEL_DelegateMethod_BackPressed( InputControl.DELEGATE_ORDER.MENU_MULTI ) ;
+		InputControl.shared.DEL_DelegateMethod( (int)enINPUT_LAYER.MAINMENU_MULTI_BTNS ) ;
+		InputControl.shared.DEL_DelegateMethod_BackPressed( (int)enINPUT_LAYER.MAINMENU_MULTI_BTNS ) ;
 	}
 	protected override void OnDestroy()
 	{
 		base.OnDestroy();
 		shared = null;
-		InputControl.shared.DEL_DelegateMethod( InputControl.DELEGATE_ORDER.MENU_MULTI ) ;
-		InputControl.shared.DEL_DelegateMethod_BackPressed( InputControl.DELEGATE_ORDER.MENU_MULTI ) ;
+		InputControl.shared.DEL_DelegateMethod( (int)enINPUT_LAYER.MAINMENU_MULTI_BTNS ) ;
+		InputControl.shared.DEL_DelegateMethod_BackPressed( (int)enINPUT_LAYER.MAINMENU_MULTI_BTNS ) ;
 	}
 	# endregion	
 }

@@ -1939,7 +1939,7 @@ public class UserInventoryInfo : BFPacketHandler
 		switch(code)
 		{
 		case NOTIFY_EVENT_CODE.LOGIN:
-			if(retCode==(uint)ENTER_RESULT.OK)
+			if(retCode==(uint)ERR_CODE.ERR_SUCCESS)
 			{
 				// 로그인 성공에 따른 인벤토리 갱신.
 				if(bLoadInvenFromServer == false || IsInvenAllEmpty())
@@ -1957,7 +1957,7 @@ public class UserInventoryInfo : BFPacketHandler
 			}
 			
 			bWaitingResponse = false;//STOP
-			if(retCode == (uint)Common.RESULT.SUCCEED)
+			if(retCode == (uint)ERR_CODE.ERR_SUCCESS)
 			{
 				bool isEquipSrc = false;
 				enTABLE_EQUIP_SUB equipTypeSrc = enTABLE_EQUIP_SUB.ASSISTANT;
@@ -2032,35 +2032,35 @@ public class UserInventoryInfo : BFPacketHandler
 			break;
 
 		case NOTIFY_EVENT_CODE.NOTIFY_INVENTORY_SLOT_UPDATED:
-			if(retCode == (uint)Common.RESULT.SUCCEED)
+			if(retCode == (uint)ERR_CODE.ERR_SUCCESS)
 			{
 				NOTIFY_INVENTORY_UPDATED = true;
 			}
 			break;
 			
 		case NOTIFY_EVENT_CODE.NOTIFY_INVENTORY_UPDATED:
-			if(retCode == (uint)Common.RESULT.SUCCEED)
+			if(retCode == (uint)ERR_CODE.ERR_SUCCESS)
 			{
 				NOTIFY_INVENTORY_UPDATED = true;
 			}
 			break;
 			
 		case NOTIFY_EVENT_CODE.NOTIFY_CHARACTER_UPDATED:
-			if(retCode == (uint)Common.RESULT.SUCCEED)
+			if(retCode == (uint)ERR_CODE.ERR_SUCCESS)
 			{
 				LoadCharacterFromServer();
 			}
 			break;
 
 		case NOTIFY_EVENT_CODE.NOTIFY_STAGE_UPDATED:
-			if(retCode == (uint)Common.RESULT.SUCCEED)
+			if(retCode == (uint)ERR_CODE.ERR_SUCCESS)
 			{
 				LoadMapFromServer();
 			}
 			break;
 
 		case NOTIFY_EVENT_CODE.GET_STAGE_INFO:
-			if(retCode == (uint)Common.RESULT.SUCCEED)
+			if(retCode == (uint)ERR_CODE.ERR_SUCCESS)
 			{
 				NOTIFY_STAGE_UPDATED = true;
 			}

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ENUM;
 
 public class FishGrade
 {

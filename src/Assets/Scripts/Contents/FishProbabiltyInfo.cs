@@ -30,21 +30,21 @@ public class FishProbabiltyInfo : MonoBehaviour
 	
 	public static FishProbabiltyInfo	shared	= null;
 
-	public float GetStep3Time( ENUM.enSTAGE_PLAY_MODE playMode, ENUM.enFISH_GRADE fishGrade )
+	public float GetStep3Time( enSTAGE_PLAY_MODE playMode, enFISH_GRADE fishGrade )
 	{
-		if( playMode == ENUM.enSTAGE_PLAY_MODE.SIMULATION ) {
+		if( playMode == enSTAGE_PLAY_MODE.SIMULATION ) {
 			return simulation3StepTime[ fishGrade ];
 		}
 
 		return arcade3StepTime[ fishGrade ];
 	}
 	
-	public int GetRandomStepChange( ENUM.enSTAGE_PLAY_MODE playMode, ENUM.enFISH_GRADE fishGrade )
+	public int GetRandomStepChange( enSTAGE_PLAY_MODE playMode, enFISH_GRADE fishGrade )
 	{
         FishProByGrade  step1 = null;
         FishProByGrade  step3 = null;
 		
-        if( playMode == ENUM.enSTAGE_PLAY_MODE.SIMULATION ) {
+        if( playMode == enSTAGE_PLAY_MODE.SIMULATION ) {
             step1 = simulation2StepTo1Step;
             step3 = simulation2StepTo3Step;
         } else {
@@ -70,11 +70,11 @@ public class FishProbabiltyInfo : MonoBehaviour
 		}
 	}
 	
-	public bool GetbRandom2StepHooking( ENUM.enSTAGE_PLAY_MODE playMode, ENUM.enFISH_GRADE fishGrade )
+	public bool GetbRandom2StepHooking( enSTAGE_PLAY_MODE playMode, enFISH_GRADE fishGrade )
 	{
 		float	probability	= 0.0f;
 		
-		if( playMode == ENUM.enSTAGE_PLAY_MODE.SIMULATION ) {
+		if( playMode == enSTAGE_PLAY_MODE.SIMULATION ) {
 			probability = simulationHooking[fishGrade];
 		} else {
 			probability = arcadeHooking[fishGrade];
@@ -83,9 +83,9 @@ public class FishProbabiltyInfo : MonoBehaviour
 		return UnityEngine.Random.Range( 0.0f, 100.0f ) < probability;
 	}
 
-    public FishProByGrade GetFishNibbleProbability(ENUM.enSTAGE_PLAY_MODE playMode, ENUM.enFISH_MASTERY fishMastery)
+    public FishProByGrade GetFishNibbleProbability(enSTAGE_PLAY_MODE playMode, enFISH_MASTERY fishMastery)
     {
-        if (playMode == ENUM.enSTAGE_PLAY_MODE.SIMULATION)
+        if (playMode == enSTAGE_PLAY_MODE.SIMULATION)
         {
             return simulationNibble[(int)fishMastery];
         }
@@ -108,7 +108,7 @@ public class FishProbabiltyInfo : MonoBehaviour
             float checkSum = 0.0f;
             for (int j = 0; j < 5; ++j)
             {
-                checkSum += simulationNibble[i][(ENUM.enFISH_GRADE)j];
+                checkSum += simulationNibble[i][(enFISH_GRADE)j];
             }
 
             if (checkSum != 100.0f)
@@ -120,7 +120,7 @@ public class FishProbabiltyInfo : MonoBehaviour
             float checkSum = 0.0f;
             for (int j = 0; j < 5; ++j)
             {
-                checkSum += arcadeNibble[i][(ENUM.enFISH_GRADE)j];
+                checkSum += arcadeNibble[i][(enFISH_GRADE)j];
             }
 
             if (checkSum != 100.0f)

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ENUM;
 
 [ExecuteInEditMode]
 public class InitData : MonoBehaviour

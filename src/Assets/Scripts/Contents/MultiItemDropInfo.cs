@@ -23,76 +23,76 @@ public class MultiItemDropInfo : MonoBehaviour
 
 	public static MultiItemDropInfo	shared	= null;
 
-	public ENUM.enMULTI_ITEM	GetRandom()
+	public enMULTI_ITEM	GetRandom()
 	{
 		float	fRandom	= UnityEngine.Random.Range( 0.0f, 100.0f );
 
 		if( fRandom <= ATTACK_WAVE ) {
-			return ENUM.enMULTI_ITEM.ATTACK_WAVE;
+			return enMULTI_ITEM.ATTACK_WAVE;
 		}
 
 		fRandom	-= ATTACK_WAVE;
 
 		if( fRandom <= ATTACK_DOWNGRADE ) {
-			return ENUM.enMULTI_ITEM.ATTACK_DOWNGRADE;
+			return enMULTI_ITEM.ATTACK_DOWNGRADE;
 		}
 
 		fRandom	-= ATTACK_DOWNGRADE;
 
 		if( fRandom <= ATTACK_FLASH ) {
-			return ENUM.enMULTI_ITEM.ATTACK_FLASH;
+			return enMULTI_ITEM.ATTACK_FLASH;
 		}
 
 		fRandom	-= ATTACK_FLASH;
 
 		if( fRandom <= ATTACK_CONFUSE ) {
-			return ENUM.enMULTI_ITEM.ATTACK_CONFUSE;
+			return enMULTI_ITEM.ATTACK_CONFUSE;
 		}
 
 		fRandom	-= ATTACK_CONFUSE;
 
 		if( fRandom <= ATTACK_LIGHTING ) {
-			return ENUM.enMULTI_ITEM.ATTACK_LIGHTING;
+			return enMULTI_ITEM.ATTACK_LIGHTING;
 		}
 
 		fRandom	-= ATTACK_LIGHTING;
 
 		if( fRandom <= ATTACK_EXHASUTION ) {
-			return ENUM.enMULTI_ITEM.ATTACK_EXHASUTION;
+			return enMULTI_ITEM.ATTACK_EXHASUTION;
 		}
 
 		fRandom	-= ATTACK_EXHASUTION;
 
 		if( fRandom <= HELP_GROUNDBAIT ) {
-			return ENUM.enMULTI_ITEM.HELP_GROUNDBAIT;
+			return enMULTI_ITEM.HELP_GROUNDBAIT;
 		}
 
 		fRandom	-= HELP_GROUNDBAIT;
 
 		if( fRandom <= HELP_BIGFISH ) {
-			return ENUM.enMULTI_ITEM.HELP_BIGFISH;
+			return enMULTI_ITEM.HELP_BIGFISH;
 		}
 
 		fRandom	-= HELP_BIGFISH;
         if (fRandom <= HELP_FISHES)
         {
-            return ENUM.enMULTI_ITEM.HELP_FISHES;
+            return enMULTI_ITEM.HELP_FISHES;
         }
 
         fRandom -= HELP_FISHES;
 		if( fRandom <= ATTACK_SYTATIA ) {
-			return ENUM.enMULTI_ITEM.ATTACK_SYTATIA;
+			return enMULTI_ITEM.ATTACK_SYTATIA;
 		}
 
 		fRandom	-= ATTACK_SYTATIA;
 
 		if( fRandom <= HELP_GUARD ) {
-			return ENUM.enMULTI_ITEM.HELP_GUARD;
+			return enMULTI_ITEM.HELP_GUARD;
 		}
 
 		fRandom	-= HELP_GUARD;
 
-		return ENUM.enMULTI_ITEM.HELP_BIGFISH;
+		return enMULTI_ITEM.HELP_BIGFISH;
 	}
 	
 	//----------

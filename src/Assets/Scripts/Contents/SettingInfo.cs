@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Runtime.InteropServices;
-using ENUM;
 using System.IO;
 
 public class SettingInfo : MonoBehaviour
@@ -107,7 +106,7 @@ public class SettingInfo : MonoBehaviour
 
 	public void	SaveToLocal()
 	{
-		if( AccountInfo.shared.AccountType == ENUM.enACCOUNT_TYPE.NONE )
+		if( AccountInfo.shared.AccountType == enACCOUNT_TYPE.NONE )
 		{
 			return;
 		}

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ENUM;
 
 using System.Collections.Generic;
 using System.IO;
@@ -111,25 +110,25 @@ public class UserFishCatchInfo
         return (ulong)dataInt.iValue;
     }
 
-    public static int GetFishCountForMastery( ENUM.enFISH_MASTERY mastery )
+    public static int GetFishCountForMastery( enFISH_MASTERY mastery )
     {
         BF2TableElementData elementData = BF2Table.shared.GetElement_DATA( 603000010 );
 
         return (elementData.datas[(int)mastery] as TableElementDataInt).iValue + 1;
     }
 
-    public ENUM.enFISH_MASTERY GetMastery()
+    public enFISH_MASTERY GetMastery()
     {
         return GetMastery( catchCount );
     }
 
-    public static ENUM.enFISH_MASTERY GetMastery( int catchCount_ )
+    public static enFISH_MASTERY GetMastery( int catchCount_ )
     {
         BF2TableElementData elementData = BF2Table.shared.GetElement_DATA( 603000010 );
 
         for( int i = 0; i < 4; ++i ) {
             if( catchCount_ <= (elementData.datas[i] as TableElementDataInt).iValue ) {
-                return (ENUM.enFISH_MASTERY)i;
+                return (enFISH_MASTERY)i;
             }
         }
 
@@ -138,7 +137,7 @@ public class UserFishCatchInfo
 
     public float GetRatioExpForNextGrade()
     {
-        ENUM.enFISH_MASTERY mastery = GetMastery();
+        enFISH_MASTERY mastery = GetMastery();
 
         if (mastery == enFISH_MASTERY.MASTER) {
             return 1.0f;
@@ -287,7 +286,7 @@ public class FishRecord
 
     public bool checkAllKindFishCatched()
     {
-        BF2TableFolder tableFolder = BF2Table.shared.GetFolder( ENUM.TABLE_ELEMENT_TYPE.BF_FISH, 20101 );
+        BF2TableFolder tableFolder = BF2Table.shared.GetFolder( TABLE_ELEMENT_TYPE.BF_FISH, 20101 );
 
         var fishes = tableFolder.GetElements();
 
@@ -302,7 +301,7 @@ public class FishRecord
 
     public bool checkAllExpert()
     {
-        BF2TableFolder tableFolder = BF2Table.shared.GetFolder( ENUM.TABLE_ELEMENT_TYPE.BF_FISH, 20101 );
+        BF2TableFolder tableFolder = BF2Table.shared.GetFolder( TABLE_ELEMENT_TYPE.BF_FISH, 20101 );
 
         var fishes = tableFolder.GetElements();
 
@@ -317,7 +316,7 @@ public class FishRecord
 
     public bool checkAnyoneKeyFishExpert()
     {
-        BF2TableFolder tableFolder = BF2Table.shared.GetFolder( ENUM.TABLE_ELEMENT_TYPE.BF_FISH, 20101 );
+        BF2TableFolder tableFolder = BF2Table.shared.GetFolder( TABLE_ELEMENT_TYPE.BF_FISH, 20101 );
 
         var fishes = tableFolder.GetElements();
 

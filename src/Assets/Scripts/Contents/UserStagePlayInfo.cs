@@ -1,5 +1,4 @@
 using UnityEngine;
-using ENUM;
 using System.IO;
 
 public class UserStagePlayInfo
@@ -25,18 +24,18 @@ public class UserStagePlayInfo
     public FishRecord		fishRecord				= new FishRecord();
 	
 	
-	public static ENUM.enSTAGE_GRADE	GetStageGrade(int starCount)
+	public static enSTAGE_GRADE	GetStageGrade(int starCount)
 	{
 		if (starCount < 3)
-			return ENUM.enSTAGE_GRADE.NONE;
+			return enSTAGE_GRADE.NONE;
 		else if (starCount == 3)
-			return ENUM.enSTAGE_GRADE.BRONZE;
+			return enSTAGE_GRADE.BRONZE;
 		else if (starCount == 4)
-			return ENUM.enSTAGE_GRADE.SILVER;
+			return enSTAGE_GRADE.SILVER;
 		else if (starCount == 5)
-			return ENUM.enSTAGE_GRADE.GOLD;
+			return enSTAGE_GRADE.GOLD;
 		else
-			return ENUM.enSTAGE_GRADE.GOLD;
+			return enSTAGE_GRADE.GOLD;
 	}
 	
 	public int GetMinigameRemainingTime()
@@ -49,45 +48,45 @@ public class UserStagePlayInfo
 		return iRemain;
 	}
 	
-	public ENUM.enSTAGE_GRADE	GetStageBestGrade(ENUM.enSTAGE_PLAY_MODE playMode)
+	public enSTAGE_GRADE	GetStageBestGrade(enSTAGE_PLAY_MODE playMode)
 	{
-		if( playMode == ENUM.enSTAGE_PLAY_MODE.ARCADE )
+		if( playMode == enSTAGE_PLAY_MODE.ARCADE )
 			return	GetStageGrade(arcade_maxStarCount);
 		else
 			return	GetStageGrade(maxStarCount);
 	}
 
-	public ENUM.enMINIGAME_GRADE GetMinigameGrade(float fMinigameScore)
+	public enMINIGAME_GRADE GetMinigameGrade(float fMinigameScore)
 	{
 		BF2TableElementStage tableStage = BF2Table.shared.GetElement_STAGE(stageID);
 		if (tableStage == null)
-			return ENUM.enMINIGAME_GRADE.NONE;
+			return enMINIGAME_GRADE.NONE;
 
 		if (tableStage.isMinigameMap() == false)
-			return ENUM.enMINIGAME_GRADE.NONE;
+			return enMINIGAME_GRADE.NONE;
 
 		BF2TableElementData	elementData = null;
 		switch (tableStage.GetMinigameType())
 		{
-		case ENUM.enMINIGAME_TYPE.CASTING:
+		case enMINIGAME_TYPE.CASTING:
 			elementData = BF2Table.shared.GetElement_DATA(601000010);
 			break;
 			
-		case ENUM.enMINIGAME_TYPE.LONGCAST:
+		case enMINIGAME_TYPE.LONGCAST:
 			elementData = BF2Table.shared.GetElement_DATA(601000020);
 			break;
 			
-		case ENUM.enMINIGAME_TYPE.TREASURE:
+		case enMINIGAME_TYPE.TREASURE:
 			elementData = BF2Table.shared.GetElement_DATA(601000060);
 			break;
 
-        case ENUM.enMINIGAME_TYPE.SHARK:
+        case enMINIGAME_TYPE.SHARK:
             elementData = BF2Table.shared.GetElement_DATA( 601000130 );
             break;
 		}
 
 		if (elementData == null)
-			return ENUM.enMINIGAME_GRADE.NONE;
+			return enMINIGAME_GRADE.NONE;
 
 		int iGradeIndex = 0;
 		foreach (TableElementDataRangeInt dataInt in elementData.datas)
@@ -100,28 +99,28 @@ public class UserStagePlayInfo
 		}
 
 		if (iGradeIndex <= 0)
-			return ENUM.enMINIGAME_GRADE.NONE;
+			return enMINIGAME_GRADE.NONE;
 			
 		if (iGradeIndex <= 2)
-			return ENUM.enMINIGAME_GRADE.BRONZE;
+			return enMINIGAME_GRADE.BRONZE;
 			
 		if (iGradeIndex <= 3)
-			return ENUM.enMINIGAME_GRADE.SILVER;
+			return enMINIGAME_GRADE.SILVER;
 			
 		if (iGradeIndex <= 5)
-			return ENUM.enMINIGAME_GRADE.GOLD;
+			return enMINIGAME_GRADE.GOLD;
 			
-		return ENUM.enMINIGAME_GRADE.NONE;
+		return enMINIGAME_GRADE.NONE;
 	}
 
-	public ENUM.enMINIGAME_GRADE GetMinigameBestGrade()
+	public enMINIGAME_GRADE GetMinigameBestGrade()
 	{
 		return GetMinigameGrade(minigame_bestScore);
 	}
 	
 	public void	SetStarRecord(enSTAGE_PLAY_MODE playMode, int starCount) 
 	{
-		if( playMode == ENUM.enSTAGE_PLAY_MODE.ARCADE )
+		if( playMode == enSTAGE_PLAY_MODE.ARCADE )
 			arcade_maxStarCount	= starCount;
 		else
 			maxStarCount		= starCount;
@@ -129,7 +128,7 @@ public class UserStagePlayInfo
 	
 	public int	GetStarRecord(enSTAGE_PLAY_MODE playMode) 
 	{
-		if( playMode == ENUM.enSTAGE_PLAY_MODE.ARCADE )
+		if( playMode == enSTAGE_PLAY_MODE.ARCADE )
 			return	arcade_maxStarCount;
 		else
 			return	maxStarCount;

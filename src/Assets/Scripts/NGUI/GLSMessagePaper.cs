@@ -51,8 +51,8 @@ public class GUIGLSMessagePaper : GUISystemMessagePaper
 
 	void Start()
 	{
-		InputControl.shared.ADD_DelegateMethod((DelegateMethod_TouchBegin)this.touchBegin, null, null, (int)DESTRUCTION_GROUP_LEVEL.NOTICE);
-		InputControl.shared.ADD_DelegateMethod_BackPressed(this.BackPressed, (int)DESTRUCTION_GROUP_LEVEL.NOTICE);
+		InputControl.shared.ADD_DelegateMethod((DelegateMethod_TouchBegin)this.touchBegin, null, null, (int)enINPUT_LAYER.GLS_MESSAGE_NOTICE);
+		InputControl.shared.ADD_DelegateMethod_BackPressed(this.BackPressed, (int)enINPUT_LAYER.GLS_MESSAGE_NOTICE);
 	}
 
 	protected override void Init_ScrollSetting( PlayObjectBase parentBase )
@@ -91,7 +91,7 @@ public class GUIGLSMessagePaper : GUISystemMessagePaper
 	protected override void OnDestroy()
 	{
 		listSystemMessageScroll.Destroy();
-		InputControl.shared.DEL_DelegateMethod((int)DESTRUCTION_GROUP_LEVEL.NOTICE);
-		InputControl.shared.DEL_DelegateMethod_BackPressed((int)DESTRUCTION_GROUP_LEVEL.NOTICE);	
+		InputControl.shared.DEL_DelegateMethod((int)enINPUT_LAYER.GLS_MESSAGE_NOTICE);
+		InputControl.shared.DEL_DelegateMethod_BackPressed((int)enINPUT_LAYER.GLS_MESSAGE_NOTICE);	
 	}
 }

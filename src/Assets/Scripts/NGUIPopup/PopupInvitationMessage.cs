@@ -24,7 +24,7 @@ public class GUIInvitationMessageDialog : MonoBehaviour
 			messepDialog.Init_UIs();
 			messepDialog.listInvitationFriendNames = friendNames;
 			
-			InputControl.shared.ADD_DelegateMethod(messepDialog.touchBegin, null, null, (int)DESTRUCTION_GROUP_LEVEL.INVITATIONMSG_DIALOG);
+			InputControl.shared.ADD_DelegateMethod(messepDialog.touchBegin, null, null, (int)enINPUT_LAYER.MESSENGER_INVITATION_MESSAGE);
 			
 			messepDialog.deleCloseDialog_End = deleClose; 			
 			return messepDialog;
@@ -92,7 +92,7 @@ public class GUIInvitationMessageDialog : MonoBehaviour
 	
 	void OnDestroy()
 	{
-		InputControl.shared.DEL_DelegateMethod((int)DESTRUCTION_GROUP_LEVEL.INVITATIONMSG_DIALOG);
+		InputControl.shared.DEL_DelegateMethod((int)enINPUT_LAYER.MESSENGER_INVITATION_MESSAGE);
 	}
 
 	/************************************************************

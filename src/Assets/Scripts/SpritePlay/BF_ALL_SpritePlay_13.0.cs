@@ -185,7 +185,7 @@ public class PlayObjectTransitionColor : PlayObjectTransitionBase
 
 	public static PlayObjectTransitionColor CreateTransitionFadeIn(		PlayObjectBase			playObjectBase_,
 																		float					fTime_,
-																		PlayObjectTransitionEndDelegate	delegateEnd_ )
+																		PlayObjectTransitionEndDelegate	delegateEnd_ = null )
 	{
 		Color	vFrColor_		= playObjectBase_.GetColor();
 		vFrColor_.a	= 0f;
@@ -199,7 +199,7 @@ public class PlayObjectTransitionColor : PlayObjectTransitionBase
 	}
 	public static PlayObjectTransitionColor CreateTransitionFadeOut(	PlayObjectBase			playObjectBase_,
 																		float					fTime_,
-																		PlayObjectTransitionEndDelegate	delegateEnd_ )
+																		PlayObjectTransitionEndDelegate	delegateEnd_ = null )
 	{
 		Color	vFrColor_		= playObjectBase_.GetColor();
 		vFrColor_.a	= 1f;

@@ -125,7 +125,7 @@ public class StageSytatiaSteal : MonoBehaviour
 				ProAssistant.shared.aniExclamation.SetAnimation(ProAssistant.shared.aniExclamation.CurrAniIdx);
 				ProAssistant.shared.aniExclamation.SetMaxLoopCnt(1);
 				ProAssistant.HideSpeech();
-				if (StageManager.shared.assistant == enFISHING_ASSISTANT.SORI)
+				if (StageManager.shared.assistant == enASSISTANT.AL)
 				{
 					ProAssistant.Speech(407500040);
 				}

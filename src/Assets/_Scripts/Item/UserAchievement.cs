@@ -272,7 +272,7 @@ public class UserAchievement : BFPacketHandler
 		switch (code)
 		{
 		case ElmeMex.Game.BigFish2.NOTIFY_EVENT_CODE.LOGIN:
-			if (retCode == (uint)enGame.RETURN_CODE.SUCCESS)
+			if (retCode == (uint)ERR_CODE.ERR_SUCCESS)
 			{
 				LoadFromServer (false);
 			}

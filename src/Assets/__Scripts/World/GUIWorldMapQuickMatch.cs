@@ -129,8 +129,8 @@ public class GUIWorldMapQuickMatch : BFPacketHandler
 			SetCharacter( UserProfileInfo.shared.startAngler );
 		SetPlayMode( UserProfileInfo.shared.lastPlayedMode );
 
-		InputControl.shared.ADD_DelegateMethod( new DelegateMethod_TouchBegin( TouchBegin ), null, null, (int)enINPUT_SORT_ORDER.MIDDLE);
-		InputControl.shared.ADD_DelegateMethod_BackPressed(new DelegateMethod_BackPressed(BackPressed), (int)enINPUT_SORT_ORDER.MIDDLE );
+		InputControl.shared.ADD_DelegateMethod( new DelegateMethod_TouchBegin( TouchBegin ), null, null, (int)enINPUT_LAYER.WORLDMAP_QUICK_MATCH);
+		InputControl.shared.ADD_DelegateMethod_BackPressed(new DelegateMethod_BackPressed(BackPressed), (int)enINPUT_LAYER.WORLDMAP_QUICK_MATCH );
 		
 		panel.UpdateAnimationRecursively();
 
@@ -456,7 +456,7 @@ public class GUIWorldMapQuickMatch : BFPacketHandler
 		shared = null;
 		base.OnDestroy();
 
-		InputControl.shared.DEL_DelegateMethod( (int)enINPUT_SORT_ORDER.MIDDLE );
-		InputControl.shared.DEL_DelegateMethod_BackPressed( (int)enINPUT_SORT_ORDER.MIDDLE );
+		InputControl.shared.DEL_DelegateMethod( (int)enINPUT_LAYER.WORLDMAP_QUICK_MATCH );
+		InputControl.shared.DEL_DelegateMethod_BackPressed( (int)enINPUT_LAYER.WORLDMAP_QUICK_MATCH );
 	}
 }

@@ -47,7 +47,7 @@ public class GUIWorldMapQuickMatchFinding : BFPacketHandler
 		panel.UpdateAnimationRecursively();
 		PlayObjectTransitionColor.CreateTransitionFadeIn( panel, 0.5f );
 
-		InputControl.shared.ADD_DelegateMethod( new DelegateMethod_TouchBegin( TouchBegin ), null, null, (int)enINPUT_SORT_ORDER.STICK );
+		InputControl.shared.ADD_DelegateMethod( new DelegateMethod_TouchBegin( TouchBegin ), null, null, (int)enINPUT_LAYER.WORLDMAP_QUICK_MATCH_FINDING );
 	}
 
 
@@ -139,7 +139,7 @@ public class GUIWorldMapQuickMatchFinding : BFPacketHandler
 		if( true == bHide )
 			return;
 
-		InputControl.shared.DEL_DelegateMethod( (int)enINPUT_SORT_ORDER.STICK );
+		InputControl.shared.DEL_DelegateMethod( (int)enINPUT_LAYER.WORLDMAP_QUICK_MATCH_FINDING );
 		
 		bHide = true;
 		PlayObjectTransitionManager.shared.Remove( panel );
@@ -158,6 +158,6 @@ public class GUIWorldMapQuickMatchFinding : BFPacketHandler
 
 		shared = null;
 
-		InputControl.shared.DEL_DelegateMethod( (int)enINPUT_SORT_ORDER.STICK );
+		InputControl.shared.DEL_DelegateMethod( (int)enINPUT_LAYER.WORLDMAP_QUICK_MATCH_FINDING );
 	}
 }

@@ -24,7 +24,7 @@ public class GUIStageMultiItem : MonoBehaviour {
 		}
 		
 		InputControl.shared.ADD_DelegateMethod(
-			new DelegateMethod_TouchBegin(TouchBegin), null, null, (int)enEXPROTED_IC_METHOD_INDEX.GUI_STAGE_MULTI_ITEM
+			new DelegateMethod_TouchBegin(TouchBegin), null, null, (int)enINPUT_LAYER.MULTI_ITEM
 		);
 	}
 	
@@ -192,6 +192,6 @@ public class GUIStageMultiItem : MonoBehaviour {
 	void OnDestroy()
 	{
 		shared = null;
-		InputControl.shared.DEL_DelegateMethod((int)enEXPROTED_IC_METHOD_INDEX.GUI_STAGE_MULTI_ITEM);
+		InputControl.shared.DEL_DelegateMethod((int)enINPUT_LAYER.MULTI_ITEM);
 	}
 }

@@ -203,7 +203,7 @@ public class GUIStageMultiResult : MonoBehaviour {
 			new DelegateMethod_TouchBegin( TouchBegin ),
 			null,
 			null,
-			(int)enEXPROTED_IC_METHOD_INDEX.GUI_STAGE_MULTI_RESULT
+			(int)enINPUT_LAYER.MULTI_RESULT
 		);
 		
 		//	Reserve state
@@ -242,6 +242,6 @@ public class GUIStageMultiResult : MonoBehaviour {
 	{
 		shared = null;
 		GUIMultiplayMultiResultAction_ShowButton.shared = null;
-		InputControl.shared.DEL_DelegateMethod((int)enEXPROTED_IC_METHOD_INDEX.GUI_STAGE_MULTI_RESULT);
+		InputControl.shared.DEL_DelegateMethod((int)enINPUT_LAYER.MULTI_RESULT);
 	}
 }

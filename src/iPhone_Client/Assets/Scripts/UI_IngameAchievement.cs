@@ -159,8 +159,8 @@ public class GUIAchievementReward : MonoBehaviour
 		
 		if( !bNext )
 		{
-			InputControl.shared.DEL_DelegateMethod( (int)enINPUT_TOUCH_PRIORITY.ACHIEVEMENT );
-			InputControl.shared.DEL_DelegateMethod_BackPressed( (int)enINPUT_TOUCH_PRIORITY.ACHIEVEMENT );
+			InputControl.shared.DEL_DelegateMethod( (int)enINPUT_LAYER.ACHIEVEMENT_LIST );
+			InputControl.shared.DEL_DelegateMethod_BackPressed( (int)enINPUT_LAYER.ACHIEVEMENT_LIST );
 		}
 	}
 	
@@ -223,8 +223,8 @@ public class GUIAchievementReward : MonoBehaviour
 		sprLeft.SetPosition(-fWidth/2, 0);
 		aniBG.SetScale(fWidth/600, 1);
 		
-		InputControl.shared.ADD_DelegateMethod(TouchBegin, null, null, (int)enINPUT_TOUCH_PRIORITY.ACHIEVEMENT);
-		InputControl.shared.ADD_DelegateMethod_BackPressed(BackPressed, (int)enINPUT_TOUCH_PRIORITY.ACHIEVEMENT);
+		InputControl.shared.ADD_DelegateMethod(TouchBegin, null, null, (int)enINPUT_LAYER.ACHIEVEMENT_LIST);
+		InputControl.shared.ADD_DelegateMethod_BackPressed(BackPressed, (int)enINPUT_LAYER.ACHIEVEMENT_LIST);
 		
 		PlayObjectTransitionColor.CreateTransitionFadeIn(panel, 1.0f, PlayObjectTransitionEndDelegate_Show );
 		
@@ -254,7 +254,7 @@ public class GUIAchievementReward : MonoBehaviour
 	{
 		shared = null;
 		
-		InputControl.shared.DEL_DelegateMethod( (int)enINPUT_TOUCH_PRIORITY.ACHIEVEMENT );
-		InputControl.shared.DEL_DelegateMethod_BackPressed( (int)enINPUT_TOUCH_PRIORITY.ACHIEVEMENT );
+		InputControl.shared.DEL_DelegateMethod( (int)enINPUT_LAYER.ACHIEVEMENT_LIST );
+		InputControl.shared.DEL_DelegateMethod_BackPressed( (int)enINPUT_LAYER.ACHIEVEMENT_LIST );
 	}
 }

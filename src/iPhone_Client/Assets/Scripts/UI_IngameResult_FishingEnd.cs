@@ -24,7 +24,7 @@ public class  GUIPopupFishingCredit : MonoBehaviour
 		textCredit.SetPosition(0, 300f);
 		textCredit.SetColor(new Color(1,1,1,1));
 		
-		InputControl.shared.ADD_DelegateMethod(TouchBegin, null, null, (int)enINPUT_TOUCH_PRIORITY.GUI_STAGE +1 );
+		InputControl.shared.ADD_DelegateMethod(TouchBegin, null, null, (int)enINPUT_LAYER.INGAME_START +1 );
 		
 		panel.SetScale(0,0);
 		panel.UpdateAnimationRecursively();
@@ -91,7 +91,7 @@ public class  GUIPopupFishingCredit : MonoBehaviour
 	{
 		shared = null;
 
-		InputControl.shared.DEL_DelegateMethod( (int)enINPUT_TOUCH_PRIORITY.GUI_STAGE +1 );
+		InputControl.shared.DEL_DelegateMethod( (int)enINPUT_LAYER.INGAME_START +1 );
 		panel.Destroy();
 	}
 }

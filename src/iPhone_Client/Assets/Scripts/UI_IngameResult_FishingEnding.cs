@@ -87,7 +87,7 @@ public class GUIPopupFishingEnding : MonoBehaviour
 		aniBG.playObjectManager.Insert(playObjCharacter.nLayerInManager+1, aniAssistant);
 		aniAssistant.linkTrackIndex = -1;
 		
-		InputControl.shared.ADD_DelegateMethod(TouchBegin, null, null, (int)enINPUT_TOUCH_PRIORITY.GUI_STAGE+13 );
+		InputControl.shared.ADD_DelegateMethod(TouchBegin, null, null, (int)enINPUT_LAYER.INGAME_START+13 );
 		
 		ProAssistant.shared.enabled = false;
 		ProAngler.shared.enabled = false;
@@ -114,6 +114,6 @@ public class GUIPopupFishingEnding : MonoBehaviour
 	void	OnDestroy()
 	{
 		shared = null;
-		InputControl.shared.DEL_DelegateMethod( (int)enINPUT_TOUCH_PRIORITY.GUI_STAGE+13 );
+		InputControl.shared.DEL_DelegateMethod( (int)enINPUT_LAYER.INGAME_START+13 );
 	}
 }

@@ -95,7 +95,7 @@ public class GUIPopupFishingLevelUp : MonoBehaviour
 		fShowTime = 0;
 		this.enabled = true;
 		
-		InputControl.shared.ADD_DelegateMethod(TouchBegin, null, null, (int)enINPUT_TOUCH_PRIORITY.GUI_STAGE+6 );
+		InputControl.shared.ADD_DelegateMethod(TouchBegin, null, null, (int)enINPUT_LAYER.INGAME_START+6 );
 
 		
 		BGMScript.shared.audio.clip = Resources.Load("Sound/BGM/LEVEL_UP") as AudioClip;
@@ -114,7 +114,7 @@ public class GUIPopupFishingLevelUp : MonoBehaviour
 		aniBase.Destroy();
 		aniBase = null;	aniCup = null; textLevelUpDescription=null; textRewardText=null; textRewardDescription=null;
 		
-		InputControl.shared.DEL_DelegateMethod( (int)enINPUT_TOUCH_PRIORITY.GUI_STAGE+6 );
+		InputControl.shared.DEL_DelegateMethod( (int)enINPUT_LAYER.INGAME_START+6 );
 		BF2SceneLevel.shared.UnLoadUnUsedAssets();
 		BF2SceneLevel.shared.GotoNextScene(SCENE_LEVEL_NAME.WORLD_MAP);
 	}
@@ -134,6 +134,6 @@ public class GUIPopupFishingLevelUp : MonoBehaviour
 	{
 		shared = null;
 		
-		InputControl.shared.DEL_DelegateMethod( (int)enINPUT_TOUCH_PRIORITY.GUI_STAGE+6 );
+		InputControl.shared.DEL_DelegateMethod( (int)enINPUT_LAYER.INGAME_START+6 );
 	}
 }

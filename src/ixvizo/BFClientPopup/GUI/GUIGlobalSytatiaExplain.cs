@@ -29,7 +29,7 @@ public class GUIGlobalSytatiaExplain : MonoBehaviour
 		SETextMesh_Play textMsg = SETextMesh_Play.CreateTextMeshPlay(aniMinigameExplain.GetAniTrackPlayObjectBaseForName("WORD"), tableID);
 		textMsg.SetLeftUpAlignment();
 		textMsg.SetPosition(-340,-45);
-		PlayObjectTransitionColor.CreateTransitionFadeIn(aniMinigameExplain); 
+		PlayObjectTransitionColor.CreateTransitionFadeIn(aniMinigameExplain, 1.0f); 
 
 
 		InputControl.shared.ADD_DelegateMethod( TouchBegin,null,null, -90000 );

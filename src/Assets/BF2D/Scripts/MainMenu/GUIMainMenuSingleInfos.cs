@@ -23,7 +23,7 @@ public class GUIMainMenuSingleInfos : BFPacketHandler
 
     protected override void Awake()
     {
-        handleOrder = NOTIFY_HANDLER_ORDER.MIN_LAST_PRIORITY;
+        handleOrder = (int)enSERVER_EVENT_HANDLER_ORDER.TO_LAST;
         base.Awake();
 
         shared = this;
@@ -203,7 +203,7 @@ public class GUIMainMenuSingleInfos : BFPacketHandler
         {
             case NOTIFY_EVENT_CODE.LOGIN:
                 {
-                    if (retCode == NET_ERROR_CODE.SUCCESS)
+                    if (retCode == (uint)ERR_CODE.ERR_SUCCESS)
                     {
                         textName.textMesh.SetAppendFormatInTable(0, UserProfileInfo.shared.GetUserNameForFont());
                     }

@@ -323,7 +323,7 @@ public class GUICastingButton : MonoBehaviour
 
     public void SetGuideBtnActive_Once()
     {
-        if (UserProfileInfo.shared.level <= UserProfileLevel.NEWBIE_3)
+        if (UserProfileInfo.shared.level <= enPLAYER_LEVEL.NOVICE)
         {
             if (aniCastBtn_Guide.gameObject.activeSelf) return;
             aniCastBtn_Guide.SetFrameZero();
@@ -342,7 +342,7 @@ public class GUICastingButton : MonoBehaviour
 
     public void SetGuideBtnActive()
     {
-        if (UserProfileInfo.shared.level <= UserProfileLevel.NEWBIE_3 || StageManager.shared.bTutorialMode)
+        if (UserProfileInfo.shared.level <= enPLAYER_LEVEL.NOVICE || StageManager.shared.bTutorialMode)
         {
             aniCastBtn_Guide.bEndAnimation = false;
             aniCastBtn_Guide.playEndDelegate = null;
@@ -364,7 +364,7 @@ public class GUICastingButton : MonoBehaviour
             return;
         }
 
-        if (UserProfileInfo.shared.level <= UserProfileLevel.NEWBIE_3)
+        if (UserProfileInfo.shared.level <= enPLAYER_LEVEL.NOVICE)
         {
             if(!StageManager.shared.bTutorialMode)
                 fBtnIdleTime += Time.deltaTime;

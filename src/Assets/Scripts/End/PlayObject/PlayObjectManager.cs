@@ -191,7 +191,7 @@ public class PlayObjectManager
 		}
 	}
 
-	public void DestroyAllObject(bool bSelf) {
+	public void DestroyAllObject(bool bSelf = false) {
 		IPlayObjectManager[] pFor = listPlayObjectManager.ToArray();
 
 		foreach(IPlayObjectManager i in pFor) {

@@ -159,6 +159,6 @@ public class EffectCastingTarget : MonoBehaviour {
 	{
 		shared = null;
 		
-		InputControl.shared.DEL_DelegateMethod(enSTAGE_CATEGORY.CASTING_TARGET);
+		InputControl.shared.DEL_DelegateMethod((int)enINPUT_LAYER.CASTING_TARGET);
 	}
 }

@@ -584,7 +584,7 @@ public class AnimationPlay : PlayObjectBase, IPlayObjectManager
 		bEndAnimation = false;
 	}
 
-	public static AnimationPlay CreateAnimationPlay(PlayObjectBase playParentObject, string name, int animationIdx)
+	public static AnimationPlay CreateAnimationPlay(PlayObjectBase playParentObject, string name, int animationIdx = 0)
 	{
 		AnimationPlay animationPlay = CreateAnimationPlay(name, animationIdx);
 		if (animationPlay != null)
@@ -609,7 +609,7 @@ public class AnimationPlay : PlayObjectBase, IPlayObjectManager
 		return animationPlay as T;
 	}
 
-	public static AnimationPlay CreateAnimationPlay(string name, int animationIdx)
+	public static AnimationPlay CreateAnimationPlay(string name, int animationIdx = 0)
 	{
 		AnimationData aniDataPtr = SprMotManager.GetAniDataPtr(0, SprMotManager.GetAniDataIdx(0, name));
 		if (aniDataPtr == null)
@@ -619,7 +619,7 @@ public class AnimationPlay : PlayObjectBase, IPlayObjectManager
 		return CreateAnimationPlay(aniDataPtr, animationIdx);
 	}
 
-	public static AnimationPlay CreateAnimationPlay(PlayObjectBase playParentObject, AnimationData aniData, int animationIdx)
+	public static AnimationPlay CreateAnimationPlay(PlayObjectBase playParentObject, AnimationData aniData, int animationIdx = 0)
 	{
 		AnimationPlay animationPlay = CreateAnimationPlay(aniData, animationIdx);
 		if (animationPlay != null)

@@ -297,7 +297,7 @@ public class CELL_SIZE {
 	public static float GetLocalizeLengthFromLB(Vector2 vWorldPosition) {
 		float length = GetFeetLengthFromLB(vWorldPosition) - CATCH_AREA_FEET;
 		if(length < 0) length = 0;
-		if(BF2TableElementString.CurrentLanguage == CONST_LANGUAGE.KOREAN) return length;
+		if(BF2TableElementString.CurrentLanguage == STRING_LANGUAGE.HANGUL) return length;
 		
 		return length*FEET_TO_METER;
 	}

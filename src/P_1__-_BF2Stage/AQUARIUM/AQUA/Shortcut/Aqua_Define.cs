@@ -54,6 +54,25 @@ public enum AQUA_CAMERA_LEVEL
 	MAX = 5,
 }
 
+// 어항 번호 (0번 어항 다음).
+public enum AQUARIUM_NUM
+{
+	AQUARIUM_1 = 1,
+	AQUARIUM_2 = 2,
+}
+
+// AQUARIUM_OBJECT_01.ANI 의 애니메이션 번호.
+public class EditorAquarium
+{
+	public class AquariumObject
+	{
+		public enum eAction
+		{
+			BUBBLE = 0,
+		}
+	}
+}
+
 public enum OBJ_ZOOM_LEVEL
 {
 	_1 = 1,
@@ -397,6 +416,22 @@ public enum BUTTON_SOUND
 	ETC = 2,
 }
 
+// SESoundManager.PlayClip 의 클립 번호.
+public enum GUI_SOUND_TYPE
+{
+	BUTTON = 28,
+}
+
+public enum ETC_CLIPS
+{
+	UI_BOSS_APPEAR = 0,
+}
+
+public enum SoundClip_NPC
+{
+	TOBYSTEAL_GIGAROACH_JUMP = 0,
+}
+
 public enum LINE_EQUATION_PARALLEL
 {
 	NONE = 0,
@@ -415,6 +450,25 @@ public enum LOCAL_MAP_INDEX
 	BLUEHOLE = 5,
 
 	MAX
+}
+
+// UI_LOCALMAP_INFO.ISP 의 낚시꾼 버튼 모션 번호 (TOP = 아리엘, MID = 브랜든, BOT = 조), CURSOR 는 UI_LOCALMAP_INFO.ANI.
+public enum LOCAL_MAP_ANGLER_BUTTON
+{
+	MID_LOCK_ON = 0,
+	MID_LOCK_OFF = 1,
+	TOP_LOCK_ON = 2,
+	TOP_LOCK_OFF = 3,
+	BOT_LOCK_ON = 4,
+	BOT_LOCK_OFF = 5,
+
+	CURSOR = 11,
+}
+
+// UI_LOCALMAP_INFO.ANI 의 애니메이션 번호.
+public enum MODE_SELECT_CURSOR
+{
+	ICON = 12,
 }
 
 public enum KUMA_SPEECH
@@ -476,4 +530,10 @@ public enum INVEN_FILE
 	MAX,
 
 	LAST_VERSION = VERSION_2,
+}
+
+// DoAction 의 actionId.
+public enum BF2_ACTION_TYPE
+{
+	LIKE = 0,
 }

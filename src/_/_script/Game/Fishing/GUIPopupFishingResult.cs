@@ -179,7 +179,7 @@ public class GUIPopupFishingResult : BFPacketHandler
                 
                 AttachToLayout();                               
                 
-                InputControl.shared.ADD_DelegateMethod(TouchBegin, TouchMove, TouchEnd, InputControl.Layer.GUI_POPUP_FISHING_RESULT);
+                InputControl.shared.ADD_DelegateMethod(TouchBegin, TouchMove, TouchEnd, (int)enINPUT_LAYER.FISHING_SUCCESS_RESULT);
                 for (int i = 0; i < aniStar.Length; i++) {
                     aniStar[i].SetbAnimtionEndFalseWithDelay(i * 0.4f);
                 }
@@ -298,7 +298,7 @@ public class GUIPopupFishingResult : BFPacketHandler
     }
     private void FixedUpdate() {
         // 멀티플레이중 다른 유저가 나가는 것을 감지하면 현재 지급된 보상이나 그런것들 상관없이 강제로 진행하도록합니다.
-        if (MultiplayData.shared.MultiplayActive && MultiplayData.shared.bNOTIFY_GAME_CLOSED && InputControl.shared.IsContain_DelegateMethod(InputControl.Layer.GUI_POPUP_FISHING_RESULT)) {
+        if (MultiplayData.shared.MultiplayActive && MultiplayData.shared.bNOTIFY_GAME_CLOSED && InputControl.shared.IsContain_DelegateMethod((int)enINPUT_LAYER.FISHING_SUCCESS_RESULT)) {
             Hide();
         }
         
@@ -573,7 +573,7 @@ public class GUIPopupFishingResult : BFPacketHandler
         
         AttachToLayout();
         
-        InputControl.shared.DEL_DelegateMethod(InputControl.Layer.GUI_POPUP_FISHING_RESULT);
+        InputControl.shared.DEL_DelegateMethod((int)enINPUT_LAYER.FISHING_SUCCESS_RESULT);
 
         UserFishCatchInfo fishInfo = UserFishRecord.shared.FishRecord.GetFishCatchInfo(SmartFish.shared.userFishInfo.fishID);
         bool bBetterFish = SmartFish.shared.userFishInfo.isBetterFish(fishInfo.maxFishInfo);
@@ -749,6 +749,6 @@ public class GUIPopupFishingResult : BFPacketHandler
         base.OnDestroy();
         shared = null;
         
-        InputControl.shared.DEL_DelegateMethod(InputControl.Layer.GUI_POPUP_FISHING_RESULT);
+        InputControl.shared.DEL_DelegateMethod((int)enINPUT_LAYER.FISHING_SUCCESS_RESULT);
     }
 }

@@ -40,12 +40,12 @@ public class AnglerActionStand : AnglerActionBase
 
           EffectTube.shared.SetupTube();
           AnglerActionCasting anglerActionCasting = proAngler.actions[(int)enANGLER_ACTION_STATE.CASTING_PREPARE] as AnglerActionCasting;
-          if ( anglerActionCasting.lastTouch_TubeSize != enTUBE_SIZE.NONE )
+          if ( anglerActionCasting.lastTouch_TubeSize != enEFFECT_TUBE_SIZE.NONE )
           {
             BF2Touch touch = new BF2Touch();
             touch.position = BF2Touch.GetLTScreenToTouchPos( EffectTube.shared.NearTubePosition() );
             StageCellTouch.shared.TouchBegin( Vector2.zero, touch );
-            if ( StageCellTouch.shared.aimTubeSize == enTUBE_SIZE.NONE )
+            if ( StageCellTouch.shared.aimTubeSize == enEFFECT_TUBE_SIZE.NONE )
             {
               touch.position += new Vector2( 0f, -15f );
               StageCellTouch.shared.TouchBegin( Vector2.zero, touch );

@@ -11,6 +11,11 @@ public enum TABLE_ELEMENT_TYPE
 
 	MAX,
 }
+// STRING 테이블 요소 안의 문자열 번호.
+public static class TextTable_Index
+{
+	public const int GUI_INVENTORY = 0;
+}
 public enum TOMBSTONE_MONEY
 {
 	REVIVAL,
@@ -35,6 +40,28 @@ public enum UI_ICON_FLAG
 	NOT,
 	SHOW,
 	HIDE,
+}
+
+// CHARACTER_INVENTORY.ISP 의 모션 번호.
+public enum UI_INVEN_SPR_IDX
+{
+	FISHCOIN = 0,
+}
+
+// LOADING.ANI 의 애니메이션 번호.
+public enum UI_LOAD_MOTION_TABLE
+{
+	NORMAL = 0,
+}
+
+// UI_MAIN_GOFISHING.ANI 의 애니메이션 번호 (언어마다 둘: n = 기본, n+1).
+public enum UI_MAIN_GOFISHING_ANIMATION_IDX
+{
+	ENGLISH = 0,
+	KOREAN = 2,
+	JAPANESE = 4,
+	CHINESE = 6,
+	ZHTW = 8,
 }
 
 public enum UI_TOUCH

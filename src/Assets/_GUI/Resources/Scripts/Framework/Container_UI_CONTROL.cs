@@ -282,6 +282,12 @@ public enum enEFFECT_TUBE_SIZE
 	BIG
 }
 
+// SESoundManager.PlayClip(enSoundType.ETC, ..) 의 클립 번호.
+public enum enETCSound
+{
+	TOP_MEMBER = 0,
+}
+
 
 public enum enFACEBOOK_ERROR_CODE
 {
@@ -423,6 +429,16 @@ public enum enFISH_MASTERY
 	MAX
 }
 
+// UI_TENSION_INDICATOR.ANI 의 애니메이션 번호. CYCLE0 ~ CYCLE1 은 Random.Range(CYCLE0, HIGH) 로 고른다.
+public enum enFISH_TENSION_ANI
+{
+	START = 0,
+	CYCLE0,
+	CYCLE1,
+	HIGH,
+	NORMAL,
+}
+
 enum enFLOAT_CAMERA_STATE
 {
 	NONE = 0,
@@ -481,6 +497,11 @@ public enum enGUI_FISHING_FONT_ANI
 
 	SHOW_TIME = 999999,
 	MAX = 1000000,
+}
+
+public enum enGUI_FISHING_LAYER_INDEX
+{
+	LAYER_EFFECT = 0,
 }
 
 public enum enGUI_GLOBAL_DIALOG_BTN
@@ -717,6 +738,28 @@ public enum enLEVEL_MESSAGE_ANI
 	MASTER_MULTI,
 	FRIEND_LIST,
 	FRIEND_LIST_ACTIVE,
+}
+
+// STRING 테이블 ID.
+public enum enLOCALIZING_TABLE_INDEX
+{
+	lvIndex_noSelectUser = 0,
+	lvIndex_manySelectUser,
+	lvIndex_friendGift,
+	lvIndex_idTab,
+	lvIndex_singleScoreTab,
+	lvIndex_multiStepTab,
+	lvIndex_aquariumPointTab,
+	lvIndex_onlineTab,
+	lvIndex_addFriend,
+	lvIndex_giftCoin,
+	lvIndex_matchRequest,
+	lvIndex_visit,
+	lvIndex_enterUserNickName,
+	lvIndex_limitInvitationTarget,
+	lvIndex_noFindUserForNickName,
+
+	lv401060290 = 401060290,
 }
 
 public enum enLOCAL_NOTIFICATION_TYPE

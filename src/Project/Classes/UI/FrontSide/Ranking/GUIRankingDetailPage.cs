@@ -191,7 +191,7 @@ public class GUIRankingDetailPage : BFPacketHandler
 		InputControl.shared.ADD_DelegateMethod(new DelegateMethod_TouchBegin(TouchBegin),
 												new DelegateMethod_TouchMove(TouchMove),
 												new DelegateMethod_TouchEnd(TouchEnd),
-												(int)FishDefine.INPUT_CONTROL_ID.GUIRankingDetailPage);
+												(int)enINPUT_LAYER.RANKING_DETAIL);
 	}
 	
 	//리셋 랭킹.
@@ -350,7 +350,7 @@ public class GUIRankingDetailPage : BFPacketHandler
 			{
 				string strNumber;
 					
-				if (BF2TableElementString.CurrentLanguage == E_COUNTRY.KR)
+				if (BF2TableElementString.CurrentLanguage == STRING_LANGUAGE.HANGUL)
 				{
 					strNumber = BF2Table.shared.GetElement_STRING(401040020).AppendFormat(0, (float)rankingInfos[i].m_score / 100.0f);
 				}
@@ -646,6 +646,6 @@ public class GUIRankingDetailPage : BFPacketHandler
 	{
 		base.OnDestroy();
 		
-		InputControl.shared.DEL_DelegateMethod((int)FishDefine.INPUT_CONTROL_ID.GUIRankingDetailPage);
+		InputControl.shared.DEL_DelegateMethod((int)enINPUT_LAYER.RANKING_DETAIL);
 	}
 }

@@ -61,7 +61,7 @@ public class GUIRankingMain : BFPacketHandler
 		Request(requestSend_ResetRanking);
 		
 		//백버튼 처리
-		InputControl.shared.ADD_DelegateMethod_BackPressed(BackPressed, (int)FishDefine.INPUT_CONTROL_ID.GUIRanking);
+		InputControl.shared.ADD_DelegateMethod_BackPressed(BackPressed, (int)enINPUT_LAYER.RANKING_MAIN);
 	}
 	
 	#region 네트워크
@@ -170,8 +170,8 @@ public class GUIRankingMain : BFPacketHandler
 			
 			BF2Stage.shared.GetCurrentMap().stageTransform.gameObject.SetActive(true);
 			
-			InputControl.shared.DEL_DelegateMethod((int)FishDefine.INPUT_CONTROL_ID.GUIRanking);
-			InputControl.shared.DEL_DelegateMethod_BackPressed((int)FishDefine.INPUT_CONTROL_ID.GUIRanking);
+			InputControl.shared.DEL_DelegateMethod((int)enINPUT_LAYER.RANKING_MAIN);
+			InputControl.shared.DEL_DelegateMethod_BackPressed((int)enINPUT_LAYER.RANKING_MAIN);
 		}
 	}
 	#endregion
@@ -199,7 +199,7 @@ public class GUIRankingMain : BFPacketHandler
 	void PlayObjectTransitionEndDelegate_Show(enPLAYOBJECT_TRANSITION transitionType, PlayObjectBase playObjectBase)
 	{
 		BF2Stage.shared.GetCurrentMap().stageTransform.gameObject.SetActive(false);
-		InputControl.shared.ADD_DelegateMethod(new DelegateMethod_TouchBegin(TouchBegin), null, null, (int)FishDefine.INPUT_CONTROL_ID.GUIRanking);
+		InputControl.shared.ADD_DelegateMethod(new DelegateMethod_TouchBegin(TouchBegin), null, null, (int)enINPUT_LAYER.RANKING_MAIN);
 	}
 	
 	void PlayObjectTransitionEndDelegate_Hide(enPLAYOBJECT_TRANSITION transitionType, PlayObjectBase playObjectBase)
@@ -217,7 +217,7 @@ public class GUIRankingMain : BFPacketHandler
 		
 		shared = null;
 		
-		InputControl.shared.DEL_DelegateMethod((int)FishDefine.INPUT_CONTROL_ID.GUIRanking);
-		InputControl.shared.DEL_DelegateMethod_BackPressed((int)FishDefine.INPUT_CONTROL_ID.GUIRanking);
+		InputControl.shared.DEL_DelegateMethod((int)enINPUT_LAYER.RANKING_MAIN);
+		InputControl.shared.DEL_DelegateMethod_BackPressed((int)enINPUT_LAYER.RANKING_MAIN);
 	}
 }

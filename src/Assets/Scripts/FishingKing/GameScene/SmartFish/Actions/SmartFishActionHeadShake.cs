@@ -55,7 +55,7 @@ public class SmartFishActionHeadShake : SmartFishActionBase {
 		smartFish.Swim(Time.deltaTime, FishDifficultInfo.shared.swimSpeed[smartFish.GetDifficult()] * fSpeedRate);
 		smartFish.aniJumpFish.SetPosition(WellMadeFishingGut.shared.vLure);
 		
-		AnglerActionFishing fishingAction = ProAngler.shared.actions[(byte)enANGLER_ACTION.FISHING] as AnglerActionFishing;
+		AnglerActionFishing fishingAction = ProAngler.shared.actions[(byte)enANGLER_ACTION_STATE.FISHING] as AnglerActionFishing;
 		if(nAnglerReaction == enSMART_FISH_ANGLER_REACTION.NONE && !StageManager.shared.bTutorialMode && fPrevActionPlayingTime < FishDifficultInfo.shared.GetShakeReactionTime(StageManager.shared.playMode, smartFish.GetDifficult())) {
 			if((int)fishingAction.fishingDirection == (int)smartFish.direction*-1 && 
 			fishingAction.fishingForward == smartFish.fishShake) {
@@ -141,15 +141,15 @@ public class SmartFishActionHeadShake : SmartFishActionBase {
 		}
 	
 		if(StageSytatiaSteal.shared != null && StageSytatiaSteal.shared.state == enSYTATIA_STEAL_STATE.STEALING) {
-			if(smartFish.fishShake == enSMART_FISH_SHAKE.UP) smartFish.aniJumpFish.SetAnimation((int)FishAni.HEADSHAKE_UP);
-			else smartFish.aniJumpFish.SetAnimation((int)FishAni.HEADSHAKE_DOWN);
+			if(smartFish.fishShake == enSMART_FISH_SHAKE.UP) smartFish.aniJumpFish.SetAnimation((int)enSMART_FISH_JUMP_ANI.SYTATIA_UP);
+			else smartFish.aniJumpFish.SetAnimation((int)enSMART_FISH_JUMP_ANI.SYTATIA_DOWN);
 			
 			if(UnityEngine.Random.Range(0,100) < 40) {
 				SESoundManager.shared.PlayClip(enSoundType.NPC, (int)SoundClip_NPC.TOBYSTEAL_GIGAROACH_JUMP);
 			}
 		} else {
-			if(smartFish.fishShake == enSMART_FISH_SHAKE.UP) smartFish.aniJumpFish.SetAnimation((int)FishAni.JUMP_UP);
-			else smartFish.aniJumpFish.SetAnimation((int)FishAni.JUMP_DOWN);
+			if(smartFish.fishShake == enSMART_FISH_SHAKE.UP) smartFish.aniJumpFish.SetAnimation((int)enSMART_FISH_JUMP_ANI.UP);
+			else smartFish.aniJumpFish.SetAnimation((int)enSMART_FISH_JUMP_ANI.DOWN);
 		}
 
 		FishingSilhouetteAni.shared.Hide();
@@ -179,7 +179,7 @@ public class SmartFishActionHeadShake : SmartFishActionBase {
 		GUIFishingReel.shared.SetfReelingStopTime(0);
 		if(!StageManager.shared.bTutorialMode) {
 			if(nAnglerReaction == enSMART_FISH_ANGLER_REACTION.NONE) {
-				AnglerActionFishing fishingAction = ProAngler.shared.actions[(byte)enANGLER_ACTION.FISHING] as AnglerActionFishing;
+				AnglerActionFishing fishingAction = ProAngler.shared.actions[(byte)enANGLER_ACTION_STATE.FISHING] as AnglerActionFishing;
 				if((int)fishingAction.fishingDirection == (int)smartFish.direction*-1 || fishingAction.fishingForward == smartFish.fishShake) {
 					ProAngler.shared.AddGood();
 					nAnglerReaction = enSMART_FISH_ANGLER_REACTION.SUCCESS;
@@ -215,7 +215,7 @@ public class SmartFishActionHeadShake : SmartFishActionBase {
 		if(obj == smartFish.aniJumpFish) {
 			smartFish.aniJumpFish.gameObject.SetActive(false);
 			smartFish.aniJumpSplash.SetPosition(WellMadeFishingGut.shared.vLure);
-			smartFish.aniJumpSplash.SetAnimation((int)FishAni.JUMP_SPLASH);
+			smartFish.aniJumpSplash.SetAnimation((int)enSMART_FISH_JUMP_ANI.SPLASH_LAND);
 			smartFish.aniJumpSplash.bEndAnimation = false;
 			smartFish.aniJumpSplash.SetMaxLoopCnt(1);
 			smartFish.aniJumpSplash.SetActiavteWithDelay(0.001f);

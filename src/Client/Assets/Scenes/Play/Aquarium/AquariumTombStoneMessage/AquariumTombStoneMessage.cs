@@ -37,7 +37,7 @@ public class AquariumTombStoneMessage : BFPacketHandler
 		{
 			stUserFishInfo kDetailFishInfo = new stUserFishInfo();
 			kDetailFishInfo.SetUserFishInfoFromCatchedFishInfo(fishInfo);
-			if (BF2TableElementString.CurrentLanguage == enTABLE_LANGUAGE_PACK.En)
+			if (BF2TableElementString.CurrentLanguage == STRING_LANGUAGE.ENGLISH)
 			{
 				fishDetailInfo.AppendFormat("({0:f2}lb. {1:f2}ft.)", fishInfo.userFishInfo.GetLocalizeWeight(), fishInfo.userFishInfo.GetLocalizeLength() );
 			}

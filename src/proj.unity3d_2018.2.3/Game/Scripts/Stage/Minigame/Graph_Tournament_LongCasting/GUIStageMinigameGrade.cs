@@ -78,7 +78,7 @@ public class GUIStageMinigameGrade : MonoBehaviour
 			}
 		}
 		else if ( StageManager.shared.minigameType == enMINIGAME_TYPE.LONGCAST ) {
-			if ( BF2TableElementString.CurrentLanguage == enLanguage.KOREAN ) {
+			if ( BF2TableElementString.CurrentLanguage == STRING_LANGUAGE.HANGUL ) {
 				if ( GUIStageMinigameLongCast_CastingRecord.shared.GetBestRecord() >= 260 ) {
 					UserAchievement.shared.SetComplete( 701020110u );
 				}

@@ -12,7 +12,7 @@ public class GUIInventory_Char_Tab_Joe : GUIInventory_Char_Tab_Base
         this.sprIcon = SpritePlay.CreateSpritePlay(GUIInventory.shared.GetPanel(), BF2FilePath.INVENTORY + GUIInventory.InvenSprFile, (int)joeIdx);        
         this.sprIcon.SetPosition(new Vector2(-401.0f, -172.0f));
 
-        InputControl.shared.ADD_DelegateMethod(TouchBegin, TouchMove, TouchEnd, INPUT_EVENT_PLANE_ORDER.GUISTAGE_ITEM_TAP_JOE);
+        InputControl.shared.ADD_DelegateMethod(TouchBegin, TouchMove, TouchEnd, (int)enINPUT_LAYER.INVENTORY_CHAR_TAB_JOE);
     }
 
     public bool TouchBegin(Vector2 vLTPos, BF2Touch touch)
@@ -97,6 +97,6 @@ public class GUIInventory_Char_Tab_Joe : GUIInventory_Char_Tab_Base
     public void Clear()
     {
         base.Clear();
-        InputControl.shared.DEL_DelegateMethod(INPUT_EVENT_PLANE_ORDER.GUISTAGE_ITEM_TAP_JOE);
+        InputControl.shared.DEL_DelegateMethod((int)enINPUT_LAYER.INVENTORY_CHAR_TAB_JOE);
     }
 }

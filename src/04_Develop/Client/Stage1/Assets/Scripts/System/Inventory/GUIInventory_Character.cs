@@ -68,7 +68,7 @@ public class GUIInventory_Character
         UserInventoryInfo.shared.CheckEquipHumanFoodAuto();
         
         
-        InputControl.shared.ADD_DelegateMethod(this.TouchBeginEquipItem, this.TouchMoveEquipItem, this.TouchEndEquipItem, INPUT_EVENT_PLANE_ORDER.GUISTAGE_ITEM_EQUIP_ITEM);
+        InputControl.shared.ADD_DelegateMethod(this.TouchBeginEquipItem, this.TouchMoveEquipItem, this.TouchEndEquipItem, (int)enINPUT_LAYER.INVENTORY_CHARACTER);
     }
     
     private void InitCharacter()
@@ -333,7 +333,7 @@ public class GUIInventory_Character
     {
         this.DicEquipItemType.Clear();
         Take_Item_Equip.Clear();
-        InputControl.shared.DEL_DelegateMethod(INPUT_EVENT_PLANE_ORDER.GUISTAGE_ITEM_EQUIP_ITEM);
+        InputControl.shared.DEL_DelegateMethod((int)enINPUT_LAYER.INVENTORY_CHARACTER);
 
         this.invenCharCharm.Clear();
         this.invenCharFishingLine.Clear();

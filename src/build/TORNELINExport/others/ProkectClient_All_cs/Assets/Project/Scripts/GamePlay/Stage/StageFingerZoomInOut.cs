@@ -50,7 +50,7 @@ public class StageFingerZoomInOut : MonoBehaviour {
 			float fDist = fTouchDist / fMovingTouchDist;
 			if (fDist <  1.0f) { fDist = 1.0f; }
 
-			SERect sePanCastingFocusRect = (ProAngler.shared.actions[(int)enANGLER_ACTION.CASTING] as AnglerActionCasting).rcFocusRect;
+			SERect sePanCastingFocusRect = (ProAngler.shared.actions[(int)enANGLER_ACTION_STATE.CASTING] as AnglerActionCasting).rcFocusRect;
 			sePanCastingFocusRect.right = sePanCastingFocusRect.right * fDist;
 			sePanCastingFocusRect.top = sePanCastingFocusRect.bottom - ((sePanCastingFocusRect.bottom - sePanCastingFocusRect.top) * fDist);
 			if (sePanCastingFocusRect.top	< 0.0f) { sePanCastingFocusRect.top		= 0.0f; }
