@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using CyleDor.Ranking.Prilevik;
+using Comm2Prilevik = CyleDor.Ranking.Prilevik.Comm2Prilevik;
 using ElmeMex.Game.BigFish2;
 
 public class GUIRankingWorldRecord_Fish

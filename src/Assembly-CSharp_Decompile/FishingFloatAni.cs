@@ -200,7 +200,7 @@ public class FishingFloatAni : AnimationPlay {
 			UserFishCatchInfo fishCatchInfo = UserFishRecord.shared.FishRecord.GetFishCatchInfo(this.tableBiteFish.UIID);
 			enFISH_MASTERY mastery = fishCatchInfo.GetMastery();
 			if (MultiplayData.shared.MultiplayActive) {
-				if (UserProfileInfo.shared.lastPlayedLeague.Equals(enMULTI_LEAGUE.ADEPT)) {
+				if (UserProfileInfo.shared.lastPlayedLeague.Equals(enMULTI_LEAGUE.AMA)) {
 					mastery = enFISH_MASTERY.ADEPT;
 				}
 				else if (UserProfileInfo.shared.lastPlayedLeague.Equals(enMULTI_LEAGUE.PRO)) {

@@ -89,7 +89,7 @@ public class GUIFishingStaminaFont : MonoBehaviour
             return;
         }
 
-        ShowFont(new stGUI_FISHING_FONT_DATA(aniFont, 0u, fValue));
+        ShowFont(new stGUI_FISHING_FONT_DATA(aniFont, 0u, fValue, false));
     }
 
     // 스태미너 상승하강 폰트

@@ -11,6 +11,7 @@ namespace ElmeMex.Game.BigFish2
     {
         FROM_USER = 1,
         FROM_SYSTEM = 2,
+        LEAVE_A_MARK = 3,
     }
     /// <summary>
     /// 인벤토리의 Item 종류

@@ -86,6 +86,8 @@ public enum enMULTI_ITEM
     HELP_FISHES = 9,
     ATTACK_SYTATIA = 10,
     MAX = 11,
+    HELP_SUPEREFFECT = 12,
+    PVPMODE = 13,
     NONE = 255,
 }
 
@@ -352,6 +354,7 @@ public enum enSERVICE_MARKET
     TSTORE = 2,
     APPSTORE = 3,
     NONE = 4,
+    CAFEBAZAAR = 5,
 }
 
 public enum enSHARK_TYPE

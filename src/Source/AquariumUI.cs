@@ -661,7 +661,7 @@ public class AquariumUI : SEUIBase
 	
 	private bool publishToFacebook()
 	{
-		GUIGlobalWaiting.Create((uint)409020080);
+		GUIGlobalWaiting.Create((uint)409020080, null);
 		BF2TableElementString stringFormat = BF2Table.shared.GetElement_STRING( 409020070 );
 
 		BF2FacebookHandler.shared.publishPicture(this.PublishPictureResult,stringFormat.GetString(),texPicture.EncodeToPNG());

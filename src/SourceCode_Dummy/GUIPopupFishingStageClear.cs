@@ -198,7 +198,7 @@ public class GUIPopupFishingStageClear : MonoBehaviour, StageRanking_RequestInte
 		this.aniBG.SetColor(new Color(1f, 1f, 1f, 0f));
 		this.aniBG.SetPosition(480f, 320f);
 		AnimationPlay animationPlay;
-		if (StageManager.shared.angler == enANGLER.JACK)
+		if (StageManager.shared.angler == enANGLER.BRANDEN)
 		{
 			animationPlay = AnimationPlay.CreateAnimationPlay(this.aniBG, BF2FilePath.UI + "UI_STAGE_CLEAR.ANI", 1);
 		}
@@ -376,7 +376,7 @@ public class GUIPopupFishingStageClear : MonoBehaviour, StageRanking_RequestInte
 		this.aniFishNewRecord = new AnimationPlay[bestFishes.Count];
 		this.panelFishStar = new PlayObjectPanel[bestFishes.Count];
 		int num6 = 0;
-		using (IEnumerator enumerator = UserStagePlayingData.shared.GetPlayingData().GetBestFishes().GetEnumerator())
+		IEnumerator enumerator = UserStagePlayingData.shared.GetPlayingData().GetBestFishes().GetEnumerator();
 		{
 			while (enumerator.MoveNext())
 			{

@@ -52,7 +52,7 @@ public class GUIGlobalDialog : MonoBehaviour
 		return GameObject.Find("GUIGlobalDialog") != null;
 	}
 
-	public static GUIGlobalDialog Create_YesNo(DelegateMethod_Dialog_Btn btnYes, DelegateMethod_Dialog_Btn btnNo)
+	public static GUIGlobalDialog Create_YesNo(DelegateMethod_Dialog_Btn btnYes, DelegateMethod_Dialog_Btn btnNo = null)
 	{
 		GUIGlobalDialog result = null;
 		GameObject gameObject = new GameObject("GUIGlobalDialog");
@@ -62,7 +62,7 @@ public class GUIGlobalDialog : MonoBehaviour
 		return result;
 	}
 
-	public static GUIGlobalDialog Create_Confirm(DelegateMethod_Dialog_Btn btn)
+	public static GUIGlobalDialog Create_Confirm(DelegateMethod_Dialog_Btn btn = null)
 	{
 		GUIGlobalDialog result = null;
 		GameObject gameObject = new GameObject("GUIGlobalDialog");

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SEResource;
 
 public class StageCellTouch : MonoBehaviour {
 
@@ -111,7 +110,7 @@ public class StageCellTouch : MonoBehaviour {
             aimTubeSize = EffectTube.shared.GetTubeSizeAtPosition( vCastingPoint );
             if ( aimTubeSize != enEFFECT_TUBE_SIZE.NONE ) {
                 BF2Stage_Cell cell = ( BF2Stage.shared.GetCurrentMap().GetGameData() as BF2Stage_GameData ).GetCell();
-                BF2Stage_Cell_Info cellInfo = cell.GetCellInfoFromScreenPos( BF2Screen.FlipY( vCastingPoint ) ).GetFishGroupAreaCenterCell();
+                BF2Stage_Cell_Info cellInfo = cell.GetCellInfoFromScreenPos( BF2Screen.FlipY( vCastingPoint ) ).GetFishGroupAreaCenterCell(false);
                 vPosCastingTarget = BF2Screen.FlipY( cellInfo.CellCenterPosition() );
             }
         }
@@ -169,7 +168,7 @@ public class StageCellTouch : MonoBehaviour {
                 GUIWaterDepth.shared.SetMaxWaterLevel( castingCell.deepLevel );
                 GUIWaterDepth.shared.SetWaterLevel( castingCell.deepLevel, false );
             }
-            EffectCastingTarget.shared.CastingTargetOn( vCastingPoint );
+            EffectCastingTarget.shared.CastingTargetOn( vCastingPoint, false );
             GUICastingGauge.shared.Show();
 
             // step 1 guide

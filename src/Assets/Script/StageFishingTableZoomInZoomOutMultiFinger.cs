@@ -1,5 +1,4 @@
 using UnityEngine;
-using SEResource;
 
 public class StageFingerZoomInOutInfo
 {

@@ -276,7 +276,7 @@ public class DialogBase : SEUIBase
 			textMesh_EZ.SetTable_PropertyOnly(SEUIDialogOption.Texts[i].eleStringForProperty);
 			textMesh_EZ.SetText(SEUIDialogOption.Texts[i].Message);
 			textMesh_EZ.transform.localPosition = SEUIDialogOption.Texts[i].pos;
-			textMesh_EZ.alignment = SEUIDialogOption.Texts[i].alignment;
+			textMesh_EZ.alignment = (SpriteText.Alignment_Type)SEUIDialogOption.Texts[i].alignment;
 			
 			go.layer = layer;
 			

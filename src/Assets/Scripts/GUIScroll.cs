@@ -158,7 +158,7 @@ public class GUIScroll<T> where T : ScrollData
         {
             RefreshScrollList_Reverse();
         }
-        else if (sortType == SCROLL_SORT_TYPE.NORMAL)
+        else if (sortType == SCROLL_SORT_TYPE.FRONT)
         {
             RefreshScrollList();
         }

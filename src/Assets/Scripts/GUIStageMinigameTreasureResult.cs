@@ -423,9 +423,9 @@ public class GUIStageMinigameTreasure_GetCount : MonoBehaviour
 		panel = PlayObjectPanel.CreatePanel(GUIStageCustum.shared);
 		panel.name = "GUIStageMinigameTreasure_GetCount";
 
-		textType[(int)enTREASURE_BOX_TYPE.CLAM]			= SETextMesh_Play.CreateTextMeshPlay(panel, 409040240);
-		textType[(int)enTREASURE_BOX_TYPE.OYSTER]		= SETextMesh_Play.CreateTextMeshPlay(panel, 409040250);
-		textType[(int)enTREASURE_BOX_TYPE.PEARL_CASE]	= SETextMesh_Play.CreateTextMeshPlay(panel, 409040260);
+		textType[(int)enTREASURE_BOX_TYPE.BROWN]			= SETextMesh_Play.CreateTextMeshPlay(panel, 409040240);
+		textType[(int)enTREASURE_BOX_TYPE.GRAY]		= SETextMesh_Play.CreateTextMeshPlay(panel, 409040250);
+		textType[(int)enTREASURE_BOX_TYPE.WHITE]	= SETextMesh_Play.CreateTextMeshPlay(panel, 409040260);
 
 		for(int i = 0; i < textType.Length; ++i)
 		{

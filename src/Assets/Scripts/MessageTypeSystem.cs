@@ -33,7 +33,7 @@ public class MessageTypeSystem : MessageTypeBase
 		}
 		
 		
-		if(BF2TableElementString.CurrentLanguage == STRING_LANGUAGE.HANGUL || BF2TableElementString.CurrentLanguage == STRING_LANGUAGE.KOREAN)
+		if(BF2TableElementString.CurrentLanguage == STRING_LANGUAGE.HANGUL || BF2TableElementString.CurrentLanguage == STRING_LANGUAGE.HANGUL)
 		{
 			
 			txtMessageOneLine.SetTextOneLine_ApplyWord(txtMessage.textMesh.GetText(), 450f);

@@ -36,7 +36,7 @@ public class MessageTypeVisitor : MessageTypeBase
 		txtMessageFullContent.SetPosition(282, 40);
 		txtMessageFullContent.InActive();
 		
-		if(BF2TableElementString.CurrentLanguage == STRING_LANGUAGE.HANGUL || BF2TableElementString.CurrentLanguage == STRING_LANGUAGE.KOREAN)
+		if(BF2TableElementString.CurrentLanguage == STRING_LANGUAGE.HANGUL || BF2TableElementString.CurrentLanguage == STRING_LANGUAGE.HANGUL)
 		{
 			txtMessageOneLine.SetTextOneLine_ApplyWord(txtMessage.textMesh.GetText(), 450f);
 		}

@@ -99,14 +99,14 @@ public class SmartFishActionSwim : SmartFishActionBase
 
                         ProAngler.shared.ControlSuccess(false, false);
                     }
-                    else if (smartFish.fActionPlayingTime >= FishDifficultInfo.shared.GetSwimReactionTime(smartFish.GetDifficultRampage()) || (animAction.fishingDirection != enANGLER_FISHING_DIRECTION.NONE && (this.bAnglerDirectionCenter == true || this.fPrevActionPlayingTime >= FishDifficultInfo.shared.GetSwimReactionTime(smartFish.GetDifficultRampage()))))
+                    else if (smartFish.fActionPlayingTime >= FishDifficultInfo.shared.GetSwimReactionTime(smartFish.GetDifficultRampage()) || (animAction.fishingDirection != enANGLER_FISHING_DIRECTION.CENTER && (this.bAnglerDirectionCenter == true || this.fPrevActionPlayingTime >= FishDifficultInfo.shared.GetSwimReactionTime(smartFish.GetDifficultRampage()))))
                     {
                         nAnglerReaction = enSMART_FISH_ANGLER_REACTION.FAILED;
                         ProAngler.shared.ControlFailed();
                         WellMadeFishingGut.shared.AddTension(FishDifficultInfo.shared.GetSwimReactionFailed(smartFish.GetDifficultRampage()));
 
                     }
-                    else if (animAction.fishingDirection == enANGLER_FISHING_DIRECTION.NONE)
+                    else if (animAction.fishingDirection == enANGLER_FISHING_DIRECTION.CENTER)
                     {
                         this.bAnglerDirectionCenter = true;
                     }

@@ -400,7 +400,7 @@ public class UserProfileInfo : BFPacketHandler
 			if(UserStageInfo.shared.GetStageInfo(301010030).clearCount > 0)
 				UserAchievement.shared.SetComplete(703020010);
 			
-			if((int)UserFishRecord.shared.FishRecord.GetBestFishInfo().maxFishInfo.grade >= (int)enFISH_GRADE.GRADE_D)
+			if((int)UserFishRecord.shared.FishRecord.GetBestFishInfo().maxFishInfo.grade >= (int)enFISH_GRADE.SMALL)
 				UserAchievement.shared.SetComplete(703020020);
 			
 			return;

@@ -33,7 +33,7 @@ public class UserInfoManager : MonoBehaviour {
 	
 	bool TrySyncToServer()
 	{
-		GUIGlobalLoginCheck.LoginCheckWithRetryDialog();
+		GUIGlobalLoginCheck.LoginCheckWithRetryDialog(null);
 		return true;
 	}
 	

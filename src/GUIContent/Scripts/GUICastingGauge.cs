@@ -677,7 +677,7 @@ public class GUICastingGauge : MonoBehaviour
 			}
 		}
 		
-		if (state < enCASTING_GAUGE_STATE.CAST_OUT)
+		if (state < enCASTING_GAUGE_STATE.COMPLETE)
 		{
 			sprGauge.SetScalePixel(new Vector2(rcEntireGauge.width * fGaugePos, rcEntireGauge.height));
 		}

@@ -158,7 +158,7 @@ public class UserGiftBoxInfo : BFPacketHandler {
 				bNewGiftOn = UserMessengerCommunity.shared.UpdateGifts();
 
 				foreach (Gift gift in giftList.Values) {
-					if (gift.GiftType == GIFT_TYPE.ITEM_FROM_FRIEND) {
+					if (gift.GiftType == GIFT_TYPE.FROM_USER) {
 						BFProxyServer.shared.Server.ReceiveGift(gift.GiftSN);
 					}
 				}

@@ -125,7 +125,7 @@ public class MainCameraOptionZoom : MonoBehaviour {
 		ZoomProc();
 		
 		if(fishZoom != Vector2.zero) {
-			BF2Font font = BF2Font.CreateSingleton(0, "*", (int)fishZoom.x, (int)fishZoom.y, true, 50f, new Color(1f,0f,0f,1f));
+			BF2Font.CreateSingleton(0, "*", (int)fishZoom.x, (int)fishZoom.y, true, 50f, new Color(1f,0f,0f,1f));
 		}
 	}
 	

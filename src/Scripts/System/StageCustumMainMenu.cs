@@ -1,7 +1,6 @@
 using ElmeMex.Game.BigFish2; 
 using UnityEngine;
 using System.Collections.Generic;
-using Facebook;
 using System.Collections;
 
 public class StageCustumMainMenuTitle : BFPacketHandler

@@ -327,7 +327,7 @@ public class AquariumPlay : MonoBehaviour
 
     void MoveFish_AfterAquaBuy_Result_FromServer(enPACKET_HANDLER_MOVE_FISH_RESULT nResult, byte fromAqua, byte toAqua, ulong sn)
     {
-        if (nResult == enPACKET_HANDLER_MOVE_FISH_RESULT.SUCCEED)
+        if (nResult == enPACKET_HANDLER_MOVE_FISH_RESULT.SUCCESS)
         {
             MoveFishResultApply(fromAqua, toAqua, sn);
             
@@ -343,7 +343,7 @@ public class AquariumPlay : MonoBehaviour
 
     void BuyAquaResult_FromServer(enPACKET_HANDLER_BUY_GOODS_RESULT nResult, object param1)
     {
-        if (nResult == enPACKET_HANDLER_BUY_GOODS_RESULT.SUCCEED)
+        if (nResult == enPACKET_HANDLER_BUY_GOODS_RESULT.SUCCESS)
         {
             byte oldAquaNum = (byte)currAquariumIndex;
 
@@ -1631,7 +1631,7 @@ public class AquariumPlay : MonoBehaviour
             {
                 foreach (CatchedFishInfo fish in aquaData.aquariumAll[i].dicCatchedFishInfo.Values)
                 {
-                    if (fish.GetFishState() == FISH_STATE.LIVE)
+                    if (fish.GetFishState() != FISH_STATE.DEAD)
                     {
                         if (((TableElementDataInt)stomachTime.datas[(int)fish.userFishInfo.grade]).iValue <= fish.happyTime)
                         {

@@ -39,7 +39,7 @@ public class GUIWallOfFishDetailInfo : MonoBehaviour {
 
 
         SETextMesh_Play txt;
-        if(catchInfo.GetMastery() == enFISH_MASTERY.NONE) {
+        if(catchInfo.GetMastery() == enFISH_MASTERY.NOVICE) {
             txt = SETextMesh_Play.CreateTextMeshPlay(panel, 408020010);
         }else
         if(catchInfo.GetMastery() == enFISH_MASTERY.ADEPT) {
@@ -68,7 +68,7 @@ public class GUIWallOfFishDetailInfo : MonoBehaviour {
         txt.textMesh.SetAppendFormatInTable(0, catchInfo.maxFishInfo.GetLocalizeWeight(), catchInfo.maxFishInfo.GetLocalizeLength());
         txt.SetWorldPosition(dialog.boundaryRect.middleTop + new Vector2(0, 170));
 
-        if(catchInfo.GetMastery() == enFISH_MASTERY.NONE) {
+        if(catchInfo.GetMastery() == enFISH_MASTERY.NOVICE) {
             txt = SETextMesh_Play.CreateTextMeshPlay(panel, 408020060);
         } else if(catchInfo.GetMastery() == enFISH_MASTERY.ADEPT) {
             txt = SETextMesh_Play.CreateTextMeshPlay(panel, 408020070);

@@ -1,4 +1,4 @@
-// Part of the stand-in for the Unity engine: LayerMask (layer names), colliders (their bounds) and Physics.Raycast, which hits nothing.
+// Part of the stand-in for the Unity engine: LayerMask (layer names), colliders (their bounds) and Physics.Raycast against those bounds.
 namespace UnityEngine
 {
 	public struct LayerMask
@@ -31,6 +31,29 @@ namespace UnityEngine
 		public bool enabled { get; set; } = true;
 
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+
+		// Where the ray (from its origin on) enters the bounds, by the slab method.
+		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+		{
+			Bounds box = bounds;
+			float near = 0f, far = float.MaxValue;
+			Vector3 o = ray.origin, d = ray.direction, min = box.min, max = box.max;
+			bool crosses = Slab(o.x, d.x, min.x, max.x, ref near, ref far) && Slab(o.y, d.y, min.y, max.y, ref near, ref far) && Slab(o.z, d.z, min.z, max.z, ref near, ref far);
+			hitInfo = new RaycastHit { collider = this, distance = near, point = o + d * near };
+			return crosses && near <= maxDistance;
+		}
+
+		static bool Slab(float origin, float direction, float min, float max, ref float near, ref float far)
+		{
+			if (System.Math.Abs(direction) < 1e-6f)
+			{
+				return origin >= min && origin <= max;
+			}
+			float t1 = (min - origin) / direction, t2 = (max - origin) / direction;
+			near = System.Math.Max(near, System.Math.Min(t1, t2));
+			far = System.Math.Min(far, System.Math.Max(t1, t2));
+			return near <= far;
+		}
 	}
 
 	public class BoxCollider : Collider
@@ -52,14 +75,35 @@ namespace UnityEngine
 
 	public struct RaycastHit
 	{
+		public Collider collider;
+		public float distance;
+		public Vector3 point;
 	}
 
 	public static class Physics
 	{
+		// The nearest enabled collider of an active object on a layer of the mask.
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
 		{
 			hitInfo = new RaycastHit();
-			return false;
+			bool found = false;
+			foreach (GameObject go in Host.objects)
+			{
+				if (!go || !go.activeInHierarchy || (layerMask & (1 << go.layer)) == 0)
+				{
+					continue;
+				}
+				foreach (Collider collider in go.GetComponents<Collider>())
+				{
+					RaycastHit hit;
+					if (collider.enabled && collider.Raycast(ray, out hit, distance) && (!found || hit.distance < hitInfo.distance))
+					{
+						hitInfo = hit;
+						found = true;
+					}
+				}
+			}
+			return found;
 		}
 	}
 }

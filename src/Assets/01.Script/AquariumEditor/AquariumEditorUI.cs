@@ -1288,7 +1288,7 @@ public class AquariumEditorUI : SEUIBase
 
     void SellItemFromServer_Result(enPACKET_HANDLER_SELL_GOODS_RESULT nResult, object param1)
     {
-        if (nResult == enPACKET_HANDLER_SELL_GOODS_RESULT.RET_OK)
+        if (nResult == enPACKET_HANDLER_SELL_GOODS_RESULT.SUCCESS)
         {
             BF2Sound.PlayBuyItem();
             ulong sn = (ulong)param1;
@@ -1764,7 +1764,7 @@ public class AquariumEditorUI : SEUIBase
     void BuyGoodsFromServer_Result(
         enPACKET_HANDLER_BUY_MULTIPLES_RESULT nResult, object param1)
     {
-        if (nResult == enPACKET_HANDLER_BUY_MULTIPLES_RESULT.RET_OK)
+        if (nResult == enPACKET_HANDLER_BUY_MULTIPLES_RESULT.SUCCESS)
         {
             BF2Sound.PlayBuyItem();
             ulong sn = 0;

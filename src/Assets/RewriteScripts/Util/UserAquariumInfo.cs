@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System;
 using System.IO;
 
-using ZalnoLia.Common;
 using ElmeMex.Game.BigFish2;
 
 public class UserAquariumInfo : BFPacketHandler
@@ -756,7 +755,7 @@ public class UserAquariumInfo : BFPacketHandler
                     if (catchedFishInfo.GetFishState() != FISH_STATE.DEAD)
                     {
                         //이미 행복 타임이면 최대 지속 총 시간을 넘기지 않는다.
-                        if (catchedFishInfo.GetFishState() == FISH_STATE.LIVED_HAPPY)
+                        if (catchedFishInfo.GetFishState() == FISH_STATE.HAPPY)
                         {
                             int n = catchedFishInfo.lifeTime - 345600;
                             if (n > 0)
@@ -966,7 +965,7 @@ public class UserAquariumInfo : BFPacketHandler
             return true;
         }
         else
-            OpenRetryDialog(requestSend_LikeIt);
+            OpenRetryDialog(requestSend_LikeIt, null);
         return false;
     }
     #endregion
@@ -1006,7 +1005,7 @@ public class UserAquariumInfo : BFPacketHandler
                     break;
                 case NOTIFY_EVENT_CODE.DISCONNECT_FROM_SERVER:
                     if (bWaitingResponse && delegateSendPacket_Called == requestSend_LikeIt)
-                        OpenRetryDialog(requestSend_LikeIt);
+                        OpenRetryDialog(requestSend_LikeIt, null);
                     bWaitingResponse = false;
                     break;
             }

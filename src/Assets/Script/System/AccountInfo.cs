@@ -1,7 +1,6 @@
 using System.IO;
 using UnityEngine;
 using CyleDor.Foundation.Network.NWI;
-using SVSD2.MessageService;
 using System.Text;
 using System;
 

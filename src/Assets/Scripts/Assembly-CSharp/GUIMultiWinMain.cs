@@ -11,7 +11,7 @@ public class GUIAchievement
 		panel = PlayObjectPanel.CreatePanel(parent);
 		
 		// sprite
-		if(eState == enACHIEVEMENT_STATE.NOT_ARCH )
+		if(eState == enACHIEVEMENT_STATE.NONE )
 		{
 			sprIcon = SpritePlay.CreateSpritePlay(panel, BF2FilePath.UI + "UI_ACHIEVEMENT_ICON.ISP", 0);
 		}

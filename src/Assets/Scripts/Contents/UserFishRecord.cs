@@ -143,7 +143,7 @@ public class UserFishCatchInfo
             return 1.0f;
         }
         
-        if (mastery == enFISH_MASTERY.RECRUIT) {
+        if (mastery == enFISH_MASTERY.NOVICE) {
             return catchCount / (float)GetFishCountForMastery( mastery );
         }
 

@@ -127,7 +127,7 @@ public class GUIWorldMapLockInfos_Minigame : MonoBehaviour
 	{
 		switch( nResult )
 		{
-		case enPACKET_HANDLER_BUY_GOODS_RESULT.eBUT_GOODS_RESULT_Success:	BF2Sound.PlayBuyItem(); Hide(); WorldMapSelect.shared.UnSelect();	WorldMapManager.preSelectStageID = WorldMapSelect.shared.tableSelectedStage.UIID;
+		case enPACKET_HANDLER_BUY_GOODS_RESULT.SUCCESS:	BF2Sound.PlayBuyItem(); Hide(); WorldMapSelect.shared.UnSelect();	WorldMapManager.preSelectStageID = WorldMapSelect.shared.tableSelectedStage.UIID;
 			break;
 			
 		default:

@@ -21,7 +21,7 @@ public class GUISettingLanguage : MonoBehaviour
 			SESoundManager.shared.PlayClip(soundInfo);
 
 			int		nLanguage		= (int)(SettingInfo.shared.nLanguage) + 1;
-			if (nLanguage == (int)STRING_LANGUAGE.NONE)									nLanguage	= (int)STRING_LANGUAGE.HANGUL;
+			if (nLanguage == (int)STRING_LANGUAGE.MAX)									nLanguage	= (int)STRING_LANGUAGE.HANGUL;
 
 			SettingInfo.shared.nLanguage		= (STRING_LANGUAGE)nLanguage;
 			SettingInfo.shared.SaveToLocal();

@@ -5,7 +5,7 @@ public class StageSytatiaSteal : MonoBehaviour
 	public static StageSytatiaSteal shared = null;
 
 	AnimationPlay sytatia = null;
-	public enSYTATIA_STEAL_STATE state = enSYTATIA_STEAL_STATE.NONE;
+	public enSYTATIA_STEAL_STATE state = enSYTATIA_STEAL_STATE.IDLE;
 	
 	public static void Create()
 	{

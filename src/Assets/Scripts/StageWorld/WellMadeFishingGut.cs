@@ -794,7 +794,7 @@ public class WellMadeFishingGut : PlayObjectBase, IPlayObjectManager {
                 }
             }
 
-            if (UserProfileInfo.shared.level <= 2 && bTensionWarningSpeech == false && fPrevTension < 0.8f && fTension >= 0.8f && StageManager.shared.bTutorialMode == false) { 
+            if ((int)UserProfileInfo.shared.level <= 2 && bTensionWarningSpeech == false && fPrevTension < 0.8f && fTension >= 0.8f && StageManager.shared.bTutorialMode == false) { 
                 ProAssistant.Speech(407310010);
 
                     if(GUIStageLightTutorial.shared != null) {

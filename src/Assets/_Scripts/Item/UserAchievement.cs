@@ -62,7 +62,7 @@ public class UserAchievement : BFPacketHandler
 				return false;
 			}
 
-			if (table_achieve.GetAchievementKind() == enACHIEVEMENT_KIND.SINGLE)
+			if (table_achieve.GetAchievementKind() == enACHIEVEMENT_KIND.ACHIEVEMENT)
 			{
 				listRecently_CompleteAchievement.Add(achievementID);
 			}

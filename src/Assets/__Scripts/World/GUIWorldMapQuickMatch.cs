@@ -44,7 +44,7 @@ public class GUIWorldMapQuickMatch : BFPacketHandler
 	private AnimationPlay				aniInven			= null;
 	private SpritePlay					sprBack				= null;
 
-	private enMULTI_LEAGUE				league				= enMULTI_LEAGUE.NORMAL;
+	private enMULTI_LEAGUE				league				= enMULTI_LEAGUE.AMA;
 
 	private bool				bDisconnected			= false;
 
@@ -165,7 +165,7 @@ public class GUIWorldMapQuickMatch : BFPacketHandler
 		}
 		sprLeague[(int)league].SetMotion( (int)league * 2 + 1 );
 
-		if( league == enMULTI_LEAGUE.NORMAL )
+		if( league == enMULTI_LEAGUE.AMA )
 		{
 			textLeagueExplain.textMesh.SetTable(403020340);
 		}

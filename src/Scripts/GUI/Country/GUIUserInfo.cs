@@ -43,7 +43,7 @@ public class GUIUserInfo : MonoBehaviour
         // user info
         gameObject.AddComponent<GUIUserInfo_Top>();
         // 캐릭터
-        if (UserProfileInfo.shared.lastPlayedAngler == enANGLER.CINDY)
+        if (UserProfileInfo.shared.lastPlayedAngler == enANGLER.JOE)
             aniCharacter = AnimationPlay.CreateAnimationPlay(panel, BF2FilePath.UI + "UI_SELECT_CHR.ANI", 4);
         else if (UserProfileInfo.shared.lastPlayedAngler == enANGLER.BRANDEN)
             aniCharacter = AnimationPlay.CreateAnimationPlay(panel, BF2FilePath.UI + "UI_SELECT_CHR.ANI", 1);

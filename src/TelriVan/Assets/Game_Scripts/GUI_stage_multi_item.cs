@@ -43,7 +43,7 @@ public class GUIStageMultiItem : MonoBehaviour {
 					}
 					GUIFishingFont.shared.listFontData.RemoveAt(GUIFishingFont.shared.listFontData.Count - 1);
 					if (!bPassIt) {
-						GUIFishingFont.shared.ShowFont(enGUI_FISHING_FONT_ANI.CUSTUM_MESSAGE_GOOD, 403020390);
+						GUIFishingFont.shared.ShowFont(enGUI_FISHING_FONT_ANI.CUSTUM_MESSAGE_GOOD, 403020390, false);
 					}
 					return false;
 				}
@@ -58,7 +58,7 @@ public class GUIStageMultiItem : MonoBehaviour {
 					}
 					GUIFishingFont.shared.listFontData.RemoveAt(GUIFishingFont.shared.listFontData.Count - 1);
 					if (!bPassIt) {
-						GUIFishingFont.shared.ShowFont(enGUI_FISHING_FONT_ANI.CUSTUM_MESSAGE_GOOD, 403020410);
+						GUIFishingFont.shared.ShowFont(enGUI_FISHING_FONT_ANI.CUSTUM_MESSAGE_GOOD, 403020410, false);
 					}
 					return false;
 				}

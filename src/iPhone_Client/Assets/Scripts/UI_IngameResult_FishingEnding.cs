@@ -68,7 +68,7 @@ public class GUIPopupFishingEnding : MonoBehaviour
 		
 		if( StageManager.shared.angler == enANGLER.ARIEL )
 			aniCharacter = AnimationPlay.CreateAnimationPlay(BF2FilePath.UI+"ENDING/GAME_OVER.ANI", 2);
-		else if(StageManager.shared.angler == enANGLER.NORMAL)
+		else if(StageManager.shared.angler == enANGLER.JOE)
 			aniCharacter = AnimationPlay.CreateAnimationPlay(BF2FilePath.UI+"ENDING/GAME_OVER.ANI", 3);
 		else
 			aniCharacter = AnimationPlay.CreateAnimationPlay(BF2FilePath.UI+"ENDING/GAME_OVER.ANI", 1);

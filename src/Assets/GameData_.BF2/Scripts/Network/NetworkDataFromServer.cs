@@ -1,4 +1,3 @@
-using BF2Shared;
 #region etc STructure
 public class GUIAquariumOfTheWeekScrollContainer : ScrollData
 {

@@ -208,14 +208,14 @@ public class GUIMessengerMainFrame : MonoBehaviour
 
 	}
 
-	SCROLL_SORT_TYPE checkedMessengerListSort = SCROLL_SORT_TYPE.NORMAL;
+	SCROLL_SORT_TYPE checkedMessengerListSort = SCROLL_SORT_TYPE.FRONT;
 
 	// 하단의 컨텐츠가 확장되면서 자리 다시 맞추는 계산이라.
 	void RefreshMessengerListCheck(SCROLL_SORT_TYPE type)
 	{
 		if (type == SCROLL_SORT_TYPE.REVERSE)
 			RefreshMessengerList_Reverse();
-		else if (type == SCROLL_SORT_TYPE.NORMAL)
+		else if (type == SCROLL_SORT_TYPE.FRONT)
 			RefreshMessengerList();
 		else
 			RefreshMessengerList_Begin();
@@ -248,7 +248,7 @@ public class GUIMessengerMainFrame : MonoBehaviour
 
 					SERect rectBound;
 					listMessengerContainers[i - 1].GetBoundaryRectActivateOnly(out rectBound);
-					listMessengerContainers[i].SetContainerPosition(fTop, rectBound.height);
+					listMessengerContainers[i].SetContainerPosition(fTop, rectBound.height, false);
 				}
 
 			}

@@ -59,7 +59,7 @@ public class ProAssistant : MonoBehaviour
 			speech.SetPosition(new Vector2(345, 640-115));
 			sPatch = BF2FilePath.CHARACTER + "ELECTRA_MOTION.ANI";
 		}
-		else if( assistant == enASSISTANT.BAEKSUL)
+		else if( assistant == enASSISTANT.AL)
 		{
 			sPatch = BF2FilePath.CHARACTER + "AL_MOTION.ANI";
 			speech.SetPosition(new Vector2(360, 500));
@@ -73,7 +73,7 @@ public class ProAssistant : MonoBehaviour
 		aniExclamation.gameObject.SetActive(false);
 		aniExclamation.SetPlayEnd_InActivate();
 
-		if(assistant == enASSISTANT.BAEKSUL)
+		if(assistant == enASSISTANT.AL)
 		{
 			aniExclamation.SetPosition(animationPlay.GetPosition() + new Vector2(0, -(250-105)));
 		}

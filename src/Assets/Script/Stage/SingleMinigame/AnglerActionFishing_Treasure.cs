@@ -5,13 +5,13 @@ using UnityEngine;
 //======================================================================
 public class AnglerActionFishing_Treasure : AnglerActionBase
 {
-    public enANGLER_FISHING_DIRECTION fishingDirection = enANGLER_FISHING_DIRECTION.NONE;
+    public enANGLER_FISHING_DIRECTION fishingDirection = enANGLER_FISHING_DIRECTION.CENTER;
     public enANGLER_FISHING_FORWARD fishingForward = enANGLER_FISHING_FORWARD.NONE;
 
     public bool bReeling = false;
     public float fReelingEndTime = 0.0f;
 
-    public enANGLER_FISHING_DIRECTION fishingTryingDirection = enANGLER_FISHING_DIRECTION.NONE;
+    public enANGLER_FISHING_DIRECTION fishingTryingDirection = enANGLER_FISHING_DIRECTION.CENTER;
     float fDirectionTryingTime = 0.0f;
 
     //------------------------------------------------------------------

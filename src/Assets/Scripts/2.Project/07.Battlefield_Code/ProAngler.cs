@@ -36,7 +36,7 @@ public class ProAngler : MonoBehaviour
 	public static ProAngler shared = null;
 	void Initialize_Action()
 	{
-		actions[(int)enANGLER_ACTION_STATE.BASE]			= new AnglerActionBase(this);
+		actions[(int)enANGLER_ACTION_STATE.NONE]			= new AnglerActionBase(this);
 		actions[(int)enANGLER_ACTION_STATE.STAND]			= new AnglerActionStand(this);
 		actions[(int)enANGLER_ACTION_STATE.CASTING_PREPARE] = new AnglerActionCastingPrepare(this);
 		actions[(int)enANGLER_ACTION_STATE.CASTING]			= new AnglerActionCasting(this);
@@ -91,7 +91,7 @@ public class ProAngler : MonoBehaviour
 		aniExclamation.SetPlayEnd_InActivate();
 		if (angler == enANGLER.BRANDEN) {
 			aniExclamation.SetPosition(anglerData.Position + new Vector2(0,   -80));
-		} else if (angler == enANGLER.FAIRY) {
+		} else if (angler == enANGLER.JOE) {
 			aniExclamation.SetPosition(anglerData.Position + new Vector2(0,	  -100));
 		} else if (angler == enANGLER.ARIEL) {
 			aniExclamation.SetPosition(anglerData.Position + new Vector2(0,   -100));
@@ -109,7 +109,7 @@ public class ProAngler : MonoBehaviour
 			if (angler == enANGLER.BRANDEN) {
 				aniConfuse.SetPosition(anglerData.Position + new Vector2(0,   -135));
 				aniExhaust.SetPosition(anglerData.Position + new Vector2(0,   -100));
-			} else if (angler == enANGLER.FAIRY) {
+			} else if (angler == enANGLER.JOE) {
 				aniConfuse.SetPosition(anglerData.Position + new Vector2(0,	  -145));
 				aniExhaust.SetPosition(anglerData.Position + new Vector2(0,   -120));
 			} else if (angler == enANGLER.ARIEL) {
@@ -350,7 +350,7 @@ public class ProAngler : MonoBehaviour
 			}
 
 			if (GUIFishingGaugeBad.shared != null) {
-				GUIFishingGaugeBad.shared.SetGaugeWithValue(UserStagePlayingData.shared.GetPlayingData().bad);
+				GUIFishingGaugeBad.shared.SetGaugeWithValue(UserStagePlayingData.shared.GetPlayingData().bad, false);
 			}
 		}
 	}
@@ -429,7 +429,7 @@ public class ProAngler : MonoBehaviour
 		}
 		
 		if (GUIFishingGaugeStamina.shared != null) {
-			GUIFishingGaugeStamina.shared.SetGaugeWithValue(UserStagePlayingData.shared.GetPlayingData().stamina);
+			GUIFishingGaugeStamina.shared.SetGaugeWithValue(UserStagePlayingData.shared.GetPlayingData().stamina, false);
 		}
 		
 		if (GUIFishingStaminaFont.shared != null) {

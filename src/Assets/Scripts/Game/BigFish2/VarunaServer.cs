@@ -588,6 +588,7 @@ namespace ElmeMex.Game.BigFish2
             NOTIFY_EVENT_CODE nec = NOTIFY_EVENT_CODE.READ_NOTICE;
             ReadNoticePacket packet = new ReadNoticePacket();
             packet.m_transNum = (ushort)(++m_sendTransNum);
+            packet.m_noticeSNs = noticeSNs;
 
             PushPacketInQueue(nec, packet);
         }

@@ -151,7 +151,7 @@ public class WorldMapTopRankerPicture : StageRanking_RequestInterface, Facebook_
             if (speech.tailPos == enGUI_GLOBAL_SPEECH_POINT.LEFT_DOWN)
                 speech.SetPosition(sprPicture.GetPosition() + new Vector2(30, 0));
             else speech.SetPosition(sprPicture.GetPosition() + new Vector2(-30, 0));
-            speech.TextMeshPlay.SetTable();
+            speech.TextMeshPlay.SetTable(speech.TextMeshPlay.GetTable());
             speech.TextMeshPlay.SetAlignment(TextAlignment.Center);
             speech.UpdateTRS();
 

@@ -176,7 +176,7 @@ public class EffectBonusFishGroup : MonoBehaviour {
 	//-----------------------------------------------------------------------
 	void ShowFishGroup (Vector2 vPosition, float fDelay, enBONUS_FISH_GROUP_TYPE type)
 	{
-		if (type == enBONUS_FISH_GROUP_TYPE.NONE)
+		if (type == enBONUS_FISH_GROUP_TYPE.RANDOM)
 		{
 			if (UnityEngine.Random.Range(0, 100) < 70) // 그린 생선이다.
 			{

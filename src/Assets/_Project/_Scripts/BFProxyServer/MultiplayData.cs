@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System;
 using UnityEngine;
 using ElmeMex.Game.BigFish2;
-using SEResource;
 
 public class MultiplayData : BFPacketHandler {
     public static MultiplayData shared = null;

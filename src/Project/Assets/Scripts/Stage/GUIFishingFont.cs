@@ -23,7 +23,7 @@ public class GUIFishingFont : MonoBehaviour
     {
         shared = this;
 
-        aniFont = AnimationPlay.CreateAnimationPlay(GUIStageCustum.shared, BF2FilePath.EFFECT + "FISH_JUMP_FONT.ANI" , (int)enGUI_FISHING_FONT_ANI.NOVICE);
+        aniFont = AnimationPlay.CreateAnimationPlay(GUIStageCustum.shared, BF2FilePath.EFFECT + "FISH_JUMP_FONT.ANI" , (int)enGUI_FISHING_FONT_ANI.EXP_NOVICE);
         aniFont.gameObject.SetActive(false);
         aniFont.SetPosition(BF2Screen.center);
         aniFont.playEndDelegate = this.PlayEndDelegate;
@@ -84,11 +84,11 @@ public class GUIFishingFont : MonoBehaviour
     {
         ShowFont(font, tableID, 0.0f, bPause_);
     }
-    public void ShowFont(enGUI_FISHING_FONT_ANI font, bool bPause_)
+    public void ShowFont(enGUI_FISHING_FONT_ANI font, bool bPause_ = false)
     {
         ShowFont(font, 0, 0.0f, bPause_);
     }
-    public void ShowFont(enGUI_FISHING_FONT_ANI font, float fValue, bool bPause_)
+    public void ShowFont(enGUI_FISHING_FONT_ANI font, float fValue, bool bPause_ = false)
     {
         ShowFont(font, 0, fValue, bPause_);
     }

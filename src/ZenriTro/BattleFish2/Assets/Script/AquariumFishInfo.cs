@@ -469,7 +469,7 @@ public class AquariumFishInfo : SEUIBase {
 			starCount = 5;
 		}
 		
-		enSTAR_TYPE				starType = ( elementFish != null && elementFish.IsGoldenFish() ) ? enSTAR_TYPE.GOLDEN : enSTAR_TYPE.NORMAL;
+		enSTAR_TYPE				starType = ( elementFish != null && elementFish.IsGoldenFish() ) ? enSTAR_TYPE.RED : enSTAR_TYPE.YELLOW;
 		for ( int gg=0; gg<starCount; gg++ ) {
 			aniLevelStars.Add( AnimationPlay.CreateAnimationPlay( PlayObjectRootGUI.shared, "Data/08_EFFECT/UI_STAR.ANI", (int)starType ) );
 			aniLevelStars[gg].SetScalePixelByWidth( 32 );
@@ -619,7 +619,7 @@ public class AquariumFishInfo : SEUIBase {
 		}
 
 		FISH_STATE				fishState = catchedFishInfo.GetFishState();
-		if ( fishState == FISH_STATE.HUNGRY ) {
+		if ( fishState == FISH_STATE.HAPPY ) {
 			btnFishInfoState.SetTextureByState( UIButton.CONTROL_STATE.NORMAL, Resources.Load("Data/EZGUI_IMAGE/Aquarium/aqua_ui02_03") as Texture );
 		}
 		else if ( fishState == FISH_STATE.NORMAL ) {

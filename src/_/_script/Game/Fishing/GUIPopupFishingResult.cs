@@ -656,7 +656,7 @@ public class GUIPopupFishingResult : BFPacketHandler
                             GUIFishingFont.shared.ShowFont(enGUI_FISHING_FONT_ANI.MASTERY_MASTER, false);
                     }
                     else {
-                        if (fishInfo.GetMastery() == enFISH_MASTERY.NONE) {
+                        if (fishInfo.GetMastery() == enFISH_MASTERY.NOVICE) {
                             int fishCnt = UserFishCatchInfo.GetFishCountForMastery(enFISH_MASTERY.NOVICE);
                             float per = 100.0f / fishCnt;
                             GUIFishingFont.shared.ShowFont(enGUI_FISHING_FONT_ANI.EXP_NOVICE, per, false);

@@ -55,7 +55,7 @@ public class SmartFish : MonoBehaviour
     	actions[(int)enSMART_FISH_ACTION_STATE.SWIM]		= new SmartFishActionSwim(this);
     	actions[(int)enSMART_FISH_ACTION_STATE.HEAD_SHAKE]	= new SmartFishActionHeadShake(this);
     	actions[(int)enSMART_FISH_ACTION_STATE.GROGGY]		= new SmartFishActionGroggy(this);
-    	actions[(int)enSMART_FISH_ACTION_STATE.SWIM_TUTORIAL]	= new SmartFishActionTutorialSwim(this);
+    	actions[(int)enSMART_FISH_ACTION_STATE.TUTORIAL_SWIM]	= new SmartFishActionTutorialSwim(this);
     	
     	SetState(enSMART_FISH_ACTION_STATE.NONE);
     }

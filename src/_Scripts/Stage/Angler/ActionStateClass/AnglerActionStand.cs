@@ -75,7 +75,7 @@ public class AnglerActionStand : AnglerActionBase
 
   public override void PlayEnd()
   {
-    if ( proAngler.GetAnimationPlay().CurrAniIdx == (int)enANGLER_ANI.STAND_CASTING )
+    if ( proAngler.GetAnimationPlay().CurrAniIdx == (int)enANGLER_ANI.CASTING_CANCEL )
     {
       proAngler.SetAnimation( enANGLER_ANI.STAND_DEFAULT );
     }
@@ -173,7 +173,7 @@ public class AnglerActionStand : AnglerActionBase
     }
 
 
-    if ( enANGLER_ACTION_STATE.STARTUP != prevState )
+    if ( enANGLER_ACTION_STATE.NONE != prevState )
     {
       BF2TableElementEquip activeEquipItem = UserInventoryInfo.shared.GetActiveEquipItemID(enTABLE_EQUIP_SUB.FOOD_USER);        
 
@@ -266,11 +266,11 @@ public class AnglerActionStand : AnglerActionBase
     // 묻지마빽탕 스테이지
     if ( StageManager.shared.tableStage.UIID == 301010070u )
     {
-      BF2StageMapLayer mapLayer = BF2Stage.shared.GetCurrentMap().GetStageMapLayer( BF2STAGE_LAYER.B3 );
+      BF2Stage_Map_Layer mapLayer = BF2Stage.shared.GetCurrentMap().GetStageMapLayer( BF2STAGE_LAYER.B3 );
       
       foreach( PlayObjectBase obj in mapLayer.stageTransform.playObjectManager.listPlayObjectManager )
       {
-        if ( 110610010 == obj.custumData ) continue; // Hallucination 은 제외 
+        if ( 110610010 == (uint)obj.custumData ) continue; // Hallucination 은 제외 
 
         PlayObjectTransitionColor.CreateTransitionFadeIn( obj, 3f, null );
       }

@@ -137,7 +137,7 @@ public class AnglerActionSuccess : AnglerActionBase
     {
       PlayObjectRoot.dicPlayEndDelegate.Remove( proAngler.GetAnimationPlay() );
 
-      proAngler.SetAnimation( enANGLER_ANI.CATCH_SUCCESS + (SmartFish.shared.userFishInfo.GetTable().silhouetteKind - 1) );
+      proAngler.SetAnimation( enANGLER_ANI.FISHING_SUCCESS_NORMAL + (SmartFish.shared.userFishInfo.GetTable().silhouetteKind - 1) );
       proAngler.GetAnimationPlay().bEndAnimation = false;
       proAngler.GetAnimationPlay().SetMaxLoopCnt( 1 );
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using ElmeMex.Game.BigFish2;
 using CyleDor.Ranking.Prilevik;
+using Comm2Prilevik = CyleDor.Ranking.Prilevik.Comm2Prilevik;
 using UnityEngine;
 
 public class WorldMapSelect : BFPacketHandler

@@ -10,7 +10,7 @@ public class PBDogSoundAniEvent
 	{
 		for(int i = 0; i < listPlayingSound.Count; i++)
 		{
-			if(PBSoundManager.shared.isPlaying(listPlayingSound[i]) == false)
+			if(SESoundManager.shared.isPlaying(listPlayingSound[i]) == false)
 			{
 				listPlayingSound.RemoveAt(i);
 				i--;
@@ -22,7 +22,7 @@ public class PBDogSoundAniEvent
 	{
 		foreach(int iChannel in listPlayingSound)
 		{
-			PBSoundManager.shared.Stop(iChannel);
+			SESoundManager.shared.Stop(iChannel);
 		}
 		listPlayingSound.Clear();		
 	}

@@ -132,11 +132,11 @@ public class AnglerActionCasting : AnglerActionBase
 	{
 		if(StageManager.shared.tableStage.UIID == 301010070)
 		{
-			ArrayList arList = BF2Stage.shared.GetCurrentMap().GetStageMapLayer(BF2STAGE_LAYER.B3).stageTransform.playObjectManager.listPlayObjectManager;
+			System.Collections.Generic.List<IPlayObjectManager> arList = BF2Stage.shared.GetCurrentMap().GetStageMapLayer(BF2STAGE_LAYER.B3).stageTransform.playObjectManager.listPlayObjectManager;
 			
 			foreach(PlayObjectBase obj in arList)
 			{
-				if(obj.custumData != 110610010)
+				if((uint)obj.custumData != 110610010)
 				{
 					PlayObjectTransitionColor.CreateTransitionFadeOut(obj, 3.0f, null);
 				}

@@ -231,7 +231,7 @@ public class GUIWorldMapSelectDetail : MonoBehaviour, StageRanking_RequestInterf
 
     bool ContinueWithNewData()
     {
-        UserStagePlayingData.shared.Init(WorldMapSelect.shared.tableSelectedStage.UIID, false);
+        UserStagePlayingData.shared.Init(WorldMapSelect.shared.tableSelectedStage.UIID, false, false, false);
         UserInventoryInfo.shared.RemoveEquipItemZeroCountAll();
         UserStagePlayingData.shared.SaveToLocal();
         GoStage(false);
@@ -252,7 +252,7 @@ public class GUIWorldMapSelectDetail : MonoBehaviour, StageRanking_RequestInterf
 
         if (bTournament)
         {
-            UserStagePlayingData.shared.Init(0u, true);
+            UserStagePlayingData.shared.Init(0u, true, false, false);
         }
 
         aniGoFishing.bEndAnimation = false;
@@ -284,7 +284,7 @@ public class GUIWorldMapSelectDetail : MonoBehaviour, StageRanking_RequestInterf
 
     void BuyTournamentTicket(enPACKET_HANDLER_BUY_GOODS_RESULT nResult, object param)
     {
-        if (enPACKET_HANDLER_BUY_GOODS_RESULT.RESULT_OK == nResult)
+        if (enPACKET_HANDLER_BUY_GOODS_RESULT.SUCCESS == nResult)
         {
             BF2Sound.PlayBuyItem();
 
@@ -298,7 +298,7 @@ public class GUIWorldMapSelectDetail : MonoBehaviour, StageRanking_RequestInterf
 
     void BuyGuideBookResult(enPACKET_HANDLER_BUY_GOODS_RESULT nResult, object param)
     {
-        if (enPACKET_HANDLER_BUY_GOODS_RESULT.RESULT_OK == nResult)
+        if (enPACKET_HANDLER_BUY_GOODS_RESULT.SUCCESS == nResult)
         {
             BF2Sound.PlayBuyItem();
         }
@@ -484,7 +484,7 @@ public class GUIWorldMapSelectDetail : MonoBehaviour, StageRanking_RequestInterf
                 diaglogInst.AddButton(enGUI_GLOBAL_DIALOG_BTN.YES, ContinueWithSaveData, 401010170);
                 diaglogInst.AddButton(enGUI_GLOBAL_DIALOG_BTN.NO, ContinueWithNewData, 401010180);
 
-                enSTAGE_PLAY_MODE tablePlaymode = UserStagePlayingData.shared.GetPlayingData(WorldMapSelect.shared.tableSelectedStage.UIID).playMode;
+                enSTAGE_PLAY_MODE tablePlaymode = UserStagePlayingData.shared.GetPlayingData(WorldMapSelect.shared.tableSelectedStage.UIID, false).playMode;
                 if (enSTAGE_PLAY_MODE.ARCADE == tablePlaymode)
                 {
                     diaglogInst.Show(402070010);
@@ -511,7 +511,7 @@ public class GUIWorldMapSelectDetail : MonoBehaviour, StageRanking_RequestInterf
             BF2Sound.PlayButtonPush();
 
             if ((enSTAGE_PLAY_MODE.SIMULATION != playMode)
-            && UserProfileInfo.shared.level < 3)
+            && (int)UserProfileInfo.shared.level < 3)
             {
                 GUIGlobalDialog.Create_Confirm().Show(402060070);
             }
@@ -610,7 +610,7 @@ public class GUIWorldMapSelectDetail : MonoBehaviour, StageRanking_RequestInterf
 
     void BuyGoodsCharacter_Result(enPACKET_HANDLER_BUY_GOODS_RESULT nResult, object param1)
     {
-        if (enPACKET_HANDLER_BUY_GOODS_RESULT.RESULT_OK == nResult)
+        if (enPACKET_HANDLER_BUY_GOODS_RESULT.SUCCESS == nResult)
         {
             BF2Sound.PlayBuyItem();
             UpdateCharacters();
@@ -891,7 +891,7 @@ public class GUIWorldMapSelectDetail : MonoBehaviour, StageRanking_RequestInterf
             return;
         }
 
-        picBest = GUIGlobalProfilePicture.Create((uint)(stageRankingData.rankInfo[0].m_param1), panel);
+        picBest = GUIGlobalProfilePicture.Create(stageRankingData.rankInfo[0].m_param1, panel);
         picBest.SetPosition(68.0f, 590.0f);
         SETextMesh_Play text = SETextMesh_Play.CreateTextMeshPlay(picBest, 402040570);
         text.textMesh.SetAppendFormatInTable(0, stageRankingData.rankInfo[0].m_score.ToString("n0"));

@@ -152,7 +152,7 @@ public class GUIRankingDetailPage : BFPacketHandler
 		textTitle.SetCenterAlignment();
 		
 		//리스트 타이틀
-		detailUserTitle = new GUIRankingDetail_User(panel, string.Empty, string.Empty, string.Empty);
+		detailUserTitle = new GUIRankingDetail_User(panel, string.Empty, string.Empty, string.Empty, null);
 		detailUserTitle.panel.SetPosition(fListX, 125.0f);
 		
 		//리스트 영역 마스크

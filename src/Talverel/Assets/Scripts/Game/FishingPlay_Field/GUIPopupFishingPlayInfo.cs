@@ -160,7 +160,7 @@ public class GUIPopupFishingPlayInfo : MonoBehaviour
 		{
 			list.Add(BF2Table.shared.GetElement_STRING(402040350u).GetString());
 		}
-		else if (StageManager.shared.angler == enANGLER.NORMAL)
+		else if (StageManager.shared.angler == enANGLER.JOE)
 		{
 			list.Add(BF2Table.shared.GetElement_STRING(402040330u).GetString());
 		}
@@ -264,7 +264,7 @@ public class GUIPopupFishingPlayInfo : MonoBehaviour
 				GUIStageSinglePoint.shared.Show();
 			}
 		}
-		bool flag2 = UserProfileInfo.shared.level == enPLAYER_LEVEL.ROOKIE || UserProfileInfo.shared.level == enPLAYER_LEVEL.BRONZE || UserProfileInfo.shared.level == enPLAYER_LEVEL.SILVER;
+		bool flag2 = UserProfileInfo.shared.level == enPLAYER_LEVEL.NOVICE || UserProfileInfo.shared.level == enPLAYER_LEVEL.BRONZE || UserProfileInfo.shared.level == enPLAYER_LEVEL.SILVER;
 		if (flag2)
 		{
 			if (StageManager.shared.playMode == enSTAGE_PLAY_MODE.SIMULATION)

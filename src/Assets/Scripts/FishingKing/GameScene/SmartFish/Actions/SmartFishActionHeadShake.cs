@@ -58,7 +58,7 @@ public class SmartFishActionHeadShake : SmartFishActionBase {
 		AnglerActionFishing fishingAction = ProAngler.shared.actions[(byte)enANGLER_ACTION_STATE.FISHING] as AnglerActionFishing;
 		if(nAnglerReaction == enSMART_FISH_ANGLER_REACTION.NONE && !StageManager.shared.bTutorialMode && fPrevActionPlayingTime < FishDifficultInfo.shared.GetShakeReactionTime(StageManager.shared.playMode, smartFish.GetDifficult())) {
 			if((int)fishingAction.fishingDirection == (int)smartFish.direction*-1 && 
-			fishingAction.fishingForward == smartFish.fishShake) {
+			(int)fishingAction.fishingForward == (int)smartFish.fishShake) {
 				if(!GUIFishingReel.shared.IsLongTouchIdleTime()) {
 					bControlSuccess = true;
 					if(smartFish.fActionPlayingTime <= FishDifficultInfo.shared.GetShakePerfectTime(StageManager.shared.playMode)) {
@@ -80,7 +80,7 @@ public class SmartFishActionHeadShake : SmartFishActionBase {
 					bPerfect = false;
 				}
 
-			} else if(fishingAction.fishingForward != enSMART_FISH_SHAKE.NONE && fishingAction.fishingDirection != enSMART_FISH_DIRECTION.NONE) {
+			} else if((int)fishingAction.fishingForward != (int)enSMART_FISH_SHAKE.NONE && (int)fishingAction.fishingDirection != (int)enSMART_FISH_DIRECTION.NONE) {
 				bPerfect = false;
 				nAnglerReaction = enSMART_FISH_ANGLER_REACTION.FAILED;
 			}
@@ -180,8 +180,8 @@ public class SmartFishActionHeadShake : SmartFishActionBase {
 		if(!StageManager.shared.bTutorialMode) {
 			if(nAnglerReaction == enSMART_FISH_ANGLER_REACTION.NONE) {
 				AnglerActionFishing fishingAction = ProAngler.shared.actions[(byte)enANGLER_ACTION_STATE.FISHING] as AnglerActionFishing;
-				if((int)fishingAction.fishingDirection == (int)smartFish.direction*-1 || fishingAction.fishingForward == smartFish.fishShake) {
-					ProAngler.shared.AddGood();
+				if((int)fishingAction.fishingDirection == (int)smartFish.direction*-1 || (int)fishingAction.fishingForward == (int)smartFish.fishShake) {
+					ProAngler.shared.AddGood(StageManager.shared.GetfExpValueBy100Per(FishGaugeInfo.shared.controlAdd_good), true);
 					nAnglerReaction = enSMART_FISH_ANGLER_REACTION.SUCCESS;
 				}
 			}

@@ -36,7 +36,7 @@ public class AquariumTombStoneMessage : BFPacketHandler
 		if (fishData != null)
 		{
 			stUserFishInfo kDetailFishInfo = new stUserFishInfo();
-			kDetailFishInfo.SetUserFishInfoFromCatchedFishInfo(fishInfo);
+			kDetailFishInfo = fishInfo.userFishInfo;
 			if (BF2TableElementString.CurrentLanguage == STRING_LANGUAGE.ENGLISH)
 			{
 				fishDetailInfo.AppendFormat("({0:f2}lb. {1:f2}ft.)", fishInfo.userFishInfo.GetLocalizeWeight(), fishInfo.userFishInfo.GetLocalizeLength() );

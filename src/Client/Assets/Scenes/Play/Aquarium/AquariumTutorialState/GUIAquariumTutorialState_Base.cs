@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class GUIAquariumTutorialState_Base
 {
-    public static TUTORIAL_STATE_TYPE enStateType = TUTORIAL_STATE_TYPE.HELLO_GREETING;
+    public static TUTORIAL_STATE_TYPE enStateType = TUTORIAL_STATE_TYPE.GREETING;
 
 	public virtual void FixedUpdate(){}
 

@@ -31,7 +31,7 @@ public class SmartFishCreate : MonoBehaviour {
 	void FixedUpdate()
 	{
         // 등급 맥스이면 , 어종아이디 0이면 생성안함.
-        if( ( fishLevel >= 0 && fishLevel <= enFISH_GRADE.TROPHY ) && fishID != 0 )
+        if( ( fishLevel >= 0 && fishLevel <= enFISH_GRADE.MONSTER ) && fishID != 0 )
         {
             BF2TableElementFish cFishTable = BF2Table.shared.GetElement_FISH( (uint)fishID );
             if( cFishTable != null )
@@ -46,7 +46,7 @@ public class SmartFishCreate : MonoBehaviour {
                 CatchedFishInfo catchFishInfo = UserAquariumInfo.Shared().GetAquariumData().SmartAddCatchedFishAquarium( AquariumPlay.shared.CurrAquariumIndex, tempFish );
                 if( catchFishInfo != null )
                 {
-                    AquariumFishObject PlayFish = AquariumFishObjectManager.shared.StandbyFishActiveStart( catchFishInfo );
+                    AquariumFishObjectManager.shared.StandbyFishActiveStart( catchFishInfo );
                 }
 
                 Clear_FishOption();

@@ -194,7 +194,7 @@ public class GUIGlobalMultiChallengeRequest : BFPacketHandler
 	{	
 		if(multiLeagueType == enMULTI_LEAGUE.PRO)
 		{
-			StageUserInfo stageInfo = UserStageInfo.shared.GetStageInfo(301010040u);
+			UserStagePlayInfo stageInfo = UserStageInfo.shared.GetStageInfo(301010040u);
 			if(stageInfo.clearCount == 0)
 			{
 				GUIGlobalDialog.Create_Confirm().Show(403020320u);
@@ -203,7 +203,7 @@ public class GUIGlobalMultiChallengeRequest : BFPacketHandler
 		}
 		else if(multiLeagueType == enMULTI_LEAGUE.STAR)
 		{
-			StageUserInfo stageInfo = UserStageInfo.shared.GetStageInfo(301010070u);
+			UserStagePlayInfo stageInfo = UserStageInfo.shared.GetStageInfo(301010070u);
 			if(stageInfo.clearCount == 0)
 			{
 				GUIGlobalDialog.Create_Confirm().Show(403020330u);

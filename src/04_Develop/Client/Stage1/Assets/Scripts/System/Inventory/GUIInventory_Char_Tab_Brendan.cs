@@ -61,7 +61,7 @@ public class GUIInventory_Char_Tab_Brendan : GUIInventory_Char_Tab_Base
 
     private void BuyResult(enPACKET_HANDLER_BUY_GOODS_RESULT nResult, object param1)
     {
-        if (nResult == enPACKET_HANDLER_BUY_GOODS_RESULT.Success)
+        if (nResult == enPACKET_HANDLER_BUY_GOODS_RESULT.SUCCESS)
         {
             BF2Sound.PlayBuyItem();
             BF2TableElementEquip eleEquip = UserInventoryInfo.shared.GetTableEquipCharacter(enANGLER.BRANDEN);

@@ -56,7 +56,7 @@ public class GUIInventory_Char_Tab_Joe : GUIInventory_Char_Tab_Base
 
     private void BuyResult( enPACKET_HANDLER_BUY_GOODS_RESULT nResult, object param1 )
     {
-        if ( enPACKET_HANDLER_BUY_GOODS_RESULT.Success == nResult)
+        if ( enPACKET_HANDLER_BUY_GOODS_RESULT.SUCCESS == nResult)
         {
             BF2Sound.PlayBuyItem();
             BF2TableElementEquip eleEquip = UserInventoryInfo.shared.GetTableEquipCharacter(enANGLER.JOE);

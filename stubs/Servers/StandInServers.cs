@@ -1,0 +1,371 @@
+// Stand-in for the game's servers as a whole (not the real ones): starts the GLS, Varuna, Makara and Prilevik stand-ins on 127.0.0.1 over one Store, and their shared NWI framing.
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using CyleDor.Foundation.Network.NWI;
+using static CyleDor.Foundation.Network.NWI.SimpleStream;
+
+namespace BF2.Servers
+{
+	// What the game's shop sells, for the stand-in: the game's table holds it; a host or a test fills Settings.Goods.
+	public enum GoodsKind
+	{
+		Item,			// Count of ItemCode into the inventory
+		Coin,			// Count coins
+		Character,		// player character ItemCode
+		Map,			// stage ItemCode into the stage box
+		InventoryTab,	// unlocks the next inventory tab
+		AquaItem,		// Count of ItemCode into the aquarium box (fish food)
+		AquaObject,		// ItemCode placed in the aquarium given by the request's extra byte
+		Aquarium,		// one more aquarium
+	}
+
+	public class Goods
+	{
+		public GoodsKind Kind;
+		public uint Price;
+		public uint ItemCode;
+		public uint Count = 1;
+	}
+
+	public class GlsNotice
+	{
+		public uint Type;
+		public uint SN;
+		public string Title = string.Empty;
+		public string Contents = string.Empty;
+		public string LinkUrl = string.Empty;
+		public string ImageUrl = string.Empty;
+	}
+
+	public class Settings
+	{
+		public string Host = "127.0.0.1";
+		public int GlsPort = 9091;			// as in GLSLoader's default URL; also answers the PMS push registration
+		public int VarunaPort = 9092;
+		public int MakaraPort = 9093;
+		public int PrilevikPort = 9094;
+		public string ClientVersion = "1.0.0.0";	// GLS <client version>: GLSLoader asks for an update when above its own
+		public List<GlsNotice> Notices = new List<GlsNotice>();	// GLS notices; also each new user's notices in LOGIN
+		public Dictionary<uint, Goods> Goods = new Dictionary<uint, Goods>();
+		public uint StartCoin = 1000;
+		public byte StartAquariums = 2;
+		public uint FishLifeSeconds = 7 * 24 * 3600;
+		public byte RankCode = 1;			// Stage.RankCode: the map ranking is game code (map << 16) + RankCode
+		public byte UserRankingTop = 50;	// GET_USER_RANKING names no top count
+		public int MultiGameSeconds = 180;	// a multiplayer game: GAME_STARTED .. GAME_CLOSED
+		public int MultiShowTimeSeconds = 30;	// ROOM_TIMEOUT this long before the end
+		public Action<string> Log;
+	}
+
+	public class StandInServers
+	{
+		public Settings Settings { get; private set; }
+		public Store Store { get; private set; }
+		public Gls Gls { get; private set; }
+		public Varuna Varuna { get; private set; }
+		public Makara Makara { get; private set; }
+		public Prilevik Prilevik { get; private set; }
+
+		public int GlsPort { get { return Gls.Port; } }
+		public int VarunaPort { get { return Varuna.Port; } }
+		public int MakaraPort { get { return Makara.Port; } }
+		public int PrilevikPort { get { return Prilevik.Port; } }
+		public string GlsUrl { get { return "http://" + Settings.Host + ":" + Gls.Port; } }
+
+		// port 0: every server on an ephemeral port; else GLS on port and the others on port+1..port+3.
+		public static StandInServers Start(int port = 0)
+		{
+			Settings settings = new Settings();
+			settings.GlsPort = port;
+			settings.VarunaPort = port == 0 ? 0 : port + 1;
+			settings.MakaraPort = port == 0 ? 0 : port + 2;
+			settings.PrilevikPort = port == 0 ? 0 : port + 3;
+			return Start(settings);
+		}
+
+		public static StandInServers Start(Settings settings)
+		{
+			StandInServers s = new StandInServers();
+			s.Settings = settings;
+			s.Store = new Store(settings);
+			s.Prilevik = new Prilevik(s.Store);
+			s.Prilevik.Start(settings.PrilevikPort);
+			s.Makara = new Makara(s.Store);
+			s.Makara.Start(settings.MakaraPort);
+			s.Varuna = new Varuna(s.Store);
+			s.Varuna.Start(settings.VarunaPort);
+			s.Store.SetAddresses(s.Varuna.Port, s.Makara.Port, s.Prilevik.Port);
+			s.Gls = new Gls(s.Store);
+			s.Gls.Start(settings.GlsPort);
+			return s;
+		}
+
+		public void Stop()
+		{
+			Gls.Stop();
+			Varuna.Stop();
+			Makara.Stop();
+			Prilevik.Stop();
+		}
+
+		// The program: dotnet Servers.dll [port]: GLS on port (default 9091), Varuna, Makara, Prilevik on the next three; 0 = ephemeral.
+		public static void Main(string[] args)
+		{
+			StandInServers s = Start(args.Length > 0 ? int.Parse(args[0]) : 9091);
+			s.Settings.Log = Console.WriteLine;
+			Console.WriteLine("GLS {0} (PMS too), Varuna {1}, Makara {2}, Prilevik {3}. Enter stops.", s.GlsUrl, s.VarunaPort, s.MakaraPort, s.PrilevikPort);
+			Console.ReadLine();
+			s.Stop();
+		}
+	}
+
+	// A listener on 127.0.0.1 with one thread per connection.
+	public abstract class Listener
+	{
+		protected readonly Store m_store;
+		private TcpListener m_listener;
+		private readonly List<Conn> m_conns = new List<Conn>();
+
+		public int Port { get; private set; }
+
+		protected Listener(Store store)
+		{
+			m_store = store;
+		}
+
+		public void Start(int port)
+		{
+			m_listener = new TcpListener(IPAddress.Parse(m_store.Settings.Host), port);
+			m_listener.Start();
+			Port = ((IPEndPoint)m_listener.LocalEndpoint).Port;
+			Thread t = new Thread(AcceptLoop);
+			t.IsBackground = true;
+			t.Start();
+		}
+
+		public void Stop()
+		{
+			m_listener.Stop();
+			lock (m_conns)
+			{
+				foreach (Conn c in m_conns.ToArray())
+					c.Close();
+			}
+		}
+
+		private void AcceptLoop()
+		{
+			while (true)
+			{
+				TcpClient client;
+				try
+				{
+					client = m_listener.AcceptTcpClient();
+				}
+				catch (Exception)
+				{
+					return;
+				}
+				client.NoDelay = true;
+				Conn c = new Conn(client);
+				lock (m_conns)
+					m_conns.Add(c);
+				Thread t = new Thread(() => Serve(c));
+				t.IsBackground = true;
+				t.Start();
+			}
+		}
+
+		private void Serve(Conn c)
+		{
+			try
+			{
+				ReadLoop(c);
+			}
+			catch (Exception e)
+			{
+				if (!c.Closed)
+					Log(GetType().Name + ": " + e.Message);
+			}
+			c.Close();
+			lock (m_conns)
+				m_conns.Remove(c);
+			Closed(c);
+		}
+
+		private void ReadLoop(Conn c)
+		{
+			ushort code;
+			byte[] payload;
+			while (c.Read(out code, out payload))
+			{
+				ISmartStream req = new ISmartStream();
+				uint read = 0;
+				req.SetBuffer(payload, ref read);
+				Handle(c, code, req);
+				if (!req.CheckSignature())
+					Log(GetType().Name + ": request " + code + " read other fields than the client wrote");
+				req.Dispose();
+			}
+		}
+
+		protected abstract void Handle(Conn c, ushort code, ISmartStream req);
+
+		protected virtual void Closed(Conn c)
+		{
+		}
+
+		protected void Log(string msg)
+		{
+			if (m_store.Settings.Log != null)
+				m_store.Settings.Log(msg);
+		}
+	}
+
+	// One client connection: NWI frames in, replies out, and the per-session transNum counter.
+	public class Conn
+	{
+		private readonly TcpClient m_client;
+		private readonly NetworkStream m_stream;
+		private readonly object m_send = new object();
+
+		public ushort Trans;		// the last transNum sent
+		public UserData User;
+		public object Room;
+		public bool Closed;
+
+		public Conn(TcpClient client)
+		{
+			m_client = client;
+			m_stream = client.GetStream();
+		}
+
+		// [u16 BE payload size][u16 BE code][payload], the payload being the SmartStream buffer.
+		public bool Read(out ushort code, out byte[] payload)
+		{
+			code = 0;
+			payload = null;
+			byte[] head = new byte[4];
+			if (!ReadAll(head))
+				return false;
+			code = (ushort)((head[2] << 8) | head[3]);
+			payload = new byte[(head[0] << 8) | head[1]];
+			return ReadAll(payload);
+		}
+
+		private bool ReadAll(byte[] buf)
+		{
+			int got = 0;
+			while (got < buf.Length)
+			{
+				int n = m_stream.Read(buf, got, buf.Length - got);
+				if (n <= 0)
+					return false;
+				got += n;
+			}
+			return true;
+		}
+
+		public void Send(ushort code, Action<OSmartStream> body)
+		{
+			lock (m_send)
+			{
+				if (Closed)
+					return;
+				Out p = new Out(code, body);
+				p.PrepareSendBuffer();
+				try
+				{
+					m_stream.Write(p.EncodedBuffer.Buffer, 0, p.EncodedBuffer.Size);
+				}
+				catch (Exception)
+				{
+					Close();
+				}
+				p.Dispose();
+			}
+		}
+
+		// A packet that starts with T: the next transNum of this session.
+		public void SendT(ushort code, Action<OSmartStream> body)
+		{
+			Send(code, o =>
+			{
+				o.Encode2(++Trans);
+				body(o);
+			});
+		}
+
+		public void Close()
+		{
+			Closed = true;
+			m_client.Close();
+		}
+	}
+
+	// A reply or notification written by the project's own SmartPacket (framing, encryption, signature).
+	public class Out : SmartPacket
+	{
+		private readonly Action<OSmartStream> m_body;
+
+		public Out(ushort code, Action<OSmartStream> body)
+		{
+			m_code = code;
+			m_body = body;
+		}
+
+		public override void DoEncoding(OSmartStream ossStream)
+		{
+			m_body(ossStream);
+		}
+	}
+
+	// A SimpleStream object (main code, sub 1, version 1) written by a lambda; objects nest by serializing inside it.
+	public class Obj : SimpleStreamSerializable
+	{
+		private readonly Action<SerializableEncoder, SimpleStream> m_write;
+		private readonly Action<SerializableDecoder> m_read;
+
+		public Obj(ushort mainCode, Action<SerializableEncoder, SimpleStream> write)
+			: base(mainCode, 1, 1)
+		{
+			m_write = write;
+		}
+
+		public Obj(ushort mainCode, Action<SerializableDecoder> read)
+			: base(mainCode, 1, 1)
+		{
+			m_read = read;
+		}
+
+		protected override bool OnSerialize(SerializableEncoder encoder, SimpleStream stream)
+		{
+			m_write(encoder, stream);
+			return true;
+		}
+
+		protected override bool OnDeSerialize(SerializableDecoder decoder, SimpleStream stream)
+		{
+			m_read(decoder);
+			return decoder.IsValid();
+		}
+
+		// The stream image of objects written one after the other, trimmed to its size.
+		public static byte[] Image(Action<SimpleStream> write)
+		{
+			SimpleStream s = new SimpleStream();
+			write(s);
+			byte[] image = new byte[s.GetBufferSize()];
+			Array.Copy(s.GetBufferPtr(), image, image.Length);
+			return image;
+		}
+
+		public static byte[] Image(Obj obj)
+		{
+			return Image(s => obj.Serialize(s));
+		}
+	}
+}
