@@ -88,7 +88,9 @@ namespace UnityEngine
 			Time.frameCount++;
 			Time.now += Time.step * Time.timeScale;
 			behaviours.RemoveAll(b => b.destroyed);
+			// The newest scripts first, as Unity's player runs them when no execution order is set.
 			MonoBehaviour[] frame = behaviours.ToArray();
+			Array.Reverse(frame);
 			foreach (MonoBehaviour b in frame)
 			{
 				if (b.live && !b.started && !b.destroyed)
