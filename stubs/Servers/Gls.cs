@@ -9,50 +9,15 @@ using System.Threading;
 
 namespace BF2.Servers
 {
-	public class Gls
+	public class Gls : TcpServer
 	{
-		private readonly Store m_store;
-		private TcpListener m_listener;
-
-		public int Port { get; private set; }
-
-		public Gls(Store store)
+		public Gls(Store store) : base(store)
 		{
-			m_store = store;
 		}
 
-		public void Start(int port)
+		protected override ThreadStart Accepted(TcpClient client)
 		{
-			m_listener = new TcpListener(IPAddress.Parse(m_store.Settings.Host), port);
-			m_listener.Start();
-			Port = ((IPEndPoint)m_listener.LocalEndpoint).Port;
-			Thread t = new Thread(AcceptLoop);
-			t.IsBackground = true;
-			t.Start();
-		}
-
-		public void Stop()
-		{
-			m_listener.Stop();
-		}
-
-		private void AcceptLoop()
-		{
-			while (true)
-			{
-				TcpClient client;
-				try
-				{
-					client = m_listener.AcceptTcpClient();
-				}
-				catch (Exception)
-				{
-					return;
-				}
-				Thread t = new Thread(() => Serve(client));
-				t.IsBackground = true;
-				t.Start();
-			}
+			return () => Serve(client);
 		}
 
 		// One GET per connection: /getgameinfo.aspx?... (GLS) or /registeruser.aspx?... (PMS).

@@ -122,16 +122,15 @@ namespace BF2.Servers
 		}
 	}
 
-	// A listener on 127.0.0.1 with one thread per connection.
-	public abstract class Listener
+	// A TCP listener on the store's host with one thread per connection.
+	public abstract class TcpServer
 	{
 		protected readonly Store m_store;
 		private TcpListener m_listener;
-		private readonly List<Conn> m_conns = new List<Conn>();
 
 		public int Port { get; private set; }
 
-		protected Listener(Store store)
+		protected TcpServer(Store store)
 		{
 			m_store = store;
 		}
@@ -146,14 +145,9 @@ namespace BF2.Servers
 			t.Start();
 		}
 
-		public void Stop()
+		public virtual void Stop()
 		{
 			m_listener.Stop();
-			lock (m_conns)
-			{
-				foreach (Conn c in m_conns.ToArray())
-					c.Close();
-			}
 		}
 
 		private void AcceptLoop()
@@ -169,14 +163,42 @@ namespace BF2.Servers
 				{
 					return;
 				}
-				client.NoDelay = true;
-				Conn c = new Conn(client);
-				lock (m_conns)
-					m_conns.Add(c);
-				Thread t = new Thread(() => Serve(c));
+				Thread t = new Thread(Accepted(client));
 				t.IsBackground = true;
 				t.Start();
 			}
+		}
+
+		// What the connection's own thread runs.
+		protected abstract ThreadStart Accepted(TcpClient client);
+	}
+
+	// An NWI server: frames in, replies out.
+	public abstract class Listener : TcpServer
+	{
+		private readonly List<Conn> m_conns = new List<Conn>();
+
+		protected Listener(Store store) : base(store)
+		{
+		}
+
+		public override void Stop()
+		{
+			base.Stop();
+			lock (m_conns)
+			{
+				foreach (Conn c in m_conns.ToArray())
+					c.Close();
+			}
+		}
+
+		protected override ThreadStart Accepted(TcpClient client)
+		{
+			client.NoDelay = true;
+			Conn c = new Conn(client);
+			lock (m_conns)
+				m_conns.Add(c);
+			return () => Serve(c);
 		}
 
 		private void Serve(Conn c)
