@@ -140,7 +140,8 @@ namespace BF2
 		}
 
 		// A finger down one frame and up the next, at x, y on the 960x640 screen from the top left (as the game's
-		// BF2Touch reads it back); the mouse follows, for EZ GUI. One more frame lets InputControl handle the release.
+		// BF2Touch reads it back); the mouse follows, for EZ GUI. One more frame lets InputControl handle the release
+		// (SEUIManager's input loop, EZ GUI's, hears it from InputControl one frame later still).
 		public static void Tap(float x, float y)
 		{
 			Touch(TouchPhase.Began, x, y, Vector2.zero);
@@ -322,8 +323,8 @@ namespace BF2
 		}
 
 		// The active objects as a tree: name, [scripts] (- when disabled), @x,y (a 2D-engine node: its place on the
-		// 960x640 screen from the top left; another object: its transform's position when not 0), the "text" it shows,
-		// and xN for N like leaves in a row.
+		// 960x640 screen from the top left; another object: its transform's position when not 0), hidden (an EZ GUI
+		// control hidden), on (a radio button that is on), the "text" it shows, and xN for N like leaves in a row.
 		public static string Dump()
 		{
 			StringBuilder sb = new StringBuilder();
@@ -395,6 +396,16 @@ namespace BF2
 			{
 				Vector3 p = go.transform.position;
 				sb.Append(" @").Append(Num(p.x)).Append(',').Append(Num(p.y)).Append(',').Append(Num(p.z));
+			}
+			EZControl control = go.GetComponent<EZControl>();
+			if (control != null && control.IsHidden())
+			{
+				sb.Append(" hidden");
+			}
+			UIRadioBtn radio = control as UIRadioBtn;
+			if (radio != null && radio.Value)
+			{
+				sb.Append(" on");
 			}
 			TextMesh text = go.GetComponent<TextMesh>();
 			if (text != null && !string.IsNullOrEmpty(text.text))

@@ -30,6 +30,12 @@ namespace BF2
 				case SCENE_LEVEL_NAME.PHOTO_STUDIO: PhotoStudio(); return true;
 				case SCENE_LEVEL_NAME.PHOTO_TAKE_SHOT: PhotoTakeShot(); return true;
 				case SCENE_LEVEL_NAME.PHOTO_PREVIEW: PhotoPreview(); return true;
+				// the EZ GUI scenes SEUIManager.GetUI loads additively, by SEUIType name
+				case nameof(SEUIType.AquariumMainUI): AquariumMainUI(); return true;
+				case nameof(SEUIType.AquariumEditorUI): AquariumEditorUI(); return true;
+				case nameof(SEUIType.FishInfoDialog): FishInfoDialog(); return true;
+				case nameof(SEUIType.FishCoinShop): ShopCategory(); return true;
+				case nameof(SEUIType.ShopCategory_Test): ShopCategory(); return true;
 			}
 			return false;
 		}
@@ -51,6 +57,9 @@ namespace BF2
 			global.shader_ElmeMex_Sprite2D_WaterEffect_Additive = Shader.Find("ElmeMex/Sprite2D-WaterEffect-Additive");
 			global.shader_ElmeMex_Line = Shader.Find("ElmeMex/Line");
 			global.prefab_UserPlayData = Prefab("Prefabs/UserPlayData");
+			// the shipped (Android) player's value: true is the editor's, with SEFacebookEditor's test ID and no Guest
+			// button (SEFacebook.Start, GUIGlobalCreateAccount); false signs in with the Android plugin and offers Guest
+			global.bFacebookID_BuiltIn = false;
 			Add<BF2SceneLevel>("BF2SceneLevel");
 			Add<CreateSharedMesh>("CreateSharedMesh");
 			Add<CreateSharedMesh_Mask>("CreateSharedMesh_Mask");
@@ -164,8 +173,7 @@ namespace BF2
 			new GameObject("FishFoods");
 			if (ui)
 			{
-				Camera uiCamera = new GameObject("UICameraObject").AddComponent<Camera>();
-				Add<SEUIManager>("SEUIManagerObject").uiCameras = new EZCameraSettings[] { new EZCameraSettings { camera = uiCamera } };
+				Ez.Manager(Add<SEUIManager>("SEUIManagerObject"), StageCamera.shared.camera, Ez.UICamera(new GameObject("UICameraObject")));
 				Add<FloatZoomCamera>(new GameObject("FloatZoomCamera", typeof(Camera)));
 				Add<PlayObjectRootGUI>("PlayObjectRootGUI");
 			}
@@ -180,6 +188,116 @@ namespace BF2
 		{
 			Scene();
 			Add<ShopMainManager>("ShopMainManager");
+		}
+
+		// The EZ GUI scenes, loaded additively into the aquarium (SEUIManager.GetUI): a root whose script registers with
+		// SEUIManager (SEUIBase) and finds its controls by name. The code sets the controls' looks, handlers and most places;
+		// the scene gives the tree, the sizes (the colliders) and the places the code leaves, on the UI camera's GUI layer.
+
+		// AquariumUI (AquariumPlay asks for it on entry): the main buttons down the right side, the aquarium chooser and the
+		// fish food window (AquariumUI places them), on a panel that AquariumUI brings in and takes out.
+		static void AquariumMainUI()
+		{
+			GameObject ui = Ez.Node(null, "AquariumMainUI", 0f, 0f, 0f);
+			Add<UIPanel>(ui);
+			foreach (string button in new string[] { "ExitButton", "FishFoodButton", "AquaEditorButton", "WeekTopButton", "PictureButton", "AquaChange", "AddFriend" })
+			{
+				Ez.Button(ui, button, 0f, 0f, 0f, 80f, 80f);
+			}
+			// left of the AquaChange button: the window and aquariums 1-3
+			GameObject change = Ez.Node(ui, "AquaChangeBase", 0f, 0f, 0f);
+			Ez.Button(change, "AquaChangeWindow", -50f, 0f, 0f, 300f, 100f);
+			Ez.Button(change, "AquaChange1", -140f, 0f, -1f, 80f, 80f);
+			Ez.Button(change, "AquaChange2", -50f, 0f, -1f, 80f, 80f);
+			Ez.Button(change, "AquaChange3", 40f, 0f, -1f, 80f, 80f);
+			// left of the FishFoodButton: the window (AquariumUI adds the five foods and sizes it), its pointer and the add button
+			GameObject food = Ez.Node(ui, "AquaFishFoodBase", 0f, 0f, 0f);
+			Ez.Button(food, "AquaFFWindow", 0f, 0f, 0f, 440f, 100f);
+			Ez.Button(food, "AquaFFWindowTri", 125f, 0f, 0f, 30f, 30f);
+			Ez.Button(food, "AquaFFAdd", 0f, 0f, -1f, 50f, 50f);
+			Add<AquariumUI>(ui);
+		}
+
+		// AquariumFishInfo (a fish tapped): the window over the top half of the screen (DialogBase/ImageBase, which it sizes
+		// to SEUIDialogOption.Size), the fish's state, coins, coin gauge and texts (the texts at AquariumFishObject's places),
+		// the move and sell buttons, and the aquarium chooser that the move button opens.
+		static void FishInfoDialog()
+		{
+			GameObject info = Ez.Node(null, "FishInfoDialog", 0f, 160f, 0f);
+			Add<UIPanel>(info);
+			GameObject window = Ez.Node(Ez.Node(info, "DialogBase", 0f, 0f, 0f), "ImageBase", 0f, 0f, 0f);
+			foreach (string part in new string[] { "Top", "TopLeft", "TopRight", "Bottom", "BottomLeft", "BottomRight", "Left", "Right", "Center", "BG" })
+			{
+				Ez.Button(window, part, 0f, 0f, 0f, 0f, 0f);
+			}
+			GameObject aquariums = Ez.Button(info, "AquariumBase", 276f, -160f, -6f, 300f, 100f).gameObject;
+			Ez.Button(aquariums, "Aquarium1", -90f, 0f, -1f, 80f, 80f);
+			Ez.Button(aquariums, "Aquarium2", 0f, 0f, -1f, 80f, 80f);
+			Ez.Button(aquariums, "Aquarium3", 90f, 0f, -1f, 80f, 80f);
+			Ez.Button(info, "FishInfoState", 260f, -74f, -5f, 64f, 64f);
+			Ez.Button(info, "FishInfoCoinNumber", 40f, -56f, -5f, 48f, 48f);
+			Ez.Button(info, "FishInfoAquariumMove", 360f, 70f, -5f, 80f, 80f);
+			Ez.Button(info, "FishInfoSell", 360f, -20f, -5f, 80f, 80f);
+			Ez.Control<UISlider>(info, "FishInfoCoinGauge", 66f, -110f, -5f, 200f, 24f);
+			Ez.Text(info, "FishInfoNotice", 0f, 50f, -5f);
+			Ez.Text(info, "FishInfoWeightLength", -124f, -138f, -5f);
+			Ez.Text(info, "FishCreateCoinLaterHour", 66f, -110f, -6f);
+			Add<AquariumFishInfo>(info);
+		}
+
+		// AquariumEditorUI (the editor button): the bar of items along the top (the code adds its lists there), the cart
+		// and inventory column on the right (the code moves its lists in and out), the two tabs over that column (the
+		// code puts both at one point: the cart's lies left of it, the inventory's right; the cart is on at first) and the
+		// two layer buttons (the first on); its sounds are found by name. Each radio pair is a group of its own.
+		static void AquariumEditorUI()
+		{
+			GameObject editor = Ez.Node(null, "AquariumEditorUI", 0f, 0f, 0f);
+			GameObject sounds = Ez.Node(editor, "Sounds", 0f, 0f, 0f);
+			foreach (string sound in new string[] { "UIButtonItemSelection", "UIButtonEdit", "UIButtonItemDelete", "UIButtonInCart" })
+			{
+				Child(sounds, sound).AddComponent<AudioSource>();
+			}
+			GameObject tabs = Ez.Node(editor, "EditorTabRadio", 0f, 0f, 0f);
+			UIRadioBtn cartTab = Ez.Radio(tabs, "CartRadio", 382.92f, 290.74f, -1f, 96f, 60f, 1);
+			cartTab.anchor = SpriteRoot.ANCHOR_METHOD.MIDDLE_RIGHT;
+			cartTab.Value = true;
+			Ez.Radio(tabs, "InvenRadio", 382.92f, 290.74f, 0f, 96f, 60f, 1).anchor = SpriteRoot.ANCHOR_METHOD.MIDDLE_LEFT;
+			GameObject cart = Ez.Node(editor, "CartBase", 0f, 0f, 0f);
+			Ez.Button(cart, "TopMenuBase", 0f, 272f, 1f, 960f, 96f);
+			Ez.Button(cart, "CartMenuBase", 382f, -32f, 1f, 196f, 576f);
+			Ez.Button(cart, "CartBottomLayer", 382f, -250f, 0f, 196f, 140f);
+			GameObject layers = Ez.Node(cart, "LayerSettingRadio", 0f, 0f, 0f);
+			Ez.Radio(layers, "Layer1_Radio", -420f, -270f, -2f, 80f, 60f, 2).Value = true;
+			Ez.Radio(layers, "Layer2_Radio", -330f, -270f, -2f, 80f, 60f, 2);
+			Ez.Button(cart, "LeftScrollButton", -312f, 272f, -2f, 32f, 64f);
+			Ez.Button(cart, "RightScrollButton", 248f, 272f, -2f, 32f, 64f);
+			Ez.Button(cart, "ItemExplainButton", 382f, 200f, -1f, 180f, 80f);
+			Ez.Button(cart, "ItemInCartButton", 382f, 140f, -2f, 160f, 40f);
+			Ez.Text(cart, "ItemNotice", 382f, 220f, -3f);
+			Ez.Text(cart, "ItemPrice", 382f, 180f, -3f);
+			Ez.Button(cart, "BuyAllButton", 382f, -220f, -2f, 160f, 50f);
+			Ez.Button(cart, "CancelButton", 382f, -280f, -2f, 160f, 50f);
+			Ez.List(cart, "CartItemList", 382f, 104f, -1f, UIScrollList.ORIENTATION.VERTICAL, 180f, 200f);
+			GameObject items = Ez.Node(cart, "ItemScrollPanel", 0f, 0f, 0f);
+			Add<UIPanel>(items);
+			UIScrollList itemList = Ez.List(items, "ItemScrollList", -32f, 272f, -1f, UIScrollList.ORIENTATION.HORIZONTAL, 520f, 80f);
+			itemList.itemSpacing = 36f;
+			itemList.spacingAtEnds = false;
+			GameObject inventory = Ez.Node(editor, "InventoryBase", 0f, 0f, 0f);
+			Ez.Button(inventory, "InvenBottomLayer", 382f, -250f, 0f, 196f, 140f);
+			Ez.List(inventory, "InvenItemList", 382f, 48f, -1f, UIScrollList.ORIENTATION.VERTICAL, 180f, 320f);
+			Ez.Button(inventory, "SetButton", 382f, -250f, -2f, 160f, 50f);
+			Ez.Button(inventory, "ElectraImage", -380f, -220f, -1f, 160f, 160f);
+			Ez.Text(inventory, "NoticeMessage", -100f, -280f, -3f);
+			Add<AquariumEditorUI>(editor);
+		}
+
+		// FishCoinShop and ShopCategory_Test, which SEUIType names but no code of the project loads (the shop's catalogue
+		// is made by code, MainShopCategoryUI.CreateCategoryUI*): the catalogue's object, which builds its frame, tabs and
+		// exit button in Awake and shows no list until a factory fills it.
+		static void ShopCategory()
+		{
+			Add<MainShopCategoryUI>("MainShopCategoryUI");
 		}
 
 		static void Tutorial()

@@ -37,6 +37,9 @@ public abstract class EZControl : MonoBehaviour, IUIObject
 	public MonoBehaviour scriptWithMethodToInvoke;
 	public string methodToInvoke = "";
 	public AudioSource soundOnClick;
+	// Where the object's origin sits on the control (an Inspector value; the project's code places its own controls by
+	// their centre, and the aquarium editor's two tabs at one point, one on each side of it).
+	public SpriteRoot.ANCHOR_METHOD anchor = SpriteRoot.ANCHOR_METHOD.MIDDLE_CENTER;
 	[SerializeField] float m_Width;
 	[SerializeField] float m_Height;
 	[SerializeField] bool m_Hidden;
@@ -120,7 +123,6 @@ public abstract class EZControl : MonoBehaviour, IUIObject
 		live.Remove(this);
 	}
 
-	// Centred on the object, as the project places its controls.
 	public void SetSize(float width, float height)
 	{
 		m_Width = width;
@@ -135,8 +137,21 @@ public abstract class EZControl : MonoBehaviour, IUIObject
 		{
 			box = gameObject.AddComponent<BoxCollider>();
 		}
-		box.center = Vector3.zero;
+		Rect r = LocalRect;
+		box.center = new Vector3(r.center.x, r.center.y, 0f);
 		box.size = new Vector3(m_Width, m_Height, 0f);
+	}
+
+	// The control's box around the object's origin, by its anchor.
+	internal Rect LocalRect
+	{
+		get
+		{
+			int a = (int)anchor;
+			float x = a % 3 == 0 ? 0f : a % 3 == 1 ? -m_Width * 0.5f : -m_Width;
+			float y = a / 3 == 0 ? -m_Height : a / 3 == 1 ? -m_Height * 0.5f : 0f;
+			return new Rect(x, y, m_Width, m_Height);
+		}
 	}
 
 	public void SetUVs(Rect uvs)

@@ -33,11 +33,20 @@ public class EZTransition
 }
 
 // The project brings a panel in with BringInForward and takes it away with BringInBack, hiding it in that
-// transition's end delegate. A transition activates the panel, runs for its duration, then calls its end delegates.
+// transition's end delegate. A transition activates the panel, runs for its duration, moving the panel from where it
+// is to its place in the scene (EZ GUI's bring-in transitions end there; AquariumUI puts its hidden panel aside and
+// counts on that), then calls its end delegates.
 public class UIPanel : MonoBehaviour
 {
 	readonly EZTransition[] m_Transitions = { new EZTransition(), new EZTransition() };
 	EZTransition m_Running;
+	Vector3 m_Place;
+	Vector3 m_From;
+
+	void Awake()
+	{
+		m_Place = transform.localPosition;
+	}
 
 	public bool IsTransitioning
 	{
@@ -58,6 +67,7 @@ public class UIPanel : MonoBehaviour
 		}
 		m_Running = GetTransition(mode);
 		m_Running.elapsed = 0f;
+		m_From = transform.localPosition;
 	}
 
 	void Update()
@@ -67,6 +77,7 @@ public class UIPanel : MonoBehaviour
 			return;
 		}
 		m_Running.elapsed += Time.deltaTime;
+		transform.localPosition = m_From + (m_Place - m_From) * Mathf.Clamp01(m_Running.elapsed / m_Running.duration);
 		if (m_Running.elapsed >= m_Running.duration)
 		{
 			EZTransition done = m_Running;

@@ -87,11 +87,13 @@ public class UIScrollList : MonoBehaviour
 		InsertItem(listObject, m_Items.Count);
 	}
 
-	// The item becomes a child of the list, keeping its own depth (local z).
+	// The item becomes a child of the list, keeping its own depth (local z), and goes into the list's layer with its
+	// controls: it is drawn and touched with the list, through the camera that draws the list.
 	public void InsertItem(IUIListObject item, int index)
 	{
 		float z = item.transform.localPosition.z;
 		item.transform.parent = transform;
+		SetLayer(item.transform, gameObject.layer);
 		Vector3 pos = item.transform.localPosition;
 		item.transform.localPosition = new Vector3(pos.x, pos.y, z);
 		if (activateWhenAdding)
@@ -100,6 +102,15 @@ public class UIScrollList : MonoBehaviour
 		}
 		m_Items.Insert(System.Math.Max(0, System.Math.Min(index, m_Items.Count)), item);
 		PositionItems();
+	}
+
+	static void SetLayer(Transform t, int layer)
+	{
+		t.gameObject.layer = layer;
+		foreach (Transform child in t)
+		{
+			SetLayer(child, layer);
+		}
 	}
 
 	public void RemoveItem(int index, bool destroy)
@@ -187,7 +198,7 @@ public class UIScrollList : MonoBehaviour
 		EZControl control = item as EZControl;
 		if (control != null)
 		{
-			return new Rect(-control.width * 0.5f, -control.height * 0.5f, control.width, control.height);
+			return control.LocalRect;
 		}
 		UIListItemContainer container = item as UIListItemContainer;
 		return container != null ? container.Extent() : new Rect(0f, 0f, 0f, 0f);
@@ -268,11 +279,11 @@ public class UIListItemContainer : MonoBehaviour, IUIListObject
 			{
 				at += t.localPosition;
 			}
-			float halfW = control.width * 0.5f, halfH = control.height * 0.5f;
-			xMin = i == 0 ? at.x - halfW : Mathf.Min(xMin, at.x - halfW);
-			xMax = i == 0 ? at.x + halfW : Mathf.Max(xMax, at.x + halfW);
-			yMin = i == 0 ? at.y - halfH : Mathf.Min(yMin, at.y - halfH);
-			yMax = i == 0 ? at.y + halfH : Mathf.Max(yMax, at.y + halfH);
+			Rect r = control.LocalRect;
+			xMin = i == 0 ? at.x + r.xMin : Mathf.Min(xMin, at.x + r.xMin);
+			xMax = i == 0 ? at.x + r.xMax : Mathf.Max(xMax, at.x + r.xMax);
+			yMin = i == 0 ? at.y + r.yMin : Mathf.Min(yMin, at.y + r.yMin);
+			yMax = i == 0 ? at.y + r.yMax : Mathf.Max(yMax, at.y + r.yMax);
 		}
 		return new Rect(xMin, yMin, xMax - xMin, yMax - yMin);
 	}

@@ -5,8 +5,9 @@ using static AniIspWriter;
 // The placeholder art, blank .ISP and .ANI files written through AniIsp.cs:
 //   isp PATH [motions=1 size=64,64 col=0]: one white sprite of that size with a full-size collision box of type col,
 //     and that many single-frame motions, all showing it
-//   ani PATH [anims=1 tracks=MAIN isp=DATA/HELPER/BLANK.ISP motion=0 length=0 event=...]: that many animations, each
-//     with the named tracks linking motion 'motion' of the ISP at frame 0 (and again at frame 'length', its last frame)
+//   ani PATH [anims=1 tracks=MAIN isp=DATA/HELPER/BLANK.ISP motion=0 length=0 pos=0,0 event=...]: that many animations,
+//     each with the named tracks linking motion 'motion' of the ISP at frame 0 (and again at frame 'length', its last
+//     frame), placed at pos (pixels from the animation's origin; one X,Y for every track, or one a track in order)
 //     event=ANIM:FRAME:custom:A:B | ANIM:FRAME:sound:TYPE:INDEX | ANIM:FRAME:volume:TYPE:INDEX:PERCENT, comma-separated,
 //     ANIM a number or * for every animation
 public class Art
@@ -67,16 +68,20 @@ public class Art
 		AniFile ani = new AniFile();
 		ani.Sprites.Add(isp);
 		int length = r.Int("length", 0);
+		string[] tracks = r.Str("tracks", "MAIN").Split(',');
+		float[] pos = r.Floats("pos", 2 * tracks.Length, 0f);
+		bool each = r.Str("pos", "").Split(',').Length > 2;
 		string[] events = r.Str("event", "").Split(',', StringSplitOptions.RemoveEmptyEntries);
 		for (int i = 0; i < r.Int("anims", 1); i++)
 		{
 			Animation a = new Animation();
-			foreach (string name in r.Str("tracks", "MAIN").Split(','))
+			for (int k = 0; k < tracks.Length; k++)
 			{
-				Track t = new Track { Name = name };
-				t.Keys.Add(new Key { LinkMotion = r.Int("motion", 0) });
+				Track t = new Track { Name = tracks[k] };
+				float x = pos[each ? 2 * k : 0], y = pos[each ? 2 * k + 1 : 1];
+				t.Keys.Add(new Key { LinkMotion = r.Int("motion", 0), PosX = x, PosY = y });
 				if (length > 0)
-					t.Keys.Add(new Key { Frame = length, LinkMotion = r.Int("motion", 0) });
+					t.Keys.Add(new Key { Frame = length, LinkMotion = r.Int("motion", 0), PosX = x, PosY = y });
 				a.Tracks.Add(t);
 			}
 			foreach (string e in events)

@@ -64,7 +64,7 @@ public class Cryptography : MonoBehaviour {
         CryptoStream cs = new CryptoStream(ms, ct, CryptoStreamMode.Read);
         
         byte[] decryptedBytes = new byte[bytes.Length];
-        int readLength = cs.Read(decryptedBytes, 0, decryptedBytes.Length);
+        int readLength = cs.ReadAtLeast(decryptedBytes, decryptedBytes.Length, false);
 
         ms.Close();
         cs.Close();
