@@ -23,8 +23,8 @@ namespace BF2
 		public static readonly List<string> Loaded = new List<string>();
 
 		// Starts the program as a new process would: a clean stand-in and the game's statics as first loaded, the Resources
-		// and save folders (null: the project's Resources/, a fresh temporary folder), the servers' address, then the
-		// first scene, INTRO, as the player starts it.
+		// and save folders (null: the project's Resources/, a fresh temporary folder), the servers' address, the store's
+		// billing plugin (the stand-in, nothing paid), then the first scene, INTRO, as the player starts it.
 		public static void Start(string resourcesPath = null, string savePath = null, string glsUrl = null)
 		{
 			Host.Reset();
@@ -35,6 +35,7 @@ namespace BF2
 			GLSLoader.glsBaseURL = SENotificationManager.pmsBaseURL = glsUrl ?? DefaultGlsUrl;
 			Loaded.Clear();
 			Prefabs.Register();
+			Billing.Serve();
 			Host.SceneLoader = Load;
 			Host.LoadLevel(SCENE_LEVEL_NAME.INTRO);
 		}
@@ -252,6 +253,17 @@ namespace BF2
 		}
 
 		// One command; false for quit.
+		// Frames for MS milliseconds of real time, a frame a millisecond: the servers' replies come in real time.
+		public static void Sleep(int ms)
+		{
+			System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+			while (clock.ElapsedMilliseconds < ms && !Quit)
+			{
+				Frames(1);
+				System.Threading.Thread.Sleep(1);
+			}
+		}
+
 		public static bool Run(string line)
 		{
 			string[] w = line.Trim().Split(new char[] { ' ', '\t' }, 2, StringSplitOptions.RemoveEmptyEntries);
@@ -265,6 +277,9 @@ namespace BF2
 			{
 				case "wait":
 					Frames((int)Need(n, 1)[0]);
+					return true;
+				case "sleep":
+					Sleep((int)Need(n, 1)[0]);
 					return true;
 				case "tap":
 					Need(n, 2);
@@ -296,7 +311,7 @@ namespace BF2
 					Application.Quit();
 					return false;
 			}
-			throw new FormatException("unknown command (wait, tap, drag, key, type, dump, quit)");
+			throw new FormatException("unknown command (wait, sleep, tap, drag, key, type, dump, quit)");
 		}
 
 		static float[] Numbers(string s)

@@ -7,8 +7,9 @@ using Xunit;
 [Collection("Game")]
 public class EzGuiTests
 {
-	// The aquarium as a new player enters it, from the title: the tutorial greets (a touch moves it on), then asks whether
-	// to show the aquarium; No (the dialog's right button) ends it and AquariumUI brings its buttons in.
+	// The aquarium as a new player enters it from the title (the switch its aquarium button makes): the tutorial greets (a
+	// touch moves it on), then asks whether to show the aquarium; Cancel (the right button) ends it and AquariumUI brings
+	// its buttons in.
 	static void ToAquarium()
 	{
 		Game.Start();
@@ -64,6 +65,7 @@ public class EzGuiTests
 		ToAquarium();
 		Tap(Control<UIButton>("AquaEditorButton"));
 		Assert.True(Game.FramesUntil(() => AquariumEditorUI.shared != null && AquariumPlay.shared.EditorState, 30));
+		// the editor's layer buttons: their methods (OnSetLayer1/2) leave the buttons' states to their group
 		UIRadioBtn layer1 = Control<UIRadioBtn>("Layer1_Radio"), layer2 = Control<UIRadioBtn>("Layer2_Radio");
 		Assert.True(layer1.Value && !layer2.Value);
 
@@ -72,6 +74,7 @@ public class EzGuiTests
 		Tap(layer1);
 		Assert.True(layer1.Value && !layer2.Value);
 
+		// the bar of items, longer than its viewable area, dragged left from its second item
 		UIScrollList items = Control<UIScrollList>("ItemScrollList");
 		Vector3 second = items.GetItem(1).transform.position;
 		Game.Drag(480f + second.x, 320f - second.y, 480f + second.x - 200f, 320f - second.y, 10);

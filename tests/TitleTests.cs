@@ -100,25 +100,44 @@ public class TitleTests : IClassFixture<TitleTests.Player>
 		Assert.True(Game.Quit);
 		Game.Stop();
 
-		// the premium's box on the title: its price, then a login check and the store, which does not sell it here
-		List<string> log = Log();
+		// the premium's box on the title: its price, a login check, then the store (the billing stand-in), which answers
+		// unpaid on a later frame: the waiting screen closes and the premium stays locked
+		ToTitle();
+		Purchases store = new Purchases();
+		SEInAppPurchase.shared.AddHandler(store);
+		Game.Tap(480, 320);
+		TapText("OK", "Buy the full game for $4.99?");
+		Assert.True(Until(() => store.Failed && !GUIGlobalWaitingServerResponse.Shared().IsWaiting()));
+		Assert.False(store.Paid);
+		Assert.False(UserProfileInfo.shared.IsPaid || BF2Global.shared.isPaidVersion());
+		Game.Stop();
+	}
+
+	// The test's own call sets the premium paid (no run can): the store answers success, its receipt goes to Varuna
+	// (BUY_GOODS), which sets the user paid; the game thanks (then reloads the title) with the premium unlocked.
+	[Fact]
+	public void PremiumPaidByTheTestUnlocksThroughTheServer()
+	{
+		StandInServers servers = StandInServers.Start(0);
+		servers.Settings.Goods[506020010] = new Goods { Kind = GoodsKind.Paid };
 		try
 		{
-			ToTitle();
-			Purchases store = new Purchases();
-			SEInAppPurchase.shared.AddHandler(store);
+			string id;
+			Title(FirstRun(servers, out id), servers.GlsUrl);
+			Billing.SetPaid("bf2_premium");
 			Game.Tap(480, 320);
 			TapText("OK", "Buy the full game for $4.99?");
-			Assert.True(Until(() => { lock (log) return log.Contains("AllDataToServerResult bSilentCheck = False"); }));
-			Game.Frames(30);
-			Assert.True(store.Failed || GUIGlobalWaitingServerResponse.Shared().IsWaiting());	// asked the store, unanswered or unpaid
-			Assert.False(store.Paid);
-			Assert.False(UserProfileInfo.shared.IsPaid);
+			TapText("OK", "Thank you! The full game is yours.");
+			Assert.True(UserProfileInfo.shared.IsPaid && BF2Global.shared.isPaidVersion());
+			lock (servers.Store.Lock)
+			{
+				Assert.Equal(1, servers.Store.FindUser(id).Flags & 1);
+			}
 		}
 		finally
 		{
-			Host.Logged -= Logger;
 			Game.Stop();
+			servers.Stop();
 		}
 	}
 
@@ -263,8 +282,8 @@ public class TitleTests : IClassFixture<TitleTests.Player>
 		return save;
 	}
 
-	// The program started again on a copy of the player's save: logged in, the review request answered No, the title's
-	// buttons standing.
+	// The program started again on a copy of the player's save (Title: on a save): logged in, the review request answered
+	// No, the title's buttons standing.
 	void ToTitle()
 	{
 		string save = NewFolder();
@@ -272,7 +291,12 @@ public class TitleTests : IClassFixture<TitleTests.Player>
 		{
 			File.Copy(file, Path.Combine(save, Path.GetFileName(file)));
 		}
-		Game.Start(savePath: save, glsUrl: player.Servers.GlsUrl);
+		Title(save, player.Servers.GlsUrl);
+	}
+
+	static void Title(string save, string glsUrl)
+	{
+		Game.Start(savePath: save, glsUrl: glsUrl);
 		TapText("Cancel", "Enjoying the game? Rate it!");
 		Assert.True(Until(() => StageCustumMainMenuTitle.shared.bTitleAniEnd && !GUIGlobalDialog.bIsShowingDialog()
 			&& !GUIGlobalWaitingServerResponse.Shared().IsWaiting()));

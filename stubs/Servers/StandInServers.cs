@@ -20,6 +20,7 @@ namespace BF2.Servers
 		AquaItem,		// Count of ItemCode into the aquarium box (fish food)
 		AquaObject,		// ItemCode placed in the aquarium given by the request's extra byte
 		Aquarium,		// one more aquarium
+		Paid,			// the full game (the user's paid flag); sold only with an app store receipt
 	}
 
 	public class Goods

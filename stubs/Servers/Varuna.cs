@@ -501,7 +501,7 @@ namespace BF2.Servers
 			{
 				List<uint> codes = ReadList(q, () => { uint g = q.Decode4(); q.Decode1(); return g; });
 				Goods goods = null;
-				if (codes.Any(g => !set.Goods.TryGetValue(g, out goods)))
+				if (codes.Any(g => !set.Goods.TryGetValue(g, out goods) || goods.Kind == GoodsKind.Paid))
 					r = (uint)BFNetworkErrorCode.WRONG_GOODSCODE;
 				else if (codes.Sum(g => (long)set.Goods[g].Price) > u.Coin)
 					r = (uint)VARUNA_SERVER_ERROR.ERR_LACK_OF_COIN;
@@ -723,7 +723,7 @@ namespace BF2.Servers
 			uint r = 0;
 			uint price = 0;
 			UserData to = receiver.Length > 0 ? m_store.FindByNickname(receiver) : null;
-			if (!m_store.Settings.Goods.TryGetValue(code, out goods))
+			if (!m_store.Settings.Goods.TryGetValue(code, out goods) || (goods.Kind == GoodsKind.Paid && iap.Length == 0))
 				r = (uint)BFNetworkErrorCode.WRONG_GOODSCODE;
 			else if (receiver.Length > 0 && to == null)
 				r = (uint)BFNetworkErrorCode.WRONG_NICKNAME;
@@ -744,6 +744,8 @@ namespace BF2.Servers
 				if (r != 0)
 					u.Coin += price;
 			}
+			if (r == 0 && price > 0)	// the coins paid, as every change of the user's coins is told
+				PointUpdated(c, POINT_TYPE.USER_COIN, unchecked((uint)-(int)price), u.Coin);
 			c.SendT(15, o => { o.Encode4(r); o.Encode4(code); o.Encode1((byte)(r == 0 ? 1 : 0)); if (r == 0) o.Encode4(u.Coin); });
 		}
 
@@ -761,6 +763,10 @@ namespace BF2.Servers
 				InventorySlotUpdated(c, changed);
 				break;
 			}
+			case GoodsKind.Paid:
+				u.Flags |= 1;	// User's flags: 1 paid by goods
+				PointUpdated(c, POINT_TYPE.USER_PAID, 1, 1);
+				break;
 			case GoodsKind.Coin:
 				u.Coin += goods.Count;
 				PointUpdated(c, POINT_TYPE.USER_COIN, goods.Count, u.Coin);

@@ -7,7 +7,9 @@ using static AniIspWriter;
 //     and that many single-frame motions, all showing it
 //   ani PATH [anims=1 tracks=MAIN isp=DATA/HELPER/BLANK.ISP motion=0 length=0 pos=0,0 event=...]: that many animations,
 //     each with the named tracks linking motion 'motion' of the ISP at frame 0 (and again at frame 'length', its last
-//     frame), placed at pos (pixels from the animation's origin; one X,Y for every track, or one a track in order)
+//     frame), placed at pos (pixels from the animation's origin; one X,Y for every track, or one a track in order);
+//     links=PATH,... one a track in order: the isp row whose motion it links, or an ani row it links as a clip playing
+//     its animation 'motion' (empty: the isp option)
 //     event=ANIM:FRAME:custom:A:B | ANIM:FRAME:sound:TYPE:INDEX | ANIM:FRAME:volume:TYPE:INDEX:PERCENT, comma-separated,
 //     ANIM a number or * for every animation
 public class Art
@@ -24,11 +26,10 @@ public class Art
 
 	public void Files(Dictionary<string, byte[]> files)
 	{
-		HashSet<string> isps = new HashSet<string>();
+		HashSet<string> isps = new HashSet<string>(), anis = new HashSet<string>();
 		foreach (Row r in rows)
 		{
-			if (r.key == "isp")
-				isps.Add(r.Arg(0).ToUpperInvariant());
+			(r.key == "isp" ? isps : anis).Add(r.Arg(0).ToUpperInvariant());
 		}
 		foreach (Row r in rows)
 		{
@@ -40,7 +41,7 @@ public class Art
 				string isp = r.Str("isp", "DATA/HELPER/BLANK.ISP").ToUpperInvariant();
 				if (!isps.Contains(isp))
 					throw r.Error("no 'isp " + isp + "' row");
-				files[path] = Ani(BlankAni(r, isp));
+				files[path] = Ani(BlankAni(r, isp, isps, anis));
 			}
 		}
 	}
@@ -63,7 +64,7 @@ public class Art
 		return isp;
 	}
 
-	static AniFile BlankAni(Row r, string isp)
+	static AniFile BlankAni(Row r, string isp, HashSet<string> isps, HashSet<string> anis)
 	{
 		AniFile ani = new AniFile();
 		ani.Sprites.Add(isp);
@@ -71,6 +72,7 @@ public class Art
 		string[] tracks = r.Str("tracks", "MAIN").Split(',');
 		float[] pos = r.Floats("pos", 2 * tracks.Length, 0f);
 		bool each = r.Str("pos", "").Split(',').Length > 2;
+		string[] links = r.Str("links", "").Split(',');
 		string[] events = r.Str("event", "").Split(',', StringSplitOptions.RemoveEmptyEntries);
 		for (int i = 0; i < r.Int("anims", 1); i++)
 		{
@@ -78,6 +80,15 @@ public class Art
 			for (int k = 0; k < tracks.Length; k++)
 			{
 				Track t = new Track { Name = tracks[k] };
+				string link = k < links.Length ? links[k].ToUpperInvariant() : "";
+				if (link.Length > 0)
+				{
+					List<string> lib = isps.Contains(link) ? ani.Sprites : anis.Contains(link) ? ani.Clips : throw r.Error("no isp or ani row " + link);
+					if (!lib.Contains(link))
+						lib.Add(link);
+					t.LinkType = lib == ani.Sprites ? 0 : 1;
+					t.LinkIndex = lib.IndexOf(link);
+				}
 				float x = pos[each ? 2 * k : 0], y = pos[each ? 2 * k + 1 : 1];
 				t.Keys.Add(new Key { LinkMotion = r.Int("motion", 0), PosX = x, PosY = y });
 				if (length > 0)

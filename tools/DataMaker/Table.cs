@@ -59,9 +59,11 @@ public class Table
 		Folder parent = tops.Find(t => t.type == type);
 		if (path.Length == 1)
 		{
-			if (parent != null)
+			if (parent != null && parent.id != f.id)
 				throw r.Error("a second top folder of one kind would wipe the first (BF2Table.Load)");
-			tops.Add(f);
+			if (parent == null)
+				tops.Add(parent = f);
+			current = parent;
 		}
 		else
 		{
@@ -69,9 +71,10 @@ public class Table
 				throw r.Error("no top folder " + path[0]);
 			for (int i = 1; i < path.Length - 1; i++)
 				parent = parent.subs.Find(s => s.id == Row.ToUInt(path[i])) ?? throw r.Error("no folder " + path[i]);
-			parent.subs.Add(f);
+			current = parent.subs.Find(s => s.id == f.id);
+			if (current == null)
+				parent.subs.Add(current = f);
 		}
-		current = f;
 	}
 
 	public byte[] Write()

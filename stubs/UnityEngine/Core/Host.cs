@@ -13,6 +13,8 @@ namespace UnityEngine
 		public static string TemporaryCachePath;
 		public static readonly Dictionary<string, Func<GameObject>> Prefabs = new Dictionary<string, Func<GameObject>>(StringComparer.OrdinalIgnoreCase);
 		public static NetworkReachability Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		// Stand-in Java classes by class name (Android's Java bridge): see AndroidJavaObject. Reset empties it.
+		public static readonly Dictionary<string, object> JavaClasses = new Dictionary<string, object>();
 
 		// Input of the coming frame: touches are cleared after it, the mouse button stays as set.
 		public static readonly List<Touch> Touches = new List<Touch>();
@@ -186,7 +188,8 @@ namespace UnityEngine
 			}
 		}
 
-		// Destroys every object at once (OnDisable, OnDestroy) and clears time, input, loads and loaded assets, for a clean start.
+		// Destroys every object at once (OnDisable, OnDestroy) and clears time, input, loads, loaded assets and the stand-in
+		// Java classes, for a clean start.
 		public static void Reset()
 		{
 			foreach (GameObject go in objects.ToArray())
@@ -208,6 +211,7 @@ namespace UnityEngine
 			Touches.Clear();
 			keysDown.Clear();
 			keysUp.Clear();
+			JavaClasses.Clear();
 			MousePosition = Acceleration = Vector3.zero;
 			MouseButton = mouseWasDown = false;
 			QuitRequested = false;

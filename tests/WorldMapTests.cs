@@ -1,0 +1,448 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using BF2;
+using BF2.Servers;
+using ElmeMex.Game.BigFish2;
+using UnityEngine;
+using Xunit;
+
+// The world map's jobs (WORLD_MAP), each from the program's start against the stand-in servers: a new player's first
+// run makes the account (PlayerAccountTests' path), the player comes back, and the title (it logs in) leads to the map
+// through Single (or Multi), then Go Fishing. The stages are data.txt's "WORLD_MAP jobs": Bluegill Pond open, Reed
+// Creek and Stone River locked (the stage before not cleared; a map sold for 800 coins), the Casting Contest open, the
+// Long Cast locked, the Photo Studio.
+[Collection("Game")]
+public class WorldMapTests
+{
+	const uint Pond = 301010010, Creek = 301010020, River = 301010030, Casting = 301020010, LongCast = 301020030, Studio = 301020100;
+
+	[Fact]
+	public void StageButtonOpensItsDetailAndItsFishInfo()
+	{
+		Play(servers =>
+		{
+			ToWorldMap(servers);
+			Tap(Button(Pond));
+			Expect(() => Detail<GUIWorldMapSelectDetail>() && Shows("Bluegill Pond"));
+			Assert.Equal(Pond, WorldMapSelect.shared.tableSelectedStage.UIID);
+
+			// the stage map's fish: its info
+			Tap(Field<AnimationPlay[]>(GUIWorldMapSelectDetail.shared, "aniFishs")[0]);
+			Expect(() => Shows("Caught 0") && Shows("Bluegill"));
+		});
+	}
+
+	[Fact]
+	public void LockedStageRefusesAndItsMapSellsOnlyForTheCoinsTheServerHolds()
+	{
+		Play(servers =>
+		{
+			ToWorldMap(servers);
+			Tap(Button(LongCast));
+			Expect(() => Detail<GUIWorldMapLockInfos_Minigame>() && Shows("Clear Bluegill Pond to open it."));
+			Tap(Field<PlayObjectBase>(GUIWorldMapLockInfos_Minigame.shared, "sprBack"));
+			Expect(() => WorldMapSelect.shared.tableSelectedStage == null);
+
+			// Reed Creek: locked behind Bluegill Pond, its map for 800 of the player's 1000 coins
+			Tap(Button(Creek));
+			Expect(() => Detail<GUIWorldMapLockInfos>() && Shows("Clear Bluegill Pond first.") && Shows("Map needed"));
+			Tap(Field<PlayObjectBase>(GUIWorldMapLockInfos.shared, "sprMap"));
+			TapText("OK", "Buy the map for 800 coins?");
+			Expect(() => Shows("Map bought") && Shows("Coins 200"));
+			Assert.Equal(200, UserProfileInfo.shared.GetCoin());
+			Assert.True(UserInventoryInfo.shared.isHasMap(Creek));
+			Assert.False(BF2Table.shared.GetElement_STAGE(Creek).IsCanPlay());		// still behind Bluegill Pond
+			lock (servers.Store.Lock)
+			{
+				UserData user = servers.Store.FindByNickname("Angler1");
+				Assert.Equal(200u, user.Coin);
+				Assert.True(user.Stages.ContainsKey(Creek));
+			}
+
+			// Stone River's map now costs more than the 200 left: refused before any purchase, the shop offered
+			Tap(Field<PlayObjectBase>(GUIWorldMapLockInfos.shared, "sprBack"));
+			Expect(() => WorldMapSelect.shared.tableSelectedStage == null);
+			Tap(Button(River));
+			Expect(() => Detail<GUIWorldMapLockInfos>() && Shows("Clear Reed Creek first."));
+			Tap(Field<PlayObjectBase>(GUIWorldMapLockInfos.shared, "sprMap"));
+			TapText("OK", "Buy the map for 800 coins?");
+			Expect(() => Shows("Not enough coins. Go to the shop?"));
+			TapText("Cancel");
+			Assert.False(UserInventoryInfo.shared.isHasMap(River));
+			lock (servers.Store.Lock)
+			{
+				UserData user = servers.Store.FindByNickname("Angler1");
+				Assert.Equal(200u, user.Coin);
+				Assert.False(user.Stages.ContainsKey(River));
+			}
+		});
+	}
+
+	[Fact]
+	public void GoFishingOpensTheStageWithTheChosenStageModeAndAssistant()
+	{
+		Play(servers =>
+		{
+			ToWorldMap(servers);
+			Tap(Button(Pond));
+			Expect(() => Detail<GUIWorldMapSelectDetail>() && Shows("Bluegill Pond"));
+
+			// simulation is refused to a new player (level 1, no arcade star on the first stage)
+			Tap(Field<PlayObjectBase>(GUIWorldMapSelectDetail.shared, "textSimulation"));
+			TapText("OK", "Simulation is for level 3 and up.");
+			Tap(Field<PlayObjectBase>(GUIWorldMapSelectDetail.shared, "aniGoFishing"));
+			TapText("OK", "Clear Bluegill Pond in arcade mode first.");
+			Assert.DoesNotContain(SCENE_LEVEL_NAME.STAGE, Game.Loaded);
+
+			// arcade, no assistant: STAGE opens with them
+			Tap(Field<PlayObjectBase>(GUIWorldMapSelectDetail.shared, "textArcade"));
+			Tap(Field<PlayObjectBase>(GUIWorldMapSelectDetail.shared, "sprAssistantNone"));
+			Tap(Field<PlayObjectBase>(GUIWorldMapSelectDetail.shared, "aniGoFishing"));
+			Expect(() => Game.Loaded.Contains(SCENE_LEVEL_NAME.STAGE));
+			Assert.Equal(Pond, StageManager.stageID);
+			Assert.Equal(enSTAGE_PLAY_MODE.ARCADE, StageManager.s_playMode);
+			Assert.Equal(enANGLER.JOE, StageManager.s_angler);
+			Assert.Equal(enASSISTANT.NONE, StageManager.s_assistant);
+		});
+	}
+
+	[Fact]
+	public void MinigameDetailShowsTheWorldBestAndOpensTheStage()
+	{
+		Play(servers =>
+		{
+			lock (servers.Store.Lock)
+			{
+				UserData other = servers.Store.Register((byte)USER_TYPE_CODE.GUEST, "guest-champion", "pwd", "Champion", 0, UserInventoryItemID.CHAR_JOE);
+				servers.Store.SetScore(Store.GameCode, (byte)RANK_MODE.CASTING, other.SN, 1234, 0, true);
+			}
+			ToWorldMap(servers);
+			Tap(Button(Casting));
+			Expect(() => Detail<GUIWorldMapSelectDetail_Minigame>() && Shows("Casting Contest") && Shows("Champion: 1234"));
+			TapText("OK", "A minigame plays free once a day.");
+			Tap(Field<PlayObjectBase>(GUIWorldMapSelectDetail_Minigame.shared, "aniGoFishing"));
+			Expect(() => Game.Loaded.Contains(SCENE_LEVEL_NAME.STAGE));
+			Assert.Equal(Casting, StageManager.stageID);
+			Assert.Equal(enSTAGE_PLAY_MODE.SIMULATION, StageManager.s_playMode);
+			Assert.Equal(enASSISTANT.NONE, StageManager.s_assistant);
+		});
+	}
+
+	[Fact]
+	public void PhotoStudioDetailOpensThePhotoStudio()
+	{
+		Play(servers =>
+		{
+			ToWorldMap(servers);
+			Tap(Button(Studio));
+			Expect(() => Detail<GUIWorldMapSelectDetail_PhotoStudio>() && Shows("A picture with your best catch."));
+			TapText("Go");
+			Expect(() => Game.Scene == SCENE_LEVEL_NAME.PHOTO_STUDIO);
+		});
+	}
+
+	[Fact]
+	public void NoticeBalloonShowsTheNoticesAndTheShopOpens()
+	{
+		Play(servers =>
+		{
+			ToWorldMap(servers);
+			AnimationPlay balloon = Field<AnimationPlay>(GUIWorldMapWholeViewBtns.shared, "play_AirBalloon");
+			Tap(balloon.GetAniTrackPlayObjectBaseForName("NOTICE"));
+			Expect(() => GameObject.Find("PaperGO") != null && Shows("Notices"));
+			Tap(Field<PlayObjectBase>(GameObject.Find("PaperGO").GetComponent<GUISystemMessagePaper>(), "exitMessagePaperButton"));
+			Expect(() => GameObject.Find("PaperGO") == null && balloon.CurrAniIdx == 33);		// the balloon: notices read
+
+			Tap(Field<PlayObjectBase>(GUIWorldMapWholeViewBtns.shared, "play_Shop"));
+			Expect(() => Game.Scene == SCENE_LEVEL_NAME.SHOP_MAIN);
+		});
+	}
+
+	[Fact]
+	public void BackGoesToTheTitleAndATopRankersBubbleOpensTheStageRanking()
+	{
+		Play(servers =>
+		{
+			lock (servers.Store.Lock)
+			{
+				UserData other = servers.Store.Register((byte)USER_TYPE_CODE.GUEST, "guest-champion", "pwd", "Champion", 0, UserInventoryItemID.CHAR_JOE);
+				servers.Store.SetScore((Creek << 16) + servers.Settings.RankCode, 0, other.SN, 4321, 0, false);
+			}
+			ToWorldMap(servers);
+			// a stage's ranking is the player's once the stage is in the player's stage box: bought here
+			Tap(Button(Creek));
+			Expect(() => Detail<GUIWorldMapLockInfos>());
+			Tap(Field<PlayObjectBase>(GUIWorldMapLockInfos.shared, "sprMap"));
+			TapText("OK", "Buy the map for 800 coins?");
+			Expect(() => Shows("Map bought"));
+			Tap(Field<PlayObjectBase>(GUIWorldMapLockInfos.shared, "sprBack"));
+			Expect(() => WorldMapSelect.shared.tableSelectedStage == null);
+
+			AnimationPlay balloon = Field<AnimationPlay>(GUIWorldMapWholeViewBtns.shared, "play_AirBalloon");
+			Tap(balloon.GetAniTrackPlayObjectBaseForName("BACK"));
+			Expect(() => Game.Scene == SCENE_LEVEL_NAME.MAIN_TITLE && PlayObjectRoot.prevShared == null);
+
+			// back on the map, Reed Creek's top ranker shows; the bubble, then the stage ranking
+			GoFishing(false);
+			WorldMapTopRankerPicture ranker = null;
+			Expect(() =>
+			{
+				ranker = Rankers().Find(r => r.stageID == Creek);
+				return ranker != null && ranker.bScaleUP;
+			});
+			Tap(ranker.sprPicture);
+			Expect(() => Shows("4,321"));
+			Tap(ranker.speech.GetPanel());
+			Expect(() => Shows("World ranking") && Shows("Champion") && Shows("Angler1"));
+		});
+	}
+
+	[Fact]
+	public void QuickMatchCancelsLeavesTheLobbyAndFindsARoomThatStartsTheStage()
+	{
+		Play(servers =>
+		{
+			ToWorldMap(servers, true);
+			Assert.True(MultiplayData.shared.MultiplayActive);
+			TapText("Find a match");
+			Expect(() => Shows("Looking for anglers...") && BFProxyServer.shared.Server.MultiRoom != null);
+			TapText("Cancel");
+			Expect(() => GUIWorldMapQuickMatchFinding.shared == null);
+
+			// back: out of the lobby, to the title
+			Tap(Field<PlayObjectBase>(GUIWorldMapQuickMatch.shared, "sprBack"));
+			Expect(() => Game.Scene == SCENE_LEVEL_NAME.MAIN_TITLE);
+			Assert.False(MultiplayData.shared.MultiplayActive);
+			Assert.False(BFProxyServer.shared.Server.IsJoinedLobby);
+
+			// three anglers wait, ready, in a room of four: the player's match fills it and the game starts
+			TcpClient[] others = { Angler(servers, "Carp"), Angler(servers, "Pike"), Angler(servers, "Perch") };
+			try
+			{
+				GoFishing(true);
+				TapText("Find a match");
+				Expect(() => Game.Loaded.Contains(SCENE_LEVEL_NAME.STAGE));
+				Assert.Equal(BFProxyServer.shared.CachedMultiRoom.MapCode, StageManager.stageID);
+				Assert.Equal(enANGLER.JOE, StageManager.s_angler);
+				Assert.Equal(enSTAGE_PLAY_MODE.ARCADE, StageManager.s_playMode);
+			}
+			finally
+			{
+				foreach (TcpClient other in others)
+				{
+					other.Close();
+				}
+			}
+		});
+	}
+
+	// Another player in the lobby (a Makara client of its own, its Varuna session as the store keeps it): it finds a
+	// quick match room as the game asks for one (any friend, the amateur league, any map, four anglers) and is ready.
+	static TcpClient Angler(StandInServers servers, string nickname)
+	{
+		UserData u;
+		lock (servers.Store.Lock)
+		{
+			u = servers.Store.Register((byte)USER_TYPE_CODE.GUEST, "guest-" + nickname, "pwd", nickname, 0, UserInventoryItemID.CHAR_JOE);
+			u.Session = servers.Store.NewSession();
+		}
+		TcpClient client = new TcpClient("127.0.0.1", servers.MakaraPort);
+		Conn c = new Conn(client);
+		ushort t = 0;
+		c.Send(101, o => { o.Encode2(++t); o.Encode8(u.Session); o.Encode4(u.SN); o.Encode1(0); o.Encode2(0); });
+		c.Send(104, o => { o.Encode2(++t); o.Encode4(0); o.Encode1((byte)enMULTI_LEAGUE.AMA); o.Encode4(0); o.Encode1(4); });
+		c.Send(110, o => { o.Encode2(++t); o.Encode1(1); });
+		ushort code;
+		byte[] payload;
+		while (c.Read(out code, out payload) && code != 110)
+		{
+		}
+		Assert.Equal(110, code);
+		return client;
+	}
+
+	// The stand-in servers, a save folder and the program started, the goods the lock board sells (each stage's map, at
+	// its table price); then the test; the program and the servers stop (the folder stays, as Game.Start's own do: the
+	// next start's clean-up may still log into it).
+	static void Play(Action<StandInServers> test)
+	{
+		StandInServers servers = StandInServers.Start(0);
+		string save = Path.Combine(Path.GetTempPath(), "bf2-worldmap-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(save);
+		try
+		{
+			Game.Start(savePath: save, glsUrl: servers.GlsUrl);
+			foreach (uint map in new uint[] { Creek, River })
+			{
+				BF2TableElementItemInfo item = BF2Table.shared.GetElement_STAGE(map).ItemInfo;
+				servers.Settings.Goods[(uint)item.GoodsCode] = new Goods { Kind = GoodsKind.Map, Price = (uint)item.BuyPrice, ItemCode = map };
+			}
+			test(servers);
+		}
+		finally
+		{
+			Game.Stop();
+			servers.Stop();
+		}
+	}
+
+	// A new player's first run (Guest, Joe, a nickname: the account, then the map), and the player comes back: the title
+	// logs in, Single (or Multi: the lobby), Go Fishing.
+	static void ToWorldMap(StandInServers servers, bool multi = false)
+	{
+		TapText("Guest");
+		Expect(() => Game.Scene == SCENE_LEVEL_NAME.CHARACTER_SELECT && PlayObjectRoot.prevShared == null);
+		Game.Tap(480, 320);
+		TapText("Next");
+		TapText("OK");
+		Expect(() => TouchScreenKeyboard.lastOpened != null && TouchScreenKeyboard.lastOpened.active && !TouchScreenKeyboard.lastOpened.done);
+		Game.Type("Angler1");
+		TapText("OK", "Is this name right?");
+		Expect(() => Game.Scene == SCENE_LEVEL_NAME.WORLD_MAP && PlayObjectRoot.prevShared == null);
+		string save = Host.PersistentDataPath;
+		Game.Stop();
+
+		Game.Start(savePath: save, glsUrl: servers.GlsUrl);
+		GoFishing(multi);
+	}
+
+	// From the title: its notices read (a review request declined), Single (or Multi), Go Fishing; the map's welcome read.
+	static void GoFishing(bool multi)
+	{
+		Expect(() => Game.Scene == SCENE_LEVEL_NAME.MAIN_TITLE && PlayObjectRoot.prevShared == null && BFProxyServer.shared.Server.IsLogin
+			&& !GUIGlobalWaitingServerResponse.Shared().IsWaiting());
+		if (Until(() => Shows("Enjoying the game? Rate it!"), 100))
+		{
+			TapText("Cancel");
+		}
+		Tap(Field<PlayObjectBase>(GUIMainMenuTitleBtns.shared, multi ? "aniMulti" : "aniSingle"));
+		Tap(multi ? Field<PlayObjectBase>(GUIMainMenuMultiBtns.shared, "aniGoFishing") : Field<PlayObjectBase>(GUIMainMenuSingleBtns.shared, "aniGoFishing"));
+		Expect(() => Game.Scene == SCENE_LEVEL_NAME.WORLD_MAP && PlayObjectRoot.prevShared == null);
+		if (!multi)
+		{
+			TapText("OK", "Welcome to the island! Tap a stage to go fishing.");
+		}
+	}
+
+	// A stage's button on the map.
+	static PlayObjectBase Button(uint stage)
+	{
+		return Field<Dictionary<BF2TableElementStage, AnimationPlay>>(WorldMapSelect.shared, "dicStageFloat")[BF2Table.shared.GetElement_STAGE(stage)];
+	}
+
+	static List<WorldMapTopRankerPicture> Rankers()
+	{
+		return Field<List<WorldMapTopRankerPicture>>(GUIWorldMapWholeViewBtns.shared, "listRankerPicture");
+	}
+
+	// A popup of GUIWorldMapCustum (its panel) showing.
+	static bool Detail<T>() where T : Component
+	{
+		PlayObjectPanel panel = Field<PlayObjectPanel>(GUIWorldMapCustum.shared.GetComponent<T>(), "panel");
+		return panel.gameObject.activeSelf && panel.aniColor.a >= 1f;
+	}
+
+	// A field of the game's object, as the tests find a button (its place is the game's) or a popup's state.
+	static T Field<T>(object owner, string name)
+	{
+		for (Type t = owner.GetType(); t != null; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			if (f != null)
+			{
+				return (T)f.GetValue(owner);
+			}
+		}
+		throw new MissingFieldException(owner.GetType().Name, name);
+	}
+
+	// Runs frames until done, sleeping 2 ms a frame: the client's replies come on its own threads, in real time.
+	static bool Until(Func<bool> done, int frames = 5000)
+	{
+		return Game.FramesUntil(() =>
+		{
+			Thread.Sleep(2);
+			return done();
+		}, frames);
+	}
+
+	// The text nodes on screen showing text.
+	static List<PlayObjectBase> Texts(string text)
+	{
+		List<PlayObjectBase> found = new List<PlayObjectBase>();
+		foreach (GameObject root in Host.Roots)
+		{
+			Find(root.transform, text, found);
+		}
+		return found;
+	}
+
+	static void Find(Transform t, string text, List<PlayObjectBase> found)
+	{
+		if (!t.gameObject.activeSelf)
+		{
+			return;
+		}
+		TextMesh mesh = t.GetComponent<TextMesh>();
+		if (mesh != null && mesh.text == text && t.GetComponent<PlayObjectBase>() != null)
+		{
+			found.Add(t.GetComponent<PlayObjectBase>());
+		}
+		foreach (Transform child in t)
+		{
+			Find(child, text, found);
+		}
+	}
+
+	static bool Shows(string text)
+	{
+		return Texts(text).Count > 0;
+	}
+
+	// Waits until done, else fails with what is on screen.
+	static void Expect(Func<bool> done)
+	{
+		Assert.True(Until(done), "not so; on screen:\n" + Game.Dump());
+	}
+
+	// Taps a button once the player could: it stands (no panel it is on moves, scales or fades: popups take no touch until
+	// then) and has kept its place for 10 frames, and no reply is awaited (the waiting screen takes the touches).
+	static void Tap(PlayObjectBase button)
+	{
+		Tap(() => button, button.name);
+	}
+
+	// Taps the button that shows text, the only one on screen (when question is given, once it shows).
+	static void TapText(string text, string question = null)
+	{
+		Tap(() =>
+		{
+			List<PlayObjectBase> found = Texts(text);
+			return found.Count == 1 && (question == null || Shows(question)) ? found[0] : null;
+		}, "\"" + text + "\"");
+	}
+
+	static void Tap(Func<PlayObjectBase> find, string what)
+	{
+		Vector2 at = Vector2.zero;
+		int same = 0;
+		Assert.True(Until(() =>
+		{
+			PlayObjectBase button = find();
+			SERect rect = new SERect();
+			bool standing = button != null && button.gameObject.activeInHierarchy && button.GetBoundaryRect(out rect);
+			for (PlayObjectBase p = standing ? button.parentPlayObject : null; standing && p != null; p = p.parentPlayObject)
+			{
+				standing = !PlayObjectTransitionManager.shared.IsContain(p);
+			}
+			same = standing && rect.center == at ? same + 1 : 0;
+			at = rect.center;
+			return same >= 10 && !GUIGlobalWaitingServerResponse.Shared().IsWaiting();
+		}), "no single " + what + " standing on screen:\n" + Game.Dump());
+		Game.Tap(at.x, at.y);
+	}
+}
