@@ -7,6 +7,7 @@ using BF2.Servers;
 using ElmeMex.Game.BigFish2;
 using UnityEngine;
 using Xunit;
+using static Player;
 
 // A first run as the player makes it, from the program's start against the stand-in servers: the title's create-account
 // dialog, Guest (GET_GUEST_ID), an angler and a nickname at CHARACTER_SELECT (REGISTER_USER, refused once for a
@@ -47,7 +48,7 @@ public class PlayerAccountTests
 			TapText("Next");
 			TapText("OK");
 			TypeName("Angler");
-			TapText("OK");
+			TapText("OK", "Is this name right?");
 			Assert.True(Until(() => Shows("That nickname is taken. Choose another.")));
 			lock (servers.Store.Lock)
 			{
@@ -57,7 +58,7 @@ public class PlayerAccountTests
 			// asked again: a free nickname registers, logs in and syncs, then the game goes on to the world map
 			TapText("OK");
 			TypeName("Angler1");
-			TapText("OK");
+			TapText("OK", "Is this name right?");
 			Assert.True(Until(() => BF2SceneLevel.shared.NextScene == SCENE_LEVEL_NAME.WORLD_MAP));
 
 			UserData user;
@@ -83,51 +84,5 @@ public class PlayerAccountTests
 			Game.Stop();
 			servers.Stop();
 		}
-	}
-
-	// Runs frames until done, sleeping 2 ms a frame: the client's replies come on its own threads, in real time.
-	static bool Until(Func<bool> done, int frames = 5000)
-	{
-		return Game.FramesUntil(() =>
-		{
-			Thread.Sleep(2);
-			return done();
-		}, frames);
-	}
-
-	static MatchCollection Texts(string text)
-	{
-		return Regex.Matches(Game.Dump(), "@(-?[0-9.]+),(-?[0-9.]+) \"" + Regex.Escape(text) + "\"");
-	}
-
-	static bool Shows(string text)
-	{
-		return Texts(text).Count > 0;
-	}
-
-	// Taps the button that shows text once the player could: it is the only one on screen (a closing dialog may still
-	// show its own), has kept its place for 10 frames (dialogs open scaling, and take no touch until they stand) and no
-	// reply is awaited (the waiting screen takes the touches).
-	static void TapText(string text)
-	{
-		string last = null;
-		int same = 0;
-		Assert.True(Until(() =>
-		{
-			MatchCollection found = Texts(text);
-			string at = found.Count == 1 ? found[0].Value : null;
-			same = at != null && at == last ? same + 1 : 0;
-			last = at;
-			return same >= 10 && !GUIGlobalWaitingServerResponse.Shared().IsWaiting();
-		}), "no single \"" + text + "\" standing on screen:\n" + Game.Dump());
-		Match m = Texts(text)[0];
-		Game.Tap(float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture));
-	}
-
-	static void TypeName(string name)
-	{
-		Assert.True(Until(() => TouchScreenKeyboard.lastOpened != null && TouchScreenKeyboard.lastOpened.active && !TouchScreenKeyboard.lastOpened.done));
-		Game.Type(name);
-		Assert.True(Until(() => Shows("Is this name right?")));
 	}
 }

@@ -9,6 +9,7 @@ using BF2.Servers;
 using ElmeMex.Game.BigFish2;
 using UnityEngine;
 using Xunit;
+using static Player;
 
 // The jobs of the MAIN_TITLE scene, each from the program's start against the stand-in servers, with the player a first
 // run made (PlayerAccountTests' path: Guest, Joe, a nickname): the login and the notices after it, the title's buttons,
@@ -268,15 +269,7 @@ public class TitleTests : IClassFixture<TitleTests.Player>
 	{
 		string save = NewFolder();
 		Game.Start(savePath: save, glsUrl: servers.GlsUrl);
-		TapText("Guest");
-		Assert.True(Until(() => Game.Scene == SCENE_LEVEL_NAME.CHARACTER_SELECT && PlayObjectRoot.prevShared == null));
-		Game.Tap(480, 320);
-		TapText("Next");
-		TapText("OK");
-		Assert.True(Until(() => TouchScreenKeyboard.lastOpened != null && TouchScreenKeyboard.lastOpened.active && !TouchScreenKeyboard.lastOpened.done));
-		Game.Type("Tester");
-		TapText("OK", "Is this name right?");
-		Assert.True(Until(() => BF2SceneLevel.shared.NextScene == SCENE_LEVEL_NAME.WORLD_MAP));
+		global::Player.FirstRun("Tester");
 		id = AccountInfo.shared.GetAccountID();
 		Game.Stop();
 		return save;
@@ -301,44 +294,6 @@ public class TitleTests : IClassFixture<TitleTests.Player>
 		Assert.True(Until(() => StageCustumMainMenuTitle.shared.bTitleAniEnd && !GUIGlobalDialog.bIsShowingDialog()
 			&& !GUIGlobalWaitingServerResponse.Shared().IsWaiting()));
 		Game.Frames(30);
-	}
-
-	// Runs frames until done, sleeping 2 ms a frame: the client's replies come on its own threads, in real time.
-	static bool Until(Func<bool> done, int frames = 5000)
-	{
-		return Game.FramesUntil(() =>
-		{
-			Thread.Sleep(2);
-			return done();
-		}, frames);
-	}
-
-	static MatchCollection Texts(string text)
-	{
-		return Regex.Matches(Game.Dump(), "@(-?[0-9.]+),(-?[0-9.]+) \"" + Regex.Escape(text) + "\"");
-	}
-
-	static bool Shows(string text)
-	{
-		return Texts(text).Count > 0;
-	}
-
-	// Taps the button that shows text (once the dialog shows its message, when one is named) when the player could: the
-	// only one on screen, standing still for 10 frames, no reply awaited.
-	static void TapText(string text, string message = null)
-	{
-		string last = null;
-		int same = 0;
-		Assert.True(Until(() =>
-		{
-			MatchCollection found = Texts(text);
-			string at = found.Count == 1 && (message == null || Shows(message)) ? found[0].Value : null;
-			same = at != null && at == last ? same + 1 : 0;
-			last = at;
-			return same >= 10 && !GUIGlobalWaitingServerResponse.Shared().IsWaiting();
-		}), "no single \"" + text + "\" standing on screen:\n" + Game.Dump());
-		Match m = Texts(text)[0];
-		Game.Tap(float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture));
 	}
 
 	// A news paper (GUIGLSMessagePaper, GUISystemMessagePaper) showing text, closed once open by its button at the top right.

@@ -9,6 +9,7 @@ using BF2.Servers;
 using ElmeMex.Game.BigFish2;
 using UnityEngine;
 using Xunit;
+using static Player;
 
 // The world map's jobs (WORLD_MAP), each from the program's start against the stand-in servers: a new player's first
 // run makes the account (PlayerAccountTests' path), the player comes back, and the title (it logs in) leads to the map
@@ -294,14 +295,7 @@ public class WorldMapTests
 	// logs in, Single (or Multi: the lobby), Go Fishing.
 	static void ToWorldMap(StandInServers servers, bool multi = false)
 	{
-		TapText("Guest");
-		Expect(() => Game.Scene == SCENE_LEVEL_NAME.CHARACTER_SELECT && PlayObjectRoot.prevShared == null);
-		Game.Tap(480, 320);
-		TapText("Next");
-		TapText("OK");
-		Expect(() => TouchScreenKeyboard.lastOpened != null && TouchScreenKeyboard.lastOpened.active && !TouchScreenKeyboard.lastOpened.done);
-		Game.Type("Angler1");
-		TapText("OK", "Is this name right?");
+		FirstRun("Angler1");
 		Expect(() => Game.Scene == SCENE_LEVEL_NAME.WORLD_MAP && PlayObjectRoot.prevShared == null);
 		string save = Host.PersistentDataPath;
 		Game.Stop();
@@ -358,91 +352,5 @@ public class WorldMapTests
 			}
 		}
 		throw new MissingFieldException(owner.GetType().Name, name);
-	}
-
-	// Runs frames until done, sleeping 2 ms a frame: the client's replies come on its own threads, in real time.
-	static bool Until(Func<bool> done, int frames = 5000)
-	{
-		return Game.FramesUntil(() =>
-		{
-			Thread.Sleep(2);
-			return done();
-		}, frames);
-	}
-
-	// The text nodes on screen showing text.
-	static List<PlayObjectBase> Texts(string text)
-	{
-		List<PlayObjectBase> found = new List<PlayObjectBase>();
-		foreach (GameObject root in Host.Roots)
-		{
-			Find(root.transform, text, found);
-		}
-		return found;
-	}
-
-	static void Find(Transform t, string text, List<PlayObjectBase> found)
-	{
-		if (!t.gameObject.activeSelf)
-		{
-			return;
-		}
-		TextMesh mesh = t.GetComponent<TextMesh>();
-		if (mesh != null && mesh.text == text && t.GetComponent<PlayObjectBase>() != null)
-		{
-			found.Add(t.GetComponent<PlayObjectBase>());
-		}
-		foreach (Transform child in t)
-		{
-			Find(child, text, found);
-		}
-	}
-
-	static bool Shows(string text)
-	{
-		return Texts(text).Count > 0;
-	}
-
-	// Waits until done, else fails with what is on screen.
-	static void Expect(Func<bool> done)
-	{
-		Assert.True(Until(done), "not so; on screen:\n" + Game.Dump());
-	}
-
-	// Taps a button once the player could: it stands (no panel it is on moves, scales or fades: popups take no touch until
-	// then) and has kept its place for 10 frames, and no reply is awaited (the waiting screen takes the touches).
-	static void Tap(PlayObjectBase button)
-	{
-		Tap(() => button, button.name);
-	}
-
-	// Taps the button that shows text, the only one on screen (when question is given, once it shows).
-	static void TapText(string text, string question = null)
-	{
-		Tap(() =>
-		{
-			List<PlayObjectBase> found = Texts(text);
-			return found.Count == 1 && (question == null || Shows(question)) ? found[0] : null;
-		}, "\"" + text + "\"");
-	}
-
-	static void Tap(Func<PlayObjectBase> find, string what)
-	{
-		Vector2 at = Vector2.zero;
-		int same = 0;
-		Assert.True(Until(() =>
-		{
-			PlayObjectBase button = find();
-			SERect rect = new SERect();
-			bool standing = button != null && button.gameObject.activeInHierarchy && button.GetBoundaryRect(out rect);
-			for (PlayObjectBase p = standing ? button.parentPlayObject : null; standing && p != null; p = p.parentPlayObject)
-			{
-				standing = !PlayObjectTransitionManager.shared.IsContain(p);
-			}
-			same = standing && rect.center == at ? same + 1 : 0;
-			at = rect.center;
-			return same >= 10 && !GUIGlobalWaitingServerResponse.Shared().IsWaiting();
-		}), "no single " + what + " standing on screen:\n" + Game.Dump());
-		Game.Tap(at.x, at.y);
 	}
 }

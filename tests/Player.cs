@@ -1,0 +1,119 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using BF2;
+using UnityEngine;
+using Xunit;
+
+// What the tests do as the player does, from the program's start: waits that let the servers' replies come in (they
+// come in real time, on the client's own threads), taps on what stands on screen, and a new player's first run.
+public static class Player
+{
+	// Runs frames until done, sleeping 2 ms a frame.
+	public static bool Until(Func<bool> done, int frames = 5000)
+	{
+		return Game.FramesUntil(() =>
+		{
+			Thread.Sleep(2);
+			return done();
+		}, frames);
+	}
+
+	// Waits until done, else fails with what is on screen.
+	public static void Expect(Func<bool> done)
+	{
+		Assert.True(Until(done), "not so; on screen:\n" + Game.Dump());
+	}
+
+	// The text nodes on screen showing text.
+	public static List<PlayObjectBase> Texts(string text)
+	{
+		List<PlayObjectBase> found = new List<PlayObjectBase>();
+		foreach (GameObject root in Host.Roots)
+		{
+			Find(root.transform, text, found);
+		}
+		return found;
+	}
+
+	static void Find(Transform t, string text, List<PlayObjectBase> found)
+	{
+		if (!t.gameObject.activeSelf)
+		{
+			return;
+		}
+		TextMesh mesh = t.GetComponent<TextMesh>();
+		if (mesh != null && mesh.text == text && t.GetComponent<PlayObjectBase>() != null)
+		{
+			found.Add(t.GetComponent<PlayObjectBase>());
+		}
+		foreach (Transform child in t)
+		{
+			Find(child, text, found);
+		}
+	}
+
+	public static bool Shows(string text)
+	{
+		return Texts(text).Count > 0;
+	}
+
+	// Taps a button once the player could: it stands (no panel it is on moves, scales or fades: popups take no touch until
+	// then) and has kept its place for 10 frames, and no reply is awaited (the waiting screen takes the touches).
+	public static void Tap(PlayObjectBase button)
+	{
+		Tap(() => button, button.name);
+	}
+
+	// Taps the button that shows text, the only one on screen (when message is given, once it shows).
+	public static void TapText(string text, string message = null)
+	{
+		Tap(() =>
+		{
+			List<PlayObjectBase> found = Texts(text);
+			return found.Count == 1 && (message == null || Shows(message)) ? found[0] : null;
+		}, "\"" + text + "\"");
+	}
+
+	static void Tap(Func<PlayObjectBase> find, string what)
+	{
+		Vector2 at = Vector2.zero;
+		int same = 0;
+		Assert.True(Until(() =>
+		{
+			PlayObjectBase button = find();
+			SERect rect = new SERect();
+			bool standing = button != null && button.gameObject.activeInHierarchy && button.GetBoundaryRect(out rect);
+			for (PlayObjectBase p = standing ? button.parentPlayObject : null; standing && p != null; p = p.parentPlayObject)
+			{
+				standing = !PlayObjectTransitionManager.shared.IsContain(p);
+			}
+			same = standing && rect.center == at ? same + 1 : 0;
+			at = rect.center;
+			return same >= 10 && !GUIGlobalWaitingServerResponse.Shared().IsWaiting();
+		}), "no single " + what + " standing on screen:\n" + Game.Dump());
+		Game.Tap(at.x, at.y);
+	}
+
+	// The nickname into the on-screen keyboard, once it is open.
+	public static void TypeName(string name)
+	{
+		Expect(() => TouchScreenKeyboard.lastOpened != null && TouchScreenKeyboard.lastOpened.active && !TouchScreenKeyboard.lastOpened.done);
+		Game.Type(name);
+	}
+
+	// A new player's first run from the title's create-account dialog: Guest (GET_GUEST_ID), Joe (the placeholder art
+	// stacks the anglers on the board's middle: Joe, the first, takes the tap), Next, OK, the nickname, OK (REGISTER_USER,
+	// LOGIN and the sync); done when the game heads for the world map.
+	public static void FirstRun(string nickname)
+	{
+		TapText("Guest");
+		Expect(() => Game.Scene == SCENE_LEVEL_NAME.CHARACTER_SELECT && PlayObjectRoot.prevShared == null);
+		Game.Tap(480, 320);
+		TapText("Next");
+		TapText("OK");
+		TypeName(nickname);
+		TapText("OK", "Is this name right?");
+		Expect(() => BF2SceneLevel.shared.NextScene == SCENE_LEVEL_NAME.WORLD_MAP);
+	}
+}
