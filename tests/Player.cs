@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
+using BF2.Servers;
 using System.Threading;
 using BF2;
 using UnityEngine;
@@ -115,5 +117,56 @@ public static class Player
 		TypeName(nickname);
 		TapText("OK", "Is this name right?");
 		Expect(() => BF2SceneLevel.shared.NextScene == SCENE_LEVEL_NAME.WORLD_MAP);
+	}
+
+	// A new player's first run (the account, then the map), and the player comes back: the title logs in, Single (or
+	// Multi: the lobby), Go Fishing.
+	public static void ToWorldMap(StandInServers servers, bool multi = false)
+	{
+		FirstRun("Angler1");
+		Expect(() => Game.Scene == SCENE_LEVEL_NAME.WORLD_MAP && PlayObjectRoot.prevShared == null);
+		string save = Host.PersistentDataPath;
+		Game.Stop();
+
+		Game.Start(savePath: save, glsUrl: servers.GlsUrl);
+		GoFishing(multi);
+	}
+
+	// From the title: its notices read (a review request declined), Single (or Multi), Go Fishing; the map's welcome read.
+	public static void GoFishing(bool multi)
+	{
+		Expect(() => Game.Scene == SCENE_LEVEL_NAME.MAIN_TITLE && PlayObjectRoot.prevShared == null && BFProxyServer.shared.Server.IsLogin
+			&& !GUIGlobalWaitingServerResponse.Shared().IsWaiting());
+		if (Until(() => Shows("Enjoying the game? Rate it!"), 100))
+		{
+			TapText("Cancel");
+		}
+		Tap(Field<PlayObjectBase>(GUIMainMenuTitleBtns.shared, multi ? "aniMulti" : "aniSingle"));
+		Tap(multi ? Field<PlayObjectBase>(GUIMainMenuMultiBtns.shared, "aniGoFishing") : Field<PlayObjectBase>(GUIMainMenuSingleBtns.shared, "aniGoFishing"));
+		Expect(() => Game.Scene == SCENE_LEVEL_NAME.WORLD_MAP && PlayObjectRoot.prevShared == null);
+		if (!multi)
+		{
+			TapText("OK", "Welcome to the island! Tap a stage to go fishing.");
+		}
+	}
+
+	// A stage's button on the map.
+	public static PlayObjectBase StageButton(uint stage)
+	{
+		return Field<Dictionary<BF2TableElementStage, AnimationPlay>>(WorldMapSelect.shared, "dicStageFloat")[BF2Table.shared.GetElement_STAGE(stage)];
+	}
+
+	// A field of the game's object, as the tests find a button (its place is the game's) or a popup's state.
+	public static T Field<T>(object owner, string name)
+	{
+		for (Type t = owner.GetType(); t != null; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			if (f != null)
+			{
+				return (T)f.GetValue(owner);
+			}
+		}
+		throw new MissingFieldException(owner.GetType().Name, name);
 	}
 }

@@ -27,7 +27,7 @@ public class WorldMapTests
 		Play(servers =>
 		{
 			ToWorldMap(servers);
-			Tap(Button(Pond));
+			Tap(StageButton(Pond));
 			Expect(() => Detail<GUIWorldMapSelectDetail>() && Shows("Bluegill Pond"));
 			Assert.Equal(Pond, WorldMapSelect.shared.tableSelectedStage.UIID);
 
@@ -43,13 +43,13 @@ public class WorldMapTests
 		Play(servers =>
 		{
 			ToWorldMap(servers);
-			Tap(Button(LongCast));
+			Tap(StageButton(LongCast));
 			Expect(() => Detail<GUIWorldMapLockInfos_Minigame>() && Shows("Clear Bluegill Pond to open it."));
 			Tap(Field<PlayObjectBase>(GUIWorldMapLockInfos_Minigame.shared, "sprBack"));
 			Expect(() => WorldMapSelect.shared.tableSelectedStage == null);
 
 			// Reed Creek: locked behind Bluegill Pond, its map for 800 of the player's 1000 coins
-			Tap(Button(Creek));
+			Tap(StageButton(Creek));
 			Expect(() => Detail<GUIWorldMapLockInfos>() && Shows("Clear Bluegill Pond first.") && Shows("Map needed"));
 			Tap(Field<PlayObjectBase>(GUIWorldMapLockInfos.shared, "sprMap"));
 			TapText("OK", "Buy the map for 800 coins?");
@@ -67,7 +67,7 @@ public class WorldMapTests
 			// Stone River's map now costs more than the 200 left: refused before any purchase, the shop offered
 			Tap(Field<PlayObjectBase>(GUIWorldMapLockInfos.shared, "sprBack"));
 			Expect(() => WorldMapSelect.shared.tableSelectedStage == null);
-			Tap(Button(River));
+			Tap(StageButton(River));
 			Expect(() => Detail<GUIWorldMapLockInfos>() && Shows("Clear Reed Creek first."));
 			Tap(Field<PlayObjectBase>(GUIWorldMapLockInfos.shared, "sprMap"));
 			TapText("OK", "Buy the map for 800 coins?");
@@ -89,7 +89,7 @@ public class WorldMapTests
 		Play(servers =>
 		{
 			ToWorldMap(servers);
-			Tap(Button(Pond));
+			Tap(StageButton(Pond));
 			Expect(() => Detail<GUIWorldMapSelectDetail>() && Shows("Bluegill Pond"));
 
 			// simulation is refused to a new player (level 1, no arcade star on the first stage)
@@ -122,7 +122,7 @@ public class WorldMapTests
 				servers.Store.SetScore(Store.GameCode, (byte)RANK_MODE.CASTING, other.SN, 1234, 0, true);
 			}
 			ToWorldMap(servers);
-			Tap(Button(Casting));
+			Tap(StageButton(Casting));
 			Expect(() => Detail<GUIWorldMapSelectDetail_Minigame>() && Shows("Casting Contest") && Shows("Champion: 1234"));
 			TapText("OK", "A minigame plays free once a day.");
 			Tap(Field<PlayObjectBase>(GUIWorldMapSelectDetail_Minigame.shared, "aniGoFishing"));
@@ -139,7 +139,7 @@ public class WorldMapTests
 		Play(servers =>
 		{
 			ToWorldMap(servers);
-			Tap(Button(Studio));
+			Tap(StageButton(Studio));
 			Expect(() => Detail<GUIWorldMapSelectDetail_PhotoStudio>() && Shows("A picture with your best catch."));
 			TapText("Go");
 			Expect(() => Game.Scene == SCENE_LEVEL_NAME.PHOTO_STUDIO);
@@ -175,7 +175,7 @@ public class WorldMapTests
 			}
 			ToWorldMap(servers);
 			// a stage's ranking is the player's once the stage is in the player's stage box: bought here
-			Tap(Button(Creek));
+			Tap(StageButton(Creek));
 			Expect(() => Detail<GUIWorldMapLockInfos>());
 			Tap(Field<PlayObjectBase>(GUIWorldMapLockInfos.shared, "sprMap"));
 			TapText("OK", "Buy the map for 800 coins?");
@@ -291,43 +291,6 @@ public class WorldMapTests
 		}
 	}
 
-	// A new player's first run (Guest, Joe, a nickname: the account, then the map), and the player comes back: the title
-	// logs in, Single (or Multi: the lobby), Go Fishing.
-	static void ToWorldMap(StandInServers servers, bool multi = false)
-	{
-		FirstRun("Angler1");
-		Expect(() => Game.Scene == SCENE_LEVEL_NAME.WORLD_MAP && PlayObjectRoot.prevShared == null);
-		string save = Host.PersistentDataPath;
-		Game.Stop();
-
-		Game.Start(savePath: save, glsUrl: servers.GlsUrl);
-		GoFishing(multi);
-	}
-
-	// From the title: its notices read (a review request declined), Single (or Multi), Go Fishing; the map's welcome read.
-	static void GoFishing(bool multi)
-	{
-		Expect(() => Game.Scene == SCENE_LEVEL_NAME.MAIN_TITLE && PlayObjectRoot.prevShared == null && BFProxyServer.shared.Server.IsLogin
-			&& !GUIGlobalWaitingServerResponse.Shared().IsWaiting());
-		if (Until(() => Shows("Enjoying the game? Rate it!"), 100))
-		{
-			TapText("Cancel");
-		}
-		Tap(Field<PlayObjectBase>(GUIMainMenuTitleBtns.shared, multi ? "aniMulti" : "aniSingle"));
-		Tap(multi ? Field<PlayObjectBase>(GUIMainMenuMultiBtns.shared, "aniGoFishing") : Field<PlayObjectBase>(GUIMainMenuSingleBtns.shared, "aniGoFishing"));
-		Expect(() => Game.Scene == SCENE_LEVEL_NAME.WORLD_MAP && PlayObjectRoot.prevShared == null);
-		if (!multi)
-		{
-			TapText("OK", "Welcome to the island! Tap a stage to go fishing.");
-		}
-	}
-
-	// A stage's button on the map.
-	static PlayObjectBase Button(uint stage)
-	{
-		return Field<Dictionary<BF2TableElementStage, AnimationPlay>>(WorldMapSelect.shared, "dicStageFloat")[BF2Table.shared.GetElement_STAGE(stage)];
-	}
-
 	static List<WorldMapTopRankerPicture> Rankers()
 	{
 		return Field<List<WorldMapTopRankerPicture>>(GUIWorldMapWholeViewBtns.shared, "listRankerPicture");
@@ -338,19 +301,5 @@ public class WorldMapTests
 	{
 		PlayObjectPanel panel = Field<PlayObjectPanel>(GUIWorldMapCustum.shared.GetComponent<T>(), "panel");
 		return panel.gameObject.activeSelf && panel.aniColor.a >= 1f;
-	}
-
-	// A field of the game's object, as the tests find a button (its place is the game's) or a popup's state.
-	static T Field<T>(object owner, string name)
-	{
-		for (Type t = owner.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			if (f != null)
-			{
-				return (T)f.GetValue(owner);
-			}
-		}
-		throw new MissingFieldException(owner.GetType().Name, name);
 	}
 }

@@ -112,10 +112,11 @@ namespace BF2.Servers
 			case 8:		// LOGIN (on relogin: LOGIN then SYNC)
 				Login(c, q);
 				break;
-			case 10:	// LOGOUT: no reply
+			case 10:	// LOGOUT: no reply; the server ends the session (the client's next request connects anew)
 				if (u != null && u.Online == c)
 					u.Online = null;
 				c.User = null;
+				c.Close();
 				break;
 			case 11:	// CONVERT_USER
 			{
