@@ -253,6 +253,14 @@ namespace BF2
 		}
 
 		// One command; false for quit.
+		// A jerk of the device: its acceleration for two frames, then at rest (the angler hooks a fish so).
+		public static void Shake(Vector3 acceleration)
+		{
+			Host.Acceleration = acceleration;
+			Frames(2);
+			Host.Acceleration = Vector3.zero;
+		}
+
 		// Frames for MS milliseconds of real time, a frame a millisecond: the servers' replies come in real time.
 		public static void Sleep(int ms)
 		{
@@ -280,6 +288,10 @@ namespace BF2
 					return true;
 				case "sleep":
 					Sleep((int)Need(n, 1)[0]);
+					return true;
+				case "shake":
+					Need(n, 3);
+					Shake(new Vector3(n[0], n[1], n[2]));
 					return true;
 				case "tap":
 					Need(n, 2);
@@ -311,7 +323,7 @@ namespace BF2
 					Application.Quit();
 					return false;
 			}
-			throw new FormatException("unknown command (wait, sleep, tap, drag, key, type, dump, quit)");
+			throw new FormatException("unknown command (wait, sleep, tap, drag, key, shake, type, dump, quit)");
 		}
 
 		static float[] Numbers(string s)

@@ -88,9 +88,7 @@ public class StageTests
 			CloseInfo();
 			Cast();
 			Assert.True(Game.FramesUntil(() => ProAngler.shared.state == enANGLER_ACTION_STATE.BITE, 3000), ProAngler.shared.state.ToString());
-			Host.Acceleration = new Vector3(0f, 0f, -2f);
-			Game.Frames(2);
-			Host.Acceleration = Vector3.zero;
+			Game.Shake(new Vector3(0f, 0f, -2f));
 			Assert.Equal(enANGLER_ACTION_STATE.HOOKING, ProAngler.shared.state);
 			Assert.True(Game.FramesUntil(() => ProAngler.shared.state == enANGLER_ACTION_STATE.FISHING, 300));
 			Assert.True(Game.FramesUntil(() => ProAngler.shared.state == enANGLER_ACTION_STATE.SUCCESS, 3000), ProAngler.shared.state.ToString());
