@@ -745,7 +745,7 @@ public enum enLEVEL_MESSAGE_ANI
 // STRING 테이블 ID.
 public enum enLOCALIZING_TABLE_INDEX
 {
-	lvIndex_noSelectUser = 0,
+	lvIndex_noSelectUser = 411080010,
 	lvIndex_manySelectUser,
 	lvIndex_friendGift,
 	lvIndex_idTab,
