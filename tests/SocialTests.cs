@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using BF2;
 using BF2.Servers;
@@ -40,6 +41,76 @@ public class SocialTests
 		});
 	}
 
+	[Fact]
+	public void VisitOpensTheSelectedFriendsAquariumInVisitMode()
+	{
+		Play(servers =>
+		{
+			Angler(servers, "Pal", true);
+			ToTitle(servers);
+			OpenFriendList();
+			TapText("Visit");
+			TapText("OK", "Select a friend first.");
+
+			Tap(Field<List<FriendListContainer>>(GUIFriendListDialog.shared, "listFriendListContainers")[0].sprCheckButton);
+			TapText("Visit");
+			Expect(() => Game.Scene == SCENE_LEVEL_NAME.AQUARIUM);
+			Assert.True(UserAquariumInfo.GetbVisitMode());
+			Assert.Equal("Pal", AquariumPlay.enterAquariumOtherUserName);
+		});
+	}
+
+	// The messenger shows the welcome (system) message, a friend's visit (a LEAVE_A_MARK gift) and a present (a
+	// FROM_SYSTEM gift of 500 coins); a message tapped opens and is read; the present's icon receives it (RECEIVE_GIFT).
+	[Fact]
+	public void MessengerShowsTheMessagesReadsOneAndReceivesThePresent()
+	{
+		Play(servers =>
+		{
+			Angler(servers, "Pal", true);
+			servers.Settings.Goods[609010010] = new Goods { Kind = GoodsKind.Coin, Count = 500 };
+			ToTitle(servers, me =>
+			{
+				me.Gifts.Add(new GiftData { SN = servers.Store.NewItemSN(), Goods = 0, Sender = "Pal", Type = (byte)GIFT_TYPE.LEAVE_A_MARK });
+				me.Gifts.Add(new GiftData { SN = servers.Store.NewItemSN(), Goods = 609010010, Sender = "Pal", Type = (byte)GIFT_TYPE.FROM_SYSTEM });
+			}, "Pal sent you a gift!");
+			Tap(Field<AnimationPlay>(GUIMainMenuUserInfo.shared, "aniMessage"));
+			Expect(() => Shows("Messages") && Shows("Welcome to Big Fish 2!") && Shows("Pal visited your aquarium.") && Shows("Pal sent you a gift."));
+			Assert.Equal(3, UserMessengerCommunity.shared.GetNonReadMessageCount());
+
+			// the welcome message opens (its content), a tap closes it, read
+			Tap(Message(MESSENGER_MESSAGETYPE.SYSTEM).messageTypeBase.sprMessageBalloon[2]);
+			Expect(() => Reads("Catch fish, fill your aquarium"));
+			Game.Tap(480, 320);
+			Expect(() => !Reads("Catch fish, fill your aquarium"));
+			Assert.Equal(2, UserMessengerCommunity.shared.GetNonReadMessageCount());
+
+			// the present opens; its icon receives the coins
+			Tap(Message(MESSENGER_MESSAGETYPE.PRESENT).messageTypeBase.sprMessageBalloon[2]);
+			Expect(() => Reads("Pal sent you 500 coins."));
+			Tap(GUIMessengerMainFrameScrollContainer.aniActivateMessageTypeIcon);
+			TapText("OK", "Pal sent you 500 coins!");
+			lock (servers.Store.Lock)
+			{
+				UserData me = servers.Store.FindByNickname("Angler1");
+				Assert.Single(me.Gifts);	// the visit's mark stays
+				Assert.Equal(1500u, me.Coin);
+			}
+		});
+	}
+
+	// A message's opened text, wrapped (a blank ends each line).
+	static bool Reads(string text)
+	{
+		return Game.Dump().Contains(text);
+	}
+
+	static GUIMessengerMainFrameScrollContainer Message(MESSENGER_MESSAGETYPE type)
+	{
+		return Field<List<GUIMessengerMainFrameScrollContainer>>(GUIMessengerMainFrame.shared, "listMessengerContainers")
+			.Find(m => m.messageTypeBase.messageType == type);
+	}
+
 	// Another angler in the store, a friend of Angler1 (once Angler1 is registered) when friend.
 	static void Angler(StandInServers servers, string nickname, bool friend)
 	{
@@ -53,11 +124,11 @@ public class SocialTests
 		}
 	}
 
-	static readonly System.Collections.Generic.List<string> friends = new System.Collections.Generic.List<string>();
+	static readonly List<string> friends = new List<string>();
 
-	// The first run (Angler1), the store's friends made, then the program again on that save: the title, logged in, the
-	// review request declined.
-	static void ToTitle(StandInServers servers)
+	// The first run (Angler1), the store's friends made (and the store's changes to the player), then the program again on
+	// that save: the title, logged in, the review request declined (and the notice of new gifts read).
+	static void ToTitle(StandInServers servers, Action<UserData> store = null, string notice = null)
 	{
 		FirstRun("Angler1");
 		string save = Host.PersistentDataPath;
@@ -71,9 +142,14 @@ public class SocialTests
 				me.Friends.Add(f.SN);
 				f.Friends.Add(me.SN);
 			}
+			store?.Invoke(me);
 		}
 		Game.Start(savePath: save, glsUrl: servers.GlsUrl);
 		TapText("Cancel", "Enjoying the game? Rate it!");
+		if (notice != null)
+		{
+			TapText("OK", notice);
+		}
 		Expect(() => StageCustumMainMenuTitle.shared.bTitleAniEnd && !GUIGlobalDialog.bIsShowingDialog() && !GUIGlobalWaitingServerResponse.Shared().IsWaiting());
 	}
 
