@@ -12,6 +12,7 @@ using static AniIspWriter;
 //     its animation 'motion' (empty: the isp option)
 //     event=ANIM:FRAME:custom:A:B | ANIM:FRAME:sound:TYPE:INDEX | ANIM:FRAME:volume:TYPE:INDEX:PERCENT, comma-separated,
 //     ANIM a number or * for every animation
+//     at=ANIM:X:Y,... moves every track of animation ANIM by X,Y
 public class Art
 {
 	List<Row> rows = new List<Row>();
@@ -74,9 +75,11 @@ public class Art
 		bool each = r.Str("pos", "").Split(',').Length > 2;
 		string[] links = r.Str("links", "").Split(',');
 		string[] events = r.Str("event", "").Split(',', StringSplitOptions.RemoveEmptyEntries);
+		string[] moves = r.Str("at", "").Split(',', StringSplitOptions.RemoveEmptyEntries);
 		for (int i = 0; i < r.Int("anims", 1); i++)
 		{
 			Animation a = new Animation();
+			string[] at = Array.Find(moves, m => Row.ToInt(m.Split(':')[0]) == i)?.Split(':') ?? new[] { "", "0", "0" };
 			for (int k = 0; k < tracks.Length; k++)
 			{
 				Track t = new Track { Name = tracks[k] };
@@ -89,7 +92,7 @@ public class Art
 					t.LinkType = lib == ani.Sprites ? 0 : 1;
 					t.LinkIndex = lib.IndexOf(link);
 				}
-				float x = pos[each ? 2 * k : 0], y = pos[each ? 2 * k + 1 : 1];
+				float x = pos[each ? 2 * k : 0] + Row.ToFloat(at[1]), y = pos[each ? 2 * k + 1 : 1] + Row.ToFloat(at[2]);
 				t.Keys.Add(new Key { LinkMotion = r.Int("motion", 0), PosX = x, PosY = y });
 				if (length > 0)
 					t.Keys.Add(new Key { Frame = length, LinkMotion = r.Int("motion", 0), PosX = x, PosY = y });

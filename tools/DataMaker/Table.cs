@@ -234,7 +234,8 @@ public class Table
 		String(w, r, "", 0, text == null ? new List<string>() : new List<string> { text });
 	}
 
-	// BF2TableElementString: every language gets the same strings, font and size
+	// BF2TableElementString: every language gets the same strings, font and size; a string row's option named by a
+	// language (ko= ja= zh= tw=) gives that language one text of its own
 	static void String(W w, Row r, string name, uint id, List<string> texts)
 	{
 		w.Binstr(name);
@@ -250,9 +251,11 @@ public class Table
 		w.Write(0u);	// skipped
 		for (int lang = 0; lang < 5; lang++)
 		{
-			w.Write(texts.Count);
+			string own = id != 0 && lang > 0 ? r.Str(Langs[lang].ToLowerInvariant(), null) : null;
+			List<string> these = own == null ? texts : new List<string> { own };
+			w.Write(these.Count);
 			w.Write((float)r.Int("size", 25));
-			foreach (string t in texts)
+			foreach (string t in these)
 				w.Binstr(t);
 			w.Write((sbyte)r.Int("font", 0));
 		}
