@@ -99,6 +99,54 @@ public class SocialTests
 		});
 	}
 
+	// Two players made in this test, friends: Angler1 gifts Buddy a bag of coins from the friend list (the bank's coin pack,
+	// paid by the test's own call; BUY_GOODS names the receiver); Buddy comes back and gets it (GET_GIFT_BOX, RECEIVE_GIFT).
+	[Fact]
+	public void GiftCoinsFromTheFriendListReachTheFriend()
+	{
+		Play(servers =>
+		{
+			servers.Settings.Goods[506010010] = new Goods { Kind = GoodsKind.Coin, Count = 1000 };
+			string buddy = Register("Buddy");
+			friends.Add("Buddy");
+			Game.Start(savePath: NewSave(), glsUrl: servers.GlsUrl);
+			ToTitle(servers);
+			OpenFriendList();
+			Tap(Field<List<FriendListContainer>>(GUIFriendListDialog.shared, "listFriendListContainers")[0].sprCheckButton);
+			TapText("Gift coins");
+			Billing.SetPaid("bf2_coins_1000");
+			Expect(() => GameObject.Find("BuyBtn") != null);
+			Vector3 buy = GameObject.Find("BuyBtn").transform.position;
+			Game.Tap(480f + buy.x, 320f - buy.y);
+			TapOverShop("OK", "Buy A bag of coins?");
+			TapOverShop("OK", "Send the gift to this angler?");
+			Expect(() => { lock (servers.Store.Lock) return servers.Store.FindByNickname("Buddy").Gifts.Count == 1; });
+			Game.Stop();
+
+			// Buddy logs in: the gift box's gift from a user is received at once (its notice shows only while the gift is
+			// still in the box, which the reply may already have emptied)
+			Game.Start(savePath: buddy, glsUrl: servers.GlsUrl);
+			Expect(() => BFProxyServer.shared.Server.IsLogin && UserProfileInfo.shared.GetCoin() == 2000);
+			lock (servers.Store.Lock)
+			{
+				UserData friend = servers.Store.FindByNickname("Buddy");
+				Assert.Empty(friend.Gifts);
+				Assert.Equal(2000u, friend.Coin);
+			}
+		});
+	}
+
+	// Taps the button showing text over the shop's catalogue, once message shows: its dialogs stand on the EZ GUI's root
+	// (PlayObjectRootGUI), whose origin is the screen's centre.
+	static void TapOverShop(string text, string message)
+	{
+		Expect(() => Shows(message) && Texts(text).Count == 1);
+		Game.Frames(30);
+		SERect rect;
+		Texts(text)[0].GetBoundaryRect(out rect);
+		Game.Tap(480f + rect.center.x, 320f + rect.center.y);
+	}
+
 	// A message's opened text, wrapped (a blank ends each line).
 	static bool Reads(string text)
 	{
@@ -127,12 +175,10 @@ public class SocialTests
 	static readonly List<string> friends = new List<string>();
 
 	// The first run (Angler1), the store's friends made (and the store's changes to the player), then the program again on
-	// that save: the title, logged in, the review request declined (and the notice of new gifts read).
+	// that save: the title.
 	static void ToTitle(StandInServers servers, Action<UserData> store = null, string notice = null)
 	{
-		FirstRun("Angler1");
-		string save = Host.PersistentDataPath;
-		Game.Stop();
+		string save = Register("Angler1");
 		lock (servers.Store.Lock)
 		{
 			UserData me = servers.Store.FindByNickname("Angler1");
@@ -144,6 +190,22 @@ public class SocialTests
 			}
 			store?.Invoke(me);
 		}
+		Title(servers, save, notice);
+	}
+
+	// A new player's first run on the started program; the program stops; the save folder it leaves.
+	static string Register(string nickname)
+	{
+		FirstRun(nickname);
+		string save = Host.PersistentDataPath;
+		Game.Stop();
+		return save;
+	}
+
+	// The program started on a player's save: the title, logged in, the review request declined (and the notice of new
+	// gifts read).
+	static void Title(StandInServers servers, string save, string notice)
+	{
 		Game.Start(savePath: save, glsUrl: servers.GlsUrl);
 		TapText("Cancel", "Enjoying the game? Rate it!");
 		if (notice != null)
@@ -159,15 +221,20 @@ public class SocialTests
 		Expect(() => Shows("Friends") && Shows("Add friend"));
 	}
 
+	static string NewSave()
+	{
+		string save = Path.Combine(Path.GetTempPath(), "bf2-social-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(save);
+		return save;
+	}
+
 	static void Play(Action<StandInServers> test)
 	{
 		StandInServers servers = StandInServers.Start(0);
-		string save = Path.Combine(Path.GetTempPath(), "bf2-social-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(save);
 		friends.Clear();
 		try
 		{
-			Game.Start(savePath: save, glsUrl: servers.GlsUrl);
+			Game.Start(savePath: NewSave(), glsUrl: servers.GlsUrl);
 			test(servers);
 		}
 		finally

@@ -105,6 +105,7 @@ public class BF2Global : MonoBehaviour
 	// 현재 씬의 GUI 루트.
 	public PlayObjectBase GetCurrentGUICustum()
 	{
+		if (MainShopCategoryUI.shared != null && PlayObjectRootGUI.shared != null)	return PlayObjectRootGUI.shared;	// the shop (EZ GUI) over the scene takes the touches
 		if (GUIStageCustum.shared != null)				return GUIStageCustum.shared;
 		if (GUIMainMenuCustum.shared != null)			return GUIMainMenuCustum.shared;
 		if (GUIWorldMapCustum.shared != null)			return GUIWorldMapCustum.shared;
