@@ -183,10 +183,13 @@ namespace BF2
 			Add<AquariumPlay>("AquariumPlay");
 		}
 
-		// Kuma's shop: the catalogue (MainShopCategoryUI) is made by code when opened.
+		// Kuma's shop: the EZ GUI camera (ShopMainManager finds it) and the GUI root (the scene's GUI: popups and the
+		// catalogue's texts go there); the catalogue, MainShopCategoryUI, is made by code when opened.
 		static void ShopMain()
 		{
 			Scene();
+			Ez.UICamera(new GameObject("UICameraObject"));
+			Add<PlayObjectRootGUI>("PlayObjectRootGUI");
 			Add<ShopMainManager>("ShopMainManager");
 		}
 

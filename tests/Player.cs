@@ -132,12 +132,13 @@ public static class Player
 		GoFishing(multi);
 	}
 
-	// From the title: its notices read (a review request declined), Single (or Multi), Go Fishing; the map's welcome read.
+	// From the title: its notices read (a review request declined, once the title has asked: the login's answer comes in
+	// real time), Single (or Multi), Go Fishing; the map's welcome read.
 	public static void GoFishing(bool multi)
 	{
 		Expect(() => Game.Scene == SCENE_LEVEL_NAME.MAIN_TITLE && PlayObjectRoot.prevShared == null && BFProxyServer.shared.Server.IsLogin
 			&& !GUIGlobalWaitingServerResponse.Shared().IsWaiting());
-		if (Until(() => Shows("Enjoying the game? Rate it!"), 100))
+		if (Until(() => !Field<bool>(StageCustumMainMenuTitle.shared, "bNeedCheckReviewAchievement"), 1000) && Shows("Enjoying the game? Rate it!"))
 		{
 			TapText("Cancel");
 		}

@@ -1,0 +1,257 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using BF2;
+using BF2.Servers;
+using ElmeMex.Game.BigFish2;
+using UnityEngine;
+using Xunit;
+using static Player;
+
+// Kuma's shop (SHOP_MAIN) and the inventory, each from the program's start against the stand-in servers: a new player's
+// first run makes the account, the player comes back to the world map (WorldMapTests' path) and taps the shop. The
+// goods are data.txt's "SHOP and INVENTORY jobs" and the aquarium's fish food (category 503) and coin packs (506).
+[Collection("Game")]
+public class ShopTests
+{
+	// The shop: a new player finds Kuma in a bad mood (no coin spent: SHOP_BAD and his grumble); the Item zone opens the
+	// catalogue on its tab, its exit brings the shop back; the Aquarium zone asks, then goes to the aquarium.
+	[Fact]
+	public void ShopOpensInKumasMoodAndItsZonesOpenTheCatalogueAndTheAquarium()
+	{
+		Play(servers =>
+		{
+			ToShop(servers);
+			Assert.IsType<ShopStateBad>(Field<ShopStateBase>(ShopMainManager.shared, "mainShopKumaState"));
+			Expect(() => Shows("Hmph. You never buy anything."));
+
+			Tap(Zone("ITEM"));
+			Expect(() => MainShopCategoryUI.shared != null && Shows("Items") && EzShows("Worms") && EzShows("Coins 1,000"));
+			Assert.Equal(SHOP_TAB_INDEX.ITEM, MainShopCategoryUI.shared.CategoryIndex);
+			Assert.False(BF2Stage.shared.GetCurrentMap().stageTransform.gameObject.activeSelf);
+			TapEz(Field<UIButton>(MainShopCategoryUI.shared, "btnExit"));
+			Expect(() => MainShopCategoryUI.shared == null && BF2Stage.shared.GetCurrentMap().stageTransform.gameObject.activeSelf);
+
+			Tap(Zone("AQUARIUM"));
+			TapGui("OK", "Go to your aquarium?");
+			Expect(() => Game.Scene == SCENE_LEVEL_NAME.AQUARIUM);
+		});
+	}
+
+	// The catalogue: Worms for 10 of the player's 1,000 coins (BUY_GOODS: the server debits them and fills the aquarium's
+	// food box); Branden for 3,000 is refused before any purchase, the shortage notice leads to the bank; back in the shop
+	// after a coin spent, Kuma's mood is normal.
+	[Fact]
+	public void CatalogueSellsForTheCoinsTheServerHoldsAndAShortageLeadsToTheBank()
+	{
+		Play(servers =>
+		{
+			Sell(servers, Worms, GoodsKind.AquaItem, 10);
+			Sell(servers, Branden, GoodsKind.Character, 1);
+			ToShop(servers);
+			Tap(Zone("ITEM"));
+			Buy(SHOP_TAB_INDEX.ITEM, 0);
+			TapGui("OK", "Buy Worms?");
+			Expect(() => UserProfileInfo.shared.GetCoin() == 990 && !GUIGlobalWaitingServerResponse.Shared().IsWaiting());
+			lock (servers.Store.Lock)
+			{
+				UserData user = servers.Store.FindByNickname("Angler1");
+				Assert.Equal(990u, user.Coin);
+				Assert.Equal(10, (int)user.AquaItems[Worms]);
+			}
+
+			TapEz(Field<UIRadioBtn>(MainShopCategoryUI.shared, "radioMembers"));
+			Buy(SHOP_TAB_INDEX.MEMBERS, 0);
+			TapGui("OK", "Buy Branden?");
+			TapGui("OK", "Not enough coins. Buy more?");
+			Expect(() => MainShopCategoryUI.shared.CategoryIndex == SHOP_TAB_INDEX.BANK);
+			Assert.False(UserInventoryInfo.shared.GetBuyBrendan());
+			lock (servers.Store.Lock)
+			{
+				Assert.DoesNotContain(Branden, servers.Store.FindByNickname("Angler1").Characters);
+			}
+
+			// out of the catalogue and the shop (to the map it came from), then in again
+			TapEz(Field<UIButton>(MainShopCategoryUI.shared, "btnExit"));
+			Tap(Board().GetAniTrackPlayObjectBaseForName("EXIT"));
+			Expect(() => Game.Scene == SCENE_LEVEL_NAME.WORLD_MAP && PlayObjectRoot.prevShared == null);
+			TapText("OK", "Welcome to the island! Tap a stage to go fishing.");
+			Tap(Field<PlayObjectBase>(GUIWorldMapWholeViewBtns.shared, "play_Shop"));
+			Expect(() => Game.Scene == SCENE_LEVEL_NAME.SHOP_MAIN && ShopMainManager.shared != null && Shows("Take a look around."));
+			Assert.IsType<ShopStateNormal>(Field<ShopStateBase>(ShopMainManager.shared, "mainShopKumaState"));
+		});
+	}
+
+	// A coin pack in the bank goes to the store (the billing stand-in): unpaid, nothing reaches the server; paid by the
+	// test, its receipt goes to Varuna (BUY_GOODS) and the coins come.
+	[Fact]
+	public void CoinPackIsCreditedOnlyWhenTheStoreIsPaid()
+	{
+		Play(servers =>
+		{
+			Sell(servers, CoinPack, GoodsKind.Coin, 1000);
+			ToShop(servers);
+			Purchases store = new Purchases();
+			SEInAppPurchase.shared.AddHandler(store);
+			Tap(Zone("BANK"));
+			Buy(SHOP_TAB_INDEX.BANK, 0);
+			TapGui("OK", "Buy A bag of coins?");
+			Expect(() => store.Failed && !GUIGlobalWaitingServerResponse.Shared().IsWaiting());
+			Assert.Equal(1000, UserProfileInfo.shared.GetCoin());
+			lock (servers.Store.Lock)
+			{
+				Assert.Equal(1000u, servers.Store.FindByNickname("Angler1").Coin);
+			}
+
+			Billing.SetPaid("bf2_coins_1000");
+			Buy(SHOP_TAB_INDEX.BANK, 0);
+			TapGui("OK", "Buy A bag of coins?");
+			TapGui("OK", "You got 1000 coins!");
+			Assert.Equal(2000, UserProfileInfo.shared.GetCoin());
+			lock (servers.Store.Lock)
+			{
+				Assert.Equal(2000u, servers.Store.FindByNickname("Angler1").Coin);
+			}
+		});
+	}
+
+	// What the store answers a purchase.
+	class Purchases : SEInAppPurchaseResultHandlerInterface
+	{
+		public bool Failed;
+
+		public void OnPurchaseSuccess(PurchaseResultData purchaseResultData) { }
+		public void OnPurchaseFailed(PurchaseResultData purchaseResultData) { Failed = true; }
+		public void OnApprovedUseSuccess(ApproveUseData approveUseData, bool bApproveAfterPurchase) { }
+		public void OnApprovedUseFailed(ApproveUseData approveUseData, bool bApproveAfterPurchase) { }
+		public void OnUsableListSuccess(List<string> listIapID) { }
+		public void OnUsableListFailed() { }
+		public void OnItemStatusSuccess(int usableCount) { }
+		public void OnItemStatusFailed() { }
+	}
+
+	const uint Worms = 504020010, Branden = 501010010, CoinPack = 506010010;
+
+	// The server sells an item of the table (its goods code, its price) as goods of kind, count of them.
+	static void Sell(StandInServers servers, uint item, GoodsKind kind, uint count)
+	{
+		BF2TableElementItemInfo info = BF2Table.shared.GetElement(item).ItemInfo;
+		servers.Settings.Goods[(uint)info.GoodsCode] = new Goods { Kind = kind, Price = (uint)info.BuyPrice, ItemCode = item, Count = count };
+	}
+
+	// The buy button of the catalogue's item at index on the tab shown.
+	static void Buy(SHOP_TAB_INDEX tab, int index)
+	{
+		string list = tab == SHOP_TAB_INDEX.ITEM ? "scrollShopEleItems" : tab == SHOP_TAB_INDEX.MEMBERS ? "scrollShopEleMembers" : "scrollShopEleBank";
+		Expect(() => MainShopCategoryUI.shared != null && MainShopCategoryUI.shared.CategoryIndex == tab);
+		TapEz(Field<UIScrollList>(MainShopCategoryUI.shared, list).GetItem(index).transform.FindChild("BuyBtn"));
+	}
+
+	// A new player's first run, then the player comes back (the account as the server keeps it, changed by seed first):
+	// the title's review request declined, Single, Go Fishing, the map's shop button, once the shop stands.
+	static void ToShop(StandInServers servers, Action<UserData> seed = null)
+	{
+		FirstRun("Angler1");
+		Expect(() => Game.Scene == SCENE_LEVEL_NAME.WORLD_MAP && PlayObjectRoot.prevShared == null);
+		string save = Host.PersistentDataPath;
+		Game.Stop();
+		lock (servers.Store.Lock)
+		{
+			seed?.Invoke(servers.Store.FindByNickname("Angler1"));
+		}
+		Game.Start(savePath: save, glsUrl: servers.GlsUrl);
+		TapText("Cancel", "Enjoying the game? Rate it!");
+		Expect(() => !Shows("Enjoying the game? Rate it!"));
+		GoFishing(false);
+		Tap(Field<PlayObjectBase>(GUIWorldMapWholeViewBtns.shared, "play_Shop"));
+		Expect(() => Game.Scene == SCENE_LEVEL_NAME.SHOP_MAIN && PlayObjectRoot.prevShared == null && ShopMainManager.shared != null);
+	}
+
+	// A touch zone of the shop's menu (SHOP_MAIN_DEV.ANI's SHOP track: AQUARIUM, BANK, ITEM, MAP, MEMBERS).
+	static PlayObjectBase Zone(string name)
+	{
+		return ((AnimationPlay)Board().GetAniTrackPlayObjectBaseForName("SHOP")).GetAniTrackPlayObjectBaseForName(name);
+	}
+
+	// The shop's board (the map's OBJ_ENV: Kuma, the menu, the exit).
+	static AnimationPlay Board()
+	{
+		return PlayObjectRoot.shared.playObjectManager.FindAniPlayByContatins("SHOP_MAIN_DEV.ANI");
+	}
+
+	// The button showing text on the shop's GUI root (PlayObjectRootGUI, where the shop's popups go), once it stands: that
+	// root's objects are placed from the screen's centre (InputControl hands its GUI handlers the touch so moved).
+	static void TapGui(string text, string message)
+	{
+		SERect rect = new SERect();
+		int same = 0;
+		Expect(() =>
+		{
+			List<PlayObjectBase> found = Texts(text);
+			PlayObjectBase button = found.Count == 1 && Shows(message) ? found[0] : null;
+			bool standing = button != null && button.GetBoundaryRect(out rect) && !GUIGlobalWaitingServerResponse.Shared().IsWaiting();
+			for (PlayObjectBase p = button; standing && p != null; p = p.parentPlayObject)
+			{
+				standing = !PlayObjectTransitionManager.shared.IsContain(p);
+			}
+			same = standing ? same + 1 : 0;
+			return same >= 10;
+		});
+		Game.Tap(480f + rect.center.x, 320f + rect.center.y);
+	}
+
+	// An EZ GUI control tapped at its place (the UI camera: a pixel a unit, origin at the centre, y up); SEUIManager's
+	// input loop hears the release a frame later.
+	static void TapEz(Component control)
+	{
+		Expect(() => control.gameObject.activeInHierarchy && !GUIGlobalDialog.bIsShowingDialog() && !GUIGlobalWaitingServerResponse.Shared().IsWaiting());
+		Vector3 p = control.transform.position;
+		Game.Tap(480f + p.x, 320f - p.y);
+		Game.Frames(1);
+	}
+
+	// An EZ GUI text showing text.
+	static bool EzShows(string text)
+	{
+		return Host.Roots.Exists(root => EzShows(root.transform, text));
+	}
+
+	static bool EzShows(Transform t, string text)
+	{
+		if (!t.gameObject.activeSelf)
+		{
+			return false;
+		}
+		if (t.GetComponent<SETextMesh_EZ>() != null && t.GetComponent<TextMesh>().text == text)
+		{
+			return true;
+		}
+		foreach (Transform child in t)
+		{
+			if (EzShows(child, text))
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	// The stand-in servers, a save folder and the program started, the goods the shop sells (the fish food and coin
+	// packs of the table, at its prices); then the test; the program and the servers stop.
+	static void Play(Action<StandInServers> test)
+	{
+		StandInServers servers = StandInServers.Start(0);
+		string save = Path.Combine(Path.GetTempPath(), "bf2-shop-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(save);
+		try
+		{
+			Game.Start(savePath: save, glsUrl: servers.GlsUrl);
+			test(servers);
+		}
+		finally
+		{
+			Game.Stop();
+			servers.Stop();
+		}
+	}
+}
