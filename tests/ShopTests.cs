@@ -115,6 +115,41 @@ public class ShopTests
 		});
 	}
 
+	// The inventory from the title's single menu (GUIInventory.CreateInventory(angler).Show()): Joe's tab, the first of
+	// its tabs with the rod the server holds in slot 0; the rod dragged onto the angler is equipped; the exit closes it.
+	[Fact]
+	public void InventoryEquipsTheRodDraggedOntoTheAngler()
+	{
+		Play(servers =>
+		{
+			FirstRun("Angler1");
+			Expect(() => Game.Scene == SCENE_LEVEL_NAME.WORLD_MAP && PlayObjectRoot.prevShared == null);
+			string save = Host.PersistentDataPath;
+			Game.Stop();
+			lock (servers.Store.Lock)
+			{
+				servers.Store.FindByNickname("Angler1").AddItem(Rod, 1);
+			}
+			Game.Start(savePath: save, glsUrl: servers.GlsUrl);
+			TapText("Cancel", "Enjoying the game? Rate it!");
+			Expect(() => !Shows("Enjoying the game? Rate it!"));
+			Tap(Field<PlayObjectBase>(GUIMainMenuTitleBtns.shared, "aniSingle"));
+			Tap(Field<PlayObjectBase>(GUIMainMenuSingleBtns.shared, "aniInven"));
+			Expect(() => GUIInventory.shared != null && GUIInventory.shared.GetPanel().gameObject.activeSelf);
+			Assert.Equal(0, GUIInventory_Tabs.shared.GetCurrentActiveTabIndex());
+			Assert.Equal(Rod, UserInventoryInfo.shared.GetInvenInfoItemTabs()[0, 0].id);
+			Assert.Null(UserInventoryInfo.shared.GetActiveEquipItemInfo(enTABLE_EQUIP_SUB.EQUIP_FISHING_POLE));
+
+			// slot 0 (the slots' grid from 548,152, 72 a slot) onto the angler's window
+			Game.Drag(584f, 188f, 350f, 330f, 10);
+			Game.Frames(5);
+			Assert.Equal(Rod, UserInventoryInfo.shared.GetActiveEquipItemInfo(enTABLE_EQUIP_SUB.EQUIP_FISHING_POLE).id);
+
+			Tap(Field<SpritePlay>(GUIInventory.shared, "sprExit"));
+			Expect(() => GUIInventory.shared == null);
+		});
+	}
+
 	// What the store answers a purchase.
 	class Purchases : SEInAppPurchaseResultHandlerInterface
 	{
@@ -130,7 +165,7 @@ public class ShopTests
 		public void OnItemStatusFailed() { }
 	}
 
-	const uint Worms = 504020010, Branden = 501010010, CoinPack = 506010010;
+	const uint Worms = 504020010, Branden = 501010010, CoinPack = 506010010, Rod = 503010010;
 
 	// The server sells an item of the table (its goods code, its price) as goods of kind, count of them.
 	static void Sell(StandInServers servers, uint item, GoodsKind kind, uint count)
