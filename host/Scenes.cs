@@ -132,13 +132,13 @@ namespace BF2
 			Add<GUIWorldMapCustum>("GUIWorldMapCustum");
 		}
 
-		// Fishing: the Inspector-only tuning (as serialized: each class's own defaults), the GUI camera, then StageManager
+		// Fishing: the Inspector-only tuning (FishDifficultInfo; PlaySinglePointInfo as serialized, its own defaults;
+		// FishGaugeInfo is on the player's data, which saves through it), the GUI camera, then StageManager
 		// (it reads the statics WORLD_MAP set), the HUD that asks it (GUIStageCustum) and the effects.
 		static void Stage()
 		{
 			Scene();
-			Add<FishDifficultInfo>("FishDifficultInfo");
-			Add<FishGaugeInfo>("FishGaugeInfo");
+			FishDifficult(Add<FishDifficultInfo>("FishDifficultInfo"));
 			Add<PlaySinglePointInfo>("PlaySinglePointInfo");
 			Add<FloatZoomCamera>(new GameObject("FloatZoomCamera", typeof(Camera)));
 			Add<StageManager>("StageManager");
@@ -373,6 +373,47 @@ namespace BF2
 			a.crazy = 10;
 			a.GageProgressTime = 1.5f;
 			return a;
+		}
+
+		// FishDifficultInfo: the fight, alike at every difficulty. Held, the reel (5 ft/s) tires the fish (1 stamina a foot)
+		// and tightens the line (reeling tension 400%: about a seventh of the full tension a foot, full in under a second);
+		// let go, the fish takes line (3 ft/s) and the tension falls (50% a second). It turns every 2-4 s and jumps (head
+		// shake) every 3-5 s, 1 s to answer: unanswered, +10% tension. No judged swim turns (reaction time 0); knocked out 3 s.
+		static void FishDifficult(FishDifficultInfo info)
+		{
+			Each(info.swimSpeed, 10f);
+			Each(info.reelingTension, 400f);
+			Each(info.arcade_reelingTension, 400f);
+			Each(info.reelingMissingReleaseLength, 3f);
+			Each(info.reelingMissingTension, -50f);
+			Each(info.shakeReactionTime, 1f);
+			Each(info.arcade_shakeReactionTime, 1f);
+			Each(info.shakeReactionFailed, 10f);
+			Each(info.knockOutTime, 3f);
+			foreach (FishRangeByDifficult range in new FishRangeByDifficult[] { info.actionPeriod, info.arcade_actionPeriod })
+			{
+				Each(range, 4f, 2f);
+			}
+			foreach (FishRangeByDifficult range in new FishRangeByDifficult[] { info.shake, info.arcade_shake })
+			{
+				Each(range, 5f, 3f);
+			}
+		}
+
+		public static void Each(FishValueByDifficult values, float value)
+		{
+			foreach (System.Reflection.FieldInfo f in typeof(FishValueByDifficult).GetFields())
+			{
+				f.SetValue(values, value);
+			}
+		}
+
+		static void Each(FishRangeByDifficult ranges, float max, float min)
+		{
+			foreach (System.Reflection.FieldInfo f in typeof(FishRangeByDifficult).GetFields())
+			{
+				f.SetValue(ranges, new FishRangeValue(max, min));
+			}
 		}
 
 		// FishProbabiltyInfo: the grade of a nibbling fish for each mastery (percent, 100 in all); no missed hook, no step change.

@@ -77,24 +77,121 @@ public class StageTests
 		});
 	}
 
-	// A bite hooked (a jerk of the device: Input.acceleration, as the host feeds it), the fight, the catch: the catch result
-	// shows the fish, and the stage's playing data counts the catch.
+	// The fight, driven by the player: a bite hooked (a jerk of the device: Input.acceleration, as the host feeds it), the
+	// reel held (a finger down anywhere: arcade) draws the line in, tightens it (the Tension gauge) and tires the fish;
+	// let go, the fish takes line and the tension eases. Held in short pulls, the fish tires out and is caught: the catch
+	// result shows it, the Good gauge grows by its weight, the angler's Stamina gauge has paid for the cast.
 	[Fact]
-	public void HookedFishIsCaughtAndTheCatchResultShowsIt()
+	public void HeldReelTiresTheFishUntilItIsCaught()
 	{
 		Play(servers =>
 		{
 			ToStage(servers);
 			CloseInfo();
-			Cast();
-			Assert.True(Game.FramesUntil(() => ProAngler.shared.state == enANGLER_ACTION_STATE.BITE, 3000), ProAngler.shared.state.ToString());
-			Game.Shake(new Vector3(0f, 0f, -2f));
-			Assert.Equal(enANGLER_ACTION_STATE.HOOKING, ProAngler.shared.state);
-			Assert.True(Game.FramesUntil(() => ProAngler.shared.state == enANGLER_ACTION_STATE.FISHING, 300));
-			Assert.True(Game.FramesUntil(() => ProAngler.shared.state == enANGLER_ACTION_STATE.SUCCESS, 3000), ProAngler.shared.state.ToString());
+			Hook();
+			float feet = LineFeet();
+			Game.Drag(480, 320, 480, 320, 10);
+			Assert.True(LineFeet() < feet);
+			Assert.InRange(Field<float>(WellMadeFishingGut.shared, "fTension"), 0.2f, 0.8f);
+			Assert.True(SmartFish.shared.stamina < SmartFish.shared.GetfMaxStamina());
+			Assert.True(GUIFishingTension.shared.fTension > 0.1f);
+			float tension = Field<float>(WellMadeFishingGut.shared, "fTension");
+			feet = LineFeet();
+			Game.Frames(20);
+			Assert.True(Field<float>(WellMadeFishingGut.shared, "fTension") < tension);
+			Assert.True(LineFeet() > feet);
+			float good = UserStagePlayingData.shared.GetPlayingData().good;
+			Reel();
+			Assert.Equal(enANGLER_ACTION_STATE.SUCCESS, ProAngler.shared.state);
 			Assert.Equal(1, UserStagePlayingData.shared.GetPlayingData().fishingSuccessCount);
 			Expect(() => Shows("<color=#FFFFFFFF>Bluegill</color>"));
+			Assert.InRange(UserStagePlayingData.shared.GetPlayingData().good - good, SmartFish.shared.fWeight, SmartFish.shared.fWeight + 0.1f);
+			Assert.True(Field<float>(GUIFishingGaugeGood.shared, "fToGauge") > 0f);
+			Assert.True(Field<float>(GUIFishingGaugeStamina.shared, "fToGauge") < 1f);
 			Assert.Empty(Exceptions());
+		});
+	}
+
+	// The reel held too long: the tension reaches the top and the line breaks; the fish is lost (a failed fishing, the
+	// Bad gauge up by 20) and the angler stands again. The stage's playing data is saved on the way out (Exit) and loads
+	// again at the next start (both need FishGaugeInfo, on the player's data).
+	[Fact]
+	public void ReelHeldTooLongBreaksTheLine()
+	{
+		Play(servers =>
+		{
+			ToStage(servers);
+			CloseInfo();
+			Hook();
+			Game.Drag(480, 320, 480, 320, 60);
+			Assert.Equal(enANGLER_ACTION_STATE.MISSING, ProAngler.shared.state);
+			Assert.Equal(1f, Field<float>(WellMadeFishingGut.shared, "fTension"));
+			Assert.Equal(1, UserStagePlayingData.shared.GetPlayingData().fishingFailCount);
+			Assert.Equal(20f, UserStagePlayingData.shared.GetPlayingData().bad);
+			Assert.Equal(0.1f + 0.9f * 0.2f, Field<float>(GUIFishingGaugeBad.shared, "fToGauge"));
+			Assert.True(Game.FramesUntil(() => ProAngler.shared.state == enANGLER_ACTION_STATE.STAND, 300));
+			Game.Tap(50, 50);
+			TapText("Exit");
+			Expect(() => Game.Scene == SCENE_LEVEL_NAME.WORLD_MAP && PlayObjectRoot.prevShared == null);
+			Assert.Empty(Exceptions());
+			string save = Host.PersistentDataPath;
+			Game.Stop();
+			Game.Start(savePath: save, glsUrl: servers.GlsUrl);
+			Expect(() => Game.Scene == SCENE_LEVEL_NAME.MAIN_TITLE);
+			Assert.Equal(1, UserStagePlayingData.shared.GetPlayingData(Pond, false).fishingFailCount);
+		});
+	}
+
+	// The Good gauge full after a catch: the stage clear plays its states (the gauges, the stars, the best fish, the
+	// single points, the ranking, the reward, the level up) and goes back to WORLD_MAP. On the way: the third catch brings a
+	// treasure box, whose pointer sends the player to the inventory (the angler tapped, then the back key). Each catch went
+	// to the stand-in Varuna as PLAY_SINGLE_RESULT, the clear as one more (its score and single points) and the record
+	// (PLAY_SINGLE_RECORD): the history is empty; the fish record and the stage's clear count are saved.
+	[Fact]
+	public void FullGoodGaugeClearsTheStageAndTheResultsReachTheServer()
+	{
+		Play(servers =>
+		{
+			ToStage(servers);
+			CloseInfo();
+			int catches = 0;
+			while (GUIPopupFishingStageClear.shared.panel == null)
+			{
+				Assert.True(catches < 8, "no stage clear after " + catches + " catches");
+				Hook();
+				Reel();
+				Assert.Equal(enANGLER_ACTION_STATE.SUCCESS, ProAngler.shared.state);
+				catches++;
+				Expect(() => Field<SpritePlay>(GUIPopupFishingResult.shared, "sprBtnSell") != null);
+				Tap(Field<SpritePlay>(GUIPopupFishingResult.shared, "sprBtnSell"));
+				Expect(() => ProAngler.shared.state == enANGLER_ACTION_STATE.STAND || GUIPopupFishingStageClear.shared.panel != null);
+				if (catches == 3)
+				{
+					TapText("OK", "A treasure box! Open it from your inventory.");
+					Expect(() => !Shows("A treasure box! Open it from your inventory."));
+					Game.Tap(480, 470);
+					Expect(() => GUIInventory.shared != null);
+					Game.Key(KeyCode.Escape);
+				}
+			}
+			int stars = GUIPopupFishingStageClear.shared.GetFinalStarScore();
+			Expect(() => Shows("Stage clear!") && Shows("World ranking"));
+			TapText("OK");
+			Expect(() => GUIPopupFishingLevelUp.shared.isShow() && GUIPopupFishingLevelUp.shared.fShowTime > 3f && Shows("<color=#FFFFFFFF>You are now <color=#FFFFFFFF>Bronze</color>!</color>"));
+			Game.Tap(480, 320);
+			Expect(() => Game.Scene == SCENE_LEVEL_NAME.WORLD_MAP && PlayObjectRoot.prevShared == null);
+			Assert.Empty(Exceptions());
+			Assert.Empty(UserStagePlayingData.shared.listPlayingDataHistory);
+			Assert.Equal(catches, UserFishRecord.shared.FishRecord.GetCatchTotalCount());
+			Assert.Equal(1, UserStageInfo.shared.GetStageInfo(Pond).clearCount);
+			lock (servers.Store.Lock)
+			{
+				StageData stage = servers.Store.FindByNickname("Angler1").Stages[Pond];
+				Assert.Equal(1u, stage.Clear);
+				Assert.Equal(stars, stage.ScoreArcade);
+				Assert.True(stage.MapPoint > 0);
+				Assert.Equal((uint)catches, stage.Fishes[201010010].Count);
+			}
 		});
 	}
 
@@ -122,6 +219,33 @@ public class StageTests
 		Game.Tap(860, 540);
 		Game.Frames(10);
 		Game.Tap(860, 540);
+	}
+
+	// Casts, hooks the bite (a jerk of the device) and waits for the fight.
+	static void Hook()
+	{
+		Cast();
+		Assert.True(Game.FramesUntil(() => ProAngler.shared.state == enANGLER_ACTION_STATE.BITE, 3000), ProAngler.shared.state.ToString());
+		Game.Shake(new Vector3(0f, 0f, -2f));
+		Assert.Equal(enANGLER_ACTION_STATE.HOOKING, ProAngler.shared.state);
+		Assert.True(Game.FramesUntil(() => ProAngler.shared.state == enANGLER_ACTION_STATE.FISHING, 300));
+	}
+
+	// The fight as a player wins it: the reel held a third of a second, then let go for the tension to ease, until the
+	// fight ends.
+	static void Reel()
+	{
+		for (int i = 0; i < 100 && ProAngler.shared.state == enANGLER_ACTION_STATE.FISHING; i++)
+		{
+			Game.Drag(480, 320, 480, 320, 10);
+			Game.Frames(40);
+		}
+	}
+
+	// The line out, in feet.
+	static float LineFeet()
+	{
+		return CELL_SIZE.GetFeetLengthFromLB(WellMadeFishingGut.shared.vLure);
 	}
 
 	// From the world map: Bluegill Pond, arcade, no assistant, Go Fishing. The player has seen the arcade greeting (the
