@@ -53,7 +53,11 @@ namespace BF2.Servers
 		public Dictionary<uint, Goods> Goods = new Dictionary<uint, Goods>();
 		public uint StartCoin = 1000;
 		public byte StartAquariums = 2;
-		public uint FishLifeSeconds = 7 * 24 * 3600;
+		public uint FishLifeSeconds = (5 + 7) * 24 * 3600;	// a new or revived fish's life as the client counts it (CatchedFishInfo.ServerLifeTime): 5 days, then 7 as a tombstone
+		// a kept fish's coins (CREATE_COIN), by grade: the happy seconds that make them and how many (the game's table, 603000060
+		// and 603000070, which the servers do not read)
+		public uint[] FishCoinSeconds = { 86400, 86400, 86400, 86400, 86400, 86400, 86400 };
+		public uint[] FishCoins = { 10, 20, 30, 40, 50, 60, 70 };
 		public byte RankCode = 1;			// Stage.RankCode: the map ranking is game code (map << 16) + RankCode
 		public byte UserRankingTop = 50;	// GET_USER_RANKING names no top count
 		public int MultiGameSeconds = 180;	// a multiplayer game: GAME_STARTED .. GAME_CLOSED

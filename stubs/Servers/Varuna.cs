@@ -409,10 +409,24 @@ namespace BF2.Servers
 					PointUpdated(c, POINT_TYPE.USER_COIN, coin, u.Coin);
 				break;
 			}
-			case 42:	// CREATE_COIN
-				q.Decode1(); q.Decode8(); q.Decode4();
-				c.SendT(42, o => o.Encode4(0));
+			case 42:	// CREATE_COIN: a fish's happy seconds make coins, by its grade
+			{
+				byte aqua = q.Decode1();
+				FishData fish = Fish(u, aqua, q.Decode8());
+				uint seconds = q.Decode4(), coin = 0;
+				if (fish == null)
+					r = (uint)VARUNA_SERVER_ERROR.ERR_INVALID_FISH_SN;
+				else
+				{
+					int grade = Math.Clamp(fish.Grade - 1, 0, set.FishCoins.Length - 1);
+					coin = seconds / set.FishCoinSeconds[grade] * set.FishCoins[grade];
+					u.Coin += coin;
+				}
+				c.SendT(42, o => o.Encode4(r));
+				if (coin > 0)
+					PointUpdated(c, POINT_TYPE.USER_COIN, coin, u.Coin);
 				break;
+			}
 			case 43:	// ACHIEVE_MISSION
 			{
 				uint mission = q.Decode4();
