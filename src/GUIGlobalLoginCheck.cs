@@ -269,8 +269,7 @@ public class GUIGlobalLoginCheck : BFPacketHandler
         }
         else
         {
-			UserMessengerCommunity.shared.Request_GetFriendList(null, false);
-            LoginOK();
+			UserMessengerCommunity.shared.Request_GetFriendList(bResult => LoginOK(), false);
         }
 		
 		bTrySync = false;

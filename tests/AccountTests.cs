@@ -102,9 +102,11 @@ public class AccountTests
 	}
 
 	// GUIGlobalLoginStateChange from the single menu's Facebook button: the guest links Facebook (the sign-in stand-in,
-	// CONVERT_USER) and the server keeps the same player as a Facebook account.
+	// CONVERT_USER), then as a Facebook player logs out (LOGOUT, after which the server ends the session) back to
+	// MAIN_TITLE, and signs in again from the create-account dialog (BF2FacebookJoin, CHECK_USER_ID, a new LOGIN), which the
+	// title's login check validates (BF2FacebookValidateCheck).
 	[Fact]
-	public void LoginStateChangeConvertsTheGuestToFacebook()
+	public void LoginStateChangeConvertsTheGuestThenLogsOut()
 	{
 		StandInServers servers = StandInServers.Start(0);
 		string save = Path.Combine(Path.GetTempPath(), "bf2-save-" + Guid.NewGuid().ToString("N"));
@@ -133,6 +135,19 @@ public class AccountTests
 				Assert.Equal(sn, user.SN);
 				Assert.Equal((byte)USER_TYPE_CODE.FACEBOOK, user.Type);
 			}
+			Game.Frames(30);
+			Game.Tap(260, 235);
+			TapText("OK", "Log out of Facebook?");
+			Expect(() => BF2SceneLevel.shared.NextScene == SCENE_LEVEL_NAME.MAIN_TITLE && AccountInfo.shared.AccountType == enACCOUNT_TYPE.NONE);
+			Assert.False(BFProxyServer.shared.Server.IsLogin);
+
+			// the title's create-account dialog again (no Guest with the editor's sign-in): Facebook, CHECK_USER_ID, LOGIN
+			Expect(() => Game.Scene == SCENE_LEVEL_NAME.MAIN_TITLE && Shows("Welcome! Make an account to keep your catches."));
+			Game.Frames(60);
+			Game.Tap(480, 400);
+			Expect(() => AccountInfo.shared.AccountType == enACCOUNT_TYPE.FACEBOOK && BFProxyServer.shared.Server.IsLogin
+				&& AccountInfo.shared.userSN == sn);
+			Expect(() => GUIGlobalLoginCheck.bFacebookValidateDone);	// the title's login check: BF2FacebookValidateCheck, the same ID
 		}
 		finally
 		{

@@ -136,7 +136,7 @@ public static class Player
 	public static void GoFishing(bool multi)
 	{
 		Expect(() => Game.Scene == SCENE_LEVEL_NAME.MAIN_TITLE && PlayObjectRoot.prevShared == null && BFProxyServer.shared.Server.IsLogin
-			&& !GUIGlobalWaitingServerResponse.Shared().IsWaiting());
+			&& StageCustumMainMenuTitle.shared.bTitleAniEnd && !GUIGlobalWaitingServerResponse.Shared().IsWaiting());
 		if (Until(() => Shows("Enjoying the game? Rate it!"), 100))
 		{
 			TapText("Cancel");

@@ -146,6 +146,19 @@ public class WorldMapTests
 		});
 	}
 
+	// The first visit, from CHARACTER_SELECT: the loading's login check asks for the friends (GET_FRIEND_LIST), whom the
+	// top rankers' bubbles read as the map wakes; the map waits for them.
+	[Fact]
+	public void FirstVisitWakesTheMapWithTheFriendList()
+	{
+		Play(servers =>
+		{
+			FirstRun("Angler1");
+			Expect(() => Game.Scene == SCENE_LEVEL_NAME.WORLD_MAP && PlayObjectRoot.prevShared == null);
+			Assert.NotEmpty(Rankers());		// the bubbles were made: the map woke whole
+		});
+	}
+
 	[Fact]
 	public void NoticeBalloonShowsTheNoticesAndTheShopOpens()
 	{
@@ -227,7 +240,7 @@ public class WorldMapTests
 				GoFishing(true);
 				TapText("Find a match");
 				Expect(() => Game.Loaded.Contains(SCENE_LEVEL_NAME.STAGE));
-				Assert.Equal(BFProxyServer.shared.CachedMultiRoom.MapCode, StageManager.stageID);
+				Assert.Equal(Pond, StageManager.stageID);		// the server picked the room's map (any map asked)
 				Assert.Equal(enANGLER.JOE, StageManager.s_angler);
 				Assert.Equal(enSTAGE_PLAY_MODE.ARCADE, StageManager.s_playMode);
 			}

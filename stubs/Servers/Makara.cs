@@ -32,6 +32,7 @@ namespace BF2.Servers
 		}
 
 		private readonly List<Room> m_rooms = new List<Room>();
+		private readonly Random m_random = new Random();
 
 		public Makara(Store store)
 			: base(store)
@@ -97,7 +98,7 @@ namespace BF2.Servers
 					Room found = null;
 					if (code == 104)
 						found = m_rooms.FirstOrDefault(x => !x.Started && x.Members.Count < x.Size
-							&& (friend != 0 ? x.Members.Any(m => m.Conn.User.SN == friend) : x.League == league && x.Map == map && x.Size == size));
+							&& (friend != 0 ? x.Members.Any(m => m.Conn.User.SN == friend) : x.League == league && (map == 0 || x.Map == map) && x.Size == size));
 					uint r = friend != 0 && found == null ? (uint)VARUNA_SERVER_ERROR.ERR_DATA_NOT_EXIST : 0;
 					c.SendT(code, o => o.Encode4(r));
 					if (r == 0)
@@ -187,7 +188,8 @@ namespace BF2.Servers
 
 		private Room NewRoom(byte league, uint map, byte size)
 		{
-			Room room = new Room { League = league, Map = map, Size = Math.Max(size, (byte)1) };
+			List<uint> maps = m_store.Settings.MultiMaps;	// map 0: any map, the server picks one
+			Room room = new Room { League = league, Map = map != 0 ? map : maps[m_random.Next(maps.Count)], Size = Math.Max(size, (byte)1) };
 			m_rooms.Add(room);
 			return room;
 		}

@@ -56,6 +56,7 @@ namespace BF2.Servers
 		public uint FishLifeSeconds = 7 * 24 * 3600;
 		public byte RankCode = 1;			// Stage.RankCode: the map ranking is game code (map << 16) + RankCode
 		public byte UserRankingTop = 50;	// GET_USER_RANKING names no top count
+		public List<uint> MultiMaps = new List<uint> { 301010010 };	// the maps a room asked for any map (0) is played on
 		public int MultiGameSeconds = 180;	// a multiplayer game: GAME_STARTED .. GAME_CLOSED
 		public int MultiShowTimeSeconds = 30;	// ROOM_TIMEOUT this long before the end
 		public Action<string> Log;

@@ -75,6 +75,7 @@ public class LoadingManager : BFPacketHandler
 			if(AccountInfo.shared.AccountType != enACCOUNT_TYPE.NONE 
 				&& !BF2SceneLevel.shared.NextScene.Equals(SCENE_LEVEL_NAME.CHARACTER_SELECT) )
 			{
+				bNeedCheckSyncToServerProcessDone = true;
 				if(BF2SceneLevel.shared.NextScene.Equals(SCENE_LEVEL_NAME.AQUARIUM) 
 					&& !UserAquariumInfo.GetbVisitMode() ) 
 				{

@@ -548,6 +548,7 @@ namespace ElmeMex.Game.BigFish2
                     m_socket.SendPacket(packet);
                 }
                 packet.Dispose();
+                CleanupResource();
 
                 if (m_retryLoginPacket != null)
                 {
