@@ -83,6 +83,30 @@ public class WorldMapTests
 		});
 	}
 
+	// An angler the player lacks (a new player has Joe): the detail sells Ariel for the table's price (BUY_GOODS), then picks her.
+	[Fact]
+	public void StageDetailSellsAnAnglerThePlayerLacks()
+	{
+		Play(servers =>
+		{
+			uint ariel = UserInventoryItemID.CHAR_ARIEL;
+			servers.Settings.Goods[ariel] = new Goods { Kind = GoodsKind.Character, Price = (uint)BF2Table.shared.GetElement_EQUIP(ariel).ItemInfo.BuyPrice, ItemCode = ariel };
+			ToWorldMap(servers);
+			Tap(StageButton(Pond));
+			Expect(() => Detail<GUIWorldMapSelectDetail>());
+			Tap(Field<SpritePlay[]>(GUIWorldMapSelectDetail.shared, "sprCharacters")[(int)enANGLER.ARIEL]);
+			TapText("OK", "Buy this angler for 500 coins?");
+			Expect(() => UserInventoryInfo.shared.isHasCharacter(ariel) && UserProfileInfo.shared.lastPlayedAngler == enANGLER.ARIEL);
+			Assert.Equal(500, UserProfileInfo.shared.GetCoin());
+			lock (servers.Store.Lock)
+			{
+				UserData user = servers.Store.FindByNickname("Angler1");
+				Assert.Equal(500u, user.Coin);
+				Assert.Contains(ariel, user.Characters);
+			}
+		});
+	}
+
 	[Fact]
 	public void GoFishingOpensTheStageWithTheChosenStageModeAndAssistant()
 	{
