@@ -193,6 +193,23 @@ public class TitleTests : IClassFixture<TitleTests.Player>
 		}
 	}
 
+	// The single and multi menus' inventory (GUIInventory) and ranking (GUIRankingMain) buttons, each from a new start.
+	[Fact]
+	public void SingleAndMultiMenusOpenTheInventoryAndTheRanking()
+	{
+		foreach (bool multi in new[] { false, true })
+		{
+			foreach (string button in new[] { "aniInven", "aniRanking" })
+			{
+				ToTitle();
+				Focus(multi ? 390 : 150, 540, multi ? enMAINMENU_LEVEL.MULTI : enMAINMENU_LEVEL.SINGLE);
+				Tap(Field<PlayObjectBase>(multi ? GUIMainMenuMultiBtns.shared : GUIMainMenuSingleBtns.shared, button));
+				Assert.True(Until(() => button == "aniInven" ? GUIInventory.shared != null : GUIRankingMain.shared != null));
+				Game.Stop();
+			}
+		}
+	}
+
 	[Fact]
 	public void OptionBoardShowsTheCreditsThenTheSettings()
 	{
@@ -209,6 +226,35 @@ public class TitleTests : IClassFixture<TitleTests.Player>
 
 		TapText("Options");
 		Assert.True(Until(() => Game.Scene == SCENE_LEVEL_NAME.SETTING));
+		Game.Stop();
+	}
+
+	// The board's other buttons: Bulletin (GUIAchievementList, closed by the back key), Tutorial and Wall of Fish (their
+	// scenes), Ranking (GUIRankingMain), each from the board of a new start but the tutorial.
+	[Fact]
+	public void OptionBoardOpensTheAchievementsTutorialWallOfFishAndRanking()
+	{
+		ToTitle();
+		Focus(870, 540, enMAINMENU_LEVEL.OPTION);
+		TapText("Bulletin");
+		Assert.True(Until(() => GUIAchievementList.shared != null && Shows("First catch")));
+		Game.Frames(60);
+		Game.Key(KeyCode.Escape);
+		Assert.True(Until(() => GUIAchievementList.shared == null));
+		TapText("Tutorial");
+		Assert.True(Until(() => Game.Scene == SCENE_LEVEL_NAME.TUTORIAL));
+		Game.Stop();
+
+		ToTitle();
+		Focus(870, 540, enMAINMENU_LEVEL.OPTION);
+		TapText("Wall of Fish");
+		Assert.True(Until(() => Game.Scene == SCENE_LEVEL_NAME.WALL_OF_FISH));
+		Game.Stop();
+
+		ToTitle();
+		Focus(870, 540, enMAINMENU_LEVEL.OPTION);
+		TapText("Ranking");
+		Assert.True(Until(() => GUIRankingMain.shared != null));
 		Game.Stop();
 	}
 
@@ -232,7 +278,7 @@ public class TitleTests : IClassFixture<TitleTests.Player>
 				log.Clear();	// the login's sync asked for the friends too
 			}
 			Game.Tap(901, 70);
-			Assert.True(Until(() => { lock (log) return log.Contains("PopResponse GET_FRIEND_LIST"); }));
+			Assert.True(Until(() => { lock (log) return GUIFriendListDialog.shared != null && log.Contains("PopResponse GET_FRIEND_LIST"); }));
 			Game.Stop();
 			ToTitle();
 			Game.Tap(630, 540);
