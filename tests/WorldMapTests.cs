@@ -83,6 +83,30 @@ public class WorldMapTests
 		});
 	}
 
+	// An angler the player lacks (a new player has Joe): the detail sells Ariel for the table's price (BUY_GOODS), then picks her.
+	[Fact]
+	public void StageDetailSellsAnAnglerThePlayerLacks()
+	{
+		Play(servers =>
+		{
+			uint ariel = UserInventoryItemID.CHAR_ARIEL;
+			servers.Settings.Goods[ariel] = new Goods { Kind = GoodsKind.Character, Price = (uint)BF2Table.shared.GetElement_EQUIP(ariel).ItemInfo.BuyPrice, ItemCode = ariel };
+			ToWorldMap(servers);
+			Tap(StageButton(Pond));
+			Expect(() => Detail<GUIWorldMapSelectDetail>());
+			Tap(Field<SpritePlay[]>(GUIWorldMapSelectDetail.shared, "sprCharacters")[(int)enANGLER.ARIEL]);
+			TapText("OK", "Buy this angler for 500 coins?");
+			Expect(() => UserInventoryInfo.shared.isHasCharacter(ariel) && UserProfileInfo.shared.lastPlayedAngler == enANGLER.ARIEL);
+			Assert.Equal(500, UserProfileInfo.shared.GetCoin());
+			lock (servers.Store.Lock)
+			{
+				UserData user = servers.Store.FindByNickname("Angler1");
+				Assert.Equal(500u, user.Coin);
+				Assert.Contains(ariel, user.Characters);
+			}
+		});
+	}
+
 	[Fact]
 	public void GoFishingOpensTheStageWithTheChosenStageModeAndAssistant()
 	{
@@ -143,6 +167,19 @@ public class WorldMapTests
 			Expect(() => Detail<GUIWorldMapSelectDetail_PhotoStudio>() && Shows("A picture with your best catch."));
 			TapText("Go");
 			Expect(() => Game.Scene == SCENE_LEVEL_NAME.PHOTO_STUDIO);
+		});
+	}
+
+	// The first visit, from CHARACTER_SELECT: the loading's login check asks for the friends (GET_FRIEND_LIST), whom the
+	// top rankers' bubbles read as the map wakes; the map waits for them.
+	[Fact]
+	public void FirstVisitWakesTheMapWithTheFriendList()
+	{
+		Play(servers =>
+		{
+			FirstRun("Angler1");
+			Expect(() => Game.Scene == SCENE_LEVEL_NAME.WORLD_MAP && PlayObjectRoot.prevShared == null);
+			Assert.NotEmpty(Rankers());		// the bubbles were made: the map woke whole
 		});
 	}
 
@@ -227,7 +264,7 @@ public class WorldMapTests
 				GoFishing(true);
 				TapText("Find a match");
 				Expect(() => Game.Loaded.Contains(SCENE_LEVEL_NAME.STAGE));
-				Assert.Equal(BFProxyServer.shared.CachedMultiRoom.MapCode, StageManager.stageID);
+				Assert.Equal(Pond, StageManager.stageID);		// the server picked the room's map (any map asked)
 				Assert.Equal(enANGLER.JOE, StageManager.s_angler);
 				Assert.Equal(enSTAGE_PLAY_MODE.ARCADE, StageManager.s_playMode);
 			}
