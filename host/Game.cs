@@ -169,6 +169,25 @@ namespace BF2
 			Frames(2);
 		}
 
+		// Down on a circle of radius r around x, y (at its right), moved round it turns times over n frames (a positive turn is
+		// clockwise on screen), then up: a reel's handle turned.
+		public static void Circle(float x, float y, float r, float turns, int n)
+		{
+			Touch(TouchPhase.Began, x + r, y, Vector2.zero);
+			Frames(1);
+			Vector2 last = ScreenPoint(x + r, y);
+			for (int i = 1; i <= Math.Max(n, 1); i++)
+			{
+				double a = 2 * Math.PI * turns * i / Math.Max(n, 1);
+				float px = x + r * (float)Math.Cos(a), py = y + r * (float)Math.Sin(a);
+				Touch(TouchPhase.Moved, px, py, ScreenPoint(px, py) - last);
+				last = ScreenPoint(px, py);
+				Frames(1);
+			}
+			Touch(TouchPhase.Ended, last.x * 960f / Screen.width, (Screen.height - last.y) * 640f / Screen.height, Vector2.zero);
+			Frames(2);
+		}
+
 		static void Touch(TouchPhase phase, float x, float y, Vector2 delta)
 		{
 			Vector2 p = ScreenPoint(x, y);
@@ -217,7 +236,7 @@ namespace BF2
 		}
 
 		// Runs an input script, a command a line (# starts a comment); stops early when the game quits.
-		//   wait N | tap X Y | drag X1 Y1 X2 Y2 N | key NAME | type TEXT | dump | quit
+		//   wait N | tap X Y | drag X1 Y1 X2 Y2 N | circle X Y R TURNS N | key NAME | type TEXT | dump | quit
 		public static void Run(IEnumerable<string> lines)
 		{
 			int number = 0;
@@ -301,6 +320,10 @@ namespace BF2
 					Need(n, 5);
 					Drag(n[0], n[1], n[2], n[3], (int)n[4]);
 					return true;
+				case "circle":
+					Need(n, 5);
+					Circle(n[0], n[1], n[2], n[3], (int)n[4]);
+					return true;
 				case "key":
 					KeyCode key;
 					if (!Enum.TryParse(rest, true, out key))
@@ -323,7 +346,7 @@ namespace BF2
 					Application.Quit();
 					return false;
 			}
-			throw new FormatException("unknown command (wait, sleep, tap, drag, key, shake, type, dump, quit)");
+			throw new FormatException("unknown command (wait, sleep, tap, drag, circle, key, shake, type, dump, quit)");
 		}
 
 		static float[] Numbers(string s)

@@ -137,7 +137,7 @@ public static class Player
 	{
 		Expect(() => Game.Scene == SCENE_LEVEL_NAME.MAIN_TITLE && PlayObjectRoot.prevShared == null && BFProxyServer.shared.Server.IsLogin
 			&& !GUIGlobalWaitingServerResponse.Shared().IsWaiting());
-		if (Until(() => Shows("Enjoying the game? Rate it!"), 100))
+		if (Until(() => Shows("Enjoying the game? Rate it!"), 1000))
 		{
 			TapText("Cancel");
 		}

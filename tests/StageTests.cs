@@ -195,6 +195,46 @@ public class StageTests
 		});
 	}
 
+	// Simulation mode (the player has cleared the pond in arcade mode and reached level 3): the cast takes three taps (the
+	// gauge, its power, its accuracy); the hooked fish is fought with the reel's handle, turned by a finger on its ring
+	// (bottom right): a finger held as in arcade does nothing; each turn draws the line in and tightens it, until the
+	// tired fish is caught.
+	[Fact]
+	public void SimulationFishIsFoughtByTurningTheReel()
+	{
+		Play(servers =>
+		{
+			ToStage(servers, true);
+			Assert.Equal(enSTAGE_PLAY_MODE.SIMULATION, StageManager.shared.playMode);
+			CloseInfo();
+			Game.Tap(600, 300);
+			Expect(() => GUICastingButton.shared.state == enCASTING_BUTTON_STATE.CAST_TOUCH && GUICastingGauge.shared.State == enCASTING_GAUGE_STATE.READY);
+			Game.Tap(860, 540);
+			Game.Frames(30);
+			Game.Tap(860, 540);
+			Assert.Equal(enCASTING_GAUGE_STATE.ACC, GUICastingGauge.shared.State);
+			Game.Frames(10);
+			Game.Tap(860, 540);
+			Assert.Equal(enCASTING_GAUGE_STATE.COMPLETE, GUICastingGauge.shared.State);
+			Assert.True(Game.FramesUntil(() => ProAngler.shared.state == enANGLER_ACTION_STATE.BITE, 3000), ProAngler.shared.state.ToString());
+			Game.Shake(new Vector3(0f, 0f, -2f));
+			Assert.True(Game.FramesUntil(() => ProAngler.shared.state == enANGLER_ACTION_STATE.FISHING, 300));
+			float feet = LineFeet();
+			Game.Drag(480, 320, 480, 320, 10);
+			Assert.Equal(0f, Field<float>(WellMadeFishingGut.shared, "fTension"));
+			for (int i = 0; i < 100 && ProAngler.shared.state == enANGLER_ACTION_STATE.FISHING; i++)
+			{
+				Game.Circle(820, 500, 65, -0.3f, 5);
+				Assert.True(i > 0 || LineFeet() < feet && Field<float>(WellMadeFishingGut.shared, "fTension") > 0f);
+				Game.Frames(40);
+			}
+			Assert.Equal(enANGLER_ACTION_STATE.SUCCESS, ProAngler.shared.state);
+			Assert.Equal(1, UserStagePlayingData.shared.GetPlayingData().fishingSuccessCount);
+			Assert.Equal(enSTAGE_PLAY_MODE.SIMULATION, UserStagePlayingData.shared.GetPlayingData().playMode);
+			Assert.Empty(Exceptions());
+		});
+	}
+
 	// Pause (the button at the top left) lists the menu; Exit leaves the stage for the world map.
 	[Fact]
 	public void PauseExitGoesBackToTheWorldMap()
@@ -208,6 +248,24 @@ public class StageTests
 			TapText("Exit");
 			Expect(() => Game.Scene == SCENE_LEVEL_NAME.WORLD_MAP && PlayObjectRoot.prevShared == null);
 			Assert.Empty(Exceptions());
+		});
+	}
+
+	// The pause menu's other scenes: Shop, Aquarium and Options leave the stage for their scene (what those scenes then
+	// do is the shop's, the aquarium's and the options' jobs).
+	[Theory]
+	[InlineData("Shop", SCENE_LEVEL_NAME.SHOP_MAIN)]
+	[InlineData("Aquarium", SCENE_LEVEL_NAME.AQUARIUM)]
+	[InlineData("Options", SCENE_LEVEL_NAME.SETTING)]
+	public void PauseMenuOpensItsScene(string button, string scene)
+	{
+		Play(servers =>
+		{
+			ToStage(servers);
+			CloseInfo();
+			Game.Tap(50, 50);
+			TapText(button);
+			Expect(() => Game.Scene == scene && PlayObjectRoot.prevShared == null);
 		});
 	}
 
@@ -248,13 +306,20 @@ public class StageTests
 		return CELL_SIZE.GetFeetLengthFromLB(WellMadeFishingGut.shared.vLure);
 	}
 
-	// From the world map: Bluegill Pond, arcade, no assistant, Go Fishing. The player has seen the arcade greeting (the
-	// stage's tutorial, not these jobs). Once in STAGE the random generator gets a fixed seed: the fish's timing repeats.
-	static void ToStage(StandInServers servers)
+	// From the world map: Bluegill Pond, arcade (or simulation), no assistant, Go Fishing. The player has seen the mode's
+	// greeting (the stage's tutorial, not these jobs); for simulation, has cleared the pond in arcade and reached level 3.
+	// Once in STAGE the random generator gets a fixed seed: the fish's timing repeats.
+	static void ToStage(StandInServers servers, bool simulation = false)
 	{
 		ToWorldMap(servers);
+		if (simulation)
+		{
+			UserStageInfo.shared.GetStageInfo(Pond).SetStarRecord(enSTAGE_PLAY_MODE.ARCADE, 3);
+			UserProfileInfo.shared.level = enPLAYER_LEVEL.GOLD;
+			UserProfileInfo.shared.bSimulationGreeting_Done = true;
+		}
 		Tap(StageButton(Pond));
-		Tap(Field<PlayObjectBase>(GUIWorldMapSelectDetail.shared, "textArcade"));
+		Tap(Field<PlayObjectBase>(GUIWorldMapSelectDetail.shared, simulation ? "textSimulation" : "textArcade"));
 		Tap(Field<PlayObjectBase>(GUIWorldMapSelectDetail.shared, "sprAssistantNone"));
 		UserProfileInfo.shared.bAracdeGreeting_Done = true;
 		Tap(Field<PlayObjectBase>(GUIWorldMapSelectDetail.shared, "aniGoFishing"));
