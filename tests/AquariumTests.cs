@@ -63,6 +63,74 @@ public class AquariumTests
 		});
 	}
 
+	// The chooser (the aquarium button, bottom right) shows the second aquarium and its fish; the third, not yet the
+	// player's, is offered for 5000 coins and bought (BUY_GOODS): the server holds it and the game moves into it.
+	[Fact]
+	public void ChooserShowsTheSecondAquariumAndSellsTheThird()
+	{
+		Play(servers =>
+		{
+			ulong sn = Keep(servers, 1, 1);
+			lock (servers.Store.Lock)
+			{
+				servers.Store.FindByNickname("Angler1").Coin = 6000;
+				servers.Settings.Goods[140700010] = new Goods { Kind = GoodsKind.Aquarium, Price = 5000 };
+			}
+			ToAquarium(servers);
+			Assert.Empty(AquariumPlay.shared.GetAquariumInfo().dicCatchedFishInfo);
+			Tap(Control("AquaChange"));
+			Tap(Control("AquaChange2"));
+			Assert.Equal(1, AquariumPlay.shared.CurrAquariumIndex);
+			Expect(() => AquariumFishObjectManager.shared.ListFishObject.Count == 1);
+			Assert.True(Shows("Fish 1/10"));
+
+			Tap(Control("AquaChange"));
+			Tap(Control("AquaChange3"));
+			TapGui("OK", "Buy another aquarium for 5000 coins?");
+			Expect(() => AquariumPlay.shared.CurrAquariumIndex == 2 && !GUIGlobalWaitingServerResponse.Shared().IsWaiting());
+			Assert.True(AquariumPlay.shared.GetAquariumInfo(2).enabled);
+			Assert.Equal(1000, UserProfileInfo.shared.GetCoin());
+			lock (servers.Store.Lock)
+			{
+				UserData u = servers.Store.FindByNickname("Angler1");
+				Assert.Equal(3, u.Aquariums.Count);
+				Assert.Equal(1000u, u.Coin);
+			}
+		});
+	}
+
+	// A fish that died while the player was away lies under a tombstone; tapped, it offers revival for the grade's coins:
+	// the server revives it (RESURRECT_FISH, charging 200 coins) and it swims again.
+	[Fact]
+	public void TombstoneRevivesTheDeadFishForCoins()
+	{
+		Play(servers =>
+		{
+			ulong sn = Keep(servers, 0, 2);
+			lock (servers.Store.Lock)
+			{
+				servers.Store.FindByNickname("Angler1").Aquariums[0].Fishes[0].Life = 7 * 24 * 3600 - 3600;	// dead an hour
+			}
+			ToAquarium(servers);
+			CatchedFishInfo dead = AquariumPlay.shared.GetAquariumInfo().dicCatchedFishInfo[sn];
+			Assert.Equal(FISH_STATE.DEAD, dead.GetFishState());
+			Assert.Empty(AquariumFishObjectManager.shared.ListFishObject);
+			SERect tomb;
+			Assert.True(AquariumPlay.shared.GetLevelTombStone(1).TombStoneAniPlay.GetBoundaryRect(out tomb));
+			Game.Tap(tomb.center.x, tomb.center.y);
+			TapGui("Revive (200)", "It missed you.");
+			Expect(() => AquariumFishObjectManager.shared.ListFishObject.Count == 1 && !GUIGlobalWaitingServerResponse.Shared().IsWaiting());
+			Assert.InRange(dead.lifeTime, 432000 - 60, 432000);	// 5 days to live again
+			Assert.Equal(800, UserProfileInfo.shared.GetCoin());
+			lock (servers.Store.Lock)
+			{
+				UserData u = servers.Store.FindByNickname("Angler1");
+				Assert.Equal(servers.Settings.FishLifeSeconds, u.Aquariums[0].Fishes[0].Life);
+				Assert.Equal(800u, u.Coin);
+			}
+		});
+	}
+
 	// Taps the text's button of a popup on the aquarium's GUI root (PlayObjectRootGUI: its origin the screen's centre, where
 	// InputControl hands the GUI's handlers the touch), the only one on screen, once it stands (as Player.TapText).
 	static void TapGui(string text, string message = null)
@@ -144,6 +212,7 @@ public class AquariumTests
 		before?.Invoke();
 		Game.Tap(630, 540);
 		Expect(() => Game.Scene == SCENE_LEVEL_NAME.AQUARIUM && PlayObjectRoot.prevShared == null && AquariumPlay.shared.AquariumUIShared != null);
+		Game.Frames(10);	// the scene's root, enabled as the loading ends, places what it holds
 	}
 
 	// The stand-in servers, a save folder, the program started and a new player's first run; then the test; the program

@@ -58,6 +58,9 @@ namespace BF2.Servers
 		// and 603000070, which the servers do not read)
 		public uint[] FishCoinSeconds = { 86400, 86400, 86400, 86400, 86400, 86400, 86400 };
 		public uint[] FishCoins = { 10, 20, 30, 40, 50, 60, 70 };
+		// a dead fish's revival and its tombstone's clearing (RESURRECT_FISH), by grade (the table's 603000090 and 603000080)
+		public uint[] ReviveCoins = { 100, 200, 300, 400, 500, 600, 700 };
+		public uint[] TombstoneClearCoins = { 10, 20, 30, 40, 50, 60, 70 };
 		public byte RankCode = 1;			// Stage.RankCode: the map ranking is game code (map << 16) + RankCode
 		public byte UserRankingTop = 50;	// GET_USER_RANKING names no top count
 		public int MultiGameSeconds = 180;	// a multiplayer game: GAME_STARTED .. GAME_CLOSED

@@ -538,13 +538,20 @@ namespace BF2.Servers
 				ulong sn = q.Decode8();
 				byte del = q.Decode1();
 				FishData fish = Fish(u, aqua, sn);
+				uint price = fish == null ? 0 : (del != 0 ? set.TombstoneClearCoins : set.ReviveCoins)[Math.Clamp(fish.Grade - 1, 0, set.ReviveCoins.Length - 1)];
 				if (fish == null)
 					r = (uint)VARUNA_SERVER_ERROR.ERR_INVALID_FISH_SN;
+				else if (price > u.Coin)
+					r = (uint)VARUNA_SERVER_ERROR.ERR_LACK_OF_COIN;
 				else if (del != 0)
 					u.Aquariums[aqua].Fishes.Remove(fish);
 				else
 					fish.Life = set.FishLifeSeconds;
+				if (r == 0)
+					u.Coin -= price;
 				c.SendT(55, o => { o.Encode4(r); o.Encode1(aqua); o.Encode8(sn); o.Encode1(del); if (r == 0 && del == 0) o.Encode4(fish.Life); });
+				if (r == 0 && price > 0)
+					PointUpdated(c, POINT_TYPE.USER_COIN, unchecked((uint)-(int)price), u.Coin);
 				break;
 			}
 			case 57:	// ADD_FRIENDS: users by ID become friends; unknown IDs stay requested
