@@ -19,6 +19,7 @@ namespace BF2.Servers
 			public int Score;
 			public uint Perfect;
 			public uint Weight;
+			public bool Guard;
 		}
 
 		public class Room
@@ -97,7 +98,7 @@ namespace BF2.Servers
 					Room found = null;
 					if (code == 104)
 						found = m_rooms.FirstOrDefault(x => !x.Started && x.Members.Count < x.Size
-							&& (friend != 0 ? x.Members.Any(m => m.Conn.User.SN == friend) : x.League == league && x.Map == map && x.Size == size));
+							&& (friend != 0 ? x.Members.Any(m => m.Conn.User.SN == friend) : x.League == league && (map == 0 || x.Map == map) && x.Size == size));
 					uint r = friend != 0 && found == null ? (uint)VARUNA_SERVER_ERROR.ERR_DATA_NOT_EXIST : 0;
 					c.SendT(code, o => o.Encode4(r));
 					if (r == 0)
@@ -162,22 +163,33 @@ namespace BF2.Servers
 						}));
 					break;
 				}
-				case 120:	// PLAY_MULTI_ITEM: the others see it played (no score change)
-				{
+				case 120:	// PLAY_MULTI_ITEM: the others see it played (no score change) as the second item of OPPO_PLAYED_ITEM (none
+				{			// first): a help item on the player, an attack on all the others; a guarded angler's guard takes the attack first
 					byte type = q.Decode1();
 					c.SendT(120, o => o.Encode4(0));
-					if (me != null)
-						Others(room, c, m => m.SendT(121, o =>
+					if (me == null)
+						break;
+					bool help = type == (byte)enMULTI_ITEM.HELP_GROUNDBAIT || type == (byte)enMULTI_ITEM.HELP_BIGFISH || type == (byte)enMULTI_ITEM.HELP_FISHES;
+					if (!help && type != (byte)enMULTI_ITEM.ATTACK_WAVE)
+					{
+						foreach (Member guarded in room.Members.Where(m => m != me && m.Guard).ToArray())
 						{
-							o.Encode4(c.User.SN); o.Encode1(type); o.Encode4(c.User.SN); o.Encode4(0);
-							o.Encode4(0); o.Encode1(0); o.Encode4(0); o.Encode4(0);
-						}));
+							guarded.Guard = false;
+							Others(room, c, m => PlayedItem(m, c.User.SN, (byte)enMULTI_ITEM.HELP_GUARD, guarded.Conn.User.SN));
+						}
+					}
+					Others(room, c, m => PlayedItem(m, c.User.SN, type, help ? c.User.SN : 0));
 					break;
 				}
-				case 124:	// ACQUIRE_MULTI_ITEM
-					q.Decode1(); q.Decode1();
+				case 124:	// ACQUIRE_MULTI_ITEM: the guard held (type HELP_GUARD) or dropped
+				{
+					byte type = q.Decode1();
+					bool acquired = q.Decode1() != 0;
+					if (me != null && type == (byte)enMULTI_ITEM.HELP_GUARD)
+						me.Guard = acquired;
 					c.SendT(124, o => o.Encode4(0));
 					break;
+				}
 				default:
 					Log("Makara: no stand-in for request " + code);
 					break;
@@ -187,7 +199,7 @@ namespace BF2.Servers
 
 		private Room NewRoom(byte league, uint map, byte size)
 		{
-			Room room = new Room { League = league, Map = map, Size = Math.Max(size, (byte)1) };
+			Room room = new Room { League = league, Map = map != 0 ? map : m_store.Settings.MultiMap, Size = Math.Max(size, (byte)1) };
 			m_rooms.Add(room);
 			return room;
 		}
@@ -314,6 +326,15 @@ namespace BF2.Servers
 					}
 				});
 			}
+		}
+
+		private static void PlayedItem(Conn to, uint user, byte type, uint target)
+		{
+			to.SendT(121, o =>
+			{
+				o.Encode4(0); o.Encode1((byte)enMULTI_ITEM.NONE); o.Encode4(0); o.Encode4(0);
+				o.Encode4(user); o.Encode1(type); o.Encode4(target); o.Encode4(0);
+			});
 		}
 
 		private byte[] DeleUser(UserData u)

@@ -58,6 +58,7 @@ namespace BF2.Servers
 		public byte UserRankingTop = 50;	// GET_USER_RANKING names no top count
 		public int MultiGameSeconds = 180;	// a multiplayer game: GAME_STARTED .. GAME_CLOSED
 		public int MultiShowTimeSeconds = 30;	// ROOM_TIMEOUT this long before the end
+		public uint MultiMap = 301010010;	// the map of a room asked for with none (map 0): the first stage
 		public Action<string> Log;
 	}
 
