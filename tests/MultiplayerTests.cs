@@ -150,6 +150,42 @@ public class MultiplayerTests
 		});
 	}
 
+	// The rival leaves in the middle of the game (its connection closed): the player, alone in the room, is told the others
+	// left; OK leaves the lobby for the title.
+	[Fact]
+	public void RivalLeavingTheGameSendsThePlayerToTheTitle()
+	{
+		Play((servers, rival) =>
+		{
+			ToStage(servers, rival);
+			Start(rival);
+			rival.Dispose();
+			TapText("OK", "The other anglers left.");
+			Expect(() => Game.Scene == SCENE_LEVEL_NAME.MAIN_TITLE && PlayObjectRoot.prevShared == null);
+			Assert.False(BFProxyServer.shared.Server.IsJoinedLobby);
+		});
+	}
+
+	// The multi menu's Go Fishing joins the lobby (JOIN_LOBBY with the Varuna session); a session the lobby does not know
+	// is refused: the error shows and the player stays on the title, out of multiplayer.
+	[Fact]
+	public void MultiMenuRefusedByTheLobbyStaysOnTheTitle()
+	{
+		Play((servers, rival) =>
+		{
+			lock (servers.Store.Lock)
+			{
+				Me(servers).Session = servers.Store.NewSession();
+			}
+			Tap(Field<PlayObjectBase>(GUIMainMenuTitleBtns.shared, "aniMulti"));
+			Tap(Field<PlayObjectBase>(GUIMainMenuMultiBtns.shared, "aniGoFishing"));
+			TapText("OK", "Could not join the lobby. Try again later.");
+			Assert.Equal(SCENE_LEVEL_NAME.MAIN_TITLE, Game.Scene);
+			Assert.False(MultiplayData.shared.MultiplayActive);
+			Assert.DoesNotContain(SCENE_LEVEL_NAME.WORLD_MAP, Game.Loaded);
+		});
+	}
+
 	const uint Pond = 301010010, Bluegill = 201010010;
 
 	// The title's friend list, the rival checked, Match, then OK on the challenge request.
