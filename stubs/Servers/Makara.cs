@@ -19,6 +19,7 @@ namespace BF2.Servers
 			public int Score;
 			public uint Perfect;
 			public uint Weight;
+			public bool Guard;
 		}
 
 		public class Room
@@ -163,22 +164,33 @@ namespace BF2.Servers
 						}));
 					break;
 				}
-				case 120:	// PLAY_MULTI_ITEM: the others see it played (no score change)
-				{
+				case 120:	// PLAY_MULTI_ITEM: the others see it played (no score change) as the second item of OPPO_PLAYED_ITEM (none
+				{			// first): a help item on the player, an attack on all the others; a guarded angler's guard takes the attack first
 					byte type = q.Decode1();
 					c.SendT(120, o => o.Encode4(0));
-					if (me != null)
-						Others(room, c, m => m.SendT(121, o =>
+					if (me == null)
+						break;
+					bool help = type == (byte)enMULTI_ITEM.HELP_GROUNDBAIT || type == (byte)enMULTI_ITEM.HELP_BIGFISH || type == (byte)enMULTI_ITEM.HELP_FISHES;
+					if (!help && type != (byte)enMULTI_ITEM.ATTACK_WAVE)
+					{
+						foreach (Member guarded in room.Members.Where(m => m != me && m.Guard).ToArray())
 						{
-							o.Encode4(c.User.SN); o.Encode1(type); o.Encode4(c.User.SN); o.Encode4(0);
-							o.Encode4(0); o.Encode1(0); o.Encode4(0); o.Encode4(0);
-						}));
+							guarded.Guard = false;
+							Others(room, c, m => PlayedItem(m, c.User.SN, (byte)enMULTI_ITEM.HELP_GUARD, guarded.Conn.User.SN));
+						}
+					}
+					Others(room, c, m => PlayedItem(m, c.User.SN, type, help ? c.User.SN : 0));
 					break;
 				}
-				case 124:	// ACQUIRE_MULTI_ITEM
-					q.Decode1(); q.Decode1();
+				case 124:	// ACQUIRE_MULTI_ITEM: the guard held (type HELP_GUARD) or dropped
+				{
+					byte type = q.Decode1();
+					bool acquired = q.Decode1() != 0;
+					if (me != null && type == (byte)enMULTI_ITEM.HELP_GUARD)
+						me.Guard = acquired;
 					c.SendT(124, o => o.Encode4(0));
 					break;
+				}
 				default:
 					Log("Makara: no stand-in for request " + code);
 					break;
@@ -316,6 +328,15 @@ namespace BF2.Servers
 					}
 				});
 			}
+		}
+
+		private static void PlayedItem(Conn to, uint user, byte type, uint target)
+		{
+			to.SendT(121, o =>
+			{
+				o.Encode4(0); o.Encode1((byte)enMULTI_ITEM.NONE); o.Encode4(0); o.Encode4(0);
+				o.Encode4(user); o.Encode1(type); o.Encode4(target); o.Encode4(0);
+			});
 		}
 
 		private byte[] DeleUser(UserData u)
