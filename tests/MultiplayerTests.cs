@@ -219,7 +219,7 @@ public class MultiplayerTests
 	}
 
 	// A cast at the water, the bite hooked with the random generator seeded (the seed decides the fish's item), the fish
-	// landed.
+	// reeled in and landed.
 	static void Catch(int seed)
 	{
 		Game.Tap(600, 300);
@@ -230,6 +230,8 @@ public class MultiplayerTests
 		UnityEngine.Random.seed = seed;
 		Assert.True(Game.FramesUntil(() => ProAngler.shared.state == enANGLER_ACTION_STATE.BITE, 3000), ProAngler.shared.state.ToString());
 		Game.Shake(new Vector3(0f, 0f, -2f));
+		Assert.True(Game.FramesUntil(() => ProAngler.shared.state == enANGLER_ACTION_STATE.FISHING, 300), ProAngler.shared.state.ToString());
+		Reel();
 		Assert.True(Game.FramesUntil(() => ProAngler.shared.state == enANGLER_ACTION_STATE.SUCCESS, 3000), ProAngler.shared.state.ToString());
 	}
 

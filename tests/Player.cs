@@ -170,4 +170,15 @@ public static class Player
 		}
 		throw new MissingFieldException(owner.GetType().Name, name);
 	}
+
+	// The fight as a player wins it: the reel held a third of a second, then let go for the tension to ease, until the
+	// fight ends.
+	public static void Reel()
+	{
+		for (int i = 0; i < 100 && ProAngler.shared.state == enANGLER_ACTION_STATE.FISHING; i++)
+		{
+			Game.Drag(480, 320, 480, 320, 10);
+			Game.Frames(40);
+		}
+	}
 }

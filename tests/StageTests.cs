@@ -289,17 +289,6 @@ public class StageTests
 		Assert.True(Game.FramesUntil(() => ProAngler.shared.state == enANGLER_ACTION_STATE.FISHING, 300));
 	}
 
-	// The fight as a player wins it: the reel held a third of a second, then let go for the tension to ease, until the
-	// fight ends.
-	static void Reel()
-	{
-		for (int i = 0; i < 100 && ProAngler.shared.state == enANGLER_ACTION_STATE.FISHING; i++)
-		{
-			Game.Drag(480, 320, 480, 320, 10);
-			Game.Frames(40);
-		}
-	}
-
 	// The line out, in feet.
 	static float LineFeet()
 	{
