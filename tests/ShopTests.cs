@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using BF2;
 using BF2.Servers;
 using ElmeMex.Game.BigFish2;
@@ -122,20 +123,7 @@ public class ShopTests
 	{
 		Play(servers =>
 		{
-			FirstRun("Angler1");
-			Expect(() => Game.Scene == SCENE_LEVEL_NAME.WORLD_MAP && PlayObjectRoot.prevShared == null);
-			string save = Host.PersistentDataPath;
-			Game.Stop();
-			lock (servers.Store.Lock)
-			{
-				servers.Store.FindByNickname("Angler1").AddItem(Rod, 1);
-			}
-			Game.Start(savePath: save, glsUrl: servers.GlsUrl);
-			TapText("Cancel", "Enjoying the game? Rate it!");
-			Expect(() => !Shows("Enjoying the game? Rate it!"));
-			Tap(Field<PlayObjectBase>(GUIMainMenuTitleBtns.shared, "aniSingle"));
-			Tap(Field<PlayObjectBase>(GUIMainMenuSingleBtns.shared, "aniInven"));
-			Expect(() => GUIInventory.shared != null && GUIInventory.shared.GetPanel().gameObject.activeSelf);
+			ToInventory(servers, user => user.AddItem(Rod, 1));
 			Assert.Equal(0, GUIInventory_Tabs.shared.GetCurrentActiveTabIndex());
 			Assert.Equal(Rod, UserInventoryInfo.shared.GetInvenInfoItemTabs()[0, 0].id);
 			Assert.Null(UserInventoryInfo.shared.GetActiveEquipItemInfo(enTABLE_EQUIP_SUB.EQUIP_FISHING_POLE));
@@ -147,6 +135,161 @@ public class ShopTests
 
 			Tap(Field<SpritePlay>(GUIInventory.shared, "sprExit"));
 			Expect(() => GUIInventory.shared == null);
+		});
+	}
+
+	// The inventory's tabs: a tap on the second (the server holds it unlocked) shows it; a tap on a locked one asks to buy
+	// one (BUY_GOODS 239) for the table's 300 coins: the server unlocks the third tab and debits them.
+	[Fact]
+	public void InventoryTabsSwitchAndALockedTabIsBought()
+	{
+		Play(servers =>
+		{
+			ToInventory(servers, user => user.Inventories[1].Unlock = true);
+			servers.Settings.Goods[239] = new Goods { Kind = GoodsKind.InventoryTab, Price = 300 };
+			List<InventorySpriteTab> tabs = GUIInventory_Tabs.shared.GetListSprInventoryTabs();
+			Tap(tabs[1].spriteTab);
+			Expect(() => GUIInventory_Tabs.shared.GetCurrentActiveTabIndex() == 1 && tabs[0].GetTabState() == INVENTORY_TAB_STATE.IDX_NORMAL);
+
+			Tap(tabs[2].spriteTab);
+			TapText("OK", "Unlock a new tab for 300 coins?");
+			TapText("OK", "You bought An inventory tab!");
+			Assert.True(UserInventoryInfo.shared.GetBuyTab3());
+			Assert.Equal(700, UserProfileInfo.shared.GetCoin());
+			lock (servers.Store.Lock)
+			{
+				Assert.True(servers.Store.FindByNickname("Angler1").Inventories[2].Unlock);
+				Assert.Equal(700u, servers.Store.FindByNickname("Angler1").Coin);
+			}
+		});
+	}
+
+	// An item thrown away: a slot chosen (a tap), then the sell button: GUIDialogThrowItem asks; OK empties the slot on
+	// the server (SELL_ITEM_IN_INVENTORY) and in the inventory.
+	[Fact]
+	public void ItemChosenAndThrownAwayLeavesTheInventory()
+	{
+		Play(servers =>
+		{
+			ToInventory(servers, user => user.AddItem(Rod, 1));
+			Game.Tap(584f, 188f);
+			Game.Frames(5);
+			Tap(Field<AnimationPlay>(GUIInventory_Tabs.shared, "sellButton"));
+			Expect(() => GameObject.Find("GUIDialogThrowItem") != null);
+			TapText("OK", "Throw this item away? Only members get coins for it.");
+			Expect(() =>
+			{
+				lock (servers.Store.Lock)
+				{
+					return servers.Store.FindByNickname("Angler1").Inventories[0].Slots[0].Item == 0 && !GUIGlobalWaitingServerResponse.Shared().IsWaiting();
+				}
+			});
+			Game.Frames(5);
+			Assert.Equal(0, UserInventoryInfo.shared.GetInvenInfoItemTabs()[0, 0].Count);
+		});
+	}
+
+	// A treasure box opened: the box chosen, Use (GUIInvenTreasureOpening.Open: USE_ITEM); the server names the goods it
+	// held (100 coins) and gives them; the opening shows them.
+	[Fact]
+	public void TreasureBoxOpenedFromTheInventoryGivesWhatItHeld()
+	{
+		Play(servers =>
+		{
+			ToInventory(servers, user => user.AddItem(Box, 1));
+			servers.Settings.Goods[709010010] = new Goods { Kind = GoodsKind.Coin, Count = 100 };
+			servers.Settings.Treasures[Box] = 709010010;
+			Game.Tap(584f, 188f);
+			Game.Frames(5);
+			Tap((SpritePlay)typeof(GUIInventory_Tabs).GetField("useButton", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
+			Expect(() => Shows("You opened the treasure box!") && Shows("100 coins"));
+			Assert.Equal(1100, UserProfileInfo.shared.GetCoin());
+			lock (servers.Store.Lock)
+			{
+				Assert.Equal(1100u, servers.Store.FindByNickname("Angler1").Coin);
+				Assert.Equal(0u, servers.Store.FindByNickname("Angler1").Inventories[0].Slots[0].Item);
+			}
+		});
+	}
+
+	// The discount coupon: a player holding one who buys Worms is offered it (GUIGlobalDisCountCoupon: 20% off the 10
+	// coins); OK buys (BUY_GOODS): the worms come, the coins as the server counts them.
+	[Fact]
+	public void CouponIsOfferedWithItsDiscountAndTheItemIsBought()
+	{
+		Play(servers =>
+		{
+			ToShop(servers, user => user.AddItem(Coupon, 1));
+			Sell(servers, Worms, GoodsKind.AquaItem, 10);
+			Tap(Zone("ITEM"));
+			Buy(SHOP_TAB_INDEX.ITEM, 0);
+			TapGui("OK", "8 coins (2 off)");
+			Expect(() =>
+			{
+				lock (servers.Store.Lock)
+				{
+					UserData user = servers.Store.FindByNickname("Angler1");
+					return user.AquaItems.ContainsKey(Worms) && UserProfileInfo.shared.GetCoin() == user.Coin && !GUIGlobalWaitingServerResponse.Shared().IsWaiting();
+				}
+			});
+		});
+	}
+
+	// A coin pack as a gift: the bank's Gift asks the friend's nickname (the keyboard), checks it (CHECK_NICKNAME), then buys
+	// in the store (paid by the test); the receipt goes to Varuna with the receiver, whose gift box gets the pack, the
+	// giver's coins as they were.
+	[Fact]
+	public void CoinPackGiftedByNicknameReachesTheFriendsGiftBox()
+	{
+		Play(servers =>
+		{
+			ToShop(servers, user => servers.Store.Register(0, "friend", "pwd", "Angler2", 0, Branden));
+			Sell(servers, CoinPack, GoodsKind.Coin, 1000);
+			Billing.SetPaid("bf2_coins_1000");
+			Tap(Zone("BANK"));
+			Buy(SHOP_TAB_INDEX.BANK, 0);
+			TapGui("Gift", "Buy A bag of coins?");
+			TypeName("Angler2");
+			TapGui("OK", "Send the gift to this angler?");
+			TapGui("OK", "You sent Angler2 1000 coins!");
+			Assert.Equal(1000, UserProfileInfo.shared.GetCoin());
+			lock (servers.Store.Lock)
+			{
+				Assert.Equal(new uint[] { CoinPack }, servers.Store.FindByNickname("Angler2").Gifts.ConvertAll(g => g.Goods));
+				Assert.Equal(1000u, servers.Store.FindByNickname("Angler1").Coin);
+			}
+		});
+	}
+
+	// The shop from the fishing stage: the pause menu's Shop opens SHOP_MAIN; its exit goes back to the stage, set up again
+	// for the same pond.
+	[Fact]
+	public void ShopFromTheStagePauseGoesBackToTheStage()
+	{
+		Play(servers =>
+		{
+			ToWorldMap(servers);
+			Tap(StageButton(Pond));
+			Tap(Field<PlayObjectBase>(GUIWorldMapSelectDetail.shared, "textArcade"));
+			Tap(Field<PlayObjectBase>(GUIWorldMapSelectDetail.shared, "sprAssistantNone"));
+			UserProfileInfo.shared.bAracdeGreeting_Done = true;
+			Tap(Field<PlayObjectBase>(GUIWorldMapSelectDetail.shared, "aniGoFishing"));
+			Expect(() => Game.Scene == SCENE_LEVEL_NAME.STAGE && GUIPopupFishingPlayInfo.shared != null);
+			Expect(() =>
+			{
+				if (Time.frameCount % 30 == 0)
+				{
+					Game.Tap(480, 320);	// the stage's info, put away (it takes no tap in its first 2 s)
+				}
+				return GUIPopupFishingPlayInfo.shared.IsPlayInfoShowEnd() && ProAngler.shared.state == enANGLER_ACTION_STATE.STAND;
+			});
+			Game.Frames(30);
+			Game.Tap(50, 50);
+			TapText("Shop");
+			Expect(() => Game.Scene == SCENE_LEVEL_NAME.SHOP_MAIN && PlayObjectRoot.prevShared == null && ShopMainManager.shared != null);
+			Tap(Board().GetAniTrackPlayObjectBaseForName("EXIT"));
+			Expect(() => Game.Scene == SCENE_LEVEL_NAME.STAGE && PlayObjectRoot.prevShared == null && StageManager.shared != null);
+			Assert.Equal(Pond, StageManager.shared.tableStage.UIID);
 		});
 	}
 
@@ -165,7 +308,8 @@ public class ShopTests
 		public void OnItemStatusFailed() { }
 	}
 
-	const uint Worms = 504020010, Branden = 501010010, CoinPack = 506010010, Rod = 503010010;
+	const uint Pond = 301010010;
+	const uint Worms = 504020010, Branden = 501010010, CoinPack = 506010010, Rod = 503010010, Box = 508010010, Coupon = 508020010;
 
 	// The server sells an item of the table (its goods code, its price) as goods of kind, count of them.
 	static void Sell(StandInServers servers, uint item, GoodsKind kind, uint count)
@@ -182,9 +326,27 @@ public class ShopTests
 		TapEz(Field<UIScrollList>(MainShopCategoryUI.shared, list).GetItem(index).transform.FindChild("BuyBtn"));
 	}
 
-	// A new player's first run, then the player comes back (the account as the server keeps it, changed by seed first):
-	// the title's review request declined, Single, Go Fishing, the map's shop button, once the shop stands.
+	// The player comes back (ComeBack), Single, Go Fishing, the map's shop button, once the shop stands.
 	static void ToShop(StandInServers servers, Action<UserData> seed = null)
+	{
+		ComeBack(servers, seed);
+		GoFishing(false);
+		Tap(Field<PlayObjectBase>(GUIWorldMapWholeViewBtns.shared, "play_Shop"));
+		Expect(() => Game.Scene == SCENE_LEVEL_NAME.SHOP_MAIN && PlayObjectRoot.prevShared == null && ShopMainManager.shared != null);
+	}
+
+	// The player comes back (ComeBack), the inventory from the title's single menu (GUIInventory.CreateInventory(angler).Show()).
+	static void ToInventory(StandInServers servers, Action<UserData> seed)
+	{
+		ComeBack(servers, seed);
+		Tap(Field<PlayObjectBase>(GUIMainMenuTitleBtns.shared, "aniSingle"));
+		Tap(Field<PlayObjectBase>(GUIMainMenuSingleBtns.shared, "aniInven"));
+		Expect(() => GUIInventory.shared != null && GUIInventory.shared.GetPanel().gameObject.activeSelf);
+	}
+
+	// A new player's first run, then the player comes back (the account as the server keeps it, changed by seed first):
+	// the title's review request declined.
+	static void ComeBack(StandInServers servers, Action<UserData> seed)
 	{
 		FirstRun("Angler1");
 		Expect(() => Game.Scene == SCENE_LEVEL_NAME.WORLD_MAP && PlayObjectRoot.prevShared == null);
@@ -197,9 +359,6 @@ public class ShopTests
 		Game.Start(savePath: save, glsUrl: servers.GlsUrl);
 		TapText("Cancel", "Enjoying the game? Rate it!");
 		Expect(() => !Shows("Enjoying the game? Rate it!"));
-		GoFishing(false);
-		Tap(Field<PlayObjectBase>(GUIWorldMapWholeViewBtns.shared, "play_Shop"));
-		Expect(() => Game.Scene == SCENE_LEVEL_NAME.SHOP_MAIN && PlayObjectRoot.prevShared == null && ShopMainManager.shared != null);
 	}
 
 	// A touch zone of the shop's menu (SHOP_MAIN_DEV.ANI's SHOP track: AQUARIUM, BANK, ITEM, MAP, MEMBERS).

@@ -53,7 +53,7 @@ public class GUIInventory_Tabs
         for (int i = 0; i < invenTabs.GetLength(0); i++)
         {
             spriteTab = new InventorySpriteTab();
-            spriteTab.SetInit((bool)buyTabs[i], (i == 0) ? INVENTORY_TAB_STATE.IDX_ACTIVE : INVENTORY_TAB_STATE.IDX_NORMAL);
+            spriteTab.SetInit((bool)buyTabs[i], (i == 0) ? INVENTORY_TAB_STATE.IDX_ACTIVE : INVENTORY_TAB_STATE.IDX_NOT);
             spriteTab.spriteTab.SetPosition(new Vector2((i * tabInterval) + PosX, PosY));
             listSprInventoryTabs.Add(spriteTab);
         }

@@ -51,6 +51,7 @@ namespace BF2.Servers
 		public string ClientVersion = "1.0.0.0";	// GLS <client version>: GLSLoader asks for an update when above its own
 		public List<GlsNotice> Notices = new List<GlsNotice>();	// GLS notices; also each new user's notices in LOGIN
 		public Dictionary<uint, Goods> Goods = new Dictionary<uint, Goods>();
+		public Dictionary<uint, uint> Treasures = new Dictionary<uint, uint>();	// a box item used (USE_ITEM) gives these goods
 		public uint StartCoin = 1000;
 		public byte StartAquariums = 2;
 		public uint FishLifeSeconds = (5 + 7) * 24 * 3600;	// a new or revived fish's life as the client counts it (CatchedFishInfo.ServerLifeTime): 5 days, then 7 as a tombstone

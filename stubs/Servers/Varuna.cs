@@ -188,11 +188,16 @@ namespace BF2.Servers
 			case 19:	// USE_ITEM
 			case 51:	// SELL_ITEM_IN_INVENTORY
 			{
-				InvenSlot s = Slot(u, q.Decode1(), q.Decode1());
+				byte[] at = { q.Decode1(), q.Decode1() };
+				InvenSlot s = Slot(u, at[0], at[1]);
 				byte qty = q.Decode1();
 				int unequipped = -1;
+				uint reward = 0;
 				if (s == null || s.Item == 0 || s.Qty < qty)
 					r = (uint)VARUNA_SERVER_ERROR.ERR_LACK_OF_ITEM_IN_INVENTORY_SLOT;
+				else if (code == 19 && m_store.Settings.Treasures.TryGetValue(s.Item, out reward)	// a box opened gives what it holds
+					&& (r = Grant(c, m_store.Settings.Goods[reward], 0)) != 0)
+					reward = 0;
 				else
 				{
 					s.Qty -= qty;
@@ -205,6 +210,7 @@ namespace BF2.Servers
 						s.Item = 0;
 						s.Flag = 0;
 					}
+					InventorySlotUpdated(c, new List<byte[]> { at });
 				}
 				c.SendT(code, o =>
 				{
@@ -212,7 +218,7 @@ namespace BF2.Servers
 					if (r != 0)
 						return;
 					if (code == 19)
-						o.Encode4(0);		// reward goods: none
+						o.Encode4(reward);	// the reward goods, if any
 					o.Encode1((byte)(unequipped >= 0 ? 1 : 0));
 					o.Encode1((byte)Math.Max(unequipped, 0));
 				});
