@@ -139,11 +139,11 @@ namespace BF2
 			Add<UserAquariumInfo>(go);
 			Add<UserAchievement>(go);
 			// the gauges' tuning, which the stage's playing data reads when it loads and saves (its combo counts): the angler
-			// loses 1 stamina every 5 s of fight; a lost fish fills the Bad gauge by 20, a missed hook by 10, a bad answer by
+			// loses 1 stamina every 5 s of fight; a lost fish fills the Bad gauge by 50 (two end the stage), a missed hook by 10, a bad answer by
 			// 5; a perfect answer fills the Good gauge by 5% (the other gains: the class's own defaults)
 			FishGaugeInfo gauge = Add<FishGaugeInfo>(go);
 			Scenes.Each(gauge.staminaReducePeriod, 5f);
-			gauge.BadGugaeAdd_missing = 20f;
+			gauge.BadGugaeAdd_missing = 50f;
 			gauge.BadGugaeAdd_hookingFailed = 10f;
 			gauge.BadGaugeAdd_badControl = 5f;
 			gauge.GoodGaugeAdd_perfect = 5f;

@@ -127,8 +127,8 @@ public class StageTests
 			Assert.Equal(enANGLER_ACTION_STATE.MISSING, ProAngler.shared.state);
 			Assert.Equal(1f, Field<float>(WellMadeFishingGut.shared, "fTension"));
 			Assert.Equal(1, UserStagePlayingData.shared.GetPlayingData().fishingFailCount);
-			Assert.Equal(20f, UserStagePlayingData.shared.GetPlayingData().bad);
-			Assert.Equal(0.1f + 0.9f * 0.2f, Field<float>(GUIFishingGaugeBad.shared, "fToGauge"));
+			Assert.Equal(50f, UserStagePlayingData.shared.GetPlayingData().bad);
+			Assert.Equal(0.1f + 0.9f * 0.5f, Field<float>(GUIFishingGaugeBad.shared, "fToGauge"));
 			Assert.True(Game.FramesUntil(() => ProAngler.shared.state == enANGLER_ACTION_STATE.STAND, 300));
 			Game.Tap(50, 50);
 			TapText("Exit");
@@ -139,6 +139,39 @@ public class StageTests
 			Game.Start(savePath: save, glsUrl: servers.GlsUrl);
 			Expect(() => Game.Scene == SCENE_LEVEL_NAME.MAIN_TITLE);
 			Assert.Equal(1, UserStagePlayingData.shared.GetPlayingData(Pond, false).fishingFailCount);
+		});
+	}
+
+	// The Bad gauge full: a second lost fish (with Electra, the assistant a player gets by rating the game) ends the stage
+	// in the game over, whose tap (after 4 s) goes back to WORLD_MAP; the failed play is counted and reaches the stand-in
+	// Varuna.
+	[Fact]
+	public void FullBadGaugeEndsTheStageInTheGameOver()
+	{
+		Play(servers =>
+		{
+			ToStage(servers, false, enASSISTANT.ELECTRA);
+			CloseInfo();
+			Hook();
+			Game.Drag(480, 320, 480, 320, 60);
+			Assert.True(Game.FramesUntil(() => ProAngler.shared.state == enANGLER_ACTION_STATE.STAND, 300));
+			Hook();
+			Game.Drag(480, 320, 480, 320, 60);
+			Assert.Equal(100f, UserStagePlayingData.shared.GetPlayingData().bad);
+			Expect(() => GUIPopupFishingEnding.bGameEndCalled);
+			Assert.Equal(1, UserStageInfo.shared.GetStageInfo(Pond).failedCount);
+			Game.Frames(120);
+			Game.Tap(480, 320);
+			Expect(() => Game.Scene == SCENE_LEVEL_NAME.WORLD_MAP && PlayObjectRoot.prevShared == null);
+			Assert.Empty(Exceptions());
+			Assert.True(Until(() =>
+			{
+				lock (servers.Store.Lock)
+				{
+					StageData stage;
+					return servers.Store.FindByNickname("Angler1").Stages.TryGetValue(Pond, out stage) && stage.Failed == 1;
+				}
+			}), "no failed play on the server");
 		});
 	}
 
@@ -306,10 +339,11 @@ public class StageTests
 		return CELL_SIZE.GetFeetLengthFromLB(WellMadeFishingGut.shared.vLure);
 	}
 
-	// From the world map: Bluegill Pond, arcade (or simulation), no assistant, Go Fishing. The player has seen the mode's
-	// greeting (the stage's tutorial, not these jobs); for simulation, has cleared the pond in arcade and reached level 3.
-	// Once in STAGE the random generator gets a fixed seed: the fish's timing repeats.
-	static void ToStage(StandInServers servers, bool simulation = false)
+	// From the world map: Bluegill Pond, arcade (or simulation), no assistant (or one: Electra after rating the game), Go
+	// Fishing. The player has seen the mode's greeting (the stage's tutorial, not these jobs); for simulation, has cleared
+	// the pond in arcade and reached level 3. Once in STAGE the random generator gets a fixed seed: the fish's timing
+	// repeats.
+	static void ToStage(StandInServers servers, bool simulation = false, enASSISTANT assistant = enASSISTANT.NONE)
 	{
 		ToWorldMap(servers);
 		if (simulation)
@@ -320,7 +354,13 @@ public class StageTests
 		}
 		Tap(StageButton(Pond));
 		Tap(Field<PlayObjectBase>(GUIWorldMapSelectDetail.shared, simulation ? "textSimulation" : "textArcade"));
-		Tap(Field<PlayObjectBase>(GUIWorldMapSelectDetail.shared, "sprAssistantNone"));
+		Tap(assistant == enASSISTANT.NONE ? Field<PlayObjectBase>(GUIWorldMapSelectDetail.shared, "sprAssistantNone")
+			: Field<PlayObjectBase[]>(GUIWorldMapSelectDetail.shared, "sprAssistants")[(int)assistant]);
+		if (assistant == enASSISTANT.ELECTRA)
+		{
+			TapText("OK", "Enjoying the game? Rate it!");
+			Expect(() => !Field<bool>(GUIWorldMapSelectDetail.shared, "bWaitingReviewReward"));
+		}
 		UserProfileInfo.shared.bAracdeGreeting_Done = true;
 		Tap(Field<PlayObjectBase>(GUIWorldMapSelectDetail.shared, "aniGoFishing"));
 		Expect(() => Game.Scene == SCENE_LEVEL_NAME.STAGE && StageManager.shared != null);
