@@ -113,7 +113,7 @@ public class StageTests
 	}
 
 	// The reel held too long: the tension reaches the top and the line breaks; the fish is lost (a failed fishing, the
-	// Bad gauge up by 20) and the angler stands again. The stage's playing data is saved on the way out (Exit) and loads
+	// Bad gauge up by 50) and the angler stands again. The stage's playing data is saved on the way out (Exit) and loads
 	// again at the next start (both need FishGaugeInfo, on the player's data).
 	[Fact]
 	public void ReelHeldTooLongBreaksTheLine()
