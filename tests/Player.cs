@@ -137,7 +137,9 @@ public static class Player
 	{
 		Expect(() => Game.Scene == SCENE_LEVEL_NAME.MAIN_TITLE && PlayObjectRoot.prevShared == null && BFProxyServer.shared.Server.IsLogin
 			&& !GUIGlobalWaitingServerResponse.Shared().IsWaiting());
-		if (Until(() => Shows("Enjoying the game? Rate it!"), 100))
+		// (the request comes once the title's notices start, after the servers' replies: real time, so late under load)
+		if (Until(() => Shows("Enjoying the game? Rate it!") || !Field<bool>(StageCustumMainMenuTitle.shared, "bNeedCheckReviewAchievement"), 600)
+			&& Shows("Enjoying the game? Rate it!"))
 		{
 			TapText("Cancel");
 		}

@@ -39,7 +39,7 @@ public class AnglerActionStand : AnglerActionBase
           proAngler.GetAnimationPlay().SetMaxLoopCnt( 1 );
 
           EffectTube.shared.SetupTube();
-          AnglerActionCasting anglerActionCasting = proAngler.actions[(int)enANGLER_ACTION_STATE.CASTING_PREPARE] as AnglerActionCasting;
+          AnglerActionCasting anglerActionCasting = proAngler.actions[(int)enANGLER_ACTION_STATE.CASTING] as AnglerActionCasting;
           if ( anglerActionCasting.lastTouch_TubeSize != enEFFECT_TUBE_SIZE.NONE )
           {
             BF2Touch touch = new BF2Touch();
