@@ -16,7 +16,8 @@ using static Player;
 [Collection("Game")]
 public class MinigameTests
 {
-	const uint Casting = 301020010, LongCast = 301020030, Treasure = 301020040, Shark = 301020070;
+	const int Ariel = 2;
+	const uint Pond = 301010010, Casting = 301020010, LongCast = 301020030, Treasure = 301020040, Shark = 301020070;
 	static readonly List<string> log = new List<string>();
 
 	// The casting contest: each ring hit scores (a big ring 20), the time runs out, the result and the grade show; the
@@ -43,6 +44,79 @@ public class MinigameTests
 			CloseInfo();
 			Grade(enMINIGAME_GRADE.NONE);
 			ToWorldMapFromGrade();
+			Assert.Empty(Exceptions());
+		});
+	}
+
+	// The long cast, behind Bluegill Pond (cleared), with Ariel: three casts, each a tap on the casting button, the
+	// countdown, and a jerk of the device at Go!; each cast's length is recorded, the best makes the grade and is sent
+	// (in hundredths) when the player goes back to the map.
+	[Fact]
+	public void LongCastRecordsThreeCastsAndItsBestReachesTheRanking()
+	{
+		Play(servers =>
+		{
+			ToMinigame(servers, LongCast, Ariel);
+			Assert.Equal(enANGLER.ARIEL, StageManager.shared.angler);
+			CloseInfo();
+			for (int i = 0; i < 3; i++)
+			{
+				Expect(() => GUICastingButton.shared.state == enCASTING_BUTTON_STATE.CAST_TOUCH && ProAngler.shared.state == enANGLER_ACTION_STATE.STAND);
+				Game.Tap(860, 540);
+				Assert.Equal(enANGLER_ACTION_STATE.CASTING_PREPARE_LONGCAST, ProAngler.shared.state);
+				Assert.True(Game.FramesUntil(() => Shows("Go!"), 300));
+				Game.Shake(new Vector3(2f, 0f, 0f));
+				Game.Shake(new Vector3(2f, 0f, 0f));
+				Assert.True(Game.FramesUntil(() => ProAngler.shared.state == enANGLER_ACTION_STATE.CASTING_LONGCAST, 30), ProAngler.shared.state.ToString());
+				Assert.True(Game.FramesUntil(() => Field<int>(GUIStageMinigameLongCast_CastingRecord.shared, "currentTryIndex") == i + 1, 600));
+			}
+			float[] casts = GUIStageMinigameLongCast_CastingRecord.shared.fLength;
+			Assert.All(casts, c => Assert.True(c > 0));
+			float best = GUIStageMinigameLongCast_CastingRecord.shared.GetBestRecord();
+			Grade(UserStageInfo.shared.GetStageInfo(LongCast).GetMinigameGrade(best));
+			ToWorldMapFromGrade();
+			Expect(() => Ranked(servers, RANK_MODE.SYTATIA, (int)(best * 100)));
+			Assert.Empty(Exceptions());
+		});
+	}
+
+	// The treasure hunt (arcade): a chest cast to (two taps on the casting button) is hooked and reeled in by itself, and
+	// scores by its colour; the grade offers the inventory for the chests found (no), then to play again (no: the map);
+	// the score reaches the ranking.
+	[Fact]
+	public void TreasureHuntReelsInTheChestsHitAndRanksTheirPoints()
+	{
+		Play(servers =>
+		{
+			ToMinigame(servers, Treasure);
+			Assert.Equal(enSTAGE_PLAY_MODE.ARCADE, StageManager.shared.playMode);
+			CloseInfo();
+			List<AnimationPlay>[] chests = Field<List<AnimationPlay>[]>(StageMinigameTreasureBox.shared, "listAniTreasures");
+			while (GUIStageMinigameTreasure.shared.GetPoint() == 0)
+			{
+				AnimationPlay chest = null;
+				Assert.True(Game.FramesUntil(() => (chest = Array.Find(chests, l => l.Count > 0)?[0]) != null, 600));
+				Tap(chest);
+				Expect(() => GUICastingButton.shared.state == enCASTING_BUTTON_STATE.CAST_TOUCH && GUICastingGauge.shared.State == enCASTING_GAUGE_STATE.READY);
+				Game.Tap(860, 540);
+				Assert.True(Game.FramesUntil(() => GUICastingGauge.shared.CheckGaugePosInExpectPower(), 300));
+				Game.Tap(860, 540);
+				Assert.True(Game.FramesUntil(() => ProAngler.shared.state != enANGLER_ACTION_STATE.CASTING_PREPARE && ProAngler.shared.state != enANGLER_ACTION_STATE.CASTING, 300));
+				Assert.True(Game.FramesUntil(() => ProAngler.shared.state == enANGLER_ACTION_STATE.STAND, 900), ProAngler.shared.state.ToString());
+			}
+			int score = GUIStageMinigameTreasure.shared.GetPoint();
+			int colour = Array.IndexOf(Field<int[]>(GUIStageMinigameTreasure_GetCount.shared, "getCount"), 1);
+			Grade(UserStageInfo.shared.GetStageInfo(Treasure).GetMinigameGrade(score));
+			TapGrade("You found treasure chests! Open your inventory?");
+			TapText("Cancel", "You found treasure chests! Open your inventory?");
+			TapText("Cancel", "Play again for 100 coins?");
+			Expect(() => Game.Scene == SCENE_LEVEL_NAME.WORLD_MAP && PlayObjectRoot.prevShared == null);
+			Expect(() => Ranked(servers, RANK_MODE.TREASURE, score));
+			lock (servers.Store.Lock)
+			{
+				// the chest found is the player's item (the brown, gray and white chests 508010010-30)
+				Assert.Contains(servers.Store.FindByNickname("Angler1").Inventories[0].Slots, s => s.Item == 508010010u + 10u * (uint)colour && s.Qty == 1);
+			}
 			Assert.Empty(Exceptions());
 		});
 	}
@@ -78,7 +152,7 @@ public class MinigameTests
 	// The minigame runs to its end (the time out: the result's steps show), then its grade popup shows the grade.
 	static void Grade(enMINIGAME_GRADE grade)
 	{
-		Assert.True(Game.FramesUntil(() => GUIStageMinigameGrade.shared.enabled, 6000), Game.Dump());
+		Assert.True(Game.FramesUntil(() => GUIStageMinigameGrade.shared.enabled, 7000), Game.Dump());
 		Assert.Equal(grade, Field<enMINIGAME_GRADE>(GUIStageMinigameGrade.shared, "grade"));
 	}
 
@@ -90,14 +164,17 @@ public class MinigameTests
 		TapText("OK", "Play again for 100 coins?");
 		Expect(() => Game.Scene == SCENE_LEVEL_NAME.STAGE && StageManager.shared != null && GUIPopupFishingPlayInfo_Minigame.shared != null
 			&& Game.Loaded.FindAll(s => s == SCENE_LEVEL_NAME.STAGE).Count == 2);
-		Expect(() =>
+		Expect(() => Ranked(servers, mode, score));
+	}
+
+	// Varuna's ranking of the minigame holds the player's score.
+	static bool Ranked(StandInServers servers, RANK_MODE mode, int score)
+	{
+		lock (servers.Store.Lock)
 		{
-			lock (servers.Store.Lock)
-			{
-				uint sn = servers.Store.FindByNickname("Angler1").SN;
-				return servers.Store.Ranking(Store.GameCode, (byte)mode).Exists(e => e.SN == sn && e.Score == (uint)score);
-			}
-		});
+			uint sn = servers.Store.FindByNickname("Angler1").SN;
+			return servers.Store.Ranking(Store.GameCode, (byte)mode).Exists(e => e.SN == sn && e.Score == (uint)score);
+		}
 	}
 
 	// The grade popup tapped, no to playing again: the world map.
@@ -108,7 +185,7 @@ public class MinigameTests
 		Expect(() => Game.Scene == SCENE_LEVEL_NAME.WORLD_MAP && PlayObjectRoot.prevShared == null);
 	}
 
-	static void TapGrade()
+	static void TapGrade(string question = "Play again for 100 coins?")
 	{
 		Assert.True(Until(() =>
 		{
@@ -116,16 +193,27 @@ public class MinigameTests
 			{
 				Game.Tap(480, 320);
 			}
-			return Shows("Play again for 100 coins?");
+			return Shows(question);
 		}, 600), Game.Dump());
 	}
 
-	// From the world map: the minigame's detail, its first-time notice read, Go Fishing.
-	static void ToMinigame(StandInServers servers, uint stage)
+	// A new player's first run, then Bluegill Pond cleared on Varuna (the long cast is behind it), and the player comes
+	// back: the world map, the minigame's detail, its first-time notice read, the angler chosen (Joe by default), Go Fishing.
+	static void ToMinigame(StandInServers servers, uint stage, int angler = 0)
 	{
-		ToWorldMap(servers);
+		FirstRun("Angler1");
+		Expect(() => Game.Scene == SCENE_LEVEL_NAME.WORLD_MAP && PlayObjectRoot.prevShared == null);
+		lock (servers.Store.Lock)
+		{
+			servers.Store.FindByNickname("Angler1").Stages[Pond] = new StageData { Map = Pond, Clear = 1 };
+		}
+		string save = Host.PersistentDataPath;
+		Game.Stop();
+		Game.Start(savePath: save, glsUrl: servers.GlsUrl);
+		GoFishing(false);
 		Tap(StageButton(stage));
 		TapText("OK", "A minigame plays free once a day.");
+		Tap(Field<SpritePlay[]>(GUIWorldMapSelectDetail_Minigame.shared, "sprCharacters")[angler]);
 		Tap(Field<PlayObjectBase>(GUIWorldMapSelectDetail_Minigame.shared, "aniGoFishing"));
 		Expect(() => Game.Scene == SCENE_LEVEL_NAME.STAGE && StageManager.shared != null);
 		UnityEngine.Random.seed = 1;

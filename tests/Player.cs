@@ -146,7 +146,7 @@ public static class Player
 		Tap(Field<PlayObjectBase>(GUIMainMenuTitleBtns.shared, multi ? "aniMulti" : "aniSingle"));
 		Tap(multi ? Field<PlayObjectBase>(GUIMainMenuMultiBtns.shared, "aniGoFishing") : Field<PlayObjectBase>(GUIMainMenuSingleBtns.shared, "aniGoFishing"));
 		Expect(() => Game.Scene == SCENE_LEVEL_NAME.WORLD_MAP && PlayObjectRoot.prevShared == null);
-		if (!multi)
+		if (!multi && UserStageInfo.shared.GetStageInfo(301010010).clearCount == 0)		// (a new player's: the first stage not played)
 		{
 			TapText("OK", "Welcome to the island! Tap a stage to go fishing.");
 		}
