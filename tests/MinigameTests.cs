@@ -121,6 +121,35 @@ public class MinigameTests
 		});
 	}
 
+	// The shark attack: the shark's talk, sped up while the player holds a finger on it; then sharks rise and the angler
+	// walks where the device tilts (held flat, he stands); each shark dodged scores, the bites take his stamina, and the last ends the game:
+	// the result, the grade, the map, and the score in the ranking.
+	[Fact]
+	public void SharkAttackScoresTheSharksDodgedUntilTheAnglerFalls()
+	{
+		Play(servers =>
+		{
+			ToMinigame(servers, Shark);
+			Assert.NotNull(SharkAngler.shared);
+			Host.Acceleration = new Vector3(0f, 0f, -1f);		// the device held flat: gravity only
+			CloseInfo();
+			Game.Drag(480, 320, 480, 320, 30);
+			Expect(() => Field<PlayObjectPanel>(GUIStageMinigameSharkAttack.shared, "panel").gameObject.activeSelf);
+			float x = SharkAngler.shared.animationPlay.GetPosition().x;
+			Host.Acceleration = new Vector3(0.5f, 0f, -1f);		// tilted right
+			Game.Frames(10);
+			Host.Acceleration = new Vector3(0f, 0f, -1f);
+			Assert.True(SharkAngler.shared.animationPlay.GetPosition().x > x + 50, SharkAngler.shared.animationPlay.GetPosition().x.ToString());
+			Assert.True(Game.FramesUntil(() => SharkAngler.shared.fStamina <= 0f, 9000), SharkAngler.shared.fStamina.ToString());
+			int score = GUIStageMinigameSharkAttack.shared.GetPoint();
+			Assert.True(score > 0);
+			Grade(UserStageInfo.shared.GetStageInfo(Shark).GetMinigameGrade(score));
+			ToWorldMapFromGrade();
+			Expect(() => Ranked(servers, RANK_MODE.SHARK, score));
+			Assert.Empty(Exceptions());
+		});
+	}
+
 	// A ring the player sees (EffectTube's, standing) aimed at and cast to.
 	static void CastAtRing()
 	{
