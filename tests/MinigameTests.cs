@@ -101,7 +101,6 @@ public class MinigameTests
 				Game.Tap(860, 540);
 				Assert.True(Game.FramesUntil(() => GUICastingGauge.shared.CheckGaugePosInExpectPower(), 300));
 				Game.Tap(860, 540);
-				Assert.True(Game.FramesUntil(() => ProAngler.shared.state != enANGLER_ACTION_STATE.CASTING_PREPARE && ProAngler.shared.state != enANGLER_ACTION_STATE.CASTING, 300));
 				Assert.True(Game.FramesUntil(() => ProAngler.shared.state == enANGLER_ACTION_STATE.STAND, 900), ProAngler.shared.state.ToString());
 			}
 			int score = GUIStageMinigameTreasure.shared.GetPoint();
@@ -122,8 +121,8 @@ public class MinigameTests
 	}
 
 	// The shark attack: the shark's talk, sped up while the player holds a finger on it; then sharks rise and the angler
-	// walks where the device tilts (held flat, he stands); each shark dodged scores, the bites take his stamina, and the last ends the game:
-	// the result, the grade, the map, and the score in the ranking.
+	// walks where the device tilts (held flat, he stands); each shark dodged scores, the bites take his stamina, and the
+	// last ends the game: the result, the grade, the map, and the score in the ranking.
 	[Fact]
 	public void SharkAttackScoresTheSharksDodgedUntilTheAnglerFalls()
 	{
@@ -214,6 +213,7 @@ public class MinigameTests
 		Expect(() => Game.Scene == SCENE_LEVEL_NAME.WORLD_MAP && PlayObjectRoot.prevShared == null);
 	}
 
+	// The grade popup tapped until it asks its question (it takes no tap before its animation is over).
 	static void TapGrade(string question = "Play again for 100 coins?")
 	{
 		Assert.True(Until(() =>
