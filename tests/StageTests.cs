@@ -259,7 +259,7 @@ public class StageTests
 			{
 				Game.Circle(820, 500, 65, -0.3f, 5);
 				Assert.True(i > 0 || LineFeet() < feet && Field<float>(WellMadeFishingGut.shared, "fTension") > 0f);
-				Game.Frames(40);
+				Game.Frames(60);
 			}
 			Assert.Equal(enANGLER_ACTION_STATE.SUCCESS, ProAngler.shared.state);
 			Assert.Equal(1, UserStagePlayingData.shared.GetPlayingData().fishingSuccessCount);
@@ -348,7 +348,7 @@ public class StageTests
 		if (assistant == enASSISTANT.ELECTRA)
 		{
 			TapText("OK", "Enjoying the game? Rate it!");
-			Expect(() => !Field<bool>(GUIWorldMapSelectDetail.shared, "bWaitingReviewReward"));
+			Expect(() => !Field<bool>(GUIWorldMapSelectDetail.shared, "bWaitingReviewReward") && !GUIAchievementReward.shared.IsShow());
 		}
 		UserProfileInfo.shared.bAracdeGreeting_Done = true;
 		Tap(Field<PlayObjectBase>(GUIWorldMapSelectDetail.shared, "aniGoFishing"));
