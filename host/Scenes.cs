@@ -21,7 +21,7 @@ namespace BF2
 				case SCENE_LEVEL_NAME.STAGE: Stage(); return true;
 				case SCENE_LEVEL_NAME.STAGE_PREVIEW: StagePreview(); return true;
 				case SCENE_LEVEL_NAME.AQUARIUM: Aquarium(true); return true;
-				case SCENE_LEVEL_NAME.AQUARIUM_PREVIEW: Aquarium(false); return true;
+				case SCENE_LEVEL_NAME.AQUARIUM_PREVIEW: Aquarium(true); return true;
 				case SCENE_LEVEL_NAME.SHOP_MAIN: ShopMain(); return true;
 				case SCENE_LEVEL_NAME.TUTORIAL: Tutorial(); return true;
 				case SCENE_LEVEL_NAME.SETTING: Setting(); return true;
@@ -160,7 +160,8 @@ namespace BF2
 		}
 
 		// The aquarium: its sounds (found by name), the EZ GUI camera and manager (the UI scenes it loads register there)
-		// with the GUI root and its camera, the layers and fish, then AquariumPlay. The preview has no UI.
+		// with the GUI root and its camera, the layers and fish, then AquariumPlay. The photo studio's preview is the same scene
+		// (AquariumPlay asks SEUIManager for its UI there too; the snapshot hides the GUI root).
 		static void Aquarium(bool ui)
 		{
 			Scene();

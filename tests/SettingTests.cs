@@ -148,7 +148,7 @@ public class SettingTests : IClassFixture<SettingTests.Player>
 		Expect(() => MainMenuManager.shared.mainMenuLevel == enMAINMENU_LEVEL.TITLE);
 		Game.Frames(60);
 		Game.Tap(62, 62);
-		Expect(() => Game.Scene == SCENE_LEVEL_NAME.USERINFO && Shows("Game done 17%"));
+		Expect(() => Game.Scene == SCENE_LEVEL_NAME.USERINFO && Shows("Game done 14%"));
 		Expect(() => !GUIGlobalWaitingServerResponse.Shared().IsWaiting());
 		lock (player.Servers.Store.Lock)
 		{

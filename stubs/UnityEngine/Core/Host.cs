@@ -106,6 +106,8 @@ namespace UnityEngine
 			{
 				Time.fixedNow += Time.step;
 				Call(frame, "FixedUpdate");
+				// as Unity runs its delayed calls after each fixed step: what a fixed step destroyed is gone before the next
+				DestroyQueued();
 			}
 			Time.inFixedUpdate = false;
 			Call(frame, "Update");
@@ -136,12 +138,7 @@ namespace UnityEngine
 			}
 			coroutines.RemoveAll(c => c.done || !c.owner);
 			Call(frame, "LateUpdate");
-			while (destroyQueue.Count > 0)
-			{
-				Object obj = destroyQueue[0];
-				destroyQueue.RemoveAt(0);
-				obj.DestroyNow();
-			}
+			DestroyQueued();
 			objects.RemoveAll(go => go.destroyed);
 			for (int n = loads.Count; n > 0; n--)
 			{
@@ -155,6 +152,16 @@ namespace UnityEngine
 			keysUp.UnionWith(keysDown);
 			keysDown.Clear();
 			mouseWasDown = MouseButton;
+		}
+
+		static void DestroyQueued()
+		{
+			while (destroyQueue.Count > 0)
+			{
+				Object obj = destroyQueue[0];
+				destroyQueue.RemoveAt(0);
+				obj.DestroyNow();
+			}
 		}
 
 		public static void Run(int frames)

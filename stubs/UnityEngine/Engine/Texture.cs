@@ -151,7 +151,7 @@ namespace UnityEngine
 		public bool isFrontFacing { get; internal set; }
 	}
 
-	// No webcam is attached: devices is empty, and a playing WebCamTexture shows nothing.
+	// The device's two cameras, front and back: a playing WebCamTexture shows blank frames.
 	public class WebCamTexture : Texture
 	{
 		public WebCamTexture()
@@ -164,7 +164,10 @@ namespace UnityEngine
 			this.deviceName = deviceName;
 		}
 
-		public static WebCamDevice[] devices { get { return new WebCamDevice[0]; } }
+		public static WebCamDevice[] devices
+		{
+			get { return new WebCamDevice[] { new WebCamDevice { name = "Front Camera", isFrontFacing = true }, new WebCamDevice { name = "Back Camera" } }; }
+		}
 
 		public string deviceName { get; set; }
 		public bool isPlaying { get; private set; }
