@@ -32,6 +32,9 @@ namespace BF2
 			Host.ResourcesPath = resourcesPath ?? FindResources();
 			Host.PersistentDataPath = savePath ?? Path.Combine(Path.GetTempPath(), "bf2-save-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(Host.PersistentDataPath);
+			// the last run's sockets are finalized first: their finalizers use the network's statics (IOBufferPool)
+			GC.Collect();
+			GC.WaitForPendingFinalizers();
 			ResetStatics();
 			GLSLoader.glsBaseURL = SENotificationManager.pmsBaseURL = glsUrl ?? DefaultGlsUrl;
 			Loaded.Clear();

@@ -17,8 +17,8 @@ public class PhotoTests
 	const uint Pond = 301010010, Studio = 301020100;
 
 	// Each kind of backdrop: the preview scene it loads (the world map itself, the aquarium's, a cleared stage's, the
-	// special frame's) is snapped, with no fault, and PHOTO_TAKE_SHOT shows the snapshot; its Exit leads back to the studio. A stage not
-	// cleared tells how to open it, and Go stays.
+	// special frame's) is snapped, with no fault, and PHOTO_TAKE_SHOT shows the snapshot; its Exit leads back to the
+	// studio. A stage not cleared tells how to open it, and Go stays.
 	[Fact]
 	public void EachBackdropIsSnappedForTheShot()
 	{
@@ -35,25 +35,31 @@ public class PhotoTests
 			Assert.Equal(SCENE_LEVEL_NAME.PHOTO_STUDIO, Game.Scene);
 
 			List<string> exceptions = new List<string>();
-			Action<LogType, string> logged = (type, message) => { if (type == LogType.Exception) { exceptions.Add(message); } };
+			Action<LogType, string> logged = (type, message) => { if (type == LogType.Exception) { lock (exceptions) { exceptions.Add(message); } } };
 			Host.Logged += logged;
-			foreach ((string backdrop, string scene) in new[] { ("World map", SCENE_LEVEL_NAME.WORLD_MAP), ("Aquarium", SCENE_LEVEL_NAME.AQUARIUM_PREVIEW),
-				("Bluegill Pond", SCENE_LEVEL_NAME.STAGE_PREVIEW), ("Special frame", SCENE_LEVEL_NAME.PHOTO_PREVIEW) })
+			try
 			{
-				Game.Loaded.Clear();
-				TapText(backdrop);
-				TapText("Go");
-				Expect(() => Game.Scene == SCENE_LEVEL_NAME.PHOTO_TAKE_SHOT && PhotoStudioMakeSnapshot.shared == null && PlayObjectRoot.prevShared == null);
-				Assert.Equal((scene, SCENE_LEVEL_NAME.PHOTO_TAKE_SHOT), (Game.Loaded[1], Game.Loaded[^1]));
-				Texture2D snapshot = Field<Texture2D>(GUIPhotoTakeShotPreview.shared, "textureSnapshot");
-				Assert.Equal((960, 640), (snapshot.width, snapshot.height));
-				Assert.Equal(1f, Time.timeScale);
-				Assert.Equal(1f, SettingInfo.shared.fBGMVolume);
-				TapText("Exit");
-				Expect(() => Game.Scene == SCENE_LEVEL_NAME.PHOTO_STUDIO && PlayObjectRoot.prevShared == null);
-				Assert.Empty(exceptions);
+				foreach ((string backdrop, string scene) in new[] { ("World map", SCENE_LEVEL_NAME.WORLD_MAP), ("Aquarium", SCENE_LEVEL_NAME.AQUARIUM_PREVIEW),
+					("Bluegill Pond", SCENE_LEVEL_NAME.STAGE_PREVIEW), ("Special frame", SCENE_LEVEL_NAME.PHOTO_PREVIEW) })
+				{
+					Game.Loaded.Clear();
+					TapText(backdrop);
+					TapText("Go");
+					Expect(() => Game.Scene == SCENE_LEVEL_NAME.PHOTO_TAKE_SHOT && PhotoStudioMakeSnapshot.shared == null && PlayObjectRoot.prevShared == null);
+					Assert.Equal((scene, SCENE_LEVEL_NAME.PHOTO_TAKE_SHOT), (Game.Loaded[1], Game.Loaded[^1]));
+					Texture2D snapshot = Field<Texture2D>(GUIPhotoTakeShotPreview.shared, "textureSnapshot");
+					Assert.Equal((960, 640), (snapshot.width, snapshot.height));
+					Assert.Equal(1f, Time.timeScale);
+					Assert.Equal(1f, SettingInfo.shared.fBGMVolume);
+					TapText("Exit");
+					Expect(() => Game.Scene == SCENE_LEVEL_NAME.PHOTO_STUDIO && PlayObjectRoot.prevShared == null);
+					Assert.Empty(exceptions);
+				}
 			}
-			Host.Logged -= logged;
+			finally
+			{
+				Host.Logged -= logged;
+			}
 			Assert.Equal(Pond, StagePreviewManager.stagePreview);
 		});
 	}
@@ -135,7 +141,7 @@ public class PhotoTests
 	}
 
 	// The stand-in servers and a new player's first run; the player comes back (the editor's Facebook, the sign-in
-	// stand-in), declines the review request and goes to the world map; then the test; the program and the servers stop.
+	// stand-in) to the world map; then the test; the program and the servers stop.
 	static void Play(Action<StandInServers> test)
 	{
 		StandInServers servers = StandInServers.Start(0);
@@ -148,8 +154,6 @@ public class PhotoTests
 			Game.Stop();
 			Game.Start(savePath: save, glsUrl: servers.GlsUrl);
 			BF2Global.shared.bFacebookID_BuiltIn = true;
-			TapText("Cancel", "Enjoying the game? Rate it!");
-			Expect(() => !GUIGlobalDialog.bIsShowingDialog());
 			GoFishing(false);
 			test(servers);
 		}

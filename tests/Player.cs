@@ -137,9 +137,12 @@ public static class Player
 	{
 		Expect(() => Game.Scene == SCENE_LEVEL_NAME.MAIN_TITLE && PlayObjectRoot.prevShared == null && BFProxyServer.shared.Server.IsLogin
 			&& !GUIGlobalWaitingServerResponse.Shared().IsWaiting());
-		if (Until(() => Shows("Enjoying the game? Rate it!"), 100))
+		// the review request comes as the title's login check ends (or its animation, when the check ended first)
+		Expect(() => StageCustumMainMenuTitle.shared.bTitleAniEnd && !GUIGlobalLoginCheck.bProgressLoginCheck);
+		if (Until(() => Shows("Enjoying the game? Rate it!"), 10))
 		{
 			TapText("Cancel");
+			Expect(() => !GUIGlobalDialog.bIsShowingDialog());
 		}
 		Tap(Field<PlayObjectBase>(GUIMainMenuTitleBtns.shared, multi ? "aniMulti" : "aniSingle"));
 		Tap(multi ? Field<PlayObjectBase>(GUIMainMenuMultiBtns.shared, "aniGoFishing") : Field<PlayObjectBase>(GUIMainMenuSingleBtns.shared, "aniGoFishing"));
