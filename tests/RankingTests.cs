@@ -113,6 +113,98 @@ public class RankingTests
 		});
 	}
 
+	// The stage clear's rank changed popup: the player (2nd, 200 points) clears Bluegill Pond in arcade mode, passing
+	// Pike's 300: the clear's GET_MAP_RANKING finds the player's new rank (1) better than its last (2), and the popup
+	// lists the world ranking with the player's row above Pike's; the server's map ranking holds the player first.
+	[Fact]
+	public void StageClearShowsTheNewRankAboveTheAnglerPassed()
+	{
+		Play(servers =>
+		{
+			Tap(Field<PlayObjectBase>(GUIMainMenuTitleBtns.shared, "aniSingle"));
+			Tap(Field<PlayObjectBase>(GUIMainMenuSingleBtns.shared, "aniGoFishing"));
+			Expect(() => Game.Scene == SCENE_LEVEL_NAME.WORLD_MAP && PlayObjectRoot.prevShared == null);
+			Tap(StageButton(Pond));
+			Tap(Field<PlayObjectBase>(GUIWorldMapSelectDetail.shared, "textArcade"));
+			Tap(Field<PlayObjectBase>(GUIWorldMapSelectDetail.shared, "sprAssistantNone"));
+			UserProfileInfo.shared.bAracdeGreeting_Done = true;
+			Tap(Field<PlayObjectBase>(GUIWorldMapSelectDetail.shared, "aniGoFishing"));
+			Expect(() => Game.Scene == SCENE_LEVEL_NAME.STAGE && StageManager.shared != null);
+			UnityEngine.Random.seed = 1;
+			FishTillTheStageClear();
+			Expect(() => GameObject.Find("GUIGlobalStageRanking_RankChanged") != null && Shows("World ranking"));
+			GUIGlobalStageRanking_RankChanged popup = GameObject.Find("GUIGlobalStageRanking_RankChanged").GetComponent<GUIGlobalStageRanking_RankChanged>();
+			uint points;
+			lock (servers.Store.Lock)
+			{
+				UserData me = servers.Store.FindByNickname("Angler1");
+				points = me.Stages[Pond].MapPoint;
+				Assert.Equal(me.SN, servers.Store.Ranking((Pond << 16) + me.Stages[Pond].RankCode, 0)[0].SN);
+			}
+			Assert.True(points > 300);
+			Assert.Equal("1 Angler1 " + points.ToString("n0"), StageRow(Field<GUIGlobalStageRanking_User>(popup, "detailUserMyRanking")));
+			Assert.Equal(new[] { "2 Pike 300", "3 Carp 120", "4 Perch 50" }, StageRows(popup));
+			TapText("OK");
+			Expect(() => !Shows("World ranking"));
+		});
+	}
+
+	// Fishes as StageTests do: the stage info tapped away; a cast (a tap on the water, two on the casting button), the
+	// bite hooked (a jerk), the reel held in short pulls, the catch sold (a treasure box's notice read, its pointer
+	// followed to the inventory and back), until the Good gauge is full and the stage clear opens.
+	const string Box = "A treasure box! Open it from your inventory.";
+	static void FishTillTheStageClear()
+	{
+		Expect(() => GUIPopupFishingPlayInfo.shared != null);
+		Assert.True(Until(() =>
+		{
+			bool gone = GUIPopupFishingPlayInfo.shared == null || GUIPopupFishingPlayInfo.shared.IsPlayInfoShowEnd();
+			if (!gone && Time.frameCount % 30 == 0)
+			{
+				Game.Tap(480, 320);
+			}
+			return gone && ProAngler.shared != null && ProAngler.shared.state == enANGLER_ACTION_STATE.STAND;
+		}, 600));
+		Game.Frames(30);
+		for (int catches = 1; GUIPopupFishingStageClear.shared.panel == null; catches++)
+		{
+			Assert.True(catches < 9, "no stage clear");
+			Game.Tap(600, 300);
+			Expect(() => Aimed() || Shows(Box));
+			if (Shows(Box))
+			{
+				TapText("OK", Box);
+				Expect(() => !Shows(Box));
+				Game.Tap(480, 470);
+				Expect(() => GUIInventory.shared != null);
+				Game.Key(KeyCode.Escape);
+				Game.Frames(30);
+				Game.Tap(600, 300);
+				Expect(Aimed);
+			}
+			Game.Tap(860, 540);
+			Game.Frames(10);
+			Game.Tap(860, 540);
+			Assert.True(Game.FramesUntil(() => ProAngler.shared.state == enANGLER_ACTION_STATE.BITE, 3000));
+			Game.Shake(new Vector3(0f, 0f, -2f));
+			Assert.True(Game.FramesUntil(() => ProAngler.shared.state == enANGLER_ACTION_STATE.FISHING, 300));
+			for (int i = 0; i < 100 && ProAngler.shared.state == enANGLER_ACTION_STATE.FISHING; i++)
+			{
+				Game.Drag(480, 320, 480, 320, 10);
+				Game.Frames(40);
+			}
+			Expect(() => Field<SpritePlay>(GUIPopupFishingResult.shared, "sprBtnSell") != null);
+			Tap(Field<SpritePlay>(GUIPopupFishingResult.shared, "sprBtnSell"));
+			Expect(() => ProAngler.shared.state == enANGLER_ACTION_STATE.STAND || GUIPopupFishingStageClear.shared.panel != null);
+		}
+	}
+
+	// The line aimed: the casting button waits for the power taps.
+	static bool Aimed()
+	{
+		return GUICastingButton.shared.state == enCASTING_BUTTON_STATE.CAST_TOUCH && GUICastingGauge.shared.State == enCASTING_GAUGE_STATE.READY;
+	}
+
 	// The rows of the ranking detail page: rank, nickname, points.
 	static List<string> Rows()
 	{
@@ -141,7 +233,7 @@ public class RankingTests
 		return panel.gameObject.activeSelf && !PlayObjectTransitionManager.shared.IsContain(panel) && panel.GetColor().a == 1f;
 	}
 
-	static List<string> StageRows(GUIGlobalStageRanking ranking)
+	static List<string> StageRows(Component ranking)
 	{
 		return Field<List<GUIGlobalStageRanking_User>>(ranking, "listRank").Select(StageRow).ToList();
 	}
@@ -159,8 +251,10 @@ public class RankingTests
 		Game.Frames(60);
 	}
 
-	// An angler plays Bluegill Pond: its client logs in to Varuna and posts the result (arcade, cleared: the points won
-	// and the Bluegills caught, their weights in hundredths of a pound); a nickname the store lacks is registered first.
+	// An angler plays Bluegill Pond: its client logs in to Varuna and posts the result (arcade, cleared with no stars: the
+	// points won and the Bluegills caught, their weights in hundredths of a pound); a nickname the store lacks is
+	// registered first. (With stars, the player's next go at the pond would load its map for that star level, which the
+	// data lacks: only STAGE_301010010_0 is there.)
 	static void Played(StandInServers servers, string nickname, uint points, params uint[] weights)
 	{
 		UserData u;
@@ -178,7 +272,7 @@ public class RankingTests
 				o.Encode4(Pond);
 				o.Encode1(1 | 2);
 				o.Encode1(0);
-				o.Encode1(3);
+				o.Encode1(0);
 				o.Encode4(points);
 				o.Encode1((byte)weights.Length);
 				foreach (uint w in weights)
