@@ -32,10 +32,11 @@ namespace BF2
 			Host.PersistentDataPath = savePath ?? Path.Combine(Path.GetTempPath(), "bf2-save-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(Host.PersistentDataPath);
 			ResetStatics();
-			GLSLoader.glsBaseURL = SENotificationManager.pmsBaseURL = glsUrl ?? DefaultGlsUrl;
+			GLSLoader.glsBaseURL = SENotificationManager.pmsBaseURL = WWWProfilePicture.graphBaseURL = glsUrl ?? DefaultGlsUrl;
 			Loaded.Clear();
 			Prefabs.Register();
 			Billing.Serve();
+			Notification.Serve();
 			Host.SceneLoader = Load;
 			Host.LoadLevel(SCENE_LEVEL_NAME.INTRO);
 		}

@@ -66,6 +66,8 @@ namespace BF2
 			Add<PlayObjectTransitionManager>("PlayObjectTransitionManager");
 			Add<SESoundTable>("SESoundTable");
 			Add<SESoundManager>("SESoundManager").prefabAudioSource = Prefab("Prefabs/AudioSource");
+			// awake before InitData, whose InitFonts sets the language and so gives it the locale code of the push registration
+			Add<SENotificationManager>("SENotificationManager");
 			// the table on InitData's object, which InitData keeps (BF2Table does not keep itself); the table first:
 			// InitFonts reserves its characters
 			GameObject data = new GameObject("InitData");
@@ -80,7 +82,6 @@ namespace BF2
 			Add<BF2FacebookHandler>(facebook);
 			Add<SEFacebook>(facebook).facebookTestID = "100000000000001";
 			Add<SEInAppPurchase>("SEInAppPurchase");
-			Add<SENotificationManager>("SENotificationManager");
 			Add<SENotification>("SENotification");
 			Anglers(Add<AnglerInfo>("AnglerInfo"));
 			FishProbability(Add<FishProbabiltyInfo>("FishProbabiltyInfo"));

@@ -11,6 +11,9 @@ namespace BF2.Servers
 {
 	public class Gls : TcpServer
 	{
+		// A white 50x50 PNG.
+		private const string BlankPicture = "iVBORw0KGgoAAAANSUhEUgAAADIAAAAyCAAAAAA7VNdtAAAAI0lEQVR42mP4TzJgGNUyqmVUy6iWUS2jWka1jGoZ1TLUtAAAaaW6xHjbkMUAAAAASUVORK5CYII=";
+
 		public Gls(Store store) : base(store)
 		{
 		}
@@ -20,7 +23,8 @@ namespace BF2.Servers
 			return () => Serve(client);
 		}
 
-		// One GET per connection: /getgameinfo.aspx?... (GLS) or /registeruser.aspx?... (PMS).
+		// One GET per connection: /getgameinfo.aspx?... (GLS), /registeruser.aspx?... (PMS) or /ID/picture (a Facebook
+		// profile picture: a blank one, 50x50 as Facebook's).
 		private void Serve(TcpClient client)
 		{
 			try
@@ -34,18 +38,25 @@ namespace BF2.Servers
 					{
 					}
 					string path = request.Length > 1 ? request[1].Split('?')[0].ToLowerInvariant() : string.Empty;
-					string status = "200 OK", body;
+					string status = "200 OK", body, type = "text/xml; charset=utf-8";
+					byte[] content = null;
 					if (path.EndsWith("/getgameinfo.aspx"))
 						body = GameInfo();
 					else if (path.EndsWith("/registeruser.aspx"))
-						body = "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<pms result=\"0\"/>\n";
+						body = "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<pms result=\"" + RegisterUser(request[1]) + "\"/>\n";
+					else if (path.EndsWith("/picture"))
+					{
+						body = string.Empty;
+						type = "image/png";
+						content = Convert.FromBase64String(BlankPicture);
+					}
 					else
 					{
 						status = "404 Not Found";
 						body = string.Empty;
 					}
-					byte[] content = Encoding.UTF8.GetBytes(body);
-					byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + "\r\nContent-Type: text/xml; charset=utf-8\r\nContent-Length: " + content.Length + "\r\nConnection: close\r\n\r\n");
+					content = content ?? Encoding.UTF8.GetBytes(body);
+					byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + "\r\nContent-Type: " + type + "\r\nContent-Length: " + content.Length + "\r\nConnection: close\r\n\r\n");
 					stream.Write(head, 0, head.Length);
 					stream.Write(content, 0, content.Length);
 				}
@@ -55,6 +66,27 @@ namespace BF2.Servers
 				if (m_store.Settings.Log != null)
 					m_store.Settings.Log("Gls: " + e.Message);
 			}
+		}
+
+		// PMS: the user key's device (uk, dk) is stored; 0 is success, 1 a request that lacks them.
+		private int RegisterUser(string url)
+		{
+			uint uk = 0;
+			string dk = null;
+			string[] parts = url.Split('?');
+			foreach (string pair in (parts.Length > 1 ? parts[1] : string.Empty).Split('&'))
+			{
+				string[] kv = pair.Split('=');
+				if (kv[0] == "uk")
+					uint.TryParse(kv[1], out uk);
+				else if (kv[0] == "dk")
+					dk = Uri.UnescapeDataString(kv[1]);
+			}
+			if (uk == 0 || string.IsNullOrEmpty(dk))
+				return 1;
+			lock (m_store.Lock)
+				m_store.PushDevices[uk] = dk;
+			return 0;
 		}
 
 		private string GameInfo()

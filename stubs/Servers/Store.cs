@@ -180,6 +180,7 @@ namespace BF2.Servers
 		public readonly object Lock = new object();
 		public readonly Settings Settings;
 		public int VarunaPort, MakaraPort, PrilevikPort;
+		public readonly Dictionary<uint, string> PushDevices = new Dictionary<uint, string>();	// PMS: each user key's device key
 
 		private readonly Dictionary<string, UserData> m_byId = new Dictionary<string, UserData>();
 		private readonly Dictionary<uint, UserData> m_bySN = new Dictionary<uint, UserData>();

@@ -9,7 +9,8 @@ namespace UnityEngine
 		static LogCallback logCallbackThreaded;
 
 		public static string persistentDataPath { get { return Host.PersistentDataPath; } }
-		public static string temporaryCachePath { get { return Host.TemporaryCachePath ?? System.IO.Path.Combine(Host.PersistentDataPath, "Cache"); } }
+		// the folder exists, as Unity's does
+		public static string temporaryCachePath { get { return System.IO.Directory.CreateDirectory(Host.TemporaryCachePath ?? System.IO.Path.Combine(Host.PersistentDataPath, "Cache")).FullName; } }
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
 		public static NetworkReachability internetReachability { get { return Host.Reachability; } }

@@ -14,6 +14,9 @@ public class WWWProfilePicture : MonoBehaviour
 {
 	private static WWWProfilePicture shared;
 	private System.Action<string, Texture> actionCompleteResult;
+
+	// Graph API base URL of the profile pictures: a setting, so that runs and tests can point it at a local server
+	public static string graphBaseURL = "https://graph.facebook.com";
 	
 	void Awake()
 	{
@@ -124,7 +127,7 @@ public class WWWProfilePicture : MonoBehaviour
 		if(bLoadFromLocal == false)
 		{
 			// WWW로 유저의 프로필 이미지를 구한다.
-			string wwwPath = "https://graph.facebook.com/" + data.facebookID + "/picture";
+			string wwwPath = graphBaseURL + "/" + data.facebookID + "/picture";
 			WWW www = new WWW(wwwPath);
 			yield return www;
 			if(string.IsNullOrEmpty(www.error) == false)
