@@ -36,11 +36,15 @@ namespace BF2
 			GC.Collect();
 			GC.WaitForPendingFinalizers();
 			ResetStatics();
-			GLSLoader.glsBaseURL = SENotificationManager.pmsBaseURL = glsUrl ?? DefaultGlsUrl;
+			GLSLoader.glsBaseURL = SENotificationManager.pmsBaseURL = WWWProfilePicture.graphBaseURL = glsUrl ?? DefaultGlsUrl;
 			Loaded.Clear();
 			Prefabs.Register();
 			Billing.Serve();
+<<<<<<< HEAD
 			Album.Serve(Path.Combine(Host.PersistentDataPath, "Pictures"));
+=======
+			Notification.Serve();
+>>>>>>> h16b
 			Host.SceneLoader = Load;
 			Host.LoadLevel(SCENE_LEVEL_NAME.INTRO);
 		}
