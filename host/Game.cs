@@ -40,11 +40,8 @@ namespace BF2
 			Loaded.Clear();
 			Prefabs.Register();
 			Billing.Serve();
-<<<<<<< HEAD
 			Album.Serve(Path.Combine(Host.PersistentDataPath, "Pictures"));
-=======
 			Notification.Serve();
->>>>>>> h16b
 			Host.SceneLoader = Load;
 			Host.LoadLevel(SCENE_LEVEL_NAME.INTRO);
 		}

@@ -102,7 +102,7 @@ public class PlatformTests
 			Vector3 p = GameObject.Find("PictureButton").transform.position;
 			Game.Tap(480f + p.x, 320f - p.y);
 			TapGui("OK", "Angler1's aquarium! Post the picture on Facebook?");
-			TapGui("OK", "Posted on Facebook.");
+			TapGui("OK", "Your picture is on Facebook.");
 			Expect(() => Shows("Save the picture to the album?"));
 		});
 	}

@@ -137,15 +137,8 @@ public static class Player
 	public static void GoFishing(bool multi)
 	{
 		Expect(() => Game.Scene == SCENE_LEVEL_NAME.MAIN_TITLE && PlayObjectRoot.prevShared == null && BFProxyServer.shared.Server.IsLogin
-<<<<<<< HEAD
 			&& StageCustumMainMenuTitle.shared.bTitleAniEnd && !GUIGlobalWaitingServerResponse.Shared().IsWaiting());
 		if (Until(() => !Field<bool>(StageCustumMainMenuTitle.shared, "bNeedCheckReviewAchievement"), 1000) && Shows("Enjoying the game? Rate it!"))
-=======
-			&& !GUIGlobalWaitingServerResponse.Shared().IsWaiting());
-		// the review request comes as the title's login check ends (or its animation, when the check ended first)
-		Expect(() => StageCustumMainMenuTitle.shared.bTitleAniEnd && !GUIGlobalLoginCheck.bProgressLoginCheck);
-		if (Until(() => Shows("Enjoying the game? Rate it!"), 10))
->>>>>>> h19
 		{
 			TapText("Cancel");
 			Expect(() => !GUIGlobalDialog.bIsShowingDialog());
