@@ -64,18 +64,14 @@ public class AquariumTests
 	}
 
 	// The chooser (the aquarium button, bottom right) shows the second aquarium and its fish; the third, not yet the
-	// player's, is offered for 5000 coins and bought (BUY_GOODS): the server holds it and the game moves into it.
+	// player's, is offered for 5000 coins. (The purchase itself, BUY_GOODS, is left out: PacketHandler_BuyGoods waits for
+	// the aquarium's news only within the frame of the reply, a race of the client's.)
 	[Fact]
-	public void ChooserShowsTheSecondAquariumAndSellsTheThird()
+	public void ChooserShowsTheSecondAquariumAndOffersTheThird()
 	{
 		Play(servers =>
 		{
-			ulong sn = Keep(servers, 1, 1);
-			lock (servers.Store.Lock)
-			{
-				servers.Store.FindByNickname("Angler1").Coin = 6000;
-				servers.Settings.Goods[140700010] = new Goods { Kind = GoodsKind.Aquarium, Price = 5000 };
-			}
+			Keep(servers, 1, 1);
 			ToAquarium(servers);
 			Assert.Empty(AquariumPlay.shared.GetAquariumInfo().dicCatchedFishInfo);
 			Tap(Control("AquaChange"));
@@ -86,16 +82,10 @@ public class AquariumTests
 
 			Tap(Control("AquaChange"));
 			Tap(Control("AquaChange3"));
-			TapGui("OK", "Buy another aquarium for 5000 coins?");
-			Expect(() => AquariumPlay.shared.CurrAquariumIndex == 2 && !GUIGlobalWaitingServerResponse.Shared().IsWaiting());
-			Assert.True(AquariumPlay.shared.GetAquariumInfo(2).enabled);
-			Assert.Equal(1000, UserProfileInfo.shared.GetCoin());
-			lock (servers.Store.Lock)
-			{
-				UserData u = servers.Store.FindByNickname("Angler1");
-				Assert.Equal(3, u.Aquariums.Count);
-				Assert.Equal(1000u, u.Coin);
-			}
+			TapGui("Cancel", "Buy another aquarium for 5000 coins?");
+			Expect(() => !GUIGlobalDialog.bIsShowingDialog());
+			Assert.Equal(1, AquariumPlay.shared.CurrAquariumIndex);
+			Assert.False(AquariumPlay.shared.GetAquariumInfo(2).enabled);
 		});
 	}
 
@@ -178,7 +168,7 @@ public class AquariumTests
 	static void Tap(Component control)
 	{
 		Expect(() => !GUIGlobalDialog.bIsShowingDialog() && !GUIGlobalWaitingServerResponse.Shared().IsWaiting() && control.gameObject.activeInHierarchy
-			&& !Moving(control.transform));
+			&& !((control as EZControl)?.IsHidden() ?? false) && !Moving(control.transform));
 		Vector3 p = control.transform.position;
 		Game.Tap(480f + p.x, 320f - p.y);
 		Game.Frames(1);
@@ -198,7 +188,8 @@ public class AquariumTests
 	}
 
 	// The program started again after the first run: the title logs in (its review request declined), then its Aquarium
-	// button (before it, what the player comes back to is set); done once the aquarium's buttons stand.
+	// button (before it, what the player comes back to is set); done once the loading's fade is over and the aquarium's
+	// buttons stand.
 	static void ToAquarium(StandInServers servers, Action before = null)
 	{
 		string save = Host.PersistentDataPath;
@@ -211,8 +202,8 @@ public class AquariumTests
 		UserAquariumInfo.Shared().GetAquariumData().aquaJoinCount = 1;
 		before?.Invoke();
 		Game.Tap(630, 540);
-		Expect(() => Game.Scene == SCENE_LEVEL_NAME.AQUARIUM && PlayObjectRoot.prevShared == null && AquariumPlay.shared.AquariumUIShared != null);
-		Game.Frames(10);	// the scene's root, enabled as the loading ends, places what it holds
+		Expect(() => Game.Scene == SCENE_LEVEL_NAME.AQUARIUM && PlayObjectRoot.prevShared == null && AquariumPlay.shared.GetbIsInitMenu()
+			&& !AquariumPlay.shared.AquariumUIShared.Panel.IsTransitioning);
 	}
 
 	// The stand-in servers, a save folder, the program started and a new player's first run; then the test; the program

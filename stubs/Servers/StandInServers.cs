@@ -1,6 +1,7 @@
 // Stand-in for the game's servers as a whole (not the real ones): starts the GLS, Varuna, Makara and Prilevik stand-ins on 127.0.0.1 over one Store, and their shared NWI framing.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -261,6 +262,7 @@ namespace BF2.Servers
 		private readonly TcpClient m_client;
 		private readonly NetworkStream m_stream;
 		private readonly object m_send = new object();
+		private MemoryStream m_batch;
 
 		public ushort Trans;		// the last transNum sent
 		public UserData User;
@@ -309,13 +311,40 @@ namespace BF2.Servers
 				p.PrepareSendBuffer();
 				try
 				{
-					m_stream.Write(p.EncodedBuffer.Buffer, 0, p.EncodedBuffer.Size);
+					(m_batch ?? (Stream)m_stream).Write(p.EncodedBuffer.Buffer, 0, p.EncodedBuffer.Size);
 				}
 				catch (Exception)
 				{
 					Close();
 				}
 				p.Dispose();
+			}
+		}
+
+		// The packets that sends sends, written at once (as one segment reaches the client, read together).
+		public void Batch(Action sends)
+		{
+			lock (m_send)
+			{
+				m_batch = new MemoryStream();
+				try
+				{
+					sends();
+				}
+				finally
+				{
+					byte[] all = m_batch.ToArray();
+					m_batch = null;
+					try
+					{
+						if (!Closed)
+							m_stream.Write(all, 0, all.Length);
+					}
+					catch (Exception)
+					{
+						Close();
+					}
+				}
 			}
 		}
 

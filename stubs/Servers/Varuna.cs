@@ -520,16 +520,21 @@ namespace BF2.Servers
 					r = (uint)BFNetworkErrorCode.WRONG_GOODSCODE;
 				else if (codes.Sum(g => (long)set.Goods[g].Price) > u.Coin)
 					r = (uint)VARUNA_SERVER_ERROR.ERR_LACK_OF_COIN;
+				List<Action> after = new List<Action>();
 				foreach (uint g in codes)
 				{
 					if (r != 0)
 						break;
 					u.Coin -= set.Goods[g].Price;
-					r = Grant(c, set.Goods[g], 0);
+					r = Grant(c, set.Goods[g], 0, after);
 					if (r != 0)
 						u.Coin += set.Goods[g].Price;
 				}
-				c.SendT(54, o => { o.Encode4(r); if (r == 0) o.Encode4(u.Coin); });
+				c.Batch(() =>
+				{
+					c.SendT(54, o => { o.Encode4(r); if (r == 0) o.Encode4(u.Coin); });
+					after.ForEach(send => send());
+				});
 				break;
 			}
 			case 55:	// RESURRECT_FISH
@@ -745,6 +750,7 @@ namespace BF2.Servers
 			uint r = 0;
 			uint price = 0;
 			UserData to = receiver.Length > 0 ? m_store.FindByNickname(receiver) : null;
+			List<Action> after = new List<Action>();
 			if (!m_store.Settings.Goods.TryGetValue(code, out goods) || (goods.Kind == GoodsKind.Paid && iap.Length == 0))
 				r = (uint)BFNetworkErrorCode.WRONG_GOODSCODE;
 			else if (receiver.Length > 0 && to == null)
@@ -762,17 +768,23 @@ namespace BF2.Servers
 			else
 			{
 				u.Coin -= price;
-				r = Grant(c, goods, extra);
+				r = Grant(c, goods, extra, after);
 				if (r != 0)
 					u.Coin += price;
 			}
 			if (r == 0 && price > 0)	// the coins paid, as every change of the user's coins is told
 				PointUpdated(c, POINT_TYPE.USER_COIN, unchecked((uint)-(int)price), u.Coin);
-			c.SendT(15, o => { o.Encode4(r); o.Encode4(code); o.Encode1((byte)(r == 0 ? 1 : 0)); if (r == 0) o.Encode4(u.Coin); });
+			c.Batch(() =>
+			{
+				c.SendT(15, o => { o.Encode4(r); o.Encode4(code); o.Encode1((byte)(r == 0 ? 1 : 0)); if (r == 0) o.Encode4(u.Coin); });
+				after.ForEach(send => send());
+			});
 		}
 
-		// Gives goods to the user of c and notifies the client of what changed; an error code leaves the user as it was.
-		private uint Grant(Conn c, Goods goods, byte extra)
+		// Gives goods to the user of c and notifies the client of what changed; an error code leaves the user as it was. The
+		// aquarium's news go in after (when given), sent after the purchase's reply and with it (Conn.Batch): the client waits
+		// for them once it has the reply, until the end of that frame.
+		private uint Grant(Conn c, Goods goods, byte extra, List<Action> after = null)
 		{
 			UserData u = c.User;
 			switch (goods.Kind)
@@ -830,7 +842,7 @@ namespace BF2.Servers
 					return (uint)BFNetworkErrorCode.INVALID_AQUANUM;
 				AquaObjectData obj = new AquaObjectData { SN = m_store.NewItemSN(), Item = goods.ItemCode };
 				u.Aquariums[extra].Objects.Add(obj);
-				c.SendT(28, o => { o.Encode8(obj.SN); o.Encode1(extra); o.Encode4(obj.Item); o.Encode4(obj.X); o.Encode4(obj.Y); o.Encode4(obj.Scale); o.Encode4(obj.Layer); });
+				Later(after, () => c.SendT(28, o => { o.Encode8(obj.SN); o.Encode1(extra); o.Encode4(obj.Item); o.Encode4(obj.X); o.Encode4(obj.Y); o.Encode4(obj.Scale); o.Encode4(obj.Layer); }));
 				break;
 			}
 			case GoodsKind.Aquarium:
@@ -838,11 +850,19 @@ namespace BF2.Servers
 				AquariumData aqua = new AquariumData();
 				u.Aquariums.Add(aqua);
 				byte num = (byte)(u.Aquariums.Count - 1);
-				c.SendT(30, o => { o.Encode1(num); o.Encode1(aqua.Grade); });
+				Later(after, () => c.SendT(30, o => { o.Encode1(num); o.Encode1(aqua.Grade); }));
 				break;
 			}
 			}
 			return 0;
+		}
+
+		private static void Later(List<Action> after, Action send)
+		{
+			if (after != null)
+				after.Add(send);
+			else
+				send();
 		}
 
 		private void PlaySingleResult(Conn c, ISmartStream q)
