@@ -121,6 +121,33 @@ public class AquariumTests
 		});
 	}
 
+	// A fish tapped shows its info window (FishInfoDialog, AquariumFishInfo); its sell button, once confirmed, sells it
+	// (SELL_ITEM_IN_AQUARIUM): it leaves the aquarium and the server's store.
+	[Fact]
+	public void FishInfoSellsTheFish()
+	{
+		Play(servers =>
+		{
+			Keep(servers, 0, 2);
+			ToAquarium(servers);
+			Expect(() => AquariumFishObjectManager.shared.ListFishObject.Count == 1);
+			AquariumFishObject fish = AquariumFishObjectManager.shared.ListFishObject[0].GetComponent<AquariumFishObject>();
+			Expect(() => fish._ObjAniPlay_.GetPosition().x > 200f && fish._ObjAniPlay_.GetPosition().x < 760f);
+			SERect rect;
+			Assert.True(fish._ObjAniPlay_.GetBoundaryRect(out rect));
+			Game.Tap(rect.center.x, rect.center.y);
+			Expect(() => AquariumFishInfo.shared != null);
+			Tap(Control("FishInfoSell"));
+			TapGui("OK", "Sell this fish for 10 coins?");	// the Bluegill's table price (coin=10,30) for its grade
+			Expect(() => AquariumPlay.shared.GetAquariumInfo().dicCatchedFishInfo.Count == 0 && !GUIGlobalWaitingServerResponse.Shared().IsWaiting());
+			Assert.Empty(AquariumFishObjectManager.shared.ListFishObject);
+			lock (servers.Store.Lock)
+			{
+				Assert.Empty(servers.Store.FindByNickname("Angler1").Aquariums[0].Fishes);
+			}
+		});
+	}
+
 	// Taps the text's button of a popup on the aquarium's GUI root (PlayObjectRootGUI: its origin the screen's centre, where
 	// InputControl hands the GUI's handlers the touch), the only one on screen, once it stands (as Player.TapText).
 	static void TapGui(string text, string message = null)
