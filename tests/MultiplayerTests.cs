@@ -29,7 +29,7 @@ public class MultiplayerTests
 	{
 		Play((servers, rival) =>
 		{
-			servers.Settings.MultiGameSeconds = 12;		// GAME_STARTED .. GAME_CLOSED, in real time
+			servers.Settings.MultiGameSeconds = 8;		// GAME_STARTED .. GAME_CLOSED, in real time
 			servers.Settings.MultiShowTimeSeconds = 2;
 			ToStage(servers, rival);
 			Assert.Contains(StageManager.stageID, servers.Settings.MultiMaps);
