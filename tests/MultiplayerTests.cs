@@ -55,7 +55,7 @@ public class MultiplayerTests
 			Assert.Equal(2, closed.Decode1());		// the rival lost
 			Tap(GUIStageMultiResult.shared.btnExit);
 			Expect(() => Game.Scene == SCENE_LEVEL_NAME.MAIN_TITLE && PlayObjectRoot.prevShared == null);
-			Assert.False(BFProxyServer.shared.Server.IsJoinedLobby);
+			Expect(() => !BFProxyServer.shared.Server.IsJoinedLobby);		// (LEAVE_LOBBY answered in real time)
 			Assert.False(MultiplayData.shared.MultiplayActive);
 		});
 	}
@@ -142,7 +142,7 @@ public class MultiplayerTests
 			Tap(Field<SpritePlay>(GUIStageSystemBtn.shared, "sprPause"));
 			TapText("OK", "Leave the match?");
 			Expect(() => Game.Scene == SCENE_LEVEL_NAME.MAIN_TITLE && PlayObjectRoot.prevShared == null);
-			Assert.False(BFProxyServer.shared.Server.IsJoinedLobby);
+			Expect(() => !BFProxyServer.shared.Server.IsJoinedLobby);		// (LEAVE_LOBBY answered in real time)
 			rival.Take(106);		// the player in the room, then gone from it
 			ISmartStream left = rival.Take(106);
 			Assert.Equal(0, left.Decode1());
@@ -162,7 +162,7 @@ public class MultiplayerTests
 			rival.Dispose();
 			TapText("OK", "The other anglers left.");
 			Expect(() => Game.Scene == SCENE_LEVEL_NAME.MAIN_TITLE && PlayObjectRoot.prevShared == null);
-			Assert.False(BFProxyServer.shared.Server.IsJoinedLobby);
+			Expect(() => !BFProxyServer.shared.Server.IsJoinedLobby);		// (LEAVE_LOBBY answered in real time)
 		});
 	}
 
