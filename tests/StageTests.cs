@@ -268,6 +268,46 @@ public class StageTests
 		});
 	}
 
+	// The boss stage (Lake Bay, open once Lake Shore is cleared): three catches in a row bring the boss event (the boss's
+	// leap, the cave's light), the next bite is the boss, caught as any fish; its result dialog offers the next stage and
+	// Cancel goes back to WORLD_MAP, where the boss's cave stays closed a while. (The third catch's treasure box points at
+	// the inventory, as in the stage clear.)
+	[Fact]
+	public void BossStageShowsTheBossEventAndItsCatchTheBossResult()
+	{
+		Play(servers =>
+		{
+			ToStage(servers, false, enASSISTANT.NONE, 301010090);
+			CloseInfo();
+			for (int i = 0; i < 4; i++)
+			{
+				Assert.Equal(i == 3, StageBossFishEvent.shared.aniLight.gameObject.activeSelf);
+				Hook();
+				Assert.Equal(i == 3 ? 201010440u : 201010420u, SmartFish.table.UIID);
+				Reel();
+				Assert.Equal(enANGLER_ACTION_STATE.SUCCESS, ProAngler.shared.state);
+				Expect(() => Field<SpritePlay>(GUIPopupFishingResult.shared, "sprBtnSell") != null);
+				Tap(Field<SpritePlay>(GUIPopupFishingResult.shared, "sprBtnSell"));
+				if (i < 3)
+				{
+					Expect(() => ProAngler.shared.state == enANGLER_ACTION_STATE.STAND);
+				}
+				if (i == 2)
+				{
+					TapText("OK", "A treasure box! Open it from your inventory.");
+					Expect(() => !Shows("A treasure box! Open it from your inventory."));
+					Game.Tap(480, 470);
+					Expect(() => GUIInventory.shared != null);
+					Game.Key(KeyCode.Escape);
+				}
+			}
+			TapText("Cancel", "You beat the boss! Go on to the next stage?");
+			Expect(() => Game.Scene == SCENE_LEVEL_NAME.WORLD_MAP && PlayObjectRoot.prevShared == null);
+			Assert.True(UserStageInfo.shared.GetStageInfo(301010090).GetMinigameRemainingTime() > 0);
+			Assert.Empty(Exceptions());
+		});
+	}
+
 	// Pause (the button at the top left) lists the menu; Exit leaves the stage for the world map.
 	[Fact]
 	public void PauseExitGoesBackToTheWorldMap()
@@ -329,19 +369,29 @@ public class StageTests
 	}
 
 	// From the world map: Bluegill Pond, arcade (or simulation), no assistant (or one: Electra after rating the game), Go
-	// Fishing. The player has seen the mode's greeting (the stage's tutorial, not these jobs); for simulation, has cleared
-	// the pond in arcade and reached level 3. Once in STAGE the random generator gets a fixed seed: the fish's timing
+	// Fishing (or another stage: the one before it cleared, saved and the game started again, as the world map lays its
+	// buttons out at its start). The player has seen the mode's greeting (the stage's tutorial, not these jobs); for
+	// simulation, has cleared the pond in arcade and reached level 3. Once in STAGE the random generator gets a fixed seed: the fish's timing
 	// repeats.
-	static void ToStage(StandInServers servers, bool simulation = false, enASSISTANT assistant = enASSISTANT.NONE)
+	static void ToStage(StandInServers servers, bool simulation = false, enASSISTANT assistant = enASSISTANT.NONE, uint stage = Pond)
 	{
 		ToWorldMap(servers);
+		if (stage != Pond)
+		{
+			UserStageInfo.shared.GetStageInfo(BF2Table.shared.GetElement_STAGE(stage).GetPrevStageElement().UIID).clearCount = 1;
+			UserStageInfo.shared.SaveToLocal();
+			string save = Host.PersistentDataPath;
+			Game.Stop();
+			Game.Start(savePath: save, glsUrl: servers.GlsUrl);
+			GoFishing(false);
+		}
 		if (simulation)
 		{
 			UserStageInfo.shared.GetStageInfo(Pond).SetStarRecord(enSTAGE_PLAY_MODE.ARCADE, 3);
 			UserProfileInfo.shared.level = enPLAYER_LEVEL.GOLD;
 			UserProfileInfo.shared.bSimulationGreeting_Done = true;
 		}
-		Tap(StageButton(Pond));
+		Tap(StageButton(stage));
 		Tap(Field<PlayObjectBase>(GUIWorldMapSelectDetail.shared, simulation ? "textSimulation" : "textArcade"));
 		Tap(assistant == enASSISTANT.NONE ? Field<PlayObjectBase>(GUIWorldMapSelectDetail.shared, "sprAssistantNone")
 			: Field<PlayObjectBase[]>(GUIWorldMapSelectDetail.shared, "sprAssistants")[(int)assistant]);
