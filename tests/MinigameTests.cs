@@ -44,7 +44,7 @@ public class MinigameTests
 			CloseInfo();
 			Grade(enMINIGAME_GRADE.NONE);
 			ToWorldMapFromGrade();
-			Assert.Empty(Exceptions());
+			Assert.Empty(Exceptions(log));
 		});
 	}
 
@@ -76,7 +76,7 @@ public class MinigameTests
 			Grade(UserStageInfo.shared.GetStageInfo(LongCast).GetMinigameGrade(best));
 			ToWorldMapFromGrade();
 			Expect(() => Ranked(servers, RANK_MODE.SYTATIA, (int)(best * 100)));
-			Assert.Empty(Exceptions());
+			Assert.Empty(Exceptions(log));
 		});
 	}
 
@@ -116,7 +116,7 @@ public class MinigameTests
 				// the chest found is the player's item (the brown, gray and white chests 508010010-30)
 				Assert.Contains(servers.Store.FindByNickname("Angler1").Inventories[0].Slots, s => s.Item == 508010010u + 10u * (uint)colour && s.Qty == 1);
 			}
-			Assert.Empty(Exceptions());
+			Assert.Empty(Exceptions(log));
 		});
 	}
 
@@ -145,7 +145,7 @@ public class MinigameTests
 			Grade(UserStageInfo.shared.GetStageInfo(Shark).GetMinigameGrade(score));
 			ToWorldMapFromGrade();
 			Expect(() => Ranked(servers, RANK_MODE.SHARK, score));
-			Assert.Empty(Exceptions());
+			Assert.Empty(Exceptions(log));
 		});
 	}
 
@@ -266,34 +266,10 @@ public class MinigameTests
 		}, 900));
 	}
 
-	// The exceptions logged since the minigame opened.
-	static List<string> Exceptions()
-	{
-		lock (log)
-		{
-			return log.FindAll(l => l.StartsWith("Exception"));
-		}
-	}
 
-	// The stand-in servers, a save folder and the program started; then the test; the program and the servers stop.
+	// The program from its start against the stand-in servers (RunGame), the game's log kept.
 	static void Play(Action<StandInServers> test)
 	{
-		StandInServers servers = StandInServers.Start(0);
-		log.Clear();
-		Action<LogType, string> logged = (type, message) => { lock (log) { log.Add(type + ": " + message); } };
-		Host.Logged += logged;
-		string save = Path.Combine(Path.GetTempPath(), "bf2-minigame-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(save);
-		try
-		{
-			Game.Start(savePath: save, glsUrl: servers.GlsUrl);
-			test(servers);
-		}
-		finally
-		{
-			Host.Logged -= logged;
-			Game.Stop();
-			servers.Stop();
-		}
+		RunGame("minigame", test, log);
 	}
 }

@@ -420,18 +420,11 @@ public class MultiplayerTests
 	// program started again (it logs in), the review request answered No, the title standing; then the test.
 	static void Play(Action<StandInServers, Rival> test)
 	{
-		StandInServers servers = StandInServers.Start(0);
-		string save = Path.Combine(Path.GetTempPath(), "bf2-multi-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(save);
-		Rival rival = null;
-		log.Clear();
-		Action<LogType, string> logged = (type, message) => { lock (log) { log.Add(message); } };
-		Host.Logged += logged;
-		try
+		RunGame("multi", servers =>
 		{
-			Game.Start(savePath: save, glsUrl: servers.GlsUrl);
 			FirstRun("Angler1");
 			Expect(() => Game.Scene == SCENE_LEVEL_NAME.WORLD_MAP && PlayObjectRoot.prevShared == null);
+			string save = Host.PersistentDataPath;
 			Game.Stop();
 			UserData other;
 			lock (servers.Store.Lock)
@@ -446,15 +439,15 @@ public class MultiplayerTests
 			Assert.True(Until(() => StageCustumMainMenuTitle.shared.bTitleAniEnd && !GUIGlobalDialog.bIsShowingDialog()
 				&& !GUIGlobalWaitingServerResponse.Shared().IsWaiting()));
 			Game.Frames(30);
-			rival = new Rival(servers, other);
-			test(servers, rival);
-		}
-		finally
-		{
-			Host.Logged -= logged;
-			rival?.Dispose();
-			Game.Stop();
-			servers.Stop();
-		}
+			Rival rival = new Rival(servers, other);
+			try
+			{
+				test(servers, rival);
+			}
+			finally
+			{
+				rival.Dispose();
+			}
+		}, log);
 	}
 }

@@ -141,20 +141,11 @@ public class PlatformTests
 	// and the servers stop.
 	static void Play(Action<StandInServers> test)
 	{
-		StandInServers servers = StandInServers.Start(0);
-		string save = Path.Combine(Path.GetTempPath(), "bf2-platform-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(save);
-		try
+		RunGame("platform", servers =>
 		{
-			Game.Start(savePath: save, glsUrl: servers.GlsUrl);
 			FirstRun("Angler1");
 			Expect(() => Game.Scene == SCENE_LEVEL_NAME.WORLD_MAP && PlayObjectRoot.prevShared == null);
 			test(servers);
-		}
-		finally
-		{
-			Game.Stop();
-			servers.Stop();
-		}
+		});
 	}
 }

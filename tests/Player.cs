@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 using BF2.Servers;
 using System.Threading;
@@ -180,6 +181,42 @@ public static class Player
 		{
 			Game.Drag(480, 320, 480, 320, 10);
 			Game.Frames(40);
+		}
+	}
+
+	// The stand-in servers, a save folder (bf2-NAME-...) and the program started; then the test; the program and the
+	// servers stop (the folder stays, as Game.Start's own do: the next start's clean-up may still log into it). When log
+	// is given, it holds the game's log ("TYPE: message") from the start on.
+	public static void RunGame(string name, Action<StandInServers> test, List<string> log = null)
+	{
+		StandInServers servers = StandInServers.Start(0);
+		log?.Clear();
+		Action<LogType, string> logged = (type, message) => { lock (log) { log.Add(type + ": " + message); } };
+		if (log != null)
+		{
+			Host.Logged += logged;
+		}
+		string save = Path.Combine(Path.GetTempPath(), "bf2-" + name + "-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(save);
+		try
+		{
+			Game.Start(savePath: save, glsUrl: servers.GlsUrl);
+			test(servers);
+		}
+		finally
+		{
+			Host.Logged -= logged;
+			Game.Stop();
+			servers.Stop();
+		}
+	}
+
+	// The exceptions in a log that RunGame kept.
+	public static List<string> Exceptions(List<string> log)
+	{
+		lock (log)
+		{
+			return log.FindAll(l => l.StartsWith("Exception"));
 		}
 	}
 }

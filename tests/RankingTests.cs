@@ -295,14 +295,11 @@ public class RankingTests
 	// review request answered No, the title's buttons standing; then the test.
 	static void Play(Action<StandInServers> test)
 	{
-		StandInServers servers = StandInServers.Start(0);
-		string save = Path.Combine(Path.GetTempPath(), "bf2-ranking-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(save);
-		try
+		RunGame("ranking", servers =>
 		{
-			Game.Start(savePath: save, glsUrl: servers.GlsUrl);
 			FirstRun("Angler1");
 			Expect(() => Game.Scene == SCENE_LEVEL_NAME.WORLD_MAP && PlayObjectRoot.prevShared == null);
+			string save = Host.PersistentDataPath;
 			Game.Stop();
 			Played(servers, "Pike", 300, 250);
 			Played(servers, "Angler1", 200, 180);
@@ -321,11 +318,6 @@ public class RankingTests
 				&& !GUIGlobalWaitingServerResponse.Shared().IsWaiting()));
 			Game.Frames(30);
 			test(servers);
-		}
-		finally
-		{
-			Game.Stop();
-			servers.Stop();
-		}
+		});
 	}
 }

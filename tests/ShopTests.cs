@@ -430,22 +430,9 @@ public class ShopTests
 		return false;
 	}
 
-	// The stand-in servers, a save folder and the program started, the goods the shop sells (the fish food and coin
-	// packs of the table, at its prices); then the test; the program and the servers stop.
+	// The program from its start against the stand-in servers (RunGame).
 	static void Play(Action<StandInServers> test)
 	{
-		StandInServers servers = StandInServers.Start(0);
-		string save = Path.Combine(Path.GetTempPath(), "bf2-shop-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(save);
-		try
-		{
-			Game.Start(savePath: save, glsUrl: servers.GlsUrl);
-			test(servers);
-		}
-		finally
-		{
-			Game.Stop();
-			servers.Stop();
-		}
+		RunGame("shop", test);
 	}
 }

@@ -41,7 +41,7 @@ public class StageTests
 			}
 			CloseInfo();
 			Assert.False(Shows("Bluegill Pond"));
-			Assert.Empty(Exceptions());
+			Assert.Empty(Exceptions(log));
 		});
 	}
 
@@ -73,7 +73,7 @@ public class StageTests
 			}, 3000), string.Join(" ", states));
 			Assert.Equal(new[] { enANGLER_ACTION_STATE.CASTING_PREPARE, enANGLER_ACTION_STATE.CASTING, enANGLER_ACTION_STATE.WAITING_BITE,
 				enANGLER_ACTION_STATE.NIBBLE, enANGLER_ACTION_STATE.BITE, enANGLER_ACTION_STATE.MISSING, enANGLER_ACTION_STATE.STAND }, states);
-			Assert.Empty(Exceptions());
+			Assert.Empty(Exceptions(log));
 		});
 	}
 
@@ -108,7 +108,7 @@ public class StageTests
 			Assert.InRange(UserStagePlayingData.shared.GetPlayingData().good - good, SmartFish.shared.fWeight, SmartFish.shared.fWeight + 0.1f);
 			Assert.True(Field<float>(GUIFishingGaugeGood.shared, "fToGauge") > 0f);
 			Assert.True(Field<float>(GUIFishingGaugeStamina.shared, "fToGauge") < 1f);
-			Assert.Empty(Exceptions());
+			Assert.Empty(Exceptions(log));
 		});
 	}
 
@@ -133,7 +133,7 @@ public class StageTests
 			Game.Tap(50, 50);
 			TapText("Exit");
 			Expect(() => Game.Scene == SCENE_LEVEL_NAME.WORLD_MAP && PlayObjectRoot.prevShared == null);
-			Assert.Empty(Exceptions());
+			Assert.Empty(Exceptions(log));
 			string save = Host.PersistentDataPath;
 			Game.Stop();
 			Game.Start(savePath: save, glsUrl: servers.GlsUrl);
@@ -163,7 +163,7 @@ public class StageTests
 			Game.Frames(120);
 			Game.Tap(480, 320);
 			Expect(() => Game.Scene == SCENE_LEVEL_NAME.WORLD_MAP && PlayObjectRoot.prevShared == null);
-			Assert.Empty(Exceptions());
+			Assert.Empty(Exceptions(log));
 			Assert.True(Until(() =>
 			{
 				lock (servers.Store.Lock)
@@ -213,7 +213,7 @@ public class StageTests
 			Expect(() => GUIPopupFishingLevelUp.shared.isShow() && GUIPopupFishingLevelUp.shared.fShowTime > 3f && Shows("<color=#FFFFFFFF>You are now <color=#FFFFFFFF>Bronze</color>!</color>"));
 			Game.Tap(480, 320);
 			Expect(() => Game.Scene == SCENE_LEVEL_NAME.WORLD_MAP && PlayObjectRoot.prevShared == null);
-			Assert.Empty(Exceptions());
+			Assert.Empty(Exceptions(log));
 			Assert.Empty(UserStagePlayingData.shared.listPlayingDataHistory);
 			Assert.Equal(catches, UserFishRecord.shared.FishRecord.GetCatchTotalCount());
 			Assert.Equal(1, UserStageInfo.shared.GetStageInfo(Pond).clearCount);
@@ -264,7 +264,7 @@ public class StageTests
 			Assert.Equal(enANGLER_ACTION_STATE.SUCCESS, ProAngler.shared.state);
 			Assert.Equal(1, UserStagePlayingData.shared.GetPlayingData().fishingSuccessCount);
 			Assert.Equal(enSTAGE_PLAY_MODE.SIMULATION, UserStagePlayingData.shared.GetPlayingData().playMode);
-			Assert.Empty(Exceptions());
+			Assert.Empty(Exceptions(log));
 		});
 	}
 
@@ -304,7 +304,7 @@ public class StageTests
 			TapText("Cancel", "You beat the boss! Go on to the next stage?");
 			Expect(() => Game.Scene == SCENE_LEVEL_NAME.WORLD_MAP && PlayObjectRoot.prevShared == null);
 			Assert.True(UserStageInfo.shared.GetStageInfo(301010090).GetMinigameRemainingTime() > 0);
-			Assert.Empty(Exceptions());
+			Assert.Empty(Exceptions(log));
 		});
 	}
 
@@ -320,7 +320,7 @@ public class StageTests
 			Expect(() => Shows("Shop") && Shows("Aquarium") && Shows("Options") && Shows("Return"));
 			TapText("Exit");
 			Expect(() => Game.Scene == SCENE_LEVEL_NAME.WORLD_MAP && PlayObjectRoot.prevShared == null);
-			Assert.Empty(Exceptions());
+			Assert.Empty(Exceptions(log));
 		});
 	}
 
@@ -425,36 +425,10 @@ public class StageTests
 		Game.Frames(30);
 	}
 
-	// The exceptions logged since STAGE opened.
-	static List<string> Exceptions()
-	{
-		lock (log)
-		{
-			return log.FindAll(l => l.StartsWith("Exception"));
-		}
-	}
 
-	// The stand-in servers, a save folder and the program started, the goods the lock board sells (each stage's map, at
-	// its table price); then the test; the program and the servers stop (the folder stays, as Game.Start's own do: the
-	// next start's clean-up may still log into it).
+	// The program from its start against the stand-in servers (RunGame), the game's log kept.
 	static void Play(Action<StandInServers> test)
 	{
-		StandInServers servers = StandInServers.Start(0);
-		log.Clear();
-		Action<LogType, string> logged = (type, message) => { lock (log) { log.Add(type + ": " + message); } };
-		Host.Logged += logged;
-		string save = Path.Combine(Path.GetTempPath(), "bf2-stage-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(save);
-		try
-		{
-			Game.Start(savePath: save, glsUrl: servers.GlsUrl);
-			test(servers);
-		}
-		finally
-		{
-			Host.Logged -= logged;
-			Game.Stop();
-			servers.Stop();
-		}
+		RunGame("stage", test, log);
 	}
 }

@@ -37,7 +37,7 @@ public class TutorialTests
 				&& !Field<PlayObjectPanel>(GUITutorialGuide.shared, "panel").gameObject.activeSelf);
 			Tap(Field<PlayObjectBase>(GUITutorialMain.shared, "sprBack"));
 			Expect(() => Game.Scene == SCENE_LEVEL_NAME.MAIN_TITLE && MainMenuManager.shared != null && MainMenuManager.shared.mainMenuLevel == enMAINMENU_LEVEL.OPTION);
-			Assert.True(Exceptions().Count == 0, string.Join("\n", Exceptions()));
+			Assert.True(Exceptions(log).Count == 0, string.Join("\n", Exceptions(log)));
 		});
 	}
 
@@ -121,7 +121,7 @@ public class TutorialTests
 			Expect(() => GUIStageTutorial.shared == null && GUIPopupFishingPlayInfo.shared != null);
 			Assert.False(StageManager.shared.bTutorialMode);
 			Assert.True(UserProfileInfo.shared.bAracdeGreeting_Done);
-			Assert.True(Exceptions().Count == 0, string.Join("\n", Exceptions()));
+			Assert.True(Exceptions(log).Count == 0, string.Join("\n", Exceptions(log)));
 		});
 	}
 
@@ -148,7 +148,7 @@ public class TutorialTests
 			TapText("OK", "Leave the tutorial?");
 			Expect(() => Game.Scene == SCENE_LEVEL_NAME.TUTORIAL && GUITutorialMain.shared != null);
 			Assert.False(StageManager.bReTutorial);
-			Assert.True(Exceptions().Count == 0, string.Join("\n", Exceptions()));
+			Assert.True(Exceptions(log).Count == 0, string.Join("\n", Exceptions(log)));
 		});
 	}
 
@@ -173,7 +173,7 @@ public class TutorialTests
 				each();
 			}
 			return now == state;
-		}, 3000), "not in " + state + ": " + string.Join(" ", states) + "\n" + string.Join("\n", Exceptions()) + "\n" + Game.Dump());
+		}, 3000), "not in " + state + ": " + string.Join(" ", states) + "\n" + string.Join("\n", Exceptions(log)) + "\n" + Game.Dump());
 	}
 
 	static string State()
@@ -213,33 +213,10 @@ public class TutorialTests
 		}
 	}
 
-	static List<string> Exceptions()
-	{
-		lock (log)
-		{
-			return log.FindAll(l => l.StartsWith("Exception"));
-		}
-	}
 
-	// The stand-in servers, a save folder and the program started; then the test; the program and the servers stop.
+	// The program from its start against the stand-in servers (RunGame), the game's log kept.
 	static void Play(Action<StandInServers> test)
 	{
-		StandInServers servers = StandInServers.Start(0);
-		log.Clear();
-		Action<LogType, string> logged = (type, message) => { lock (log) { log.Add(type + ": " + message); } };
-		Host.Logged += logged;
-		string save = Path.Combine(Path.GetTempPath(), "bf2-tutorial-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(save);
-		try
-		{
-			Game.Start(savePath: save, glsUrl: servers.GlsUrl);
-			test(servers);
-		}
-		finally
-		{
-			Host.Logged -= logged;
-			Game.Stop();
-			servers.Stop();
-		}
+		RunGame("tutorial", test, log);
 	}
 }

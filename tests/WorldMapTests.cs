@@ -308,24 +308,15 @@ public class WorldMapTests
 	// next start's clean-up may still log into it).
 	static void Play(Action<StandInServers> test)
 	{
-		StandInServers servers = StandInServers.Start(0);
-		string save = Path.Combine(Path.GetTempPath(), "bf2-worldmap-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(save);
-		try
+		RunGame("worldmap", servers =>
 		{
-			Game.Start(savePath: save, glsUrl: servers.GlsUrl);
 			foreach (uint map in new uint[] { Creek, River })
 			{
 				BF2TableElementItemInfo item = BF2Table.shared.GetElement_STAGE(map).ItemInfo;
 				servers.Settings.Goods[(uint)item.GoodsCode] = new Goods { Kind = GoodsKind.Map, Price = (uint)item.BuyPrice, ItemCode = map };
 			}
 			test(servers);
-		}
-		finally
-		{
-			Game.Stop();
-			servers.Stop();
-		}
+		});
 	}
 
 	static List<WorldMapTopRankerPicture> Rankers()
