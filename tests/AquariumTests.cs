@@ -150,7 +150,7 @@ public class AquariumTests
 
 	// Taps the text's button of a popup on the aquarium's GUI root (PlayObjectRootGUI: its origin the screen's centre, where
 	// InputControl hands the GUI's handlers the touch), the only one on screen, once it stands (as Player.TapText).
-	static void TapGui(string text, string message = null)
+	internal static void TapGui(string text, string message = null)
 	{
 		Vector2 at = Vector2.zero;
 		int same = 0;
@@ -171,7 +171,7 @@ public class AquariumTests
 	}
 
 	// Whether a panel the control is on is coming in or going out (it takes no touch then).
-	static bool Moving(Transform t)
+	internal static bool Moving(Transform t)
 	{
 		for (; t != null; t = t.parent)
 		{
@@ -184,7 +184,7 @@ public class AquariumTests
 		return false;
 	}
 
-	static UIButton Control(string name)
+	internal static UIButton Control(string name)
 	{
 		GameObject go = GameObject.Find(name);
 		return go != null ? go.GetComponent<UIButton>() : null;
@@ -192,7 +192,7 @@ public class AquariumTests
 
 	// A tap at an EZ control's place on the screen (the UI camera: a pixel a unit, origin at the centre, y up), and the
 	// frame in which SEUIManager's input loop hears the release.
-	static void Tap(Component control)
+	internal static void Tap(Component control)
 	{
 		Expect(() => !GUIGlobalDialog.bIsShowingDialog() && !GUIGlobalWaitingServerResponse.Shared().IsWaiting() && control.gameObject.activeInHierarchy
 			&& !((control as EZControl)?.IsHidden() ?? false) && !Moving(control.transform));
@@ -203,7 +203,7 @@ public class AquariumTests
 
 	// A fish of the stage's Bluegill kept in the player's aquarium aqua (the server's record: a fish fed once, so not new),
 	// of the grade given (the server's: 1 the smallest).
-	static ulong Keep(StandInServers servers, byte aqua, byte grade)
+	internal static ulong Keep(StandInServers servers, byte aqua, byte grade)
 	{
 		lock (servers.Store.Lock)
 		{
@@ -217,7 +217,7 @@ public class AquariumTests
 	// The program started again after the first run: the title logs in (its review request declined), then its Aquarium
 	// button (before it, what the player comes back to is set); done once the loading's fade is over and the aquarium's
 	// buttons stand.
-	static void ToAquarium(StandInServers servers, Action before = null)
+	internal static void ToAquarium(StandInServers servers, Action before = null)
 	{
 		string save = Host.PersistentDataPath;
 		Game.Stop();
@@ -235,7 +235,7 @@ public class AquariumTests
 
 	// The stand-in servers, a save folder, the program started and a new player's first run; then the test; the program
 	// and the servers stop.
-	static void Play(Action<StandInServers> test)
+	internal static void Play(Action<StandInServers> test)
 	{
 		RunGame("aquarium", servers =>
 		{
