@@ -556,6 +556,7 @@ namespace ElmeMex.Game.BigFish2
                     m_retryLoginPacket = null;
                 }
                 m_socketState = SOCKET_STATE.NONE;
+                OnNotifyHandler(NOTIFY_EVENT_CODE.LOGOUT, (int)ERR_CODE.ERR_SUCCESS, null, null);
             }
             lock (m_retryPackets)
             {
@@ -565,7 +566,6 @@ namespace ElmeMex.Game.BigFish2
                 }
                 m_retryPackets.Clear();
             }
-            OnNotifyHandler(NOTIFY_EVENT_CODE.LOGOUT, (int)ERR_CODE.ERR_SUCCESS, null, null);
         }
         #endregion
 
