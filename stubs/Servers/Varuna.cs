@@ -520,22 +520,24 @@ namespace BF2.Servers
 			}
 			case 54:	// BUY_MULTIPLE_GOODS
 			{
-				List<uint> codes = ReadList(q, () => { uint g = q.Decode4(); q.Decode1(); return g; });
+				List<byte> extras = new List<byte>();
+				List<uint> codes = ReadList(q, () => { uint g = q.Decode4(); extras.Add(q.Decode1()); return g; });
 				Goods goods = null;
 				if (codes.Any(g => !set.Goods.TryGetValue(g, out goods) || goods.Kind == GoodsKind.Paid))
 					r = (uint)BFNetworkErrorCode.WRONG_GOODSCODE;
 				else if (codes.Sum(g => (long)set.Goods[g].Price) > u.Coin)
 					r = (uint)VARUNA_SERVER_ERROR.ERR_LACK_OF_COIN;
 				List<Action> after = new List<Action>();
-				foreach (uint g in codes)
+				uint before = u.Coin;
+				for (int i = 0; i < codes.Count && r == 0; i++)
 				{
+					u.Coin -= set.Goods[codes[i]].Price;
+					r = Grant(c, set.Goods[codes[i]], extras[i], after);
 					if (r != 0)
-						break;
-					u.Coin -= set.Goods[g].Price;
-					r = Grant(c, set.Goods[g], 0, after);
-					if (r != 0)
-						u.Coin += set.Goods[g].Price;
+						u.Coin += set.Goods[codes[i]].Price;
 				}
+				if (u.Coin != before)	// the coins paid, as every change of the user's coins is told
+					PointUpdated(c, POINT_TYPE.USER_COIN, unchecked(u.Coin - before), u.Coin);
 				c.Batch(() =>
 				{
 					c.SendT(54, o => { o.Encode4(r); if (r == 0) o.Encode4(u.Coin); });
