@@ -56,9 +56,10 @@ public class AquariumEditorTests
 		});
 	}
 
-	// A kept item, never placed, stands in the middle; with the inventory tab open it is dragged aside and Set. The
-	// position is kept on the device, and the next sync with the server (the title's loading, on the way out) sends it
-	// (POSITION_ITEM): the server holds it, and after the program starts again the item stands there.
+	// A kept item, never placed, stands in the middle; with the inventory tab open it is dragged aside, made a size bigger
+	// (ZoomIn: the third of five sizes to the fourth) and Set. Its place is kept on the device, and the next sync with the
+	// server (the title's loading, on the way out) sends it (POSITION_ITEM): the server holds it, and after the program
+	// starts again the item stands there.
 	[Fact]
 	public void KeptItemMovedAndSetStandsThereAndTheServerKnowsIt()
 	{
@@ -72,6 +73,7 @@ public class AquariumEditorTests
 			Drag(rock, -200f, 50f);
 			Vector2 at = rock.GetPosition();
 			Assert.True(at.x < middle.x - 100f);
+			AquariumTests.Tap(Control<UIButton>("ZoomIn"));
 			AquariumTests.Tap(Control<UIButton>("SetButton"));
 			Expect(() => !AquariumPlay.shared.EditorState);
 
@@ -82,7 +84,7 @@ public class AquariumEditorTests
 				lock (servers.Store.Lock)
 				{
 					AquaObjectData obj = servers.Store.FindByNickname("Angler1").Aquariums[0].Objects.Single();
-					return Stands(obj, at);
+					return Stands(obj, at) && obj.Scale == 4;
 				}
 			});
 			AquariumTests.ToAquarium(servers);
