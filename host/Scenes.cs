@@ -225,7 +225,8 @@ namespace BF2
 
 		// AquariumFishInfo (a fish tapped): the window over the top half of the screen (DialogBase/ImageBase, which it sizes
 		// to SEUIDialogOption.Size), the fish's state, coins, coin gauge and texts (the texts at AquariumFishObject's places),
-		// the move and sell buttons, and the aquarium chooser that the move button opens.
+		// the move and sell buttons, the aquarium chooser that the move button opens, and the button over the fish's name that
+		// renames it (the Inspector's handler, AquariumFishInfo.SetFishNameEditOK).
 		static void FishInfoDialog()
 		{
 			GameObject info = Ez.Node(null, "FishInfoDialog", 0f, 160f, 0f);
@@ -247,7 +248,9 @@ namespace BF2
 			Ez.Text(info, "FishInfoNotice", 0f, 50f, -5f);
 			Ez.Text(info, "FishInfoWeightLength", -124f, -138f, -5f);
 			Ez.Text(info, "FishCreateCoinLaterHour", 66f, -110f, -6f);
-			Add<AquariumFishInfo>(info);
+			UIButton name = Ez.Button(info, "FishInfoName", -126f, -54f, -5f, 200f, 48f);
+			name.scriptWithMethodToInvoke = Add<AquariumFishInfo>(info);
+			name.methodToInvoke = "SetFishNameEditOK";
 		}
 
 		// AquariumEditorUI (the editor button): the bar of items along the top (the code adds its lists there), the cart

@@ -655,10 +655,13 @@ namespace BF2.Servers
 				});
 				break;
 			}
-			case 66:	// DO_ACTION: done, params back
+			case 66:	// DO_ACTION: done, params back; a LIKE (0) of user p[0] is a charm point of that aquarium's ranking
 			{
 				byte id = q.Decode1();
 				uint[] p = { q.Decode4(), q.Decode4(), q.Decode4(), q.Decode4() };
+				UserData liked = id == 0 ? m_store.FindUser(p[0]) : null;
+				if (liked != null)
+					m_store.SetScore(Store.ResetRankingAqua, 0, liked.SN, liked.PointAqua + ++liked.Popularity, liked.Popularity, false);
 				c.SendT(66, o => { o.Encode4(0); o.Encode1(id); foreach (uint x in p) o.Encode4(x); });
 				break;
 			}
