@@ -64,14 +64,18 @@ public class AquariumTests
 	}
 
 	// The chooser (the aquarium button, bottom right) shows the second aquarium and its fish; the third, not yet the
-	// player's, is offered for 5000 coins. (The purchase itself, BUY_GOODS, is left out: PacketHandler_BuyGoods waits for
-	// the aquarium's news only within the frame of the reply, a race of the client's.)
+	// player's, is offered for 5000 coins and bought (BUY_GOODS, then the server's NOTIFY_AQUARIUM_UPDATED): it is shown.
 	[Fact]
-	public void ChooserShowsTheSecondAquariumAndOffersTheThird()
+	public void ChooserShowsTheSecondAquariumAndBuysTheThird()
 	{
 		Play(servers =>
 		{
 			Keep(servers, 1, 1);
+			lock (servers.Store.Lock)
+			{
+				servers.Store.FindByNickname("Angler1").Coin = 6000;
+				servers.Settings.Goods[140700010] = new Goods { Kind = GoodsKind.Aquarium, Price = 5000 };
+			}
 			ToAquarium(servers);
 			Assert.Empty(AquariumPlay.shared.GetAquariumInfo().dicCatchedFishInfo);
 			Tap(Control("AquaChange"));
@@ -82,10 +86,14 @@ public class AquariumTests
 
 			Tap(Control("AquaChange"));
 			Tap(Control("AquaChange3"));
-			TapGui("Cancel", "Buy another aquarium for 5000 coins?");
-			Expect(() => !GUIGlobalDialog.bIsShowingDialog());
-			Assert.Equal(1, AquariumPlay.shared.CurrAquariumIndex);
-			Assert.False(AquariumPlay.shared.GetAquariumInfo(2).enabled);
+			TapGui("OK", "Buy another aquarium for 5000 coins?");
+			Expect(() => AquariumPlay.shared.GetAquariumInfo(2).enabled && !GUIGlobalWaitingServerResponse.Shared().IsWaiting());
+			Assert.Equal(2, AquariumPlay.shared.CurrAquariumIndex);
+			Assert.Equal(1000, UserProfileInfo.shared.GetCoin());
+			lock (servers.Store.Lock)
+			{
+				Assert.Equal(3, servers.Store.FindByNickname("Angler1").Aquariums.Count);
+			}
 		});
 	}
 

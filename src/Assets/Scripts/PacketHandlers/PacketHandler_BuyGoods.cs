@@ -154,14 +154,15 @@ public class PacketHandler_BuyGoods : BFPacketHandler
 				
 				if( retCode == 0 )
 				{
-					bWaitingResponse = true;
-					
 					if( iapData1 == null || iapData1.Length == 0 )
 					{
 						Result(enPACKET_HANDLER_BUY_GOODS_RESULT.SUCCESS, null);
 					}
 					else
+					{
+						bWaitingResponse = true;
 						GUIGlobalWaitingServerResponse.Shared().PushResponse(NOTIFY_EVENT_CODE.NOTIFY_BUY_GOODS_COMPLETED);
+					}
 				}
 				else
 				{
