@@ -20,20 +20,22 @@ public class StageTests
 	// the log since STAGE opened
 	static readonly List<string> log = new List<string>();
 
-	// STAGE opens from the world map: the map, the angler, the fish and the HUD, without an exception; the stage info
-	// popup shows the stage and its mode, and a tap (after its first 2 s) puts it away.
+	// STAGE opens from the world map: the map, the angler, Electra (the assistant a player gets by rating the game), the
+	// fish and the HUD, without an exception; the stage info popup shows the stage and its mode, and a tap (after its
+	// first 2 s) puts it away.
 	[Fact]
 	public void StageOpensWithItsAnglerFishAndHudAndItsInfo()
 	{
 		Play(servers =>
 		{
-			ToStage(servers);
+			ToStage(servers, false, enASSISTANT.ELECTRA);
 			Expect(() => Shows("Bluegill Pond") && Shows("Arcade mode") && Shows("Arcade: quick fights.\nJoe: a long cast.\n"));
 			Assert.Equal(Pond, StageManager.shared.tableStage.UIID);
 			Assert.False(StageManager.shared.bTutorialMode);
 			Assert.NotNull(BF2Stage.shared.GetCellInfo().GetCellInfoFromScreenPos(new Vector2(600, 340)));
 			Assert.NotNull(SmartFish.shared);
 			Assert.Equal(enANGLER_ACTION_STATE.STAND, ProAngler.shared.state);
+			Assert.Equal(enASSISTANT.ELECTRA, ProAssistant.shared.assistant);
 			foreach (Type hud in new Type[] { typeof(GUICastingButton), typeof(GUICastingGauge), typeof(GUIFishingReel), typeof(GUIFishingTension),
 				typeof(GUIFishingGaugeStamina), typeof(GUIPopupFishingResult), typeof(GUIStagePause), typeof(GUIPopupFishingStageClear) })
 			{
@@ -142,15 +144,14 @@ public class StageTests
 		});
 	}
 
-	// The Bad gauge full: a second lost fish (with Electra, the assistant a player gets by rating the game) ends the stage
-	// in the game over, whose tap (after 4 s) goes back to WORLD_MAP; the failed play is counted and reaches the stand-in
-	// Varuna.
+	// The Bad gauge full: a second lost fish (with no assistant) ends the stage in the game over, whose tap (after 4 s)
+	// goes back to WORLD_MAP; the failed play is counted and reaches the stand-in Varuna.
 	[Fact]
 	public void FullBadGaugeEndsTheStageInTheGameOver()
 	{
 		Play(servers =>
 		{
-			ToStage(servers, false, enASSISTANT.ELECTRA);
+			ToStage(servers);
 			CloseInfo();
 			Hook();
 			Game.Drag(480, 320, 480, 320, 60);

@@ -89,7 +89,8 @@ public class GUIPopupFishingEnding : MonoBehaviour
 		
 		InputControl.shared.ADD_DelegateMethod(TouchBegin, null, null, (int)enINPUT_LAYER.INGAME_START+13 );
 		
-		ProAssistant.shared.enabled = false;
+		if( ProAssistant.shared  != null )
+			ProAssistant.shared.enabled = false;
 		ProAngler.shared.enabled = false;
 		GUIFishingTension.shared.enabled = false;	
 		
