@@ -21,16 +21,16 @@ public class AquariumEditorTests
 	[Fact]
 	public void CartBuysTheItemWhichStandsWhereItWasPut()
 	{
-		Play(servers =>
+		AquariumTests.Play(servers =>
 		{
 			ToEditor(servers);
 			AnimationPlay rock = Preview(0, 0);
 			Drag(rock, -200f, 50f);
 			Vector2 at = rock.GetPosition();
 			Assert.NotEqual(new Vector2(240f, 320f), at);
-			AquariumTests.Tap(Control<UIButton>("ItemInCartButton"));
-			Assert.Equal(1, Control<UIScrollList>("CartItemList").Count);
-			AquariumTests.Tap(Control<UIButton>("BuyAllButton"));
+			AquariumTests.Tap(AquariumTests.Control<UIButton>("ItemInCartButton"));
+			Assert.Equal(1, AquariumTests.Control<UIScrollList>("CartItemList").Count);
+			AquariumTests.Tap(AquariumTests.Control<UIButton>("BuyAllButton"));
 			ulong sn = 0;
 			Expect(() =>
 			{
@@ -42,14 +42,14 @@ public class AquariumEditorTests
 				}
 			});
 			Assert.Equal(900, UserProfileInfo.shared.GetCoin());
-			Assert.Equal(0, Control<UIScrollList>("CartItemList").Count);
+			Assert.Equal(0, AquariumTests.Control<UIScrollList>("CartItemList").Count);
 			Assert.Same(rock, AquariumPlay.shared.dicAniPlay[sn]);
 			lock (servers.Store.Lock)
 			{
 				Assert.Equal(900u, servers.Store.FindByNickname("Angler1").Coin);
 			}
 
-			AquariumTests.Tap(Control<UIButton>("CancelButton"));
+			AquariumTests.Tap(AquariumTests.Control<UIButton>("CancelButton"));
 			Expect(() => !AquariumPlay.shared.EditorState);
 			AquariumTests.ToAquarium(servers);
 			Assert.True(Vector2.Distance(at, AquariumPlay.shared.dicAniPlay[sn].GetPosition()) < 0.02f);
@@ -63,7 +63,7 @@ public class AquariumEditorTests
 	[Fact]
 	public void KeptItemMovedAndSetStandsThereAndTheServerKnowsIt()
 	{
-		Play(servers =>
+		AquariumTests.Play(servers =>
 		{
 			ulong sn = KeepRock(servers);
 			ToEditor(servers);
@@ -73,8 +73,8 @@ public class AquariumEditorTests
 			Drag(rock, -200f, 50f);
 			Vector2 at = rock.GetPosition();
 			Assert.True(at.x < middle.x - 100f);
-			AquariumTests.Tap(Control<UIButton>("ZoomIn"));
-			AquariumTests.Tap(Control<UIButton>("SetButton"));
+			AquariumTests.Tap(AquariumTests.Control<UIButton>("ZoomIn"));
+			AquariumTests.Tap(AquariumTests.Control<UIButton>("SetButton"));
 			Expect(() => !AquariumPlay.shared.EditorState);
 
 			// out to the title, whose loading syncs with the server; then the program again, and the aquarium
@@ -97,12 +97,12 @@ public class AquariumEditorTests
 	[Fact]
 	public void SoldItemLeavesTheAquariumAndTheServer()
 	{
-		Play(servers =>
+		AquariumTests.Play(servers =>
 		{
 			ulong sn = KeepRock(servers);
 			ToEditor(servers);
 			ToInventory();
-			UIScrollList items = Control<UIScrollList>("InvenItemList");
+			UIScrollList items = AquariumTests.Control<UIScrollList>("InvenItemList");
 			Assert.Equal(1, items.Count);
 			AquariumTests.Tap(items.GetItem(0).transform.FindChild("SellBtn"));
 			AquariumTests.TapGui("OK", "Sell this item? It gives no coins back.");
@@ -121,7 +121,7 @@ public class AquariumEditorTests
 	[Fact]
 	public void BackButtonPutsTheItemBehindTheOtherAndTheServerKeepsTheOrder()
 	{
-		Play(servers =>
+		AquariumTests.Play(servers =>
 		{
 			ulong first = KeepRock(servers), second = KeepRock(servers);
 			ToEditor(servers);
@@ -132,9 +132,9 @@ public class AquariumEditorTests
 			Assert.True(top.GetBoundaryRect(out r));
 			Game.Tap(r.center.x, r.center.y);
 			Expect(() => AquariumEditorUI.shared.ActiveAniPlay == top);
-			AquariumTests.Tap(Control<UIButton>("Back"));
+			AquariumTests.Tap(AquariumTests.Control<UIButton>("Back"));
 			Assert.True(top.GetLayerInManager() < under.GetLayerInManager());
-			AquariumTests.Tap(Control<UIButton>("SetButton"));
+			AquariumTests.Tap(AquariumTests.Control<UIButton>("SetButton"));
 			Expect(() => !AquariumPlay.shared.EditorState);
 
 			AquariumTests.Tap(AquariumTests.Control("ExitButton"));
@@ -155,7 +155,7 @@ public class AquariumEditorTests
 	[Fact]
 	public void CouponIsOfferedForTheCartAndTheCartIsBought()
 	{
-		Play(servers =>
+		AquariumTests.Play(servers =>
 		{
 			lock (servers.Store.Lock)
 			{
@@ -163,8 +163,8 @@ public class AquariumEditorTests
 			}
 			ToEditor(servers);
 			Preview(0, 0);
-			AquariumTests.Tap(Control<UIButton>("ItemInCartButton"));
-			AquariumTests.Tap(Control<UIButton>("BuyAllButton"));
+			AquariumTests.Tap(AquariumTests.Control<UIButton>("ItemInCartButton"));
+			AquariumTests.Tap(AquariumTests.Control<UIButton>("BuyAllButton"));
 			AquariumTests.TapGui("OK", "80 coins (20 off)");
 			Expect(() =>
 			{
@@ -174,7 +174,7 @@ public class AquariumEditorTests
 					return user.Aquariums[0].Objects.Count == 1 && UserProfileInfo.shared.GetCoin() == user.Coin && !GUIGlobalWaitingServerResponse.Shared().IsWaiting();
 				}
 			});
-			Assert.Equal(0, Control<UIScrollList>("CartItemList").Count);
+			Assert.Equal(0, AquariumTests.Control<UIScrollList>("CartItemList").Count);
 		});
 	}
 
@@ -182,7 +182,7 @@ public class AquariumEditorTests
 	[Fact]
 	public void CartRefusesAnItemBeyondThePlayersCoins()
 	{
-		Play(servers =>
+		AquariumTests.Play(servers =>
 		{
 			lock (servers.Store.Lock)
 			{
@@ -190,10 +190,10 @@ public class AquariumEditorTests
 			}
 			ToEditor(servers);
 			Preview(0, 0);
-			AquariumTests.Tap(Control<UIButton>("ItemInCartButton"));
+			AquariumTests.Tap(AquariumTests.Control<UIButton>("ItemInCartButton"));
 			AquariumTests.TapGui("Cancel", "Not enough coins. Go to the coin shop?");
 			Expect(() => !GUIGlobalDialog.bIsShowingDialog());
-			Assert.Equal(0, Control<UIScrollList>("CartItemList").Count);
+			Assert.Equal(0, AquariumTests.Control<UIScrollList>("CartItemList").Count);
 		});
 	}
 
@@ -203,7 +203,7 @@ public class AquariumEditorTests
 		servers.Settings.Goods[RoundRock] = new Goods { Kind = GoodsKind.AquaObject, Price = 100, ItemCode = RoundRock };
 		AquariumTests.ToAquarium(servers);
 		AquariumTests.Tap(AquariumTests.Control("AquaEditorButton"));
-		Expect(() => AquariumEditorUI.shared != null && AquariumPlay.shared.EditorState && !AquariumTests.Moving(Control<UIScrollList>("ItemScrollList").transform));
+		Expect(() => AquariumEditorUI.shared != null && AquariumPlay.shared.EditorState && !AquariumTests.Moving(AquariumTests.Control<UIScrollList>("ItemScrollList").transform));
 	}
 
 	// A Round rock the player keeps in the first aquarium, not yet placed (the server's -1000, -1000).
@@ -220,7 +220,7 @@ public class AquariumEditorTests
 	// The bar's category, then its item: the item shown in the aquarium, to be placed.
 	static AnimationPlay Preview(int category, int item)
 	{
-		AquariumTests.Tap((Component)Control<UIScrollList>("ItemScrollList").GetItem(category));
+		AquariumTests.Tap((Component)AquariumTests.Control<UIScrollList>("ItemScrollList").GetItem(category));
 		UIScrollList list = Field<UIScrollList[]>(AquariumEditorUI.shared, "scrollSubListThemes")[category];
 		Expect(() => list.gameObject.activeInHierarchy);
 		AquariumTests.Tap((Component)list.GetItem(item));
@@ -231,9 +231,9 @@ public class AquariumEditorTests
 	// The inventory tab (right of the cart's, at the same point).
 	static void ToInventory()
 	{
-		Vector3 p = Control<UIRadioBtn>("InvenRadio").transform.position;
+		Vector3 p = AquariumTests.Control<UIRadioBtn>("InvenRadio").transform.position;
 		Game.Tap(480f + p.x + 48f, 320f - p.y);
-		Expect(() => Control<UIButton>("SetButton") != null && !Control<UIButton>("SetButton").IsHidden());
+		Expect(() => AquariumTests.Control<UIButton>("SetButton") != null && !AquariumTests.Control<UIButton>("SetButton").IsHidden());
 	}
 
 	// A drag of the item by dx, dy on the screen.
@@ -249,16 +249,5 @@ public class AquariumEditorTests
 	static bool Stands(AquaObjectData obj, Vector2 at)
 	{
 		return Math.Abs(Math.Abs((int)obj.X) - 2000 - at.x * 100f) <= 1f && Math.Abs((int)obj.Y - at.y * 100f) <= 1f;
-	}
-
-	static T Control<T>(string name) where T : Component
-	{
-		GameObject go = GameObject.Find(name);
-		return go != null ? go.GetComponent<T>() : null;
-	}
-
-	static void Play(Action<StandInServers> test)
-	{
-		AquariumTests.Play(test);
 	}
 }

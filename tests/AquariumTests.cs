@@ -138,13 +138,7 @@ public class AquariumTests
 		{
 			Keep(servers, 0, 2);
 			ToAquarium(servers);
-			Expect(() => AquariumFishObjectManager.shared.ListFishObject.Count == 1);
-			AquariumFishObject fish = AquariumFishObjectManager.shared.ListFishObject[0].GetComponent<AquariumFishObject>();
-			Expect(() => fish._ObjAniPlay_.GetPosition().x > 200f && fish._ObjAniPlay_.GetPosition().x < 760f);
-			SERect rect;
-			Assert.True(fish._ObjAniPlay_.GetBoundaryRect(out rect));
-			Game.Tap(rect.center.x, rect.center.y);
-			Expect(() => AquariumFishInfo.shared != null);
+			OpenFishInfo();
 			Tap(Control("FishInfoSell"));
 			TapGui("OK", "Sell this fish for 10 coins?");	// the Bluegill's table price (coin=10,30) for its grade
 			Expect(() => AquariumPlay.shared.GetAquariumInfo().dicCatchedFishInfo.Count == 0 && !GUIGlobalWaitingServerResponse.Shared().IsWaiting());
@@ -194,8 +188,25 @@ public class AquariumTests
 
 	internal static UIButton Control(string name)
 	{
+		return Control<UIButton>(name);
+	}
+
+	internal static T Control<T>(string name) where T : Component
+	{
 		GameObject go = GameObject.Find(name);
-		return go != null ? go.GetComponent<UIButton>() : null;
+		return go != null ? go.GetComponent<T>() : null;
+	}
+
+	// The first fish's info window (the fish tapped once it swims in view).
+	internal static void OpenFishInfo()
+	{
+		Expect(() => AquariumFishObjectManager.shared.ListFishObject.Count == 1);
+		AquariumFishObject fish = AquariumFishObjectManager.shared.ListFishObject[0].GetComponent<AquariumFishObject>();
+		Expect(() => fish._ObjAniPlay_.GetPosition().x > 200f && fish._ObjAniPlay_.GetPosition().x < 760f);
+		SERect rect;
+		Assert.True(fish._ObjAniPlay_.GetBoundaryRect(out rect));
+		Game.Tap(rect.center.x, rect.center.y);
+		Expect(() => AquariumFishInfo.shared != null && AquariumFishInfo.shared.bIsBringInForwardEnd());
 	}
 
 	// A tap at an EZ control's place on the screen (the UI camera: a pixel a unit, origin at the centre, y up), and the

@@ -25,7 +25,7 @@ public class AquariumVisitTests
 		{
 			ulong sn = AquariumTests.Keep(servers, 0, 2);
 			AquariumTests.ToAquarium(servers);
-			OpenFishInfo();
+			AquariumTests.OpenFishInfo();
 			AquariumTests.Tap(AquariumTests.Control("FishInfoName"));
 			TypeName("");
 			AquariumTests.TapGui("OK", "Nicknames are 3 to 10 letters.");
@@ -54,7 +54,7 @@ public class AquariumVisitTests
 		{
 			ulong sn = AquariumTests.Keep(servers, 0, 2);
 			AquariumTests.ToAquarium(servers);
-			OpenFishInfo();
+			AquariumTests.OpenFishInfo();
 			AquariumTests.Tap(AquariumTests.Control("FishInfoAquariumMove"));
 			AquariumTests.Tap(AquariumTests.Control("Aquarium2"));
 			AquariumTests.TapGui("OK", "The fish moved to the other aquarium.");
@@ -219,17 +219,5 @@ public class AquariumVisitTests
 		Tap(Field<PlayObjectBase>(Week(), "sprAquariumVisitButton"));
 		Expect(() => Game.Scene == SCENE_LEVEL_NAME.AQUARIUM && PlayObjectRoot.prevShared == null && AquariumPlay.shared.GetbIsInitMenu()
 			&& UserAquariumInfo.GetbVisitMode() && !AquariumPlay.shared.AquariumUIShared.Panel.IsTransitioning);
-	}
-
-	// The first fish's info window (the fish tapped once it swims in view).
-	static void OpenFishInfo()
-	{
-		Expect(() => AquariumFishObjectManager.shared.ListFishObject.Count == 1);
-		AquariumFishObject fish = AquariumFishObjectManager.shared.ListFishObject[0].GetComponent<AquariumFishObject>();
-		Expect(() => fish._ObjAniPlay_.GetPosition().x > 200f && fish._ObjAniPlay_.GetPosition().x < 760f);
-		SERect rect;
-		Assert.True(fish._ObjAniPlay_.GetBoundaryRect(out rect));
-		Game.Tap(rect.center.x, rect.center.y);
-		Expect(() => AquariumFishInfo.shared != null && AquariumFishInfo.shared.bIsBringInForwardEnd());
 	}
 }
