@@ -473,6 +473,11 @@ namespace BF2
 			{
 				sb.Append(" \"").Append(sprite.text.Replace("\n", "\\n")).Append('"');
 			}
+			AudioSource audio = go.GetComponent<AudioSource>();
+			if (audio != null && audio.clip != null)
+			{
+				sb.Append(" clip ").Append(audio.clip.name).Append(audio.isPlaying ? " playing" : "");
+			}
 			return sb.ToString();
 		}
 

@@ -23,6 +23,20 @@ public class StartTests
 		Assert.Contains("TITLE.ANI [AnimationPlay]", Game.Dump());
 	}
 
+	// The title's music, its map's BGM, is loaded and playing; a button's tap (the account dialog's Guest) starts the
+	// button's effect.
+	[Fact]
+	public void TitlePlaysItsMusicAndAButtonItsEffect()
+	{
+		ToTitle();
+		Assert.Equal("BGM_TITLE", BGMScript.shared.audio.clip.name);
+		Assert.True(BGMScript.shared.audio.isPlaying);
+		SESoundInfo button = SESoundTable.shared.GetSoundInfo(enSoundType.GUI, (int)GUI_SOUND_TYPE.BUTTON);
+		Assert.False(SESoundManager.shared.isPlaying(button));
+		Player.TapText("Guest");
+		Assert.True(SESoundManager.shared.isPlaying(button));
+	}
+
 	[Fact]
 	public void SceneSwitchRunsThroughLoadingAndTheBackKeyReturns()
 	{

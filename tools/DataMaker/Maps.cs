@@ -60,7 +60,13 @@ public class Maps
 	public void Files(Dictionary<string, byte[]> files)
 	{
 		foreach (Bfs b in all)
+		{
 			files["MAPS/" + b.row.Arg(0).ToUpperInvariant() + ".BFS"] = W.Bytes(w => Write(w, b));
+			// each music's clip, a WAV where BF2Stage.SetBGM loads it: Sound/BGM/FILE less its extension
+			foreach (Map m in b.maps)
+				foreach (Row r in m.bgms)
+					files["SOUND/BGM/" + (r.Arg(0).Contains('.') ? r.Arg(0)[..^4] : r.Arg(0)).ToUpperInvariant() + ".WAV"] = Misc.BlankWav();
+		}
 	}
 
 	static void Write(W w, Bfs b)

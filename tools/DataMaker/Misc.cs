@@ -3,7 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 
-// SOUND/SOUND.DAT (SESoundTable.Load) and TABLE/FONTCONTAINCHARS.DAT (SETextMesh.LoadContainCharacter).
+// SOUND/SOUND.DAT (SESoundTable.Load), a blank clip for each of its sounds, and TABLE/FONTCONTAINCHARS.DAT
+// (SETextMesh.LoadContainCharacter).
 public class Misc
 {
 	// enSoundType, the folders SESoundTable indexes
@@ -75,6 +76,37 @@ public class Misc
 					w.Write(!r.Bool("stop"));	// read inverted: stop when the motion changes
 				}
 			}
+		});
+	}
+
+	// Each sound's clip, a WAV at the path the table names less its extension (the path SESoundTable loads)
+	public void Clips(Dictionary<string, byte[]> files)
+	{
+		foreach (SortedDictionary<int, Row> folder in sounds)
+			foreach (Row r in folder?.Values ?? Enumerable.Empty<Row>())
+				files[r.Arg(2)[..^4].ToUpperInvariant() + ".WAV"] = BlankWav();
+	}
+
+	// A blank placeholder clip: a PCM WAV of a quarter second of silence (8000 Hz, 8 bits, mono)
+	public static byte[] BlankWav()
+	{
+		const int rate = 8000, samples = rate / 4;
+		return W.Bytes(w =>
+		{
+			w.Write(Encoding.ASCII.GetBytes("RIFF"));
+			w.Write(36 + samples);
+			w.Write(Encoding.ASCII.GetBytes("WAVEfmt "));
+			w.Write(16);
+			w.Write((short)1);	// PCM
+			w.Write((short)1);	// channels
+			w.Write(rate);
+			w.Write(rate);	// bytes a second
+			w.Write((short)1);	// bytes a sample
+			w.Write((short)8);	// bits a sample
+			w.Write(Encoding.ASCII.GetBytes("data"));
+			w.Write(samples);
+			for (int i = 0; i < samples; i++)
+				w.Write((byte)0x80);	// silence, 8-bit samples being unsigned
 		});
 	}
 

@@ -7,7 +7,7 @@ using System.Runtime.CompilerServices;
 // the binary data the game's own readers load into the Resources folder:
 //   dotnet run --project tools/DataMaker [LIST [OUTDIR]]      (from the project root; OUTDIR defaults to ./Resources)
 // Each file is written as Resources/<UPPER PATH>.bytes, which Resources.Load finds as "<UPPER PATH>", the path
-// SEBinaryReader.GetBinaryReaderFromResources asks for.
+// SEBinaryReader.GetBinaryReaderFromResources asks for; a sound's clip as Resources/<UPPER PATH>.WAV, an AudioClip.
 public static class Program
 {
 	public static int Main(string[] args)
@@ -34,11 +34,12 @@ public static class Program
 			files["TABLE/TABLE.HTB"] = table.Write();
 			files["SOUND/SOUND.DAT"] = misc.Sound();
 			files["TABLE/FONTCONTAINCHARS.DAT"] = misc.FontChars();
+			misc.Clips(files);
 			maps.Files(files);
 			art.Files(files);
 			foreach (KeyValuePair<string, byte[]> f in files)
 			{
-				string path = Path.Combine(outDir, f.Key + ".bytes");
+				string path = Path.Combine(outDir, f.Key + (f.Key.EndsWith(".WAV") ? "" : ".bytes"));
 				Directory.CreateDirectory(Path.GetDirectoryName(path));
 				File.WriteAllBytes(path, f.Value);
 				Console.WriteLine(path + " (" + f.Value.Length + " bytes)");

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text;
 
 namespace UnityEngine
 {
@@ -79,7 +80,7 @@ namespace UnityEngine
 			return asset;
 		}
 
-		// Images load as Texture2D, sounds as AudioClip, fonts as Font, any other file (X.bytes, X.txt, TABLE.HTB.bytes) as a TextAsset.
+		// Images load as Texture2D, sounds as AudioClip (a WAV with its length), fonts as Font, any other file (X.bytes, X.txt, TABLE.HTB.bytes) as a TextAsset.
 		static Object LoadFile(string file)
 		{
 			string name = Path.GetFileNameWithoutExtension(file);
@@ -93,6 +94,7 @@ namespace UnityEngine
 					texture.name = name;
 					return texture;
 				case ".wav":
+					return new AudioClip { name = name, length = WavLength(File.ReadAllBytes(file)) };
 				case ".ogg":
 				case ".mp3":
 					return new AudioClip { name = name };
@@ -102,6 +104,25 @@ namespace UnityEngine
 				default:
 					return new TextAsset { name = name, data = File.ReadAllBytes(file) };
 			}
+		}
+
+		// A PCM WAV's seconds: its data chunk's size over the bytes a second its fmt chunk gives (0, unknown, without them).
+		static float WavLength(byte[] wav)
+		{
+			int bytesPerSecond = 0;
+			for (int at = 12; at + 8 <= wav.Length; at += 8 + BitConverter.ToInt32(wav, at + 4))
+			{
+				string id = Encoding.ASCII.GetString(wav, at, 4);
+				if (id == "fmt ")
+				{
+					bytesPerSecond = BitConverter.ToInt32(wav, at + 16);
+				}
+				else if (id == "data" && bytesPerSecond > 0)
+				{
+					return BitConverter.ToInt32(wav, at + 4) / (float)bytesPerSecond;
+				}
+			}
+			return 0f;
 		}
 
 		static Dictionary<string, List<string>> Index()
