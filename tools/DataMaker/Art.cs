@@ -4,7 +4,8 @@ using static AniIspWriter;
 
 // The placeholder art, blank .ISP and .ANI files written through AniIsp.cs:
 //   isp PATH [motions=1 size=64,64 col=0]: one white sprite of that size with a full-size collision box of type col,
-//     and that many single-frame motions, all showing it
+//     and that many single-frame motions, all showing it; at=MOTION:X:Y,... shows it in motion MOTION moved by X,Y
+//     (its centre from the motion's origin)
 //   ani PATH [anims=1 tracks=MAIN isp=DATA/HELPER/BLANK.ISP motion=0 length=0 pos=0,0 event=...]: that many animations,
 //     each with the named tracks linking motion 'motion' of the ISP at frame 0 (and again at frame 'length', its last
 //     frame), placed at pos (pixels from the animation's origin; one X,Y for every track, or one a track in order);
@@ -54,10 +55,12 @@ public class Art
 		Sprite s = new Sprite { W = size[0], H = size[1] };
 		s.Boxes.Add(Box.Full(size[0], size[1], r.Int("col", 0)));
 		isp.Sprites.Add(s);
-		for (int i = r.Int("motions", 1); i > 0; i--)
+		string[] moves = r.Str("at", "").Split(',', StringSplitOptions.RemoveEmptyEntries);
+		for (int i = 0; i < r.Int("motions", 1); i++)
 		{
+			string[] at = Array.Find(moves, m => Row.ToInt(m.Split(':')[0]) == i)?.Split(':') ?? new[] { "", "0", "0" };
 			MotionFrame f = new MotionFrame();
-			f.Sets.Add(new FrameSet());
+			f.Sets.Add(new FrameSet { MoveX = Row.ToFloat(at[1]), MoveY = Row.ToFloat(at[2]) });
 			Motion m = new Motion();
 			m.Frames.Add(f);
 			isp.Motions.Add(m);
