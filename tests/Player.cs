@@ -61,6 +61,13 @@ public static class Player
 		return Texts(text).Count > 0;
 	}
 
+	// Whether the object lies wholly on the 960×640 screen.
+	public static bool OnScreen(PlayObjectBase obj)
+	{
+		SERect rect;
+		return obj.GetBoundaryRect(out rect) && rect.left >= 0f && rect.top >= 0f && rect.right <= 960f && rect.bottom <= 640f;
+	}
+
 	// Taps a button once the player could: it stands (no panel it is on moves, scales or fades: popups take no touch until
 	// then) and has kept its place for 10 frames, and no reply is awaited (the waiting screen takes the touches).
 	public static void Tap(PlayObjectBase button)
@@ -105,9 +112,8 @@ public static class Player
 		Game.Type(name);
 	}
 
-	// A new player's first run from the title's create-account dialog: Guest (GET_GUEST_ID), Joe (the placeholder art
-	// stacks the anglers on the board's middle: Joe, the first, takes the tap), Next, OK, the nickname, OK (REGISTER_USER,
-	// LOGIN and the sync); done when the game heads for the world map.
+	// A new player's first run from the title's create-account dialog: Guest (GET_GUEST_ID), Joe (in the board's middle),
+	// Next, OK, the nickname, OK (REGISTER_USER, LOGIN and the sync); done when the game heads for the world map.
 	public static void FirstRun(string nickname)
 	{
 		TapText("Guest");

@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
 using BF2;
@@ -22,7 +23,7 @@ public class PlayerAccountTests
 		StandInServers servers = StandInServers.Start(0);
 		try
 		{
-			uint joe = UserInventoryItemID.GetCharacterTableIDByAnglerType(enANGLER.JOE);
+			uint joe = UserInventoryItemID.GetCharacterTableIDByAnglerType(enANGLER.JOE), ariel = UserInventoryItemID.GetCharacterTableIDByAnglerType(enANGLER.ARIEL);
 			UserData other;
 			lock (servers.Store.Lock)
 			{
@@ -41,10 +42,9 @@ public class PlayerAccountTests
 			Assert.True(GLSLoader.shared.GetServerAddress("server1", out ip, out port));	// BFProxyServer's Varuna, from the GLS
 			Assert.Equal(servers.VarunaPort, port);
 
-			// an angler (the placeholder art stacks the three on the board's middle: Joe, the first, takes the tap), Next, OK,
-			// then a nickname another player has
-			Game.Tap(480, 320);
-			Assert.True(Shows("Joe"));
+			// an angler (Ariel, on the board's right: her name shows on the screen), Next, OK, then a nickname another player has
+			Game.Tap(760, 320);
+			Assert.True(OnScreen(Texts("Ariel").Single()));
 			TapText("Next");
 			TapText("OK");
 			TypeName("Angler");
@@ -68,7 +68,7 @@ public class PlayerAccountTests
 				Assert.NotNull(user);
 				Assert.Equal((byte)USER_TYPE_CODE.GUEST, user.Type);
 				Assert.Equal("Angler1", user.Nickname);
-				Assert.Equal(new[] { joe }, user.Characters);
+				Assert.Equal(new[] { ariel }, user.Characters);
 				Assert.NotEqual(0ul, user.AquaLastChecked);		// SET_USER_DATA, from the sync
 			}
 			Assert.True(BFProxyServer.shared.Server.IsLogin);
@@ -76,8 +76,8 @@ public class PlayerAccountTests
 			Assert.NotEqual(other.SN, user.SN);
 			Assert.Equal("Angler1", UserProfileInfo.shared.GetUserName());
 			Assert.Equal((int)servers.Settings.StartCoin, UserProfileInfo.shared.GetCoin());
-			Assert.Equal(enANGLER.JOE, UserProfileInfo.shared.startAngler);
-			Assert.True(UserInventoryInfo.shared.isHasCharacter(joe));
+			Assert.Equal(enANGLER.ARIEL, UserProfileInfo.shared.startAngler);
+			Assert.True(UserInventoryInfo.shared.isHasCharacter(ariel));
 		}
 		finally
 		{

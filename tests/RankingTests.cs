@@ -88,8 +88,8 @@ public class RankingTests
 	}
 
 	// The stage ranking (UserStageRankingInfo, GET_MAP_RANKING): Bluegill Pond's detail on the world map shows its best
-	// angler's points; tapped, the world ranking of the stage by points, the player's row below; the friends button, the
-	// ranking of the player and its friend, which the client ranks from the friends' stage points.
+	// angler's points; tapped, the world ranking of the stage by points, the player's row below; the friends button (on the
+	// screen), the ranking of the player and its friend, which the client ranks from the friends' stage points.
 	[Fact]
 	public void StageRankingListsTheWorldThenTheFriendsByTheStagePoints()
 	{
@@ -107,7 +107,9 @@ public class RankingTests
 			Assert.Equal(new[] { "1 Pike 300", "2 Angler1 200", "3 Carp 120", "4 Perch 50" }, StageRows(ranking));
 			Assert.Equal("2 Angler1 200", StageRow(Field<GUIGlobalStageRanking_User>(ranking, "detailUserMyRanking")));
 
-			Tap(Field<PlayObjectBase>(ranking, "aniBtnFriend"));
+			PlayObjectBase friends = Field<PlayObjectBase>(ranking, "aniBtnFriend");
+			Tap(friends);
+			Assert.True(OnScreen(friends));
 			Expect(() => Shows("Friends ranking") && StageRows(ranking).Count == 2);
 			Assert.Equal(new[] { "1 Angler1 200", "2 Carp 120" }, StageRows(ranking));
 		});
