@@ -242,7 +242,7 @@ namespace BF2
 		}
 
 		// Runs an input script, a command a line (# starts a comment); stops early when the game quits.
-		//   wait N | tap X Y | drag X1 Y1 X2 Y2 N | circle X Y R TURNS N | key NAME | type TEXT | dump | quit
+		//   wait N | sleep MS | tap X Y | drag X1 Y1 X2 Y2 N | circle X Y R TURNS N | key NAME | shake X Y Z | tilt X Y Z | type TEXT | dump | quit
 		public static void Run(IEnumerable<string> lines)
 		{
 			int number = 0;
@@ -278,12 +278,13 @@ namespace BF2
 		}
 
 		// One command; false for quit.
-		// A jerk of the device: its acceleration for two frames, then at rest (the angler hooks a fish so).
+		// A jerk of the device: its acceleration for two frames, then back as it was held (the angler hooks a fish so).
 		public static void Shake(Vector3 acceleration)
 		{
+			Vector3 held = Host.Acceleration;
 			Host.Acceleration = acceleration;
 			Frames(2);
-			Host.Acceleration = Vector3.zero;
+			Host.Acceleration = held;
 		}
 
 		// Frames for MS milliseconds of real time, a frame a millisecond: the servers' replies come in real time.
@@ -317,6 +318,10 @@ namespace BF2
 				case "shake":
 					Need(n, 3);
 					Shake(new Vector3(n[0], n[1], n[2]));
+					return true;
+				case "tilt":
+					Need(n, 3);
+					Host.Acceleration = new Vector3(n[0], n[1], n[2]);
 					return true;
 				case "tap":
 					Need(n, 2);
@@ -352,7 +357,7 @@ namespace BF2
 					Application.Quit();
 					return false;
 			}
-			throw new FormatException("unknown command (wait, sleep, tap, drag, circle, key, shake, type, dump, quit)");
+			throw new FormatException("unknown command (wait, sleep, tap, drag, circle, key, shake, tilt, type, dump, quit)");
 		}
 
 		static float[] Numbers(string s)

@@ -130,7 +130,6 @@ public class MinigameTests
 		{
 			ToMinigame(servers, Shark);
 			Assert.NotNull(SharkAngler.shared);
-			Host.Acceleration = new Vector3(0f, 0f, -1f);		// the device held flat: gravity only
 			CloseInfo();
 			Game.Drag(480, 320, 480, 320, 30);
 			Expect(() => Field<PlayObjectPanel>(GUIStageMinigameSharkAttack.shared, "panel").gameObject.activeSelf);

@@ -166,6 +166,7 @@ public class RankingTests
 			return gone && ProAngler.shared != null && ProAngler.shared.state == enANGLER_ACTION_STATE.STAND;
 		}, 600));
 		Game.Frames(30);
+		Host.Acceleration = new Vector3(0.5f, 0f, -1f);		// the device held tilted right through the fights
 		for (int catches = 1; GUIPopupFishingStageClear.shared.panel == null; catches++)
 		{
 			Assert.True(catches < 9, "no stage clear");

@@ -251,6 +251,7 @@ public class StageTests
 			Game.Tap(860, 540);
 			Assert.Equal(enCASTING_GAUGE_STATE.COMPLETE, GUICastingGauge.shared.State);
 			Assert.True(Game.FramesUntil(() => ProAngler.shared.state == enANGLER_ACTION_STATE.BITE, 3000), ProAngler.shared.state.ToString());
+			Host.Acceleration = new Vector3(0.5f, 0f, -1f);		// the device held tilted right through the fight
 			Game.Shake(new Vector3(0f, 0f, -2f));
 			Assert.True(Game.FramesUntil(() => ProAngler.shared.state == enANGLER_ACTION_STATE.FISHING, 300));
 			float feet = LineFeet();

@@ -102,7 +102,7 @@ public class TutorialTests
 					Game.Tap(200, 400);
 				}
 			});
-			Host.Acceleration = Vector3.zero;
+			Host.Acceleration = new Vector3(0f, 0f, -1f);
 			Walk("Groggy");
 			Assert.True(Until(() =>
 			{

@@ -20,7 +20,8 @@ namespace UnityEngine
 		public static readonly List<Touch> Touches = new List<Touch>();
 		public static Vector3 MousePosition;
 		public static bool MouseButton;
-		public static Vector3 Acceleration;
+		// The device's acceleration in g; at rest it lies flat, face up: gravity only.
+		public static Vector3 Acceleration = new Vector3(0f, 0f, -1f);
 
 		public static bool QuitRequested;
 		public static bool LogToConsole = true;
@@ -219,7 +220,8 @@ namespace UnityEngine
 			keysDown.Clear();
 			keysUp.Clear();
 			JavaClasses.Clear();
-			MousePosition = Acceleration = Vector3.zero;
+			MousePosition = Vector3.zero;
+			Acceleration = new Vector3(0f, 0f, -1f);
 			MouseButton = mouseWasDown = false;
 			QuitRequested = false;
 			Time.Reset();
