@@ -24,8 +24,8 @@ namespace BF2
 
 		// Starts the program as a new process would: a clean stand-in and the game's statics as first loaded, the Resources
 		// and save folders (null: the project's Resources/, a fresh temporary folder), the servers' address, the store's
-		// billing plugin (the stand-in, nothing paid), the photo album (the save folder's Pictures/), then the first scene,
-		// INTRO, as the player starts it.
+		// billing plugin (the stand-in, nothing paid), the photo album (the save folder's Pictures/), the notification and
+		// Facebook plugins (stand-ins), then the first scene, INTRO, as the player starts it.
 		public static void Start(string resourcesPath = null, string savePath = null, string glsUrl = null)
 		{
 			Host.Reset();
@@ -42,6 +42,7 @@ namespace BF2
 			Billing.Serve();
 			Album.Serve(Path.Combine(Host.PersistentDataPath, "Pictures"));
 			Notification.Serve();
+			Facebook.Serve();
 			Host.SceneLoader = Load;
 			Host.LoadLevel(SCENE_LEVEL_NAME.INTRO);
 		}

@@ -101,7 +101,7 @@ public class AccountTests
 		}
 	}
 
-	// GUIGlobalLoginStateChange from the single menu's Facebook button: the guest links Facebook (the sign-in stand-in,
+	// GUIGlobalLoginStateChange from the single menu's Facebook button: the guest links Facebook (the plugin's stand-in,
 	// CONVERT_USER), then as a Facebook player logs out (LOGOUT, after which the server ends the session) back to
 	// MAIN_TITLE, and signs in again from the create-account dialog (BF2FacebookJoin, CHECK_USER_ID, a new LOGIN), which the
 	// title's login check validates (BF2FacebookValidateCheck).
@@ -116,7 +116,6 @@ public class AccountTests
 			FirstRun("Linker1");
 			Game.Stop();
 			Game.Start(savePath: save, glsUrl: servers.GlsUrl);
-			BF2Global.shared.bFacebookID_BuiltIn = true;	// the editor's sign-in stand-in, SEFacebookEditor
 			TapText("Cancel", "Enjoying the game? Rate it!");
 			Expect(() => StageCustumMainMenuTitle.shared.bTitleAniEnd && !GUIGlobalDialog.bIsShowingDialog() && !GUIGlobalWaitingServerResponse.Shared().IsWaiting());
 			Game.Frames(30);
@@ -127,11 +126,11 @@ public class AccountTests
 			Expect(() => GameObject.Find("GUIGlobalLoginStateChange") != null && GUIGlobalDialog.bIsShowingDialog());
 			TapText("OK", "Link your Facebook account?");
 			Expect(() => AccountInfo.shared.AccountType == enACCOUNT_TYPE.FACEBOOK && !GUIGlobalWaitingServerResponse.Shared().IsWaiting());
-			Assert.Equal("100000000000001", AccountInfo.shared.GetAccountID());
+			Assert.Equal(Facebook.Plugin.UserID, AccountInfo.shared.GetAccountID());
 			uint sn = AccountInfo.shared.userSN;
 			lock (servers.Store.Lock)
 			{
-				UserData user = servers.Store.FindUser("100000000000001");
+				UserData user = servers.Store.FindUser(Facebook.Plugin.UserID);
 				Assert.Equal(sn, user.SN);
 				Assert.Equal((byte)USER_TYPE_CODE.FACEBOOK, user.Type);
 			}
@@ -141,10 +140,10 @@ public class AccountTests
 			Expect(() => BF2SceneLevel.shared.NextScene == SCENE_LEVEL_NAME.MAIN_TITLE && AccountInfo.shared.AccountType == enACCOUNT_TYPE.NONE);
 			Assert.False(BFProxyServer.shared.Server.IsLogin);
 
-			// the title's create-account dialog again (no Guest with the editor's sign-in): Facebook, CHECK_USER_ID, LOGIN
+			// the title's create-account dialog again: Facebook (left of Guest), CHECK_USER_ID, LOGIN
 			Expect(() => Game.Scene == SCENE_LEVEL_NAME.MAIN_TITLE && Shows("Welcome! Make an account to keep your catches."));
 			Game.Frames(60);
-			Game.Tap(480, 400);
+			Game.Tap(360, 400);
 			Expect(() => AccountInfo.shared.AccountType == enACCOUNT_TYPE.FACEBOOK && BFProxyServer.shared.Server.IsLogin
 				&& AccountInfo.shared.userSN == sn);
 			Expect(() => GUIGlobalLoginCheck.bFacebookValidateDone);	// the title's login check: BF2FacebookValidateCheck, the same ID

@@ -90,7 +90,7 @@ public class PhotoTests
 		});
 	}
 
-	// Post to Facebook (the sign-in stand-in, SEFacebookEditor): the post is confirmed and the first one earns the
+	// Post to Facebook (the Facebook plugin's stand-in, stubs/Facebook): the post is confirmed and the first one earns the
 	// photographer's achievement, which the next scene's sync sends (ACHIEVE_MISSION); back leads to the studio and its
 	// Exit to the world map.
 	[Fact]
@@ -140,8 +140,8 @@ public class PhotoTests
 		Expect(() => Field<AnimationPlay>(GUIPhotoTakeShotPrint.shared, "aniPrint").bEndAnimation && Shows("Your picture"));
 	}
 
-	// The stand-in servers and a new player's first run; the player comes back (the editor's Facebook, the sign-in
-	// stand-in) to the world map; then the test; the program and the servers stop.
+	// The stand-in servers and a new player's first run; the player comes back to the world map; then the test; the
+	// program and the servers stop.
 	static void Play(Action<StandInServers> test)
 	{
 		StandInServers servers = StandInServers.Start(0);
@@ -153,7 +153,6 @@ public class PhotoTests
 			string save = Host.PersistentDataPath;
 			Game.Stop();
 			Game.Start(savePath: save, glsUrl: servers.GlsUrl);
-			BF2Global.shared.bFacebookID_BuiltIn = true;
 			GoFishing(false);
 			test(servers);
 		}

@@ -11,7 +11,7 @@ using static Player;
 
 // The platform services' jobs, each from the program's start against the stand-in servers: the push registration (the
 // GCM plugin's device token and the logged-in user to the PMS, the GLS stand-in), the local alarms the game schedules
-// (stubs/Notification), and Facebook through the project's own SEFacebookEditor.
+// (stubs/Notification), and Facebook through the Facebook plugin's stand-in (stubs/Facebook).
 [Collection("Game")]
 public class PlatformTests
 {
@@ -107,13 +107,12 @@ public class PlatformTests
 		});
 	}
 
-	// The program started again after the first run, with the editor's sign-in stand-in (SEFacebookEditor).
+	// The program started again after the first run.
 	static void Restart(StandInServers servers)
 	{
 		string save = Host.PersistentDataPath;
 		Game.Stop();
 		Game.Start(savePath: save, glsUrl: servers.GlsUrl);
-		BF2Global.shared.bFacebookID_BuiltIn = true;
 	}
 
 	// Taps the text's button of a popup on the aquarium's GUI root (its origin the screen's centre), once it stands.
