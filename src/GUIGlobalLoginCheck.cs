@@ -243,7 +243,7 @@ public class GUIGlobalLoginCheck : BFPacketHandler
 
 	void Facebook_FriendListResult(bool bResult)
 	{
-		LoginOK();
+		UserMessengerCommunity.shared.Request_GetFriendList(bFriends => LoginOK(), false);
 	}
 
 	void Facebook_ValidateResult(bool bResult)

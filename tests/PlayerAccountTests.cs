@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -10,7 +11,7 @@ using Xunit;
 using static Player;
 
 // A first run as the player makes it, from the program's start against the stand-in servers: the title's create-account
-// dialog, Guest (GET_GUEST_ID), an angler and a nickname at CHARACTER_SELECT (REGISTER_USER, refused once for a
+// dialog, Guest (GET_GUEST_ID) or Facebook, an angler and a nickname at CHARACTER_SELECT (REGISTER_USER, refused once for a
 // nickname another player has), then LOGIN and the sync; the account is in the servers' store and the User* components
 // hold what the server sent back.
 [Collection("Game")]
@@ -84,5 +85,43 @@ public class PlayerAccountTests
 			Game.Stop();
 			servers.Stop();
 		}
+	}
+
+	// The create-account dialog's Facebook: the plugin (its stand-in) signs the device's user in, who has no account yet
+	// (CHECK_USER_ID), so an angler and a nickname register a Facebook account, which logs in and syncs; the game goes on
+	// to the world map, and a later start logs the account in.
+	[Fact]
+	public void FirstRunWithFacebookMakesAFacebookAccount()
+	{
+		List<string> log = new List<string>();
+		RunGame("facebook", servers =>
+		{
+			Expect(() => Shows("Welcome! Make an account to keep your catches."));
+			Game.Frames(60);
+			Game.Tap(360, 400);		// Facebook, left of Guest
+			Expect(() => Game.Scene == SCENE_LEVEL_NAME.CHARACTER_SELECT && PlayObjectRoot.prevShared == null);
+			Assert.Equal(enACCOUNT_TYPE.FACEBOOK, AccountInfo.shared.AccountType);
+			Assert.Equal(Facebook.Plugin.UserID, AccountInfo.shared.GetAccountID());
+			Game.Tap(480, 320);
+			TapText("Next");
+			TapText("OK");
+			TypeName("Angler1");
+			TapText("OK", "Is this name right?");
+			Expect(() => Game.Scene == SCENE_LEVEL_NAME.WORLD_MAP && PlayObjectRoot.prevShared == null);
+			lock (servers.Store.Lock)
+			{
+				UserData user = servers.Store.FindUser(Facebook.Plugin.UserID);
+				Assert.Equal((byte)USER_TYPE_CODE.FACEBOOK, user.Type);
+				Assert.Equal("Angler1", user.Nickname);
+			}
+
+			string save = Host.PersistentDataPath;
+			Game.Stop();
+			Game.Start(savePath: save, glsUrl: servers.GlsUrl);
+			GoFishing(false);
+			Assert.Equal(enACCOUNT_TYPE.FACEBOOK, AccountInfo.shared.AccountType);
+			Assert.True(GUIGlobalLoginCheck.bFacebookValidateDone);
+			Assert.Empty(Exceptions(log));
+		}, log);
 	}
 }
