@@ -243,7 +243,8 @@ namespace BF2
 		}
 
 		// Runs an input script, a command a line (# starts a comment); stops early when the game quits.
-		//   wait N | sleep MS | tap X Y | drag X1 Y1 X2 Y2 N | circle X Y R TURNS N | key NAME | shake X Y Z | tilt X Y Z | type TEXT | dump | quit
+		//   wait N | sleep MS | tap X Y | drag X1 Y1 X2 Y2 N | circle X Y R TURNS N | key NAME | shake X Y Z | tilt X Y Z
+		//   | type TEXT | dump | quit
 		public static void Run(IEnumerable<string> lines)
 		{
 			int number = 0;

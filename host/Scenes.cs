@@ -75,8 +75,9 @@ namespace BF2
 			Add<InitData>(data);
 			Add<InputControl>("InputControl");
 			Add<BFProxyServer>("BFProxyServer");
-			// Facebook on one object, which FacebookManager keeps: the Facebook plugin (its stand-in, stubs/Facebook) sends
-			// FacebookManager its answers (UnitySendMessage to the object by name); BF2FacebookHandler listens to FacebookManager
+			// Facebook on one object, which FacebookManager keeps: the Facebook plugin (its stand-in, stubs/Facebook)
+			// sends FacebookManager its answers (UnitySendMessage to the object by name); BF2FacebookHandler listens to
+			// FacebookManager
 			GameObject facebook = new GameObject("FacebookManager");
 			Add<FacebookManager>(facebook);
 			Add<BF2FacebookHandler>(facebook);

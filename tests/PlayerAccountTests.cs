@@ -11,9 +11,9 @@ using Xunit;
 using static Player;
 
 // A first run as the player makes it, from the program's start against the stand-in servers: the title's create-account
-// dialog, Guest (GET_GUEST_ID) or Facebook, an angler and a nickname at CHARACTER_SELECT (REGISTER_USER, refused once for a
-// nickname another player has), then LOGIN and the sync; the account is in the servers' store and the User* components
-// hold what the server sent back.
+// dialog, Guest (GET_GUEST_ID) or Facebook, an angler and a nickname at CHARACTER_SELECT (REGISTER_USER, refused once
+// for a nickname another player has), then LOGIN and the sync; the account is in the servers' store and the User*
+// components hold what the server sent back.
 [Collection("Game")]
 public class PlayerAccountTests
 {

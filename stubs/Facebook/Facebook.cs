@@ -1,7 +1,7 @@
-// Stand-in for the Facebook plugins of the Android player, not Facebook (a sign-in service): the Facebook plugin (Java
-// class com.facebook.android.UnityPlugin) and the profile cache plugin (com.elmemex.facebookCache.FacebookCachePlugin)
-// that the game's SEFacebookAndroid calls through Android's Java bridge, served to the bridge by name (Host.JavaClasses)
-// at each start (Game.Start). The device has one Facebook user (one per save folder: the app's install). A login opens
+// Stand-in for the Facebook plugins of the Android player, not Facebook (a sign-in service): the Facebook plugin
+// (Java class com.facebook.android.UnityPlugin) and the profile cache plugin
+// (com.elmemex.facebookCache.FacebookCachePlugin) that the game's SEFacebookAndroid calls through Android's Java
+// bridge, served to the bridge by name (Host.JavaClasses) at each start (Game.Start). The device has one Facebook user (one per save folder: the app's install). A login opens
 // a session for that user with a new access token, which the plugin keeps on the device as the SDK does (a file in the
 // save folder), so a later start finds it valid; logout ends it. The answers come as the plugin's do: by
 // UnitySendMessage to the FacebookManager object, on a later frame: the login, the Graph API's "me" (the user's id),
