@@ -197,10 +197,9 @@ public class AquariumEditorTests
 		});
 	}
 
-	// The Round rock on sale (goods of its own code) and the editor opened from the aquarium's main UI.
+	// The editor opened from the aquarium's main UI (the servers sell the Round rock, goods of its own code, as the table).
 	static void ToEditor(StandInServers servers)
 	{
-		servers.Settings.Goods[RoundRock] = new Goods { Kind = GoodsKind.AquaObject, Price = 100, ItemCode = RoundRock };
 		AquariumTests.ToAquarium(servers);
 		AquariumTests.Tap(AquariumTests.Control("AquaEditorButton"));
 		Expect(() => AquariumEditorUI.shared != null && AquariumPlay.shared.EditorState && !AquariumTests.Moving(AquariumTests.Control<UIScrollList>("ItemScrollList").transform));

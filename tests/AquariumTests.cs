@@ -74,7 +74,6 @@ public class AquariumTests
 			lock (servers.Store.Lock)
 			{
 				servers.Store.FindByNickname("Angler1").Coin = 6000;
-				servers.Settings.Goods[140700010] = new Goods { Kind = GoodsKind.Aquarium, Price = 5000 };
 			}
 			ToAquarium(servers);
 			Assert.Empty(AquariumPlay.shared.GetAquariumInfo().dicCatchedFishInfo);

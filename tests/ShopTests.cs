@@ -39,26 +39,28 @@ public class ShopTests
 		});
 	}
 
-	// The catalogue: Worms for 10 of the player's 1,000 coins (BUY_GOODS: the server debits them and fills the aquarium's
-	// food box); Branden for 3,000 is refused before any purchase, the shortage notice leads to the bank; back in the shop
-	// after a coin spent, Kuma's mood is normal.
+	// The catalogue (the servers sell the table's goods): Worms for 10 of the player's 1,000 coins (BUY_GOODS: the server
+	// debits them and fills the aquarium's food box), then Shrimp for 20, a food of its own; Branden for 3,000 is refused
+	// before any purchase, the shortage notice leads to the bank; back in the shop after a coin spent, Kuma's mood is normal.
 	[Fact]
 	public void CatalogueSellsForTheCoinsTheServerHoldsAndAShortageLeadsToTheBank()
 	{
 		Play(servers =>
 		{
-			Sell(servers, Worms, GoodsKind.AquaItem, 10);
-			Sell(servers, Branden, GoodsKind.Character, 1);
 			ToShop(servers);
 			Tap(Zone("ITEM"));
 			Buy(SHOP_TAB_INDEX.ITEM, 0);
 			TapGui("OK", "Buy Worms?");
 			Expect(() => UserProfileInfo.shared.GetCoin() == 990 && !GUIGlobalWaitingServerResponse.Shared().IsWaiting());
+			Buy(SHOP_TAB_INDEX.ITEM, 1);
+			TapGui("OK", "Buy Shrimp?");
+			Expect(() => UserProfileInfo.shared.GetCoin() == 970 && !GUIGlobalWaitingServerResponse.Shared().IsWaiting());
 			lock (servers.Store.Lock)
 			{
 				UserData user = servers.Store.FindByNickname("Angler1");
-				Assert.Equal(990u, user.Coin);
+				Assert.Equal(970u, user.Coin);
 				Assert.Equal(10, (int)user.AquaItems[Worms]);
+				Assert.Equal(10, (int)user.AquaItems[Shrimp]);
 			}
 
 			TapEz(Field<UIRadioBtn>(MainShopCategoryUI.shared, "radioMembers"));
@@ -90,7 +92,6 @@ public class ShopTests
 	{
 		Play(servers =>
 		{
-			Sell(servers, CoinPack, GoodsKind.Coin, 1000);
 			ToShop(servers);
 			Purchases store = new Purchases();
 			SEInAppPurchase.shared.AddHandler(store);
@@ -146,7 +147,6 @@ public class ShopTests
 		Play(servers =>
 		{
 			ToInventory(servers, user => user.Inventories[1].Unlock = true);
-			servers.Settings.Goods[239] = new Goods { Kind = GoodsKind.InventoryTab, Price = 300 };
 			List<InventorySpriteTab> tabs = GUIInventory_Tabs.shared.GetListSprInventoryTabs();
 			Tap(tabs[1].spriteTab);
 			Expect(() => GUIInventory_Tabs.shared.GetCurrentActiveTabIndex() == 1 && tabs[0].GetTabState() == INVENTORY_TAB_STATE.IDX_NORMAL);
@@ -197,8 +197,6 @@ public class ShopTests
 		Play(servers =>
 		{
 			ToInventory(servers, user => user.AddItem(Box, 1));
-			servers.Settings.Goods[709010010] = new Goods { Kind = GoodsKind.Coin, Count = 100 };
-			servers.Settings.Treasures[Box] = 709010010;
 			Game.Tap(584f, 188f);
 			Game.Frames(5);
 			Tap((SpritePlay)typeof(GUIInventory_Tabs).GetField("useButton", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
@@ -220,7 +218,6 @@ public class ShopTests
 		Play(servers =>
 		{
 			ToShop(servers, user => user.AddItem(Coupon, 1));
-			Sell(servers, Worms, GoodsKind.AquaItem, 10);
 			Tap(Zone("ITEM"));
 			Buy(SHOP_TAB_INDEX.ITEM, 0);
 			TapGui("OK", "8 coins (2 off)");
@@ -244,7 +241,6 @@ public class ShopTests
 		Play(servers =>
 		{
 			ToShop(servers, user => servers.Store.Register(0, "friend", "pwd", "Angler2", 0, Branden));
-			Sell(servers, CoinPack, GoodsKind.Coin, 1000);
 			Billing.SetPaid("bf2_coins_1000");
 			Tap(Zone("BANK"));
 			Buy(SHOP_TAB_INDEX.BANK, 0);
@@ -309,14 +305,7 @@ public class ShopTests
 	}
 
 	const uint Pond = 301010010;
-	const uint Worms = 504020010, Branden = 501010010, CoinPack = 506010010, Rod = 503010010, Box = 508010010, Coupon = 508020010;
-
-	// The server sells an item of the table (its goods code, its price) as goods of kind, count of them.
-	static void Sell(StandInServers servers, uint item, GoodsKind kind, uint count)
-	{
-		BF2TableElementItemInfo info = BF2Table.shared.GetElement(item).ItemInfo;
-		servers.Settings.Goods[(uint)info.GoodsCode] = new Goods { Kind = kind, Price = (uint)info.BuyPrice, ItemCode = item, Count = count };
-	}
+	const uint Worms = 504020010, Shrimp = 504020020, Branden = 501010010, CoinPack = 506010010, Rod = 503010010, Box = 508010010, Coupon = 508020010;
 
 	// The buy button of the catalogue's item at index on the tab shown.
 	static void Buy(SHOP_TAB_INDEX tab, int index)

@@ -68,7 +68,6 @@ public class SocialTests
 		Play(servers =>
 		{
 			Angler(servers, "Pal", true);
-			servers.Settings.Goods[609010010] = new Goods { Kind = GoodsKind.Coin, Count = 500 };
 			ToTitle(servers, me =>
 			{
 				me.Gifts.Add(new GiftData { SN = servers.Store.NewItemSN(), Goods = 0, Sender = "Pal", Type = (byte)GIFT_TYPE.LEAVE_A_MARK });
@@ -106,7 +105,6 @@ public class SocialTests
 	{
 		Play(servers =>
 		{
-			servers.Settings.Goods[506010010] = new Goods { Kind = GoodsKind.Coin, Count = 1000 };
 			string buddy = Register("Buddy");
 			friends.Add("Buddy");
 			Game.Start(savePath: NewSave(), glsUrl: servers.GlsUrl);

@@ -51,28 +51,32 @@ public class TitleTests : IClassFixture<TitleTests.Player>
 	public void LoginThenTheNoticesInTurn()
 	{
 		StandInServers servers = StandInServers.Start(0);
-		servers.Settings.Notices.Add(new GlsNotice { Type = 1, SN = 7, Title = "News", Contents = "The spring contest is on!" });
 		servers.Settings.ClientVersion = "9.0.0.0";
 		try
 		{
 			string id;
 			string save = FirstRun(servers, out id);
+			// the plain servers' notices (their notices.txt), posted after the player's first run: the GLS notice, and the
+			// user notice, which the login gives a new user, on this player
+			servers.Settings.ReadNotices(Path.Combine(AppContext.BaseDirectory, "notices.txt"));
+			GlsNotice notice = servers.Settings.UserNotices[0];
 			UserData user;
 			lock (servers.Store.Lock)
 			{
 				user = servers.Store.FindUser(id);
-				user.Notices.Add(new NoticeData { SN = 99, Title = "Maintenance", Contents = "The servers rest at noon." });
-				user.Gifts.Add(new GiftData { SN = servers.Store.NewItemSN(), Goods = 504020010, Sender = "Friend", Type = (byte)GIFT_TYPE.FROM_USER });
+				user.Notices.Add(new NoticeData { SN = notice.SN, Title = notice.Title, Contents = notice.Contents });
+				user.Gifts.Add(new GiftData { SN = servers.Store.NewItemSN(), Goods = 504020010, Sender = "Friend", Type = (byte)GIFT_TYPE.FROM_SYSTEM });
 			}
 			Game.Start(savePath: save, glsUrl: servers.GlsUrl);
 
 			// logged in at INTRO; after the title's animation: the review request (OK: the achievement is done), the GLS
-			// notices, the server's notice to this player, the update (the GLS names a newer client), the new gift
+			// notices, the server's notice to this player, the update (the GLS names a newer client), the new gift (a present:
+			// a friend's gift the login receives by itself)
 			TapText("OK", "Enjoying the game? Rate it!");
 			Assert.True(BFProxyServer.shared.Server.IsLogin);
 			Assert.Equal(enACHIEVEMENT_STATE.COMPLETE, UserAchievement.shared.GetAchievementState(701010040));
-			ClosePaper("GLSGameObject", "The spring contest is on!");
-			ClosePaper("PaperGO", "The servers rest at noon.");
+			ClosePaper("GLSGameObject", servers.Settings.Notices[0].Contents);
+			ClosePaper("PaperGO", notice.Contents);
 			TapText("Cancel", "A new version is out. Update now?");
 			TapText("OK", "Friend sent you a gift!");
 			Assert.True(Until(() => !GUIGlobalDialog.bIsShowingDialog() && !GUIGlobalWaitingServerResponse.Shared().IsWaiting()));
@@ -120,7 +124,6 @@ public class TitleTests : IClassFixture<TitleTests.Player>
 	public void PremiumPaidByTheTestUnlocksThroughTheServer()
 	{
 		StandInServers servers = StandInServers.Start(0);
-		servers.Settings.Goods[506020010] = new Goods { Kind = GoodsKind.Paid };
 		try
 		{
 			string id;

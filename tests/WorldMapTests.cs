@@ -90,7 +90,6 @@ public class WorldMapTests
 		Play(servers =>
 		{
 			uint ariel = UserInventoryItemID.CHAR_ARIEL;
-			servers.Settings.Goods[ariel] = new Goods { Kind = GoodsKind.Character, Price = (uint)BF2Table.shared.GetElement_EQUIP(ariel).ItemInfo.BuyPrice, ItemCode = ariel };
 			ToWorldMap(servers);
 			Tap(StageButton(Pond));
 			Expect(() => Detail<GUIWorldMapSelectDetail>());
@@ -303,20 +302,12 @@ public class WorldMapTests
 		return client;
 	}
 
-	// The stand-in servers, a save folder and the program started, the goods the lock board sells (each stage's map, at
-	// its table price); then the test; the program and the servers stop (the folder stays, as Game.Start's own do: the
-	// next start's clean-up may still log into it).
+	// The stand-in servers (selling the table's goods: each stage's map, an angler), a save folder and the program
+	// started; then the test; the program and the servers stop (the folder stays, as Game.Start's own do: the next
+	// start's clean-up may still log into it).
 	static void Play(Action<StandInServers> test)
 	{
-		RunGame("worldmap", servers =>
-		{
-			foreach (uint map in new uint[] { Creek, River })
-			{
-				BF2TableElementItemInfo item = BF2Table.shared.GetElement_STAGE(map).ItemInfo;
-				servers.Settings.Goods[(uint)item.GoodsCode] = new Goods { Kind = GoodsKind.Map, Price = (uint)item.BuyPrice, ItemCode = map };
-			}
-			test(servers);
-		});
+		RunGame("worldmap", test);
 	}
 
 	static List<WorldMapTopRankerPicture> Rankers()

@@ -10,7 +10,7 @@ using static CyleDor.Foundation.Network.NWI.SimpleStream;
 
 namespace BF2.Servers
 {
-	// What the game's shop sells, for the stand-in: the game's table holds it; a host or a test fills Settings.Goods.
+	// What the game's shop sells, for the stand-in: the servers' start reads it from the game's table (Catalogue).
 	public enum GoodsKind
 	{
 		Item,			// Count of ItemCode into the inventory
@@ -21,7 +21,7 @@ namespace BF2.Servers
 		AquaItem,		// Count of ItemCode into the aquarium box (fish food)
 		AquaObject,		// ItemCode placed in the aquarium given by the request's extra byte
 		Aquarium,		// one more aquarium
-		Paid,			// the full game (the user's paid flag); sold only with an app store receipt
+		Paid,			// the full game (the user's paid flag)
 	}
 
 	public class Goods
@@ -30,6 +30,7 @@ namespace BF2.Servers
 		public uint Price;
 		public uint ItemCode;
 		public uint Count = 1;
+		public bool Store;	// sold only with an app store receipt (the bank's goods: the coin packs, the full game)
 	}
 
 	public class GlsNotice
@@ -50,7 +51,9 @@ namespace BF2.Servers
 		public int MakaraPort = 9093;
 		public int PrilevikPort = 9094;
 		public string ClientVersion = "1.0.0.0";	// GLS <client version>: GLSLoader asks for an update when above its own
-		public List<GlsNotice> Notices = new List<GlsNotice>();	// GLS notices; also each new user's notices in LOGIN
+		public List<GlsNotice> Notices = new List<GlsNotice>();		// GLS notices
+		public List<GlsNotice> UserNotices = new List<GlsNotice>();	// each new user's notices in LOGIN
+		public string Resources = Catalogue.FindResources();	// the game's data, whose table the servers' start reads the goods from
 		public Dictionary<uint, Goods> Goods = new Dictionary<uint, Goods>();
 		public Dictionary<uint, uint> Treasures = new Dictionary<uint, uint>();	// a box item used (USE_ITEM) gives these goods
 		public uint StartCoin = 1000;
@@ -69,6 +72,17 @@ namespace BF2.Servers
 		public int MultiGameSeconds = 180;	// a multiplayer game: GAME_STARTED .. GAME_CLOSED
 		public int MultiShowTimeSeconds = 30;	// ROOM_TIMEOUT this long before the end
 		public Action<string> Log;
+
+		// The notices of a file (notices.txt): gls lines go to Notices, user lines to UserNotices.
+		public void ReadNotices(string path)
+		{
+			foreach (string line in File.ReadAllLines(path))
+			{
+				string[] f = line.Split('\t');
+				if (!line.StartsWith("#") && f.Length == 4)
+					(f[0] == "gls" ? Notices : UserNotices).Add(new GlsNotice { SN = uint.Parse(f[1]), Title = f[2], Contents = f[3] });
+			}
+		}
 	}
 
 	public class StandInServers
@@ -101,6 +115,7 @@ namespace BF2.Servers
 		{
 			StandInServers s = new StandInServers();
 			s.Settings = settings;
+			Catalogue.Fill(settings);
 			s.Store = new Store(settings);
 			s.Prilevik = new Prilevik(s.Store);
 			s.Prilevik.Start(settings.PrilevikPort);
@@ -127,6 +142,7 @@ namespace BF2.Servers
 		{
 			StandInServers s = Start(args.Length > 0 ? int.Parse(args[0]) : 9091);
 			s.Settings.Log = Console.WriteLine;
+			s.Settings.ReadNotices(Path.Combine(AppContext.BaseDirectory, "notices.txt"));
 			Console.WriteLine("GLS {0} (PMS too), Varuna {1}, Makara {2}, Prilevik {3}. Enter stops.", s.GlsUrl, s.VarunaPort, s.MakaraPort, s.PrilevikPort);
 			Console.ReadLine();
 			s.Stop();

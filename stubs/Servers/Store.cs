@@ -255,7 +255,7 @@ namespace BF2.Servers
 			for (int i = 0; i < Settings.StartAquariums; i++)
 				u.Aquariums.Add(new AquariumData());
 			ulong now = Converter.GetUlong(DateTime.Now);
-			foreach (GlsNotice n in Settings.Notices)
+			foreach (GlsNotice n in Settings.UserNotices)
 				u.Notices.Add(new NoticeData { SN = n.SN, Title = n.Title, Contents = n.Contents, Date = now });
 			m_byId.Add(id, u);
 			m_bySN.Add(u.SN, u);

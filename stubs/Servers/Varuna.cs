@@ -523,7 +523,7 @@ namespace BF2.Servers
 				List<byte> extras = new List<byte>();
 				List<uint> codes = ReadList(q, () => { uint g = q.Decode4(); extras.Add(q.Decode1()); return g; });
 				Goods goods = null;
-				if (codes.Any(g => !set.Goods.TryGetValue(g, out goods) || goods.Kind == GoodsKind.Paid))
+				if (codes.Any(g => !set.Goods.TryGetValue(g, out goods) || goods.Store))
 					r = (uint)BFNetworkErrorCode.WRONG_GOODSCODE;
 				else if (codes.Sum(g => (long)set.Goods[g].Price) > u.Coin)
 					r = (uint)VARUNA_SERVER_ERROR.ERR_LACK_OF_COIN;
@@ -762,7 +762,7 @@ namespace BF2.Servers
 			uint price = 0;
 			UserData to = receiver.Length > 0 ? m_store.FindByNickname(receiver) : null;
 			List<Action> after = new List<Action>();
-			if (!m_store.Settings.Goods.TryGetValue(code, out goods) || (goods.Kind == GoodsKind.Paid && iap.Length == 0))
+			if (!m_store.Settings.Goods.TryGetValue(code, out goods) || (goods.Store && iap.Length == 0))
 				r = (uint)BFNetworkErrorCode.WRONG_GOODSCODE;
 			else if (receiver.Length > 0 && to == null)
 				r = (uint)BFNetworkErrorCode.WRONG_NICKNAME;
