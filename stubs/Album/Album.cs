@@ -1,6 +1,6 @@
 // Stand-in for the device's photo album, not the device's: the album plugin (Java class com.elmemex.album.SavePhotoToAlbum)
 // that BF2FilePath.SaveToPhotoAlbum calls through Android's Java bridge with a JPG, served to the bridge by name
-// (Host.JavaClasses). It keeps the picture as the plugin does, a JPG file in the album's folder: Folder/ALBUM/ALBUM_N.jpg.
+// (Host.JavaClasses). It keeps the picture as the plugin does, a JPG file in the album's folder: Folder/ALBUM/ALBUM_N.jpg (e.g. BigFish2_Studio/BigFish2_Studio_1.jpg).
 using System.IO;
 using UnityEngine;
 
