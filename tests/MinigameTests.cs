@@ -120,6 +120,38 @@ public class MinigameTests
 		});
 	}
 
+	// The treasure hunt's white chest: cast to and reeled in, it is the player's; the grade's offer of the inventory (yes)
+	// opens it, where the white treasure box shows with its icon and its count.
+	[Fact]
+	public void TreasureHuntsWhiteChestShowsInTheInventory()
+	{
+		Play(servers =>
+		{
+			ToMinigame(servers, Treasure);
+			CloseInfo();
+			List<AnimationPlay> white = Field<List<AnimationPlay>[]>(StageMinigameTreasureBox.shared, "listAniTreasures")[2];
+			while (Field<int[]>(GUIStageMinigameTreasure_GetCount.shared, "getCount")[2] == 0)
+			{
+				Assert.True(Game.FramesUntil(() => white.Count > 0, 600));
+				Tap(white[0]);
+				Expect(() => GUICastingButton.shared.state == enCASTING_BUTTON_STATE.CAST_TOUCH && GUICastingGauge.shared.State == enCASTING_GAUGE_STATE.READY);
+				Game.Tap(860, 540);
+				Assert.True(Game.FramesUntil(() => GUICastingGauge.shared.CheckGaugePosInExpectPower(), 300));
+				Game.Tap(860, 540);
+				Assert.True(Game.FramesUntil(() => ProAngler.shared.state == enANGLER_ACTION_STATE.STAND, 900), ProAngler.shared.state.ToString());
+			}
+			Assert.True(Game.FramesUntil(() => GUIStageMinigameGrade.shared.enabled, 7000), Game.Dump());
+			TapGrade("You found treasure chests! Open your inventory?");
+			TapText("OK", "You found treasure chests! Open your inventory?");
+			InventoryItemSlot slot = null;
+			Expect(() => GUIInventory_Tabs.shared != null && (slot = Array.Find(Field<GUIInventory_Tab>(GUIInventory_Tabs.shared, "currentActiveTab").invenSlots,
+				s => s.GetID() == 508010030u)) != null);
+			Assert.True(slot.sprIcon != null && slot.sprIcon.gameObject.activeInHierarchy);
+			Assert.Equal("1", slot.txtCount.GetComponent<TextMesh>().text);
+			Assert.Empty(Exceptions(log));
+		});
+	}
+
 	// The shark attack: the shark's talk, sped up while the player holds a finger on it; then sharks rise and the angler
 	// walks where the device tilts (held flat, he stands); each shark dodged scores, the bites take his stamina, and the
 	// last ends the game: the result, the grade, the map, and the score in the ranking.

@@ -269,6 +269,28 @@ public class StageTests
 		});
 	}
 
+	// Two bites missed in a row (left unhooked): the second miss, the most misses in a row yet, offers the guide and its
+	// reward (the arcade guide not read yet); Cancel, and the angler stands again.
+	[Fact]
+	public void TwoBitesMissedInARowOfferTheGuide()
+	{
+		Play(servers =>
+		{
+			ToStage(servers);
+			CloseInfo();
+			for (int i = 0; i < 2; i++)
+			{
+				Cast();
+				Assert.True(Game.FramesUntil(() => ProAngler.shared.state == enANGLER_ACTION_STATE.MISSING, 3000), ProAngler.shared.state.ToString());
+				Assert.True(Game.FramesUntil(() => ProAngler.shared.state == enANGLER_ACTION_STATE.STAND, 600), ProAngler.shared.state.ToString());
+			}
+			TapText("Cancel", "Two missed in a row! Read the guide? It pays 50 coins.");
+			Expect(() => !GUIGlobalDialog.bIsShowingDialog());
+			Assert.Equal(2, UserStageInfo.shared.GetStageInfo(Pond).continuesMissingCount_Arcade);
+			Assert.Empty(Exceptions(log));
+		});
+	}
+
 	// The boss stage (Lake Bay, open once Lake Shore is cleared): three catches in a row bring the boss event (the boss's
 	// leap, the cave's light), the next bite is the boss, caught as any fish; its result dialog offers the next stage and
 	// Cancel goes back to WORLD_MAP, where the boss's cave stays closed a while. (The third catch's treasure box points at
