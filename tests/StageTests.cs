@@ -291,6 +291,35 @@ public class StageTests
 		});
 	}
 
+	// Simulation's depth gauge (at the left, up once the water is aimed at): the pond's left side is deep, and the gauge
+	// starts at its depth, the deepest; the bait dragged up to the middle mark sets the bait's depth to it, and the fight
+	// there marks that depth on the tension gauge.
+	[Fact]
+	public void SimulationDepthGaugeSetsTheBaitsDepth()
+	{
+		Play(servers =>
+		{
+			ToStage(servers, true);
+			CloseInfo();
+			Game.Tap(240, 300);
+			Expect(() => GUICastingButton.shared.state == enCASTING_BUTTON_STATE.CAST_TOUCH
+				&& Field<enGUI_WATER_DEPTH_STATE>(GUIWaterDepth.shared, "state") == enGUI_WATER_DEPTH_STATE.READY);
+			Assert.Equal(2, GUIWaterDepth.shared.currentWaterDepth);
+			Game.Drag(60, 440, 60, 340, 10);
+			Assert.Equal(1, GUIWaterDepth.shared.currentWaterDepth);
+			Game.Tap(860, 540);
+			Game.Frames(30);
+			Game.Tap(860, 540);
+			Game.Frames(10);
+			Game.Tap(860, 540);
+			Assert.True(Game.FramesUntil(() => ProAngler.shared.state == enANGLER_ACTION_STATE.BITE, 3000), ProAngler.shared.state.ToString());
+			Game.Shake(new Vector3(0f, 0f, -2f));
+			Assert.True(Game.FramesUntil(() => ProAngler.shared.state == enANGLER_ACTION_STATE.FISHING, 300));
+			Assert.Equal(1, GUIWaterDepth.shared.currentWaterDepth);
+			Assert.Empty(Exceptions(log));
+		});
+	}
+
 	// The boss stage (Lake Bay, open once Lake Shore is cleared): three catches in a row bring the boss event (the boss's
 	// leap, the cave's light), the next bite is the boss, caught as any fish; its result dialog offers the next stage and
 	// Cancel goes back to WORLD_MAP, where the boss's cave stays closed a while. (The third catch's treasure box points at
