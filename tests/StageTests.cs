@@ -320,6 +320,43 @@ public class StageTests
 		});
 	}
 
+	// Sytatia's steal: three catches in a row, and the next fight (its random generator seeded to bring her) has Sytatia
+	// come; the player waits: she swims to the line and steals the fish, whose jump meanwhile plays the jump's Sytatia
+	// animation (4 or 5) and ends; then the reel wins the fight, and she leaves empty-handed.
+	[Fact]
+	public void SytatiaStealsInAFightAfterThreeCatchesAndTheFightEnds()
+	{
+		Play(servers =>
+		{
+			ToStage(servers);
+			CloseInfo();
+			for (int fight = 0; fight < 3; fight++)
+			{
+				Hook();
+				Reel();
+				Expect(() => Field<SpritePlay>(GUIPopupFishingResult.shared, "sprBtnSell") != null);
+				Tap(Field<SpritePlay>(GUIPopupFishingResult.shared, "sprBtnSell"));
+				Expect(() => ProAngler.shared.state == enANGLER_ACTION_STATE.STAND);
+			}
+			TapText("OK", "A treasure box! Open it from your inventory.");
+			Expect(() => !Shows("A treasure box! Open it from your inventory."));
+			Game.Tap(480, 470);
+			Expect(() => GUIInventory.shared != null);
+			Game.Key(KeyCode.Escape);
+			UnityEngine.Random.seed = 1;
+			Hook();
+			Assert.NotNull(StageSytatiaSteal.shared);
+			Assert.True(Game.FramesUntil(() => StageSytatiaSteal.shared.state == enSYTATIA_STEAL_STATE.STEALING, 1200));
+			Assert.True(Game.FramesUntil(() => SmartFish.shared.state == enSMART_FISH_ACTION_STATE.HEAD_SHAKE, 300));
+			Assert.Contains(SmartFish.shared.aniJumpFish.CurrAniIdx, new[] { 4, 5 });
+			Assert.True(Game.FramesUntil(() => SmartFish.shared.state != enSMART_FISH_ACTION_STATE.HEAD_SHAKE, 300));
+			Reel();
+			Assert.Equal(enANGLER_ACTION_STATE.SUCCESS, ProAngler.shared.state);
+			Assert.Null(StageSytatiaSteal.shared);
+			Assert.Empty(Exceptions(log));
+		});
+	}
+
 	// The boss stage (Lake Bay, open once Lake Shore is cleared): three catches in a row bring the boss event (the boss's
 	// leap, the cave's light), the next bite is the boss, caught as any fish; its result dialog offers the next stage and
 	// Cancel goes back to WORLD_MAP, where the boss's cave stays closed a while. (The third catch's treasure box points at
