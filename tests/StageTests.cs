@@ -270,6 +270,94 @@ public class StageTests
 		});
 	}
 
+	// Two bites missed in a row (left unhooked): the second miss, the most misses in a row yet, offers the guide and its
+	// reward (the arcade guide not read yet); Cancel, and the angler stands again.
+	[Fact]
+	public void TwoBitesMissedInARowOfferTheGuide()
+	{
+		Play(servers =>
+		{
+			ToStage(servers);
+			CloseInfo();
+			for (int i = 0; i < 2; i++)
+			{
+				Cast();
+				Assert.True(Game.FramesUntil(() => ProAngler.shared.state == enANGLER_ACTION_STATE.MISSING, 3000), ProAngler.shared.state.ToString());
+				Assert.True(Game.FramesUntil(() => ProAngler.shared.state == enANGLER_ACTION_STATE.STAND, 600), ProAngler.shared.state.ToString());
+			}
+			TapText("Cancel", "Two missed in a row! Read the guide? It pays 50 coins.");
+			Expect(() => !GUIGlobalDialog.bIsShowingDialog());
+			Assert.Equal(2, UserStageInfo.shared.GetStageInfo(Pond).continuesMissingCount_Arcade);
+			Assert.Empty(Exceptions(log));
+		});
+	}
+
+	// Simulation's depth gauge (at the left, up once the water is aimed at): the pond's left side is deep, and the gauge
+	// starts at its depth, the deepest; the bait dragged up to the middle mark sets the bait's depth to it, and the fight
+	// there marks that depth on the tension gauge.
+	[Fact]
+	public void SimulationDepthGaugeSetsTheBaitsDepth()
+	{
+		Play(servers =>
+		{
+			ToStage(servers, true);
+			CloseInfo();
+			Game.Tap(240, 300);
+			Expect(() => GUICastingButton.shared.state == enCASTING_BUTTON_STATE.CAST_TOUCH
+				&& Field<enGUI_WATER_DEPTH_STATE>(GUIWaterDepth.shared, "state") == enGUI_WATER_DEPTH_STATE.READY);
+			Assert.Equal(2, GUIWaterDepth.shared.currentWaterDepth);
+			Game.Drag(60, 440, 60, 340, 10);
+			Assert.Equal(1, GUIWaterDepth.shared.currentWaterDepth);
+			Game.Tap(860, 540);
+			Game.Frames(30);
+			Game.Tap(860, 540);
+			Game.Frames(10);
+			Game.Tap(860, 540);
+			Assert.True(Game.FramesUntil(() => ProAngler.shared.state == enANGLER_ACTION_STATE.BITE, 3000), ProAngler.shared.state.ToString());
+			Game.Shake(new Vector3(0f, 0f, -2f));
+			Assert.True(Game.FramesUntil(() => ProAngler.shared.state == enANGLER_ACTION_STATE.FISHING, 300));
+			Assert.Equal(1, GUIWaterDepth.shared.currentWaterDepth);
+			Assert.Empty(Exceptions(log));
+		});
+	}
+
+	// Sytatia's steal: three catches in a row, and the next fight (its random generator seeded to bring her) has Sytatia
+	// come; the player waits: she swims to the line and steals the fish, whose jump meanwhile plays the jump's Sytatia
+	// animation (4 or 5) and ends; then the reel wins the fight, and she leaves empty-handed.
+	[Fact]
+	public void SytatiaStealsInAFightAfterThreeCatchesAndTheFightEnds()
+	{
+		Play(servers =>
+		{
+			ToStage(servers);
+			CloseInfo();
+			for (int fight = 0; fight < 3; fight++)
+			{
+				Hook();
+				Reel();
+				Expect(() => Field<SpritePlay>(GUIPopupFishingResult.shared, "sprBtnSell") != null);
+				Tap(Field<SpritePlay>(GUIPopupFishingResult.shared, "sprBtnSell"));
+				Expect(() => ProAngler.shared.state == enANGLER_ACTION_STATE.STAND);
+			}
+			TapText("OK", "A treasure box! Open it from your inventory.");
+			Expect(() => !Shows("A treasure box! Open it from your inventory."));
+			Game.Tap(480, 470);
+			Expect(() => GUIInventory.shared != null);
+			Game.Key(KeyCode.Escape);
+			UnityEngine.Random.seed = 1;
+			Hook();
+			Assert.NotNull(StageSytatiaSteal.shared);
+			Assert.True(Game.FramesUntil(() => StageSytatiaSteal.shared.state == enSYTATIA_STEAL_STATE.STEALING, 1200));
+			Assert.True(Game.FramesUntil(() => SmartFish.shared.state == enSMART_FISH_ACTION_STATE.HEAD_SHAKE, 300));
+			Assert.Contains(SmartFish.shared.aniJumpFish.CurrAniIdx, new[] { 4, 5 });
+			Assert.True(Game.FramesUntil(() => SmartFish.shared.state != enSMART_FISH_ACTION_STATE.HEAD_SHAKE, 300));
+			Reel();
+			Assert.Equal(enANGLER_ACTION_STATE.SUCCESS, ProAngler.shared.state);
+			Assert.Null(StageSytatiaSteal.shared);
+			Assert.Empty(Exceptions(log));
+		});
+	}
+
 	// The boss stage (Lake Bay, open once Lake Shore is cleared): three catches in a row bring the boss event (the boss's
 	// leap, the cave's light), the next bite is the boss, caught as any fish; its result dialog offers the next stage and
 	// Cancel goes back to WORLD_MAP, where the boss's cave stays closed a while. (The third catch's treasure box points at
