@@ -521,4 +521,52 @@ public class StageTests
 	{
 		RunGame("stage", test, log);
 	}
+
+	// The pond played again after a clear with one star: STAGE loads its map of level 1, whose water takes the cast and
+	// holds the fish (its fish group shown), and a fish bites.
+	[Fact]
+	public void ClearedPondPlayedAgainGetsABite()
+	{
+		Play(servers =>
+		{
+			ToWorldMap(servers);
+			UserStageInfo.shared.GetStageInfo(Pond).SetStarRecord(enSTAGE_PLAY_MODE.ARCADE, 1);
+			UserProfileInfo.shared.bAracdeGreeting_Done = true;
+			Tap(StageButton(Pond));
+			Tap(Field<PlayObjectBase>(GUIWorldMapSelectDetail.shared, "aniGoFishing"));
+			Expect(() => Game.Scene == SCENE_LEVEL_NAME.STAGE && StageManager.shared != null);
+			lock (log)
+			{
+				log.Clear();
+			}
+			CloseInfo();
+			Hook();
+			Assert.Empty(Exceptions(log));
+		});
+	}
+
+	// A stage left mid-play (a fish caught, then pause, Exit) and chosen again: Go Fishing asks whether to go on with the
+	// saved play; Continue opens the stage.
+	[Fact]
+	public void StageLeftMidPlayContinuesFromGoFishing()
+	{
+		Play(servers =>
+		{
+			ToStage(servers);
+			CloseInfo();
+			Hook();
+			Reel();
+			Expect(() => Field<SpritePlay>(GUIPopupFishingResult.shared, "sprBtnSell") != null);
+			Tap(Field<SpritePlay>(GUIPopupFishingResult.shared, "sprBtnSell"));
+			Expect(() => ProAngler.shared.state == enANGLER_ACTION_STATE.STAND);
+			Game.Tap(50, 50);
+			TapText("Exit");
+			Expect(() => Game.Scene == SCENE_LEVEL_NAME.WORLD_MAP && PlayObjectRoot.prevShared == null);
+			Tap(StageButton(Pond));
+			Tap(Field<PlayObjectBase>(GUIWorldMapSelectDetail.shared, "aniGoFishing"));
+			TapText("Continue", "Continue your last arcade game?");
+			Expect(() => Game.Scene == SCENE_LEVEL_NAME.STAGE && StageManager.shared != null);
+			Assert.Empty(Exceptions(log));
+		});
+	}
 }
