@@ -321,9 +321,11 @@ public class StageTests
 		});
 	}
 
-	// Sytatia's steal: three catches in a row, and the next fight (its random generator seeded to bring her) has Sytatia
-	// come; the player waits: she swims to the line and steals the fish, whose jump meanwhile plays the jump's Sytatia
-	// animation (4 or 5) and ends; then the reel wins the fight, and she leaves empty-handed.
+	// Sytatia's steal: three catches in a row, and the next fight has Sytatia come (her roll is the first draw after the
+	// bite, so the generator is seeded there to draw 40 of 100, under her 50: the servers' timing changes the draws before,
+	// and the pond is cleared before a second chance); the player waits: she swims to the line and steals the fish, whose
+	// jump meanwhile plays the jump's Sytatia animation (4 or 5) and ends; the tension she adds breaks the line as the
+	// player reels on, and she swims off with the fish.
 	[Fact]
 	public void SytatiaStealsInAFightAfterThreeCatchesAndTheFightEnds()
 	{
@@ -344,16 +346,20 @@ public class StageTests
 			Game.Tap(480, 470);
 			Expect(() => GUIInventory.shared != null);
 			Game.Key(KeyCode.Escape);
-			UnityEngine.Random.seed = 1;
-			Hook();
+			Cast();
+			Assert.True(Game.FramesUntil(() => ProAngler.shared.state == enANGLER_ACTION_STATE.BITE, 3000), ProAngler.shared.state.ToString());
+			UnityEngine.Random.seed = 4;
+			Game.Shake(new Vector3(0f, 0f, -2f));
+			Assert.True(Game.FramesUntil(() => ProAngler.shared.state == enANGLER_ACTION_STATE.FISHING, 300));
 			Assert.NotNull(StageSytatiaSteal.shared);
 			Assert.True(Game.FramesUntil(() => StageSytatiaSteal.shared.state == enSYTATIA_STEAL_STATE.STEALING, 1200));
 			Assert.True(Game.FramesUntil(() => SmartFish.shared.state == enSMART_FISH_ACTION_STATE.HEAD_SHAKE, 300));
 			Assert.Contains(SmartFish.shared.aniJumpFish.CurrAniIdx, new[] { 4, 5 });
 			Assert.True(Game.FramesUntil(() => SmartFish.shared.state != enSMART_FISH_ACTION_STATE.HEAD_SHAKE, 300));
 			Reel();
-			Assert.Equal(enANGLER_ACTION_STATE.SUCCESS, ProAngler.shared.state);
-			Assert.Null(StageSytatiaSteal.shared);
+			Assert.Equal(enANGLER_ACTION_STATE.MISSING, ProAngler.shared.state);
+			Assert.True(Game.FramesUntil(() => StageSytatiaSteal.shared.state == enSYTATIA_STEAL_STATE.STEALING_SUCCESS, 300));
+			Assert.True(Game.FramesUntil(() => StageSytatiaSteal.shared == null, 300));
 			Assert.Empty(Exceptions(log));
 		});
 	}
