@@ -22,8 +22,6 @@ namespace BF2
 		static Billing current;
 		readonly HashSet<string> paid = new HashSet<string>();
 		readonly List<string> bought = new List<string>();
-		readonly Queue<(int frame, string method, string message)> answers = new Queue<(int, string, string)>();
-		Courier courier;
 
 		// A fresh store, nothing paid, serves the plugin's class (the host does it at each start, after Host.Reset).
 		public static void Serve()
@@ -79,38 +77,8 @@ namespace BF2
 
 		bool Answer(string method, string message)
 		{
-			answers.Enqueue((Time.frameCount, method, message));
-			if (!courier)
-			{
-				GameObject go = new GameObject("GoogleIAPPlugin");
-				Object.DontDestroyOnLoad(go);
-				courier = go.AddComponent<Courier>();
-				courier.billing = this;
-			}
+			Host.UnitySendMessage(Receiver, method, message);
 			return true;
-		}
-
-		// Delivers the answers queued before this frame.
-		class Courier : MonoBehaviour
-		{
-			public Billing billing;
-
-			void Update()
-			{
-				while (billing.answers.Count > 0 && billing.answers.Peek().frame < Time.frameCount)
-				{
-					var a = billing.answers.Dequeue();
-					GameObject receiver = GameObject.Find(Receiver);
-					if (receiver)
-					{
-						receiver.SendMessage(a.method, a.message);
-					}
-					else
-					{
-						Debug.LogError("UnitySendMessage: object " + Receiver + " not found");
-					}
-				}
-			}
 		}
 	}
 }

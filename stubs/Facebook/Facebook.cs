@@ -7,7 +7,6 @@
 // UnitySendMessage to the FacebookManager object, on a later frame: the login, the Graph API's "me" (the user's id),
 // the friend list (empty: no friend plays), a posted picture (accepted), the logout.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
@@ -39,8 +38,6 @@ namespace BF2
 
 		readonly string sessionFile;
 		int graphRequests;
-		readonly Queue<(int frame, string method, string message)> answers = new Queue<(int, string, string)>();
-		Courier courier;
 
 		public FacebookPlugin()
 		{
@@ -114,38 +111,8 @@ namespace BF2
 
 		bool Answer(string method, string message)
 		{
-			answers.Enqueue((Time.frameCount, method, message));
-			if (!courier)
-			{
-				GameObject go = new GameObject("FacebookPlugin");
-				UnityEngine.Object.DontDestroyOnLoad(go);
-				courier = go.AddComponent<Courier>();
-				courier.plugin = this;
-			}
+			Host.UnitySendMessage(Receiver, method, message);
 			return true;
-		}
-
-		// Delivers the answers queued before this frame.
-		class Courier : MonoBehaviour
-		{
-			public FacebookPlugin plugin;
-
-			void Update()
-			{
-				while (plugin.answers.Count > 0 && plugin.answers.Peek().frame < Time.frameCount)
-				{
-					var a = plugin.answers.Dequeue();
-					GameObject receiver = GameObject.Find(Receiver);
-					if (receiver)
-					{
-						receiver.SendMessage(a.method, a.message);
-					}
-					else
-					{
-						Debug.LogError("UnitySendMessage: object " + Receiver + " not found");
-					}
-				}
-			}
 		}
 	}
 

@@ -70,38 +70,9 @@ namespace BF2
 			{
 				byte[] hash = SHA1.HashData(Encoding.UTF8.GetBytes(Host.PersistentDataPath ?? ""));
 				Token = "APA91b" + Convert.ToHexString(hash);
-				GameObject go = new GameObject("GCMPlugin");
-				UnityEngine.Object.DontDestroyOnLoad(go);
-				Courier courier = go.AddComponent<Courier>();
-				courier.frame = Time.frameCount;
-				courier.token = Token;
+				Host.UnitySendMessage(Receiver, "DeviceToken", Token);
 			}
 			return new AndroidJavaObject(ClassName);
-		}
-
-		// Gives the token on the frame after the registration began.
-		class Courier : MonoBehaviour
-		{
-			public int frame;
-			public string token;
-
-			void Update()
-			{
-				if (Time.frameCount <= frame)
-				{
-					return;
-				}
-				GameObject receiver = GameObject.Find(GcmPlugin.Receiver);
-				if (receiver)
-				{
-					receiver.SendMessage("DeviceToken", token);
-				}
-				else
-				{
-					Debug.LogError("UnitySendMessage: object " + GcmPlugin.Receiver + " not found");
-				}
-				Destroy(gameObject);
-			}
 		}
 	}
 }

@@ -39,6 +39,7 @@ namespace UnityEngine
 		internal static int buildingAsset;
 		static int batchDepth;
 		static readonly List<Component> batch = new List<Component>();
+		static readonly Queue<(int frame, string name, string method, string message)> messages = new Queue<(int, string, string, string)>();
 
 		// The live objects at the top of the tree, in creation order.
 		public static List<GameObject> Roots
@@ -111,6 +112,19 @@ namespace UnityEngine
 				DestroyQueued();
 			}
 			Time.inFixedUpdate = false;
+			while (messages.Count > 0 && messages.Peek().frame < Time.frameCount)
+			{
+				var m = messages.Dequeue();
+				GameObject receiver = GameObject.Find(m.name);
+				if (receiver)
+				{
+					receiver.SendMessage(m.method, m.message);
+				}
+				else
+				{
+					Debug.LogError("UnitySendMessage: object " + m.name + " not found");
+				}
+			}
 			Call(frame, "Update");
 			foreach (InvokeTimer timer in invokes.ToArray())
 			{
@@ -165,6 +179,13 @@ namespace UnityEngine
 			}
 		}
 
+		// A Java plugin's UnitySendMessage (Android's UnityPlayer): the message goes to the GameObject of that name on the
+		// next frame, before its Update.
+		public static void UnitySendMessage(string name, string method, string message)
+		{
+			messages.Enqueue((Time.frameCount, name, method, message));
+		}
+
 		public static void Run(int frames)
 		{
 			for (int i = 0; i < frames; i++)
@@ -213,6 +234,7 @@ namespace UnityEngine
 			coroutines.Clear();
 			invokes.Clear();
 			loads.Clear();
+			messages.Clear();
 			batch.Clear();
 			batchDepth = 0;
 			buildingAsset = 0;
