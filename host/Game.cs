@@ -29,7 +29,7 @@ namespace BF2
 		public static void Start(string resourcesPath = null, string savePath = null, string glsUrl = null)
 		{
 			Host.Reset();
-			Host.ResourcesPath = resourcesPath ?? FindResources();
+			Host.ResourcesPath = resourcesPath ?? Host.FindResources();
 			Host.PersistentDataPath = savePath ?? Path.Combine(Path.GetTempPath(), "bf2-save-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(Host.PersistentDataPath);
 			// the last run's sockets are finalized first: their finalizers use the network's statics (IOBufferPool)
@@ -95,22 +95,6 @@ namespace BF2
 			Out.WriteLine("== scene " + name + " (frame " + Time.frameCount + ")");
 			Loaded.Add(name);
 			return Scenes.Build(name);
-		}
-
-		// The Resources/ folder of the project: above the working folder or the program.
-		static string FindResources()
-		{
-			foreach (string start in new string[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
-			{
-				for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
-				{
-					if (Directory.Exists(Path.Combine(d.FullName, "Resources", "TABLE")))
-					{
-						return Path.Combine(d.FullName, "Resources");
-					}
-				}
-			}
-			throw new DirectoryNotFoundException("no Resources/ folder above " + Directory.GetCurrentDirectory());
 		}
 
 		// The scene the game is in (BF2SceneLevel's record, else the last single load).

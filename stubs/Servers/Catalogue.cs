@@ -3,7 +3,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
 using UnityEngine;
 
@@ -75,17 +74,6 @@ namespace BF2.Servers
 			if (item == 140700010)		// an aquarium, as AquariumPlay names it
 				return GoodsKind.Aquarium;
 			return item / 1000000 == 140 ? GoodsKind.AquaObject : GoodsKind.Item;	// the aquarium's objects, else the inventory's
-		}
-
-		// The game's Resources/ folder: above the program.
-		public static string FindResources()
-		{
-			for (DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
-			{
-				if (Directory.Exists(Path.Combine(d.FullName, "Resources", "TABLE")))
-					return Path.Combine(d.FullName, "Resources");
-			}
-			return null;
 		}
 	}
 }

@@ -53,7 +53,7 @@ namespace BF2.Servers
 		public string ClientVersion = "1.0.0.0";	// GLS <client version>: GLSLoader asks for an update when above its own
 		public List<GlsNotice> Notices = new List<GlsNotice>();		// GLS notices
 		public List<GlsNotice> UserNotices = new List<GlsNotice>();	// each new user's notices in LOGIN
-		public string Resources = Catalogue.FindResources();	// the game's data, whose table the servers' start reads the goods from
+		public string Resources = UnityEngine.Host.FindResources();	// the game's data, whose table the servers' start reads the goods from
 		public Dictionary<uint, Goods> Goods = new Dictionary<uint, Goods>();
 		public Dictionary<uint, uint> Treasures = new Dictionary<uint, uint>();	// a box item used (USE_ITEM) gives these goods
 		public uint StartCoin = 1000;

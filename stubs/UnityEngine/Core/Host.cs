@@ -1,6 +1,7 @@
 // Part of the stand-in for the Unity engine: Host, not Unity API but how the host program and the tests drive it (frames, scenes, input, folders).
 using System;
 using System.Collections.Generic;
+using System.IO;
 
 namespace UnityEngine
 {
@@ -177,6 +178,22 @@ namespace UnityEngine
 				destroyQueue.RemoveAt(0);
 				obj.DestroyNow();
 			}
+		}
+
+		// The Resources/ folder of the project: above the working folder or the program.
+		public static string FindResources()
+		{
+			foreach (string start in new string[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+			{
+				for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
+				{
+					if (Directory.Exists(Path.Combine(d.FullName, "Resources", "TABLE")))
+					{
+						return Path.Combine(d.FullName, "Resources");
+					}
+				}
+			}
+			throw new DirectoryNotFoundException("no Resources/ folder above " + Directory.GetCurrentDirectory());
 		}
 
 		// A Java plugin's UnitySendMessage (Android's UnityPlayer): the message goes to the GameObject of that name on the
