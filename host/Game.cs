@@ -438,6 +438,10 @@ namespace BF2
 			if (node != null)
 			{
 				sb.Append(" @").Append(Num(node.aniMatrix._31)).Append(',').Append(Num(node.aniMatrix._32));
+				if (node is AnimationPlay)
+				{
+					sb.Append(" anim ").Append(((AnimationPlay)node).CurrAniIdx);
+				}
 			}
 			else if (go.transform.position != Vector3.zero)
 			{

@@ -17,8 +17,9 @@ public class AquariumTests
 {
 	const uint Bluegill = 201010010, Worms = 504020010;
 
-	// A fish kept a day while the player was away: it made coins, which the server adds (CREATE_COIN); it swims, and eats the
-	// food dropped before it; on the way out the server learns of the food used and the fish's state.
+	// A fish kept a day while the player was away (the aquarium's music on): it made coins, which the server adds
+	// (CREATE_COIN); it swims, and eats the food dropped before it; on the way out the server learns of the food used and
+	// the fish's state.
 	[Fact]
 	public void KeptFishSwimsMakesCoinsAndEatsTheFoodGiven()
 	{
@@ -30,6 +31,7 @@ public class AquariumTests
 				servers.Store.FindByNickname("Angler1").AquaItems[Worms] = 5;
 			}
 			ToAquarium(servers, () => UserAquariumInfo.Shared().GetAquariumData().lastFishLifeCheckDateTime = DateTime.UtcNow.AddDays(-1));
+			Assert.Equal("BGM_AQUARIUM", BGMScript.shared.audio.clip.name);
 			TapGui("OK", "Your fish made 20 coins!");
 			AquariumUI ui = AquariumPlay.shared.AquariumUIShared;
 			Tap(Control("FishFoodButton"));

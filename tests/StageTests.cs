@@ -16,7 +16,7 @@ using static Player;
 [Collection("Game")]
 public class StageTests
 {
-	const uint Pond = 301010010;
+	const uint Pond = 301010010, LakeShore = 301010080;
 	// the log since STAGE opened
 	static readonly List<string> log = new List<string>();
 
@@ -144,14 +144,17 @@ public class StageTests
 		});
 	}
 
-	// The Bad gauge full: a second lost fish (with no assistant) ends the stage in the game over, whose tap (after 4 s)
-	// goes back to WORLD_MAP; the failed play is counted and reaches the stand-in Varuna.
-	[Fact]
-	public void FullBadGaugeEndsTheStageInTheGameOver()
+	// The Bad gauge full: a second lost fish (with no assistant, or with Al, who has no ending of his own) ends the stage
+	// in the game over, whose tap (after 4 s) goes back to WORLD_MAP; the failed play is counted and reaches the stand-in
+	// Varuna.
+	[Theory]
+	[InlineData(enASSISTANT.NONE)]
+	[InlineData(enASSISTANT.AL)]
+	public void FullBadGaugeEndsTheStageInTheGameOver(enASSISTANT assistant)
 	{
 		Play(servers =>
 		{
-			ToStage(servers);
+			ToStage(servers, false, assistant);
 			CloseInfo();
 			Hook();
 			Game.Drag(480, 320, 480, 320, 60);
@@ -177,10 +180,10 @@ public class StageTests
 	}
 
 	// The Good gauge full after a catch: the stage clear plays its states (the gauges, the stars, the best fish, the
-	// single points, the ranking, the reward, the level up) and goes back to WORLD_MAP. On the way: the third catch brings a
-	// treasure box, whose pointer sends the player to the inventory (the angler tapped, then the back key). Each catch went
-	// to the stand-in Varuna as PLAY_SINGLE_RESULT, the clear as one more (its score and single points) and the record
-	// (PLAY_SINGLE_RECORD): the history is empty; the fish record and the stage's clear count are saved.
+	// single points, the ranking, the reward, the level up and its music) and goes back to WORLD_MAP. On the way: the
+	// third catch brings a treasure box (CatchUntilClear). Each catch went to the stand-in Varuna as PLAY_SINGLE_RESULT,
+	// the clear as one more (its score and single points) and the record (PLAY_SINGLE_RECORD): the history is empty; the
+	// fish record and the stage's clear count are saved.
 	[Fact]
 	public void FullGoodGaugeClearsTheStageAndTheResultsReachTheServer()
 	{
@@ -188,30 +191,12 @@ public class StageTests
 		{
 			ToStage(servers);
 			CloseInfo();
-			int catches = 0;
-			while (GUIPopupFishingStageClear.shared.panel == null)
-			{
-				Assert.True(catches < 8, "no stage clear after " + catches + " catches");
-				Hook();
-				Reel();
-				Assert.Equal(enANGLER_ACTION_STATE.SUCCESS, ProAngler.shared.state);
-				catches++;
-				Expect(() => Field<SpritePlay>(GUIPopupFishingResult.shared, "sprBtnSell") != null);
-				Tap(Field<SpritePlay>(GUIPopupFishingResult.shared, "sprBtnSell"));
-				Expect(() => ProAngler.shared.state == enANGLER_ACTION_STATE.STAND || GUIPopupFishingStageClear.shared.panel != null);
-				if (catches == 3)
-				{
-					TapText("OK", "A treasure box! Open it from your inventory.");
-					Expect(() => !Shows("A treasure box! Open it from your inventory."));
-					Game.Tap(480, 470);
-					Expect(() => GUIInventory.shared != null);
-					Game.Key(KeyCode.Escape);
-				}
-			}
+			int catches = CatchUntilClear();
 			int stars = GUIPopupFishingStageClear.shared.GetFinalStarScore();
 			Expect(() => Shows("Stage clear!") && Shows("World ranking"));
 			TapText("OK");
 			Expect(() => GUIPopupFishingLevelUp.shared.isShow() && GUIPopupFishingLevelUp.shared.fShowTime > 3f && Shows("<color=#FFFFFFFF>You are now <color=#FFFFFFFF>Bronze</color>!</color>"));
+			Assert.Equal("LEVEL_UP", BGMScript.shared.audio.clip.name);
 			Game.Tap(480, 320);
 			Expect(() => Game.Scene == SCENE_LEVEL_NAME.WORLD_MAP && PlayObjectRoot.prevShared == null);
 			Assert.Empty(Exceptions(log));
@@ -226,6 +211,34 @@ public class StageTests
 				Assert.True(stage.MapPoint > 0);
 				Assert.Equal((uint)catches, stage.Fishes[201010010].Count);
 			}
+		});
+	}
+
+	// Lake Shore, open from the start, its button on the island: its water holds the Golden Carp; the Good gauge full
+	// clears it; back on the world map, which loads its part of the island at its star
+	// level, Lake Bay, the boss stage behind it, is open.
+	[Fact]
+	public void LakeShoreFromItsIslandButtonClearsAndOpensLakeBay()
+	{
+		Play(servers =>
+		{
+			ToStage(servers, false, enASSISTANT.NONE, LakeShore);
+			CloseInfo();
+			int catches = CatchUntilClear();
+			Assert.Equal(catches, UserFishRecord.shared.FishRecord.GetFishCatchInfo(201010420).catchCount);
+			Expect(() => Shows("Stage clear!") && Shows("World ranking"));
+			TapText("OK");
+			Assert.True(Until(() =>
+			{
+				if (Game.Scene == SCENE_LEVEL_NAME.STAGE && Time.frameCount % 60 == 0)
+				{
+					Game.Tap(480, 320);
+				}
+				return Game.Scene == SCENE_LEVEL_NAME.WORLD_MAP && PlayObjectRoot.prevShared == null;
+			}));
+			Assert.True(BF2Table.shared.GetElement_STAGE(301010090).IsCanPlay());
+			Assert.Empty(log.FindAll(l => l.Contains("Can't Find")));
+			Assert.Empty(Exceptions(log));
 		});
 	}
 
@@ -448,6 +461,33 @@ public class StageTests
 		Game.Tap(860, 540);
 	}
 
+	// Catches and sells fish until the Good gauge is full and the stage clear shows (the third catch brings a treasure box,
+	// whose pointer sends the player to the inventory: the angler tapped, then the back key); the catches.
+	static int CatchUntilClear()
+	{
+		int catches = 0;
+		while (GUIPopupFishingStageClear.shared.panel == null)
+		{
+			Assert.True(catches < 8, "no stage clear after " + catches + " catches");
+			Hook();
+			Reel();
+			Assert.Equal(enANGLER_ACTION_STATE.SUCCESS, ProAngler.shared.state);
+			catches++;
+			Expect(() => Field<SpritePlay>(GUIPopupFishingResult.shared, "sprBtnSell") != null);
+			Tap(Field<SpritePlay>(GUIPopupFishingResult.shared, "sprBtnSell"));
+			Expect(() => ProAngler.shared.state == enANGLER_ACTION_STATE.STAND || GUIPopupFishingStageClear.shared.panel != null);
+			if (catches == 3)
+			{
+				TapText("OK", "A treasure box! Open it from your inventory.");
+				Expect(() => !Shows("A treasure box! Open it from your inventory."));
+				Game.Tap(480, 470);
+				Expect(() => GUIInventory.shared != null);
+				Game.Key(KeyCode.Escape);
+			}
+		}
+		return catches;
+	}
+
 	// Casts, hooks the bite (a jerk of the device) and waits for the fight.
 	static void Hook()
 	{
@@ -472,9 +512,10 @@ public class StageTests
 	static void ToStage(StandInServers servers, bool simulation = false, enASSISTANT assistant = enASSISTANT.NONE, uint stage = Pond)
 	{
 		ToWorldMap(servers);
-		if (stage != Pond)
+		BF2TableElementStage prev = BF2Table.shared.GetElement_STAGE(stage).GetPrevStageElement();
+		if (prev != null)
 		{
-			UserStageInfo.shared.GetStageInfo(BF2Table.shared.GetElement_STAGE(stage).GetPrevStageElement().UIID).clearCount = 1;
+			UserStageInfo.shared.GetStageInfo(prev.UIID).clearCount = 1;
 			UserStageInfo.shared.SaveToLocal();
 			string save = Host.PersistentDataPath;
 			Game.Stop();

@@ -14,7 +14,7 @@ using static Player;
 // The world map's jobs (WORLD_MAP), each from the program's start against the stand-in servers: a new player's first
 // run makes the account (PlayerAccountTests' path), the player comes back, and the title (it logs in) leads to the map
 // through Single (or Multi), then Go Fishing. The stages are data.txt's "WORLD_MAP jobs": Bluegill Pond open, Reed
-// Creek and Stone River locked (the stage before not cleared; a map sold for 800 coins), the Casting Contest open, the
+// Creek and Stone River locked (the stage before not cleared; a map sold for 400 coins), the Casting Contest open, the
 // Long Cast locked, the Photo Studio.
 [Collection("Game")]
 public class WorldMapTests
@@ -42,42 +42,43 @@ public class WorldMapTests
 	{
 		Play(servers =>
 		{
+			servers.Settings.StartCoin = 500;
 			ToWorldMap(servers);
 			Tap(StageButton(LongCast));
 			Expect(() => Detail<GUIWorldMapLockInfos_Minigame>() && Shows("Clear Bluegill Pond to open it."));
 			Tap(Field<PlayObjectBase>(GUIWorldMapLockInfos_Minigame.shared, "sprBack"));
 			Expect(() => WorldMapSelect.shared.tableSelectedStage == null);
 
-			// Reed Creek: locked behind Bluegill Pond, its map for 800 of the player's 1000 coins
+			// Reed Creek: locked behind Bluegill Pond, its map for 400 of the player's 500 coins
 			Tap(StageButton(Creek));
 			Expect(() => Detail<GUIWorldMapLockInfos>() && Shows("Clear Bluegill Pond first.") && Shows("Map needed"));
 			Tap(Field<PlayObjectBase>(GUIWorldMapLockInfos.shared, "sprMap"));
-			TapText("OK", "Buy the map for 800 coins?");
-			Expect(() => Shows("Map bought") && Shows("Coins 200"));
-			Assert.Equal(200, UserProfileInfo.shared.GetCoin());
+			TapText("OK", "Buy the map for 400 coins?");
+			Expect(() => Shows("Map bought") && Shows("Coins 100"));
+			Assert.Equal(100, UserProfileInfo.shared.GetCoin());
 			Assert.True(UserInventoryInfo.shared.isHasMap(Creek));
 			Assert.False(BF2Table.shared.GetElement_STAGE(Creek).IsCanPlay());		// still behind Bluegill Pond
 			lock (servers.Store.Lock)
 			{
 				UserData user = servers.Store.FindByNickname("Angler1");
-				Assert.Equal(200u, user.Coin);
+				Assert.Equal(100u, user.Coin);
 				Assert.True(user.Stages.ContainsKey(Creek));
 			}
 
-			// Stone River's map now costs more than the 200 left: refused before any purchase, the shop offered
+			// Stone River's map now costs more than the 100 left: refused before any purchase, the shop offered
 			Tap(Field<PlayObjectBase>(GUIWorldMapLockInfos.shared, "sprBack"));
 			Expect(() => WorldMapSelect.shared.tableSelectedStage == null);
 			Tap(StageButton(River));
 			Expect(() => Detail<GUIWorldMapLockInfos>() && Shows("Clear Reed Creek first."));
 			Tap(Field<PlayObjectBase>(GUIWorldMapLockInfos.shared, "sprMap"));
-			TapText("OK", "Buy the map for 800 coins?");
+			TapText("OK", "Buy the map for 400 coins?");
 			Expect(() => Shows("Not enough coins. Go to the shop?"));
 			TapText("Cancel");
 			Assert.False(UserInventoryInfo.shared.isHasMap(River));
 			lock (servers.Store.Lock)
 			{
 				UserData user = servers.Store.FindByNickname("Angler1");
-				Assert.Equal(200u, user.Coin);
+				Assert.Equal(100u, user.Coin);
 				Assert.False(user.Stages.ContainsKey(River));
 			}
 		});
@@ -214,7 +215,7 @@ public class WorldMapTests
 			Tap(StageButton(Creek));
 			Expect(() => Detail<GUIWorldMapLockInfos>());
 			Tap(Field<PlayObjectBase>(GUIWorldMapLockInfos.shared, "sprMap"));
-			TapText("OK", "Buy the map for 800 coins?");
+			TapText("OK", "Buy the map for 400 coins?");
 			Expect(() => Shows("Map bought"));
 			Tap(Field<PlayObjectBase>(GUIWorldMapLockInfos.shared, "sprBack"));
 			Expect(() => WorldMapSelect.shared.tableSelectedStage == null);

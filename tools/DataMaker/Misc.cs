@@ -12,6 +12,7 @@ public class Misc
 
 	SortedDictionary<int, Row>[] sounds = new SortedDictionary<int, Row>[SoundTypes.Length];
 	List<string> fontChars = new List<string>();
+	List<string> clips = new List<string>();
 
 	public bool Take(Row r)
 	{
@@ -28,6 +29,8 @@ public class Misc
 		}
 		else if (r.key == "fontchars")
 			fontChars.Add(Ranges(r, 0));
+		else if (r.key == "clip")
+			clips.Add(r.Arg(0));
 		else
 			return false;
 		return true;
@@ -79,9 +82,12 @@ public class Misc
 		});
 	}
 
-	// Each sound's clip, a WAV at the path the table names less its extension (the path SESoundTable loads)
+	// Each sound's clip, a WAV at the path the table names less its extension (the path SESoundTable loads), and each
+	// clip the code loads by its path
 	public void Clips(Dictionary<string, byte[]> files)
 	{
+		foreach (string c in clips)
+			files[c.ToUpperInvariant() + ".WAV"] = BlankWav();
 		foreach (SortedDictionary<int, Row> folder in sounds)
 			foreach (Row r in folder?.Values ?? Enumerable.Empty<Row>())
 				files[r.Arg(2)[..^4].ToUpperInvariant() + ".WAV"] = BlankWav();

@@ -84,8 +84,11 @@ public class GUIPopupFishingEnding : MonoBehaviour
 		else if( StageManager.shared.assistant == enASSISTANT.ELECTRA )
 			aniAssistant = AnimationPlay.CreateAnimationPlay(BF2FilePath.UI+"ENDING/GAME_OVER.ANI", 5);
 		
-		aniBG.playObjectManager.Insert(playObjCharacter.nLayerInManager+1, aniAssistant);
-		aniAssistant.linkTrackIndex = -1;
+		if( aniAssistant != null )
+		{
+			aniBG.playObjectManager.Insert(playObjCharacter.nLayerInManager+1, aniAssistant);
+			aniAssistant.linkTrackIndex = -1;
+		}
 		
 		InputControl.shared.ADD_DelegateMethod(TouchBegin, null, null, (int)enINPUT_LAYER.INGAME_START+13 );
 		
