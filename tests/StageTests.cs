@@ -354,11 +354,7 @@ public class StageTests
 				Tap(Field<SpritePlay>(GUIPopupFishingResult.shared, "sprBtnSell"));
 				Expect(() => ProAngler.shared.state == enANGLER_ACTION_STATE.STAND);
 			}
-			TapText("OK", "A treasure box! Open it from your inventory.");
-			Expect(() => !Shows("A treasure box! Open it from your inventory."));
-			Game.Tap(480, 470);
-			Expect(() => GUIInventory.shared != null);
-			Game.Key(KeyCode.Escape);
+			FollowTreasurePointer();
 			Cast();
 			Assert.True(Game.FramesUntil(() => ProAngler.shared.state == enANGLER_ACTION_STATE.BITE, 3000), ProAngler.shared.state.ToString());
 			UnityEngine.Random.seed = 4;
@@ -403,11 +399,7 @@ public class StageTests
 				}
 				if (i == 2)
 				{
-					TapText("OK", "A treasure box! Open it from your inventory.");
-					Expect(() => !Shows("A treasure box! Open it from your inventory."));
-					Game.Tap(480, 470);
-					Expect(() => GUIInventory.shared != null);
-					Game.Key(KeyCode.Escape);
+					FollowTreasurePointer();
 				}
 			}
 			TapText("Cancel", "You beat the boss! Go on to the next stage?");
@@ -461,8 +453,8 @@ public class StageTests
 		Game.Tap(860, 540);
 	}
 
-	// Catches and sells fish until the Good gauge is full and the stage clear shows (the third catch brings a treasure box,
-	// whose pointer sends the player to the inventory: the angler tapped, then the back key); the catches.
+	// Catches and sells fish until the Good gauge is full and the stage clear shows (the third catch brings a treasure box:
+	// FollowTreasurePointer); the catches.
 	static int CatchUntilClear()
 	{
 		int catches = 0;
@@ -478,14 +470,21 @@ public class StageTests
 			Expect(() => ProAngler.shared.state == enANGLER_ACTION_STATE.STAND || GUIPopupFishingStageClear.shared.panel != null);
 			if (catches == 3)
 			{
-				TapText("OK", "A treasure box! Open it from your inventory.");
-				Expect(() => !Shows("A treasure box! Open it from your inventory."));
-				Game.Tap(480, 470);
-				Expect(() => GUIInventory.shared != null);
-				Game.Key(KeyCode.Escape);
+				FollowTreasurePointer();
 			}
 		}
 		return catches;
+	}
+
+	// The third catch's treasure box: its notice read, its pointer followed to the inventory (the angler tapped), then the
+	// back key.
+	static void FollowTreasurePointer()
+	{
+		TapText("OK", "A treasure box! Open it from your inventory.");
+		Expect(() => !Shows("A treasure box! Open it from your inventory."));
+		Game.Tap(480, 470);
+		Expect(() => GUIInventory.shared != null);
+		Game.Key(KeyCode.Escape);
 	}
 
 	// Casts, hooks the bite (a jerk of the device) and waits for the fight.
