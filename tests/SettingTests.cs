@@ -101,7 +101,8 @@ public class SettingTests : IClassFixture<SettingTests.Player>
 
 	// The server's record of a catch (two Bluegills on Bluegill Pond, as a play result leaves it) comes down at the login
 	// (GET_STAGE_DETAIL): the wall shows the Bluegill known and the Golden Carp not; the Bluegill's detail counts the
-	// catches, and its way to the stage opens the world map on Bluegill Pond.
+	// catches, and its way to the stage opens the world map on Bluegill Pond. The Creek Chub's way is refused first: its
+	// stage, Reed Creek, is not open to a new player.
 	[Fact]
 	public void WallOfFishShowsTheCatchesAndLeadsToTheirStage()
 	{
@@ -119,6 +120,12 @@ public class SettingTests : IClassFixture<SettingTests.Player>
 		GUIWallFish[] fishes = Field<GUIWallFish[]>(GameObject.Find("GUIWallOfFishCustum").GetComponent<GUIWallOfFishes>(), "guiWallFishes");
 		Assert.Equal((201010010u, 0, 201010420u, 4), (fishes[0].fishID, fishes[0].aniFish.CurrAniIdx, fishes[1].fishID, fishes[1].aniFish.CurrAniIdx));
 		Assert.True(Shows("Bluegill") && Shows("Golden Carp"));
+
+		TapText("Creek Chub");
+		Expect(() => GameObject.Find("GUIWallOfFishCustum").GetComponent<GUIWallOfFishDetailInfo>() != null);
+		Tap(Field<PlayObjectBase>(GameObject.Find("GUIWallOfFishCustum").GetComponent<GUIWallOfFishDetailInfo>(), "textGoFishing"));
+		TapText("OK", "Its stage is not open yet.");
+		Assert.Equal(SCENE_LEVEL_NAME.WALL_OF_FISH, Game.Scene);
 
 		TapText("Bluegill");
 		Expect(() => Shows("Caught 2") && Shows("Biggest 3.5 42"));
