@@ -48,6 +48,22 @@ public class MinigameTests
 		});
 	}
 
+	// Pause in a minigame asks before its menu leaves the minigame: Exit, the question, OK, the world map.
+	[Fact]
+	public void MinigamePauseAsksBeforeLeaving()
+	{
+		Play(servers =>
+		{
+			ToMinigame(servers, Casting);
+			CloseInfo();
+			Game.Tap(50, 50);
+			TapText("Exit");
+			TapText("OK", "Leave the minigame?");
+			Expect(() => Game.Scene == SCENE_LEVEL_NAME.WORLD_MAP && PlayObjectRoot.prevShared == null);
+			Assert.Empty(Exceptions(log));
+		});
+	}
+
 	// The long cast, behind Bluegill Pond (cleared), with Ariel: three casts, each a tap on the casting button, the
 	// countdown, and a jerk of the device at Go!; each cast's length is recorded, the best makes the grade and is sent
 	// (in hundredths) when the player goes back to the map.

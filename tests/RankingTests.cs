@@ -132,7 +132,7 @@ public class RankingTests
 			UserProfileInfo.shared.bAracdeGreeting_Done = true;
 			Tap(Field<PlayObjectBase>(GUIWorldMapSelectDetail.shared, "aniGoFishing"));
 			Expect(() => Game.Scene == SCENE_LEVEL_NAME.STAGE && StageManager.shared != null);
-			UnityEngine.Random.seed = 1;
+			UnityEngine.Random.seed = 2;
 			FishTillTheStageClear();
 			Expect(() => GameObject.Find("GUIGlobalStageRanking_RankChanged") != null && Shows("World ranking"));
 			GUIGlobalStageRanking_RankChanged popup = GameObject.Find("GUIGlobalStageRanking_RankChanged").GetComponent<GUIGlobalStageRanking_RankChanged>();

@@ -82,7 +82,8 @@ public class StageTests
 	// The fight, driven by the player: a bite hooked (a jerk of the device: Input.acceleration, as the host feeds it), the
 	// reel held (a finger down anywhere: arcade) draws the line in, tightens it (the Tension gauge) and tires the fish;
 	// let go, the fish takes line and the tension eases. Held in short pulls, the fish tires out and is caught: the catch
-	// result shows it, the Good gauge grows by its weight, the angler's Stamina gauge has paid for the cast.
+	// result shows it (its points, the line under them; the HUD its points caption), the Good gauge grows by its weight,
+	// the angler's Stamina gauge has paid for the cast.
 	[Fact]
 	public void HeldReelTiresTheFishUntilItIsCaught()
 	{
@@ -106,7 +107,8 @@ public class StageTests
 			Reel();
 			Assert.Equal(enANGLER_ACTION_STATE.SUCCESS, ProAngler.shared.state);
 			Assert.Equal(1, UserStagePlayingData.shared.GetPlayingData().fishingSuccessCount);
-			Expect(() => Shows("<color=#FFFFFFFF>Bluegill</color>"));
+			Expect(() => Shows("Bluegill") && Shows("Sell it for coins, or keep it in your aquarium.") && Shows("Points")
+				&& Field<SETextMesh_Play>(GUIPopupFishingResult.shared, "textMeshPlay_FishPoint").textMesh.GetText().EndsWith(" points"));
 			Assert.InRange(UserStagePlayingData.shared.GetPlayingData().good - good, SmartFish.shared.fWeight, SmartFish.shared.fWeight + 0.1f);
 			Assert.True(Field<float>(GUIFishingGaugeGood.shared, "fToGauge") > 0f);
 			Assert.True(Field<float>(GUIFishingGaugeStamina.shared, "fToGauge") < 1f);
