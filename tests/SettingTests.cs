@@ -122,8 +122,7 @@ public class SettingTests : IClassFixture<SettingTests.Player>
 		Assert.True(Shows("Bluegill") && Shows("Golden Carp"));
 
 		TapText("Creek Chub");
-		Expect(() => GameObject.Find("GUIWallOfFishCustum").GetComponent<GUIWallOfFishDetailInfo>() != null);
-		Tap(Field<PlayObjectBase>(GameObject.Find("GUIWallOfFishCustum").GetComponent<GUIWallOfFishDetailInfo>(), "textGoFishing"));
+		TapText("Beat 0 lb 0 in: go fishing");
 		TapText("OK", "Its stage is not open yet.");
 		Assert.Equal(SCENE_LEVEL_NAME.WALL_OF_FISH, Game.Scene);
 
