@@ -158,7 +158,7 @@ public struct Matrix2D
         // 回転のセットで実装した通り
         // さらに回転した後のベクトルを取得できるので、
         // そのFromToのQuaternion
-        Vector2 xVec = MultiplyVector2(Vector2.right);
+        Vector2 xVec = new Vector2(_11, _12);
 
         return Quaternion.FromToRotation(Vector2.right, xVec);
     }
