@@ -335,7 +335,7 @@ public class FishingFloatAni : AnimationPlay {
 		if (this.bFishGroupNibble) {
 			nibblePeriod -= 2f;
 		}
-		this.fWaitingNibble -= StageInvenItem.shared.GetTableEquipFeatureMerge().NibbleTime;
+		nibblePeriod -= StageInvenItem.shared.GetTableEquipFeatureMerge().NibbleTime;
 		if (GUIWaterDepth.shared != null && GUIWaterDepth.shared.currentWaterDepth == StageManager.shared.activeWaterDepth) {
 			nibblePeriod -= 2f;
 		}
