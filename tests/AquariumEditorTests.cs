@@ -30,6 +30,10 @@ public class AquariumEditorTests
 			Assert.NotEqual(new Vector2(240f, 320f), at);
 			AquariumTests.Tap(AquariumTests.Control<UIButton>("ItemInCartButton"));
 			Assert.Equal(1, AquariumTests.Control<UIScrollList>("CartItemList").Count);
+			UIScrollList rocks = Field<UIScrollList[]>(AquariumEditorUI.shared, "scrollSubListThemes")[0];
+			AquariumTests.Tap((Component)rocks.GetItem(0));		// the rock again, shown, not put in the cart
+			Expect(() => AquariumEditorUI.shared.ActiveAniPlay != rock);
+			AnimationPlay shown = AquariumEditorUI.shared.ActiveAniPlay;
 			AquariumTests.Tap(AquariumTests.Control<UIButton>("BuyAllButton"));
 			ulong sn = 0;
 			Expect(() =>
@@ -48,6 +52,9 @@ public class AquariumEditorTests
 			{
 				Assert.Equal(900u, servers.Store.FindByNickname("Angler1").Coin);
 			}
+			Expect(() => shown == null);		// Buy all took the rock shown away; the same rock tapped again is shown anew
+			AquariumTests.Tap((Component)rocks.GetItem(0));
+			Expect(() => AquariumEditorUI.shared.ActiveAniPlay != null);
 
 			AquariumTests.Tap(AquariumTests.Control<UIButton>("CancelButton"));
 			Expect(() => !AquariumPlay.shared.EditorState);

@@ -1858,7 +1858,11 @@ public class AquariumEditorUI : SEUIBase
             return;
 
         HideActiveButtons(true);
-        activeAniPlay = null;
+        if (bIsActiveCartItem)
+            activeAniPlay = null;
+        else
+            DeleteActiveItem();
+        activeObjTableIndex = -1;
         activeSlotInfo = null;
 
         UserInvenItem couponItem = UserInventoryInfo.shared.GetCouponHighPersentInvenItem(true);
@@ -1992,7 +1996,7 @@ public class AquariumEditorUI : SEUIBase
     void OnObjectFlip()
     {
         activeAniPlay.SetScale(activeAniPlay.GetScale().x * -1, activeAniPlay.GetScale().y);
-        activeSlotInfo.flip = (sbyte)activeAniPlay.GetScale().x;
+        activeSlotInfo.flip = activeAniPlay.GetScale().x < 0 ? (sbyte)-1 : (sbyte)1;
 
         Vector2 pos = BF2Stage.shared.GetCurrentMap().stageTransform.aniMatrix.MultiplyVector2(activeAniPlay.GetPosition());
 
@@ -3178,6 +3182,7 @@ public class AquariumEditorUI : SEUIBase
 
         if (bIsActiveCartItem == false)
             DeleteActiveItem();
+        activeObjTableIndex = -1;
 
         activeSlotInfo = listSlotInfo_Cart[scrollIndex];
         ActiveAniPlay = dicAniPlay_Cart[activeSlotInfo.sn];
