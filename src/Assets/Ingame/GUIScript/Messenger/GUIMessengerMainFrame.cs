@@ -204,6 +204,8 @@ public class GUIMessengerMainFrame : MonoBehaviour
 	public void AddMessengerContainer(UserMessengerData userData)
 	{
 		listMessengerContainers.Insert(0, new GUIMessengerMainFrameScrollContainer(listRootObjectPanel, userData));
+		if (selectedMessageContentIndex >= 0)
+			selectedMessageContentIndex++;
 		RefreshMessengerList();
 
 	}
@@ -434,6 +436,10 @@ public class GUIMessengerMainFrame : MonoBehaviour
 					RefreshMessengerListCheck(checkedMessengerListSort);
 
 					listRootObjectPanel.UpdateAnimationRecursively();
+				}
+				else if (i < selectedMessageContentIndex)
+				{
+					selectedMessageContentIndex--;
 				}
 
 				UserMessengerCommunity.shared.RemoveWithLocalSN(listMessengerContainers[i].messageTypeBase.local_sn);
