@@ -137,7 +137,7 @@ public class GUIGlobalCreateAccount : BFPacketHandler
 			BFProxyServer.shared.Server.Login( user, BF2TableElementString.LocaleCode );
 			return true;
 		}
-		OpenRetryDialogNotLogin( requestSend_GetGuestID, GetGuestID_Cancel );
+		OpenRetryDialogNotLogin( requestSend_FacebookLogin, FacebookCheckUserID_Failed );
 		return false;
 	}
 	bool					requestSend_GetGuestID( bool bConnect )
