@@ -184,6 +184,14 @@ public class GUIStageLightTutorial : MonoBehaviour
 
     public void ShowTutorial_FishMove(enSMART_FISH_DIRECTION fishDirection, enSMART_FISH_SHAKE fishShake)
     {
+        if (aniTutorial.gameObject.activeSelf)
+        {
+            if (prevFishDirection == fishDirection && prevFishShake == fishShake)
+            {
+                return;
+            }
+        }
+
         if (blinkTouchUp != null)
         {
             blinkTouchUp.End();
