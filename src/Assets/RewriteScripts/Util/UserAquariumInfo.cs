@@ -580,7 +580,7 @@ public class UserAquariumInfo : BFPacketHandler
 
     protected void SaveToLocal_Real()
     {
-        if (shared != MyShared()) return;
+        if (this != MyShared()) return;
 
         bNeedSaveToLocal = false;
         if (Cryptography.EncryptAndWrite(Save, BF2FilePath.GetUserAquariumInfoPath(AccountInfo.shared.GetAccountFileID())))
