@@ -59,7 +59,7 @@ public class SEFontGroup
 			int saveIndex = 0;
 			for( int j = 0 ; j < fontInfos.Length ; ++j )
 			{
-				if( i < fontInfos[j].size )
+				if( i <= fontInfos[j].size )
 				{
 					saveIndex = j;
 					break;
