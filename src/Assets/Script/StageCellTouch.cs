@@ -122,7 +122,7 @@ public class StageCellTouch : MonoBehaviour {
             }
         }
 
-        castingCell = BF2Stage.shared.GetCellInfo().GetCellInfoFromScreenPos( vCastingPoint );
+        castingCell = BF2Stage.shared.GetCellInfo().GetCellInfoFromScreenPos( BF2Screen.FlipY( vCastingPoint ) );
 
         return true;
     }
