@@ -808,7 +808,7 @@ public class ProAngler : MonoBehaviour
 		
 		float fNewFishIncreaseRate = (float)(UserProfileInfo.shared.aquaPoint / 5000.0d);
 		if (fNewFishIncreaseRate >= 2f) {
-			fNewFishIncreaseRate = 20;
+			fNewFishIncreaseRate = 2f;
 		}
 		fTotalPercent += fNewFishIncreaseRate;
 		
