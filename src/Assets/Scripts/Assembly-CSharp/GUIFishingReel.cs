@@ -134,7 +134,10 @@ public class GUIFishingReel : MonoBehaviour
 		if (fDeltaAngle < 0f)
 		{
 			fGearAngle += fDeltaAngle;
-			fCycle = fDeltaAngle / 360f;
+			if (fAutoReelingAngle != 0f || fCycle != 0f)
+			{
+				fCycle = fDeltaAngle / 360f;
+			}
 			if (!StageManager.shared.bRightHand)
 			{
 				aniGear.GetAniTrackSpritePlay(0).SetRotate(0f - fGearAngle);
@@ -309,6 +312,10 @@ public class GUIFishingReel : MonoBehaviour
 
 	public void TouchEnd(Vector2 vLTPos, BF2Touch touch)
 	{
+		if (activateFingerId != -1 && activateFingerId != touch.fingerId)
+		{
+			return;
+		}
 		if (activateFingerId == touch.fingerId)
 		{
 			activateFingerId = -1;
