@@ -351,7 +351,7 @@ public class UserInventoryInfo : BFPacketHandler
 
 	public bool IsInvenFull()
 	{
-		return GetEmptySlotCount(true) == 0;
+		return GetEmptySlotCount(false) == 0;
 	}
 	// added.
 	public int GetEmptySlotCount(bool tabAll)
