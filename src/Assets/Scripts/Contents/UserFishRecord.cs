@@ -225,6 +225,7 @@ public class FishRecord
         UserFishCatchInfo	userFishInfo	= GetFishCatchInfo( fishInfo.fishID );
 
         if( fishInfo.isBetterFish(userFishInfo.maxFishInfo) ) {
+            fishInfo.fishID = userFishInfo.maxFishInfo.fishID;
             userFishInfo.maxFishInfo = fishInfo;
         }
 
@@ -449,6 +450,7 @@ public class UserFishRecord : BFPacketHandler
                 fishInfo.grade		= (enFISH_GRADE)((uint)fish.FishGradeMax - 1);
 
                 if (fishInfo.isBetterFish(userFishInfo.maxFishInfo)) {
+                    fishInfo.fishID = userFishInfo.maxFishInfo.fishID;
                     userFishInfo.maxFishInfo = fishInfo;
                 }
             }
