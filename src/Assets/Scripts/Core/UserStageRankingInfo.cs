@@ -336,6 +336,10 @@ public class UserStageRankingInfo : BFPacketHandler
 		{
 			request.obj.Result(false, dicStageRanking[request.stageID]);
 			listRequest.Remove(request);
+			if(!bNewRequest && listRequest.Count>0)
+			{
+				RequestStageRankingData(listRequest[0]);
+			}
 		}
 	}
 
@@ -452,6 +456,10 @@ public class UserStageRankingInfo : BFPacketHandler
 					{
 						RequestStageRankingData(listRequest[0]);
 					}
+				}
+				else if(requested==null)
+				{
+					RequestStageRankingData(listRequest[0]);
 				}
 			}
 			break;
