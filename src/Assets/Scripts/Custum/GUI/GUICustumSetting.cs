@@ -258,7 +258,7 @@ public class GUICastingButton : MonoBehaviour
         aniReadyToCastBtn.bEndAnimation = true;
         aniReadyToCastBtn.gameObject.SetActive(false);
 
-        aniCastBtn.playEndDelegate = PlayEndDelegate;
+        aniReadyToCastBtn.playEndDelegate = PlayEndDelegate;
 
         bReserveCastIn = false;
 
