@@ -350,7 +350,7 @@ namespace CyleDor.Foundation.Network.NWI
 
 		public byte[] DecodeBuffer(int size)
 		{
-            if (Offset + size > MAX_BUFFER_SIZE)
+            if (Offset + size > m_size)
 			{
                 throw new OverflowException("buffer overflow in DecodeBuffer(int)");
 			}
