@@ -22,7 +22,7 @@ namespace CyleDor.Foundation.Network.NWI
 
 				foreach (NwiWaitHandle w in waitHandles)
 				{
-					if (!w.WaitOne(0))
+					if (!w.WaitOne())
 					{
 						bAllEventAreSet = false;
 						break;
@@ -42,14 +42,15 @@ namespace CyleDor.Foundation.Network.NWI
 		{
 			bool bResult = true;
 			int waitCount = millisecondsTimeout/100;
+			int nSetCount = 0;	// the handles already signalled: WaitOne takes an auto-reset handle's signal
 
 			while (true)
 			{
 				bool bAllEventAreSet = true;
 
-				foreach (NwiWaitHandle w in waitHandles)
+				for (; nSetCount < waitHandles.Length; ++nSetCount)
 				{
-					if (!w.WaitOne(0))
+					if (!waitHandles[nSetCount].WaitOne(0))
 					{
 						bAllEventAreSet = false;
 						break;
@@ -149,7 +150,7 @@ namespace CyleDor.Foundation.Network.NWI
 
 				foreach (WaitHandle w in waitHandles)
 				{
-					if (!w.WaitOne(0))
+					if (!w.WaitOne())
 					{
 						bAllEventAreSet = false;
 						break;
@@ -169,14 +170,15 @@ namespace CyleDor.Foundation.Network.NWI
 		{
 			bool bResult = true;
 			int waitCount = millisecondsTimeout/100;
+			int nSetCount = 0;	// the handles already signalled: WaitOne takes an auto-reset handle's signal
 
 			while (true)
 			{
 				bool bAllEventAreSet = true;
 
-				foreach (WaitHandle w in waitHandles)
+				for (; nSetCount < waitHandles.Length; ++nSetCount)
 				{
-					if (!w.WaitOne(0))
+					if (!waitHandles[nSetCount].WaitOne(0))
 					{
 						bAllEventAreSet = false;
 						break;
