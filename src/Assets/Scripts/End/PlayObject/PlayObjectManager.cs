@@ -90,7 +90,7 @@ public class PlayObjectManager
 		playObject.GetGameObject().transform.parent = playObjectOwner.transform;
 		playObject.GetGameObject().transform.localPosition = Vector3.zero;
 
-		int nPrevLayer = -1;
+		int nPrevLayer = int.MinValue;
 
 		foreach(IPlayObjectManager i in listPlayObjectManager) {
 			if(nPrevLayer <= nLayer && nLayer <= i.GetLayerInManager()) {
@@ -99,7 +99,7 @@ public class PlayObjectManager
 				playObject = null;
 				break;
 			}
-			nPrevLayer = nLayer;
+			nPrevLayer = i.GetLayerInManager();
 		}
 
 		if(playObject != null)
