@@ -45,9 +45,11 @@ public class PlayObjectRoot : PlayObjectBase, IPlayObjectManager
 				arrDelegates[i](arrPlayObjects[i]);
 				dicPlayEndDelegate.Remove(arrPlayObjects[i]);
 				--nRemains;
-				if(nRemains > dicPlayEndDelegate.Count) {
+				if(nRemains != dicPlayEndDelegate.Count) {
 					i = -1;
 					nRemains = dicPlayEndDelegate.Count;
+					arrDelegates = new PlayEndDelegate[nRemains];
+					arrPlayObjects = new PlayObjectBase[nRemains];
 					
 					// 다시 복사..
 					dicPlayEndDelegate.Keys.CopyTo(arrPlayObjects, 0);
