@@ -54,6 +54,7 @@ public class SmartFishActionHeadShake : SmartFishActionBase {
 		
 		smartFish.Swim(Time.deltaTime, FishDifficultInfo.shared.swimSpeed[smartFish.GetDifficult()] * fSpeedRate);
 		smartFish.aniJumpFish.SetPosition(WellMadeFishingGut.shared.vLure);
+		fPrevActionPlayingTime = smartFish.fActionPlayingTime;
 		
 		AnglerActionFishing fishingAction = ProAngler.shared.actions[(byte)enANGLER_ACTION_STATE.FISHING] as AnglerActionFishing;
 		if(nAnglerReaction == enSMART_FISH_ANGLER_REACTION.NONE && !StageManager.shared.bTutorialMode && fPrevActionPlayingTime < FishDifficultInfo.shared.GetShakeReactionTime(StageManager.shared.playMode, smartFish.GetDifficult())) {
