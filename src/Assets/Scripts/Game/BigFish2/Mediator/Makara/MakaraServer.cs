@@ -238,6 +238,7 @@ namespace ElmeMex.Game.BigFish2 {
                         } else {
                             if (tempSocket.Connected) {
                                 Log(String.Format("[MKRA] ConnectThread() : Connected"));
+                                EC = (uint)ERR_CODE.ERR_SUCCESS;
                                 m_socket = new BigFish2Socket(tempSocket);
                                 m_socket.RecvPacketHandler  = new RecvPacketHandler(OnRecvPacket);
                                 m_socket.ErrHandler         = new ErrorHandler(OnErrorHandler);
