@@ -414,14 +414,15 @@ namespace ElmeMex.Game.BigFish2
         private void ReadPacketThread()
         {
             Log("[VRNA] ReadPacketThread() : START");
+            BigFish2Socket socket = m_socket;
             try
             {
-                ERR_CODE ec = m_socket.TriggerReading();
+                ERR_CODE ec = socket.TriggerReading();
                 if (ERR_CODE.ERR_SUCCESS == ec)
                 {
                     while (true)
                     {
-                        ec = m_socket.OnReadCompleted(m_socket.ReadByte);
+                        ec = socket.OnReadCompleted(socket.ReadByte);
                         if (ERR_CODE.ERR_SUCCESS != ec)
                         {
                             Log(string.Format("[VRNA] ReadPacketThread() : while() break. EC={0}", ec));
@@ -433,7 +434,10 @@ namespace ElmeMex.Game.BigFish2
             catch (Exception e)
             {
                 Log(string.Format("[VRNA] ReadPacketThread() : Exception={0}", e.Message));
-                OnErrorHandler(ERR_CODE.ERR_NETWORK_CANT_RECEIVE);
+                if (socket == m_socket)
+                {
+                    OnErrorHandler(ERR_CODE.ERR_NETWORK_CANT_RECEIVE);
+                }
             }
             Log(string.Format("[VRNA] ReadPacketThread() : END"));
         }

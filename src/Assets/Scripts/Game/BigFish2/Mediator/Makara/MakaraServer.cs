@@ -478,12 +478,13 @@ namespace ElmeMex.Game.BigFish2 {
         private void ReadPacketThread() {
             Log("[MKRA] ReadPacketThread() : START");
             // Trigger while loop first time. 
+            BigFish2Socket socket = m_socket;
             try {
-                ERR_CODE returnValue = m_socket.TriggerReading(); // OnReadCompleted() 포함 동기적
+                ERR_CODE returnValue = socket.TriggerReading(); // OnReadCompleted() 포함 동기적
 
                 if (returnValue == ERR_CODE.ERR_SUCCESS) {
                     while (true) {
-                        returnValue = m_socket.OnReadCompleted(m_socket.ReadByte);
+                        returnValue = socket.OnReadCompleted(socket.ReadByte);
 
                         if (returnValue != ERR_CODE.ERR_SUCCESS) {
                             Log(String.Format("[MKRA] ReadPacketThread() : while() break. EC={0}", returnValue));
@@ -493,7 +494,9 @@ namespace ElmeMex.Game.BigFish2 {
                 } 
             } catch (Exception ex) {
                 Log(String.Format("[MKRA] ReadPacketThread() : Exception={0}", ex.Message));
-                OnErrorHandler(ERR_CODE.ERR_NETWORK_CANT_RECEIVE);
+                if (socket == m_socket) {
+                    OnErrorHandler(ERR_CODE.ERR_NETWORK_CANT_RECEIVE);
+                }
             }
 
             Log("[MKRA] ReadPacketThread() : END");
