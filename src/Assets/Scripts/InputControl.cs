@@ -270,7 +270,7 @@ public class InputControl : MonoBehaviour
 		foreach(DelegateMethod del in listDelegateMethod_Always)
 		{
 			if (iLayerIndex < del.iLayerIndex)
-				break;
+				continue;
 			
 			if (iLayerIndex == del.iLayerIndex)
 			{
@@ -364,7 +364,7 @@ public class InputControl : MonoBehaviour
 		foreach(DelegateMethod del in listDelegateMethod_Always)
 		{
 			if (iLayerIndex < del.iLayerIndex)
-				break;
+				continue;
 			
 			if (iLayerIndex == del.iLayerIndex)
 			{
