@@ -953,6 +953,9 @@ namespace    ElmeMex.Game.BigFish2
             
             if (m_isInitialized)
             {
+                if (m_me == null)           errCode = (uint)ERR_CODE.NOT_LOGGED_IN;
+                else
+                {
                 FriendGroup fg = m_me.FriendGroup;                
                 foreach (uint friendSN in friendSNs)
                 {
@@ -961,6 +964,7 @@ namespace    ElmeMex.Game.BigFish2
                         errCode = (uint)ERR_CODE.FRIEND_DOES_NOT_EXIST;
                         break;
                     }
+                }
                 }
             }
             else                        errCode = (uint)ERR_CODE.SERVER_IS_NOT_INITIALIZED;
