@@ -219,8 +219,12 @@ public class MainCameraOption : MonoBehaviour {
 	
 	public void SetCurrentZoomLevelFocusPosition ( float fx, float fy )
 	{
+		if ( zoomTarget == ZOOM_TARGET.FISH_IN || zoomTarget == ZOOM_TARGET.FISH_OUT )
+			return ;
 		zoomTarget = ZOOM_TARGET.FISH_IN;
 		fish_time = Time.time;
+		stopFish = false;
+		stopFishZoomValue = 0;
 		SetFishZoomLevel(new Vector2(fx, fy));
 	}
 	
