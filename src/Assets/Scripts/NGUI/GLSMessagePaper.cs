@@ -82,7 +82,7 @@ public class GUIGLSMessagePaper : GUISystemMessagePaper
 		{
 			GLSNotice[] GLSNotices = GLSLoader.shared.GetNotices();
 
-			UserMessengerCommunity.shared.dicGLSReadData[ GLSNotices[ iChecked ].sn ] = true;
+			UserMessengerCommunity.shared.dicGLSReadData[ GLSNotices[ GLSNotices.Length - 1 - iChecked ].sn ] = true;
 
 			UserMessengerCommunity.shared.SaveToLocal();
 		}
