@@ -49,7 +49,7 @@ public class PacketHandler_SellItem : BFPacketHandler
 		if( bResult == true )
 			Request( requestSend_SellItem_Inventory );
 		else
-			Result( enPACKET_HANDLER_SELL_GOODS_RESULT.SUCCESS, null );
+			Result( enPACKET_HANDLER_SELL_GOODS_RESULT.CONNECT_FAIL, null );
 	}
 	
 	public static void SellItem_AquaObj( byte aquaNum, bool bIsFish, ulong sn, Action<enPACKET_HANDLER_SELL_GOODS_RESULT, object>	actionResult )
