@@ -386,6 +386,7 @@ public class SpritePlay : PlayObjectBase, IPlayObjectManager
         GameObject go = new GameObject(sprData.name);
         SpritePlay newSpritePlay = go.AddComponent<SpritePlay>();
         newSpritePlay.SetSpriteDataMotion(sprData, motionIndex);
+        newSpritePlay.nLoopCount = LoopCount;
         newSpritePlay.SetbAnimationEnd(!bImmediatePlaying);
         return newSpritePlay;
     }
@@ -440,6 +441,9 @@ public class SpritePlay : PlayObjectBase, IPlayObjectManager
         }
         this.motionIndex = motionIndex_;
         this.motionInfo = motInfo;
+        currentFrame = 0;
+        currentFrameCount = 0;
+        bEndAnimation = false;
 
         SetMotionFrameImage(0);
     }
@@ -547,6 +551,12 @@ public class SpritePlay : PlayObjectBase, IPlayObjectManager
                         nLoopCount--;
                         if (nLoopCount == 0)
                             bEndAnimation = true;
+                        else
+                        {
+                            currentFrame = 0;
+                            currentFrameCount = 0;
+                            SetMotionFrameImage(currentFrame);
+                        }
                     }
                     else
                     {
@@ -572,7 +582,7 @@ public class SpritePlay : PlayObjectBase, IPlayObjectManager
         playObjectManager.FixedPlay();
         if (bEndAnimation == false)
         {
-            if (((motionInfo.motionFrames.Length - 1) == currentFrame) && playEndDelegate != null)
+            if (((motionInfo.motionFrames.Length - 1) == currentFrame) && currentFrameCount == 0 && playEndDelegate != null)
             {
                 playEndDelegate(this);
             }

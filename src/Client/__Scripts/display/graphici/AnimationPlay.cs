@@ -385,6 +385,7 @@ public class AnimationPlay : PlayObjectBase, IPlayObjectManager
 			if (spritePlay.motionIndex != aniKey.GetLinkMotion())
 			{
 				spritePlay.SetMotion(aniKey.GetLinkMotion());
+				spritePlay.nLoopCount = aniKey.linkLoopCount;
 			}
 			linkSPs[layerIndex] = spritePlay;
 			spritePlay.linkTrackIndex = layerIndex;
