@@ -275,17 +275,14 @@ public class EffectMinigameShark : MonoBehaviour
 				if(ani.CurrAniIdx == 12 || ani.CurrAniIdx == 13)
 				{
 					bDie = true;
-					GUIStageMinigameSharkAttack.shared.AddPoint(enSHARK_TYPE.SMALL);
 				}
 				else if(ani.CurrAniIdx == 8 || ani.CurrAniIdx == 9)
 				{
 					bDie = true;
-					GUIStageMinigameSharkAttack.shared.AddPoint(enSHARK_TYPE.MEDIUM);
 				}
 				else 
 				{
 					bDie = true;
-					GUIStageMinigameSharkAttack.shared.AddPoint(enSHARK_TYPE.BIG);
 				}
 			}
 			else if(fPosY > 700)
