@@ -47,6 +47,7 @@ public struct ButtonOption
 			btnSoundPath = "Sound/UI_BUTTON_ARROW";
 		}
 
+		if(btnName == null) { this.audio = null; return; }
 		GameObject objBtn = GameObject.Find(btnName);
 		if(objBtn == null)
 		{
