@@ -301,8 +301,7 @@ public class AquariumFishObject : MonoBehaviour
         }
         else
         {
-            Vector2 dir = targetFishFoodObject.GetPosition() - 
-                new Vector2(fishCbox.p[0].x + (float)fishCbox.Width() * 0.5f, fishCbox.p[0].y + (float)fishCbox.Height() * 0.5f);
+            Vector2 dir = targetFishFoodObject.GetPosition() - fishCbox.GetCenter();
             dir.Normalize();
 
             objAniPlay.SetPosition(objAniPlay.GetPosition().x + dir.x * 5.0f, objAniPlay.GetPosition().y + dir.y * 5.0f);

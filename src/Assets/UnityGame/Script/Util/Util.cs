@@ -54,7 +54,7 @@ public class OrientedRect
 	#region јˆ«‡
 	public Vector2 GetCenter()
 	{
-		return new Vector2( p[0].x + ( Width() * 0.5f), p[0].y + ( Height() * 0.5f ) );
+		return GetBoundaryRect().center;
 	}
 
 
