@@ -98,6 +98,8 @@ public class GUIGlobalStageRanking : MonoBehaviour,StageRanking_RequestInterface
 		UserRankingInfo[]	rankInfo;
 		UserRankingInfo		myInfo;
 		
+		if( dialog == null || panel == null ) return;
+		
 
 		
 		if( bFriendRanking ){
@@ -156,7 +158,7 @@ public class GUIGlobalStageRanking : MonoBehaviour,StageRanking_RequestInterface
 		detailUserMyRanking.panel.SetWorldPosition(  fListX , fViewMaxY + 10 );
 		
 		
-		fScrollMinY = -(listRank.Count-3) * fYGap;
+		fScrollMinY = -Mathf.Max( listRank.Count-3, 0 ) * fYGap;
 
 		if( myPos == 0 || listRank.Count <= 3 ) panelScroll.SetPosition(  0, 0 );
 		else if( myPos == listRank.Count - 1 ) panelScroll.SetPosition(  0, -(myPos-2) * fYGap );

@@ -180,6 +180,8 @@ public class GUIGlobalStageRanking_RankChanged : MonoBehaviour,StageRanking_Requ
 	{
 		UserRankingInfo[]	rankInfo;
 		UserRankingInfo		myInfo;
+		
+		if( dialog == null || panel == null ) return;
 
 
 		
