@@ -90,6 +90,7 @@ public class SEFacebookIOS : MonoBehaviour, SEFacebookInterface
 	public Facebook_FriendData[] getFriendListFromPlugin()
 	{
 		string[] stIDs = Facebook_GetFriendID().Split(',');
+		if(stIDs.Length == 1 && stIDs[0].Length == 0) return new Facebook_FriendData[0];
 		string[] stNames = Facebook_GetFriendName().Split(',');
 		string[] stUpdatedTimes = Facebook_GetFriendUpdatedTime().Split(',');
 		Facebook_FriendData[] friends = new Facebook_FriendData[stIDs.Length];
