@@ -246,6 +246,10 @@ public class WorldMapTests
 		{
 			ToWorldMap(servers, true);
 			Assert.True(MultiplayData.shared.MultiplayActive);
+			// a new player's simulation is refused until Bluegill Pond is cleared in arcade
+			Tap(Field<SETextMesh_Play>(GUIWorldMapQuickMatch.shared, "textSimulation"));
+			TapText("OK", "Clear Bluegill Pond in arcade mode first.");
+			Assert.Equal(enSTAGE_PLAY_MODE.ARCADE, Field<enSTAGE_PLAY_MODE>(GUIWorldMapQuickMatch.shared, "playMode"));
 			TapText("Find a match");
 			Expect(() => Shows("Looking for anglers...") && BFProxyServer.shared.Server.MultiRoom != null);
 			TapText("Cancel");

@@ -286,7 +286,7 @@ public class GUIWorldMapQuickMatch : BFPacketHandler
 		{
 			BF2Sound.PlayButtonPush();
 
-			if( playMode == enSTAGE_PLAY_MODE.SIMULATION &&
+			if( playMode != enSTAGE_PLAY_MODE.SIMULATION &&
 				UserStageInfo.shared.GetStageInfo( 301010010 ).GetStarRecord( enSTAGE_PLAY_MODE.ARCADE ) == 0 )
 			{
 				GUIGlobalDialog.Create_Confirm( null ).Show( 402060050 );
