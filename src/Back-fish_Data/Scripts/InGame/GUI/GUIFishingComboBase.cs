@@ -207,6 +207,7 @@ public class GUIFishingComboBase : MonoBehaviour
 		if(bHiding == true)
 		{
 			bHiding = false;
+			fFullGaugeTime = 0;
 
 			PlayObjectTransitionManager.shared.Remove(sprBG);
 			
