@@ -132,7 +132,9 @@ public class GUIWaterDepth : MonoBehaviour
 		bBaitMove = false;
 
 		// 수심 확인
-		CheckWaterChange(touch.GetLTScreenPositionRate());
+		Vector2 vLTPosRate = touch.GetLTScreenPositionRate();
+		vLTPosRate.x = aniBG.getCollisionBoxWithID(300).GetBoundaryRect().center.x;
+		CheckWaterChange(vLTPosRate);
 
 		SESoundManager.shared.PlayClip(soundInfo_MoveDepth);
 	}
