@@ -238,6 +238,8 @@ public class AquariumTombStoneMessage : BFPacketHandler
 			}
 			else
 			{
+				bRequest_Clean = false;
+				bRequest_Resurrect = false;
                 GUIGlobalDialog.Create_Confirm( null ).Show( 401060290 );                
 			}
 			break;
