@@ -332,7 +332,8 @@ public class AnimationPlay : PlayObjectBase, IPlayObjectManager
 			if (aniKey.GetLinkMotion() == -1)
 			{
 				UnLinkAniObject(layerIndex);
-				break;
+				linkAniKeys[layerIndex] = aniKey;
+				return;
 			}
 			SPRITE_DATA.SpriteData libSpr = aniLib.GetLibSpr(linkIndex);
 			SpritePlay spritePlay = null;
@@ -983,7 +984,7 @@ public class AnimationPlay : PlayObjectBase, IPlayObjectManager
 	{
 		int seekFrame = UnityEngine.Random.Range(0, aniTotalFrame);
 		bool bPrevSoundDisable = bSoundDisable;
-		bSoundDisable = false;
+		bSoundDisable = true;
 		for (int i = 0; i < seekFrame; i++)
 		{
 			FixedPlay();
