@@ -49,7 +49,7 @@ public class GUIGlobalKeyboardInput : MonoBehaviour
         if (keyboard == null)
             return;
 
-        if(keyboard.active == false)
+        if(keyboard.active == false && !keyboard.done)
         {
             if (delegate_stateChange != null)
                 delegate_stateChange(enGLOBAL_INPUT_STATE.CANCEL,keyboard.text);
