@@ -459,7 +459,7 @@ namespace CyleDor.Foundation.Network.NWI
                         case 0x01:
                             if (m_stream.m_bufPtr + 2 <= (m_stream.m_bufLen + 4 + 4))
                             {
-                                short b = ( short )HelperFunc.ExtractValueFromBuffer(m_stream.m_buf, m_stream.m_bufPtr, 2);
+                                ushort b = ( ushort )HelperFunc.ExtractValueFromBuffer(m_stream.m_buf, m_stream.m_bufPtr, 2);
                                 nLength = b;
                                 m_stream.m_bufPtr += 2;
                                 nLength >>= 2;
