@@ -687,17 +687,17 @@ public class	BF2Stage_Cell
 	}
 	
 	public int PosToIndex(int posX, int posY) {
-	    return ((posY) * 28 + posX);
+	    return ((posY) * CELL_COUNT.WIDTH + posX);
 	}
 	public void IndexToPos(int index, ref int posX, ref int posY)
 	{
-		posX = index % 28;
-		posY = index / 28;
+		posX = index % CELL_COUNT.WIDTH;
+		posY = index / CELL_COUNT.WIDTH;
 	}
 	
 	public int GetTotalCnt()
 	{
-		return (28 * 20) ;
+		return (CELL_COUNT.WIDTH * 20) ;
 	}
 	
 	public BF2Stage_Cell_Info	GetByIndex(int index)
