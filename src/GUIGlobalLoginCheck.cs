@@ -17,6 +17,12 @@ public class GUIGlobalLoginCheck : BFPacketHandler
 
     public static void LoginCheckWithRetryDialog(System.Action<bool> actionLoginCheck_)
     {
+        if (bProgressLoginCheck)
+        {
+            if (actionLoginCheck_ != null) actionLoginCheck += actionLoginCheck_;
+            return;
+        }
+
         actionLoginCheck = actionLoginCheck_;
 
         bRetryDialog = true;
