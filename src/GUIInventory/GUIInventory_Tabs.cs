@@ -524,11 +524,11 @@ public class GUIInventory_Tabs
                         shared.SetActiveImageIcons();
                        
 						SpritePlay bckSprPlay = GUIInventory_Tabs.selectedIcon;
-						GUIInventory_Tabs.selectedIcon = SpritePlay.CreateSpritePlay(GUIInventory.shared.GetPanel(), BF2FilePath.INVENTORY + GUIInventory.InvenSprFile, 15);
-						GUIInventory_Tabs.selectedIcon.SetPosition(bckSprPlay.GetPosition());
-						GUIInventory_Tabs.selectedIcon.UpdateAnimationRecursively();
 						if( bckSprPlay != null)
 						{
+							GUIInventory_Tabs.selectedIcon = SpritePlay.CreateSpritePlay(GUIInventory.shared.GetPanel(), BF2FilePath.INVENTORY + GUIInventory.InvenSprFile, 15);
+							GUIInventory_Tabs.selectedIcon.SetPosition(bckSprPlay.GetPosition());
+							GUIInventory_Tabs.selectedIcon.UpdateAnimationRecursively();
 							bckSprPlay.Destroy();
 							bckSprPlay = null;
 						}
