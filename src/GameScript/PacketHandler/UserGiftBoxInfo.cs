@@ -33,10 +33,15 @@ public class UserGiftBoxInfo : BFPacketHandler {
 			return;
 		}
 
+		gift_requestReceive = null;
 		foreach (Gift g in BFProxyServer.shared.Server.Me.Gifts.Values) {
 			if (g.GiftSN == sn) {
 				gift_requestReceive = g;
 			}
+		}
+
+		if (null == gift_requestReceive) {
+			return;
 		}
 
 
