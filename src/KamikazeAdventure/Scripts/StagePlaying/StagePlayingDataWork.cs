@@ -78,15 +78,20 @@ public class UserStagePlayingDataByMap {
 	// 釣れたのを一種類にして、サーバーに送るデータにして返す
 	public ICollection GetBestFishes() {
 		Dictionary<uint, CaughtFish> result = new Dictionary<uint, CaughtFish>();
+		Dictionary<uint, int> counts = new Dictionary<uint, int>();
 		foreach( CaughtFish caughtFish in listCaughtFish ) {
 			if( result.ContainsKey( caughtFish.userFishInfo.fishID ) == false ) {
 				result.Add( caughtFish.userFishInfo.fishID, caughtFish );
+				counts.Add( caughtFish.userFishInfo.fishID, 1 );
 			} else {
 				if( caughtFish.userFishInfo.isBetterFish( result[ caughtFish.userFishInfo.fishID ].userFishInfo ) ) {
 					result[ caughtFish.userFishInfo.fishID ] = caughtFish;
 				}
-				result[ caughtFish.userFishInfo.fishID ].count++;
+				counts[ caughtFish.userFishInfo.fishID ]++;
 			}
+		}
+		foreach( KeyValuePair<uint, CaughtFish> pair in result ) {
+			pair.Value.count = counts[ pair.Key ];
 		}
 
 		return result.Values;
@@ -160,11 +165,13 @@ public class UserStagePlayingDataByMap {
 		}
 
 		// Ver.15で追加します
-		stamina					= binaryReader.ReadSingle();					// 釣りゲージ			2013.03.21
-		good					= binaryReader.ReadSingle();
-		bad						= binaryReader.ReadSingle();
-		for( int i = 0; i < perfectMovements.Length; i++ ) {
-			perfectMovements[ i ]	= binaryReader.ReadInt32();
+		if( 15 <= binaryReader.CurrentVersion ) {
+			stamina					= binaryReader.ReadSingle();					// 釣りゲージ			2013.03.21
+			good					= binaryReader.ReadSingle();
+			bad						= binaryReader.ReadSingle();
+			for( int i = 0; i < perfectMovements.Length; i++ ) {
+				perfectMovements[ i ]	= binaryReader.ReadInt32();
+			}
 		}
 		for( int i = 0; i < maxComboCount.Length; i++ ) {
 			maxComboCount[ i ]			= binaryReader.ReadInt32();
