@@ -747,7 +747,7 @@ public class SETextMesh : MonoBehaviour
 	{
 		BF2TableElementString ele = BF2Table.shared.GetElement_STRING(tableID);
 		
-		if(eleString != null)
+		if(ele != null)
 		{
 			SetTable_PropertyOnly(ele);
 			SetText(ele.GetRandomString());
