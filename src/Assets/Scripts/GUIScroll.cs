@@ -345,7 +345,7 @@ public class GUIScroll<T> where T : ScrollData
 			return;
 		}
 
-		fScrollMinY = -(float)(listContainer.Count-viewAreaItemMaxCount) * fYGap;
+		fScrollMinY = Mathf.Min( 0, -(float)(listContainer.Count-viewAreaItemMaxCount) * fYGap );
 	}
 	//----------------------------------------------------------------------------
     public void RefreshList()

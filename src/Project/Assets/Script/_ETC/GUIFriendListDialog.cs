@@ -210,7 +210,7 @@ public class GUIFriendListDialog : BFPacketHandler
 			UpdateSetActiveList( listFriendListContainers[i] );
 		}
 		
-		fScrollMinY = -( listFriendListContainers.Count - fScrollListContainerViewCount ) * fYGap;
+		fScrollMinY = Mathf.Min( 0, -( listFriendListContainers.Count - fScrollListContainerViewCount ) * fYGap );
 		
 		//----------------------------------------------
 		//	Random sort
@@ -317,7 +317,7 @@ public class GUIFriendListDialog : BFPacketHandler
 			UpdateSetActiveList( listFriendListContainers[i] );
 		}
 
-		fScrollMinY = -( listFriendListContainers.Count - fScrollListContainerViewCount ) * fYGap;
+		fScrollMinY = Mathf.Min( 0, -( listFriendListContainers.Count - fScrollListContainerViewCount ) * fYGap );
 
 		InitFriendScrollListUserLevelAnimation();
 	}
