@@ -27,7 +27,11 @@ public class BF2Stage_Map_Layer
       perspectiveRatio = 0.0f;
     }
 
-    public void SetWidth(float width, float mapWidth) => perspectiveRatio = width / mapWidth;
+    public void SetWidth(float width, float mapWidth)
+    {
+      this.width = width;
+      perspectiveRatio = width / mapWidth;
+    }
 
     public float GetWidth() => width;
 
