@@ -213,7 +213,7 @@ public class GUIUserInfo_Scroll : MonoBehaviour
                 textLevelAchievement = SETextMesh_Play.CreateTextMeshPlay(panel_LevelAchievement, element.EleStrExplain);
             textLevelAchievement.SetLeftUpAlignment();
             textLevelAchievement.SetPosition(0.0f, fHeightStart);
-            textLevelAchievement.textMesh.SetText(nCount + ". " + element.EleStrExplain.GetString());
+            textLevelAchievement.textMesh.SetText(nCount + ". " + (UserAchievement.shared.GetAchievementState(element.UIID) == enACHIEVEMENT_STATE.COMPLETE ? element.EleStrExplain_Complete : element.EleStrExplain).GetString());
             fHeightStart += textLevelAchievement.GetSize().y + 5.0f;
         }
         //==================================================================
