@@ -148,6 +148,7 @@ public class GUIStageMultiResult : MonoBehaviour {
 			userDetails[i] = new GUIStageMultiResult_UserDetail(panel, multiUser, MultiplayData.shared.listMultiGameResult[i], i);
 			userDetails[i].panel.SetPosition(200, 360 + 50 * i);
 		}
+		userDetails = System.Array.FindAll(userDetails, d => d != null);
 		
 		MultiplayUser myUser = MultiplayData.shared.GetMyUser();
 		aniRank = AnimationPlay.CreateAnimationPlay(panel, BF2FilePath.MULTI + "MULTI_RESULT.ANI", myRoomIndex);
