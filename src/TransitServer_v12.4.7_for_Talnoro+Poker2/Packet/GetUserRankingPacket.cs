@@ -58,12 +58,12 @@ namespace CyleDor.Ranking.Prilevik.Comm2Prilevik.Packet
 					for (byte i = 0; i < m_rankingCnt; i++)
 					{
 						UserRankingInfo info = new UserRankingInfo();
-						if (readStream.Read(ref info.m_userSN))
-						if (readStream.Read(ref info.m_ranking))
-						if (readStream.Read(ref info.m_nickname))
-						if (readStream.Read(ref info.m_score))
-						if (readStream.Read(ref info.m_scoreParam))
-						if (readStream.Read(ref info.m_param1))
+						if (readStream.Read(ref info.m_userSN)
+						&& readStream.Read(ref info.m_ranking)
+						&& readStream.Read(ref info.m_nickname)
+						&& readStream.Read(ref info.m_score)
+						&& readStream.Read(ref info.m_scoreParam)
+						&& readStream.Read(ref info.m_param1))
 						{
 							m_infos.Add(info);
 						}
