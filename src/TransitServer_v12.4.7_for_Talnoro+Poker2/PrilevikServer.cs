@@ -230,15 +230,16 @@ namespace CyleDor.Ranking.Prilevik.Comm2Prilevik
 		private void ReadPacketThread()
 		{
 			Log("[SGAR] ReadPacketThread() : START");
+			PrilevikSocket	socket = m_socket;
 			try
 			{
-				ERR_CODE	eRetVal = m_socket.TriggerReading();
+				ERR_CODE	eRetVal = socket.TriggerReading();
 
 				if (eRetVal == ERR_CODE.ERR_SUCCESS)
 				{
 					while (true)
 					{
-						eRetVal = m_socket.OnReadCompleted(m_socket.ReadByte);
+						eRetVal = socket.OnReadCompleted(socket.ReadByte);
 						if (eRetVal == ERR_CODE.ERR_SUCCESS)
 						{
 							continue;
@@ -247,11 +248,18 @@ namespace CyleDor.Ranking.Prilevik.Comm2Prilevik
 						break;
 					}
 				}
+				else if (socket == m_socket)
+				{
+					OnErrorHandler(eRetVal);
+				}
 			}
 			catch (Exception e)
 			{
 				Log(string.Format("[SGAR] ReadPacketThread() : Exception={0}", e.Message));
-				OnErrorHandler(ERR_CODE.ERR_NETWORK_CANT_RECEIVE);
+				if (socket == m_socket)
+				{
+					OnErrorHandler(ERR_CODE.ERR_NETWORK_CANT_RECEIVE);
+				}
 			}
 			Log("[SGAR] ReadPacketThread() : END");
 		}
@@ -303,7 +311,8 @@ namespace CyleDor.Ranking.Prilevik.Comm2Prilevik
 
 					client = new TcpClient();
 					client.NoDelay = true;
-					client.Connect(m_serverIp, m_serverPort);
+					IAsyncResult ar = client.BeginConnect(m_serverIp, m_serverPort, null, null);
+					if (ar.AsyncWaitHandle.WaitOne(timeout)) client.EndConnect(ar);
 
 					if (client.Connected)
 					{
@@ -341,6 +350,7 @@ namespace CyleDor.Ranking.Prilevik.Comm2Prilevik
 					em = m_socket.ErrorMessage;
 				}
 			}
+			CloseSocket();
 
 			OnNotifyHandler(NOTIFY_EVENT_CODE.DISCONNECT_FROM_SERVER, (uint)errCode, null, null);
 		}
@@ -438,7 +448,8 @@ namespace CyleDor.Ranking.Prilevik.Comm2Prilevik
 					Param2 = recvGetResetRankingPacket.m_gameCode;
 					break;
 				default:
-					eRetVal = ERR_CODE.ERR_NO_IMPLEMENTATION;
+					if (!(packet is KeepAlivePacket))
+						eRetVal = ERR_CODE.ERR_NO_IMPLEMENTATION;
 					break;
 				}
 			}
