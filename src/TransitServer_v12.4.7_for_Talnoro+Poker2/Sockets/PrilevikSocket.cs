@@ -67,8 +67,9 @@ namespace CyleDor.Ranking.Prilevik.Comm2Prilevik
 			{
 				Write(packet.EncodedBuffer);
 			}
-			catch (Exception)
+			catch (Exception e)
 			{
+				OnIOError(e, false);
 			}
 		}
 
