@@ -85,5 +85,10 @@ namespace UnityEngine
 		{
 			return 0;
 		}
+
+		public static IntPtr PopLocalFrame(IntPtr result)
+		{
+			return result;
+		}
 	}
 }

@@ -113,6 +113,7 @@ public class SEFacebookAndroid : MonoBehaviour
 			friendArray		= new Facebook_FriendData[0];
 		}
 		
+		AndroidJNI.PopLocalFrame(IntPtr.Zero);
 		return friendArray;
     }
     
