@@ -53,6 +53,9 @@ public class MultiplayerTests
 			}
 			ISmartStream closed = rival.Take(122);
 			Assert.Equal(2, closed.Decode1());		// the rival lost
+			// a regame asked and the rival never answers: when the wait runs out, Exit stands again
+			Tap(GUIStageMultiResult.shared.btnRestart);
+			Game.Frames(17 * 30);
 			Tap(GUIStageMultiResult.shared.btnExit);
 			Expect(() => Game.Scene == SCENE_LEVEL_NAME.MAIN_TITLE && PlayObjectRoot.prevShared == null);
 			Expect(() => !BFProxyServer.shared.Server.IsJoinedLobby);		// (LEAVE_LOBBY answered in real time)

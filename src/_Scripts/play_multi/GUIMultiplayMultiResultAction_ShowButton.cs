@@ -31,6 +31,9 @@ public class GUIMultiplayMultiResultAction_ShowButton : ActionStepStateBase
                 PlayObjectTransitionManager.shared.Remove(GUIStageMultiResult.shared.btnRestart);
                 PlayObjectTransitionColor.CreateTransition(GUIStageMultiResult.shared.btnRestart, new Color(1.0f, 1.0f, 1.0f, 0.0f), 0.5f);
 
+                PlayObjectTransitionManager.shared.Remove(GUIStageMultiResult.shared.btnExit);
+                PlayObjectTransitionColor.CreateTransition(GUIStageMultiResult.shared.btnExit, new Color(1.0f, 1.0f, 1.0f, 1.0f), 0.5f);
+
                 if(bWaitingOtherPlayer)
                 {
                     bWaitingOtherPlayer = false;
