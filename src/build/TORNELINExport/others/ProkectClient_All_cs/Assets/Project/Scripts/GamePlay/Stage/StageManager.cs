@@ -155,6 +155,7 @@ public class StageManager : PlayObjectPanel {
 			activeWaterDepth = cellInfo.activeLevel;
 		}
 		else {
+			activeWaterDepth = cellInfo.activeLevel;
 			if (UnityEngine.Random.Range(0, 100) < 50) {
 				activeWaterDepth --;
 			}
