@@ -38,12 +38,15 @@ public class UnityLog :MonoBehaviour
 		get{ return showLog;}
 		set
 		{
+			lock(logList)
+			{
 			showLog = value;
 			
 			if(showLog )
 			{
 				UpdateStringBuilder();
 				ScreenLog.shared.SetLog( sb.ToString() );
+			}
 			}
 		}
 	}
@@ -80,6 +83,8 @@ public class UnityLog :MonoBehaviour
 	
 	void HandleLog(string log, string stackTrace, LogType type)
 	{
+		lock(logList)
+		{
 		string lines = line.ToString() + " : " + log;
 		logList.Add( lines );
 		
@@ -94,7 +99,7 @@ public class UnityLog :MonoBehaviour
 		}
 		
 		++line;
-		if( line > 350 )
+		while( logList.Count > 350 )
 		{
 			logList.RemoveAt(0);
 		}
@@ -103,6 +108,7 @@ public class UnityLog :MonoBehaviour
 		{
 			UpdateStringBuilder();
 			ScreenLog.shared.SetLog( sb.ToString() );
+		}
 		}
 	}
 }
