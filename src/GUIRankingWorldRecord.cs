@@ -283,6 +283,7 @@ public class GUIRankingWorldRecord : BFPacketHandler
 
 			case NOTIFY_EVENT_CODE.DISCONNECT_FROM_PRILEVIK:
 				if(bWaitingResponse) {
+					GUIGlobalWaitingServerResponse.Shared().PopResponse(NOTIFY_EVENT_CODE.GET_TOP_RANKING);
 					bShow = false;
 				}
 				bWaitingResponse = false;

@@ -470,6 +470,8 @@ public class UserStageRankingInfo : BFPacketHandler
 				request.obj.Result(false, dicStageRanking[request.stageID]);
 				listRequest.Remove(request);
 			}
+			if(requested!=null && requested.bWaitingResponse)
+				GUIGlobalWaitingServerResponse.Shared().PopResponse(NOTIFY_EVENT_CODE.GET_MAP_RANKING);
 			requested=null;
 			bWaitingResponse=false;
 			break;

@@ -435,7 +435,7 @@ else
 			{
 				if(bWaitingResponse)
 				{
-					GUIGlobalWaitingServerResponse.Shared().PopResponse(NOTIFY_EVENT_CODE.GET_USER_RANKING);
+					GUIGlobalWaitingServerResponse.Shared().PopResponse(NOTIFY_EVENT_CODE.GET_TOP_RANKING);
 					Select( tableSelectStage );
 				}
 				

@@ -301,7 +301,11 @@ public class GUIRankingDetailPage : BFPacketHandler
 		case NOTIFY_EVENT_CODE.DISCONNECT_FROM_PRILEVIK :
 			{
 				if (bWaitingResponse == true)
+				{
+					GUIGlobalWaitingServerResponse.Shared().PopResponse(NOTIFY_EVENT_CODE.GET_AQUA_RANKING);
+					GUIGlobalWaitingServerResponse.Shared().PopResponse(NOTIFY_EVENT_CODE.GET_USER_RANKING);
 					bShow = false;
+				}
 
 				bWaitingResponse = false;
 			}

@@ -114,6 +114,8 @@ public class GUIRankingMain : BFPacketHandler
 			
 		case NOTIFY_EVENT_CODE.DISCONNECT_FROM_PRILEVIK :
 			{
+				if (bWaitingResponse)
+					GUIGlobalWaitingServerResponse.Shared().PopResponse(NOTIFY_EVENT_CODE.GET_RESET_RANKING);
 				bWaitingResponse = false;
 			}
 			break;
