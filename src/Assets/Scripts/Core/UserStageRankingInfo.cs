@@ -336,6 +336,10 @@ public class UserStageRankingInfo : BFPacketHandler
 		{
 			request.obj.Result(false, dicStageRanking[request.stageID]);
 			listRequest.Remove(request);
+			if(!bNewRequest && listRequest.Count>0)
+			{
+				RequestStageRankingData(listRequest[0]);
+			}
 		}
 	}
 
@@ -453,6 +457,10 @@ public class UserStageRankingInfo : BFPacketHandler
 						RequestStageRankingData(listRequest[0]);
 					}
 				}
+				else if(requested==null)
+				{
+					RequestStageRankingData(listRequest[0]);
+				}
 			}
 			break;
 		case NOTIFY_EVENT_CODE.DISCONNECT_FROM_PRILEVIK:
@@ -462,6 +470,8 @@ public class UserStageRankingInfo : BFPacketHandler
 				request.obj.Result(false, dicStageRanking[request.stageID]);
 				listRequest.Remove(request);
 			}
+			if(requested!=null && requested.bWaitingResponse)
+				GUIGlobalWaitingServerResponse.Shared().PopResponse(NOTIFY_EVENT_CODE.GET_MAP_RANKING);
 			requested=null;
 			bWaitingResponse=false;
 			break;
