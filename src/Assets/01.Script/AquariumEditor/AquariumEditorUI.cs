@@ -1889,13 +1889,13 @@ public class AquariumEditorUI : SEUIBase
 
     void BuyAllItem( bool bUseCoupon )
     {
-        List<uint> itemCideArray = new List<uint>();
+        List<uint> itemCodeArray = new List<uint>();
 
         foreach (ItemSlotInfo item in listSlotInfo_Cart)
-            itemCideArray.Add(BF2Table.shared.GetItemInfo(item.id).GoodsCode);
+            itemCodeArray.Add(BF2Table.shared.GetItemInfo(item.id).GoodsCode);
 
         PacketHandler_BuyGoods_Multiples.BuyGoods_Multiples_AquaObj((byte)AquariumPlay.shared.CurrAquariumIndex,
-                                                                    itemCideArray.ToArray(), bUseCoupon, BuyGoodsFromServer_Result);
+                                                                    itemCodeArray.ToArray(), bUseCoupon, BuyGoodsFromServer_Result);
     }
 
     bool BuyAllItemOK_UseCoupon( int discountApplyResultPrice )

@@ -3,8 +3,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.IO;
 
-using SNB = ElmeMex.Game.BigFish2;
-using SGB = ElmeMex.Game.BigFish2;
+using BigFish2 = ElmeMex.Game.BigFish2;
 
 
 struct QuestPlayFishMinLength
@@ -425,19 +424,19 @@ public class UserFishRecord : BFPacketHandler
     {
 		Debug.Log( "UserFishRecord - LoadFromServer" );
 
-        SNB.StageBox    serverStageBox  = BFProxyServer.shared.Server.StageBox;
+        BigFish2.StageBox    serverStageBox  = BFProxyServer.shared.Server.StageBox;
 
         if( serverStageBox == null ) {
             return;
         }
 
-        SNB.Stage[]     stages  = new SNB.Stage[serverStageBox.Stages.Count];
+        BigFish2.Stage[]     stages  = new BigFish2.Stage[serverStageBox.Stages.Count];
         serverStageBox.Stages.Values.CopyTo( stages, 0 );
             
         fishRecord = new FishRecord();
 
-        foreach( SNB.Stage stage in stages ) {
-            foreach( SNB.RepFish fish in stage.RepFishes.Values ) {
+        foreach( BigFish2.Stage stage in stages ) {
+            foreach( BigFish2.RepFish fish in stage.RepFishes.Values ) {
                 UserFishCatchInfo	userFishInfo = fishRecord.GetFishCatchInfo( fish.FishCode );
 
                 userFishInfo.catchCount += (int)fish.Count;
@@ -459,18 +458,18 @@ public class UserFishRecord : BFPacketHandler
         SaveToLocal();
     }
 
-    protected override void ServerEventHandler(SNB.NOTIFY_EVENT_CODE code, uint retCode, object param1, object param2)
+    protected override void ServerEventHandler(BigFish2.NOTIFY_EVENT_CODE code, uint retCode, object param1, object param2)
     {
         base.ServerEventHandler(code, retCode, param1, param2);
 
         switch( code ) {
-            case SGB.NOTIFY_EVENT_CODE.GET_STAGE_DETAIL:					// getStageBox
-            case SGB.NOTIFY_EVENT_CODE.NOTIFY_STAGE_UPDATED:				// event 20111
+            case BigFish2.NOTIFY_EVENT_CODE.GET_STAGE_DETAIL:					// getStageBox
+            case BigFish2.NOTIFY_EVENT_CODE.NOTIFY_STAGE_UPDATED:				// event 20111
                 enabled = true;
                 NOTIFY_STAGE_UPDATED = true;
                 break;
 			
-            case SGB.NOTIFY_EVENT_CODE.PLAY_SINGLE_RESULT:					// jobFishingDone
+            case BigFish2.NOTIFY_EVENT_CODE.PLAY_SINGLE_RESULT:					// jobFishingDone
                 enabled = true;
                 NOTIFY_STAGE_UPDATED = true;
                 break;

@@ -96,8 +96,8 @@ public class WellMadeFishingGut : PlayObjectBase, IPlayObjectManager {
         float fMaxUpValue = 0.5f;
         float fAngleFromHorizontal = Vector2.Angle(Vector2.right, vCastingPoint - vStartPoint);
         vChamPoint.Normalize();
-        float fUpvaluelo = Mathf.Abs(90.0f - fAngleFromHorizontal) / 90.0f;
-        vCenterGut += vChamPoint * (fUpvaluelo * 80.0f * fMaxUpValue);
+        float fUpValueRate = Mathf.Abs(90.0f - fAngleFromHorizontal) / 90.0f;
+        vCenterGut += vChamPoint * (fUpValueRate * 80.0f * fMaxUpValue);
         BezierControlPoint controlPoint1 = new BezierControlPoint ();
         BezierControlPoint controlPoint2 = new BezierControlPoint ();
         BezierControlPoint controlPoint3 = new BezierControlPoint();

@@ -67,12 +67,12 @@ public class MultiplayData : BFPacketHandler {
         return false;
     }
     public void SetRegame( string strNickName, bool bRegame ) {
-        int regamaCount = GetRegameUserCount();
+        int regameCount = GetRegameUserCount();
 
         foreach ( MultiplayUser user in dicUsers.Values ) {
             if ( user.serverUserInfo.Nickname.Equals( strNickName ) ) {
                 user.bRegame = bRegame;
-                if ( regamaCount == 0 ) {
+                if ( regameCount == 0 ) {
                     firstRegameTryUser = user.serverUserInfo.Nickname;
                 }
                 if ( GUIStageMultiResult.shared != null && GUIStageMultiResult.shared.userDetails != null ) {

@@ -58,9 +58,9 @@ public class FishingStaminaSpr : SpritePlay
 	public void Show()
 	{
 		float fElementDefaultStamina = BF2Table.shared.GetElement_FISH(201010010).maxStamina;
-		float fElementGEMTEST_3_1_7_3 = BF2Table.shared.GetElement_FISH(201010420).maxStamina;
+		float fElementFullScaleStamina = BF2Table.shared.GetElement_FISH(201010420).maxStamina;
 
-		fPlusSize = ( SmartFish.table.maxStamina - fElementDefaultStamina ) / ( fElementGEMTEST_3_1_7_3 - fElementDefaultStamina );
+		fPlusSize = ( SmartFish.table.maxStamina - fElementDefaultStamina ) / ( fElementFullScaleStamina - fElementDefaultStamina );
 		if( fPlusSize < 0 ) fPlusSize = 0;
 		if( fPlusSize > 1 ) fPlusSize = 1;
 		fPlusSize -= 0.5f;
