@@ -195,50 +195,50 @@ public class GUIGlobalDialog : MonoBehaviour
 		sprMain.GetBoundaryRect(out rect2);
 		SERect rect3;
 		sprEdges[0].GetBoundaryRect(out rect3);
-		SERect rect4;
-		sprSides[0].GetBoundaryRect(out rect4);
-		Vector2 vector = new Vector2(size.x, size.y + 86f);
-		SERect rect5 = new SERect(0f, 0f, 0f, 0f);
+		SERect rectSide;
+		sprSides[0].GetBoundaryRect(out rectSide);
+		Vector2 vDialogSize = new Vector2(size.x, size.y + 86f);
+		SERect rectButton = new SERect(0f, 0f, 0f, 0f);
 		if (listSprBtns.Count == 0)
 		{
 			text.SetPosition(Vector2.zero);
-			vector = new Vector2(size.x, size.y);
+			vDialogSize = new Vector2(size.x, size.y);
 		}
 		else
 		{
-			listSprBtns[0].GetBoundaryRect(out rect5);
-			int num = listSprBtns.Count;
-			float num2 = (rect5.width + rect4.height * 2f) * (float)num + rect4.height * 2f;
-			text.SetPosition(new Vector2(0f, (0f - (rect5.height + rect4.height)) / 2f));
-			vector = new Vector2(Mathf.Max(size.x, num2), size.y + rect5.height + rect4.height);
+			listSprBtns[0].GetBoundaryRect(out rectButton);
+			int nButtonCount = listSprBtns.Count;
+			float fButtonsWidth = (rectButton.width + rectSide.height * 2f) * nButtonCount + rectSide.height * 2f;
+			text.SetPosition(new Vector2(0f, (0f - (rectButton.height + rectSide.height)) / 2f));
+			vDialogSize = new Vector2(Mathf.Max(size.x, fButtonsWidth), size.y + rectButton.height + rectSide.height);
 		}
-		Vector2 vector2 = vector / 2f;
-		sprMain.SetPosition(-vector2);
-		sprMain.SetScalePixel(vector);
-		sprEdges[0].SetPosition(-vector2);
-		sprSides[0].SetScalePixel(new Vector2(vector.x, rect4.height));
+		Vector2 vHalfSize = vDialogSize / 2f;
+		sprMain.SetPosition(-vHalfSize);
+		sprMain.SetScalePixel(vDialogSize);
+		sprEdges[0].SetPosition(-vHalfSize);
+		sprSides[0].SetScalePixel(new Vector2(vDialogSize.x, rectSide.height));
 		sprEdges[1].SetRotate(90f);
-		sprEdges[1].SetPosition(new Vector2(vector2.x, 0f - vector2.y));
-		sprSides[1].SetScalePixel(new Vector2(vector.y, rect4.height));
+		sprEdges[1].SetPosition(new Vector2(vHalfSize.x, 0f - vHalfSize.y));
+		sprSides[1].SetScalePixel(new Vector2(vDialogSize.y, rectSide.height));
 		sprEdges[2].SetRotate(180f);
-		sprEdges[2].SetPosition(vector2);
-		sprSides[2].SetScalePixel(new Vector2(vector.x, rect4.height));
+		sprEdges[2].SetPosition(vHalfSize);
+		sprSides[2].SetScalePixel(new Vector2(vDialogSize.x, rectSide.height));
 		sprEdges[3].SetRotate(270f);
-		sprEdges[3].SetPosition(new Vector2(0f - vector2.x, vector2.y));
-		sprSides[3].SetScalePixel(new Vector2(vector.y, rect4.height));
+		sprEdges[3].SetPosition(new Vector2(0f - vHalfSize.x, vHalfSize.y));
+		sprSides[3].SetScalePixel(new Vector2(vDialogSize.y, rectSide.height));
 		if (listSprBtns.Count > 0)
 		{
-			float num3 = vector.x + rect4.height * 2f;
-			float num4 = (num3 - rect5.width * (float)listSprBtns.Count) / (float)(listSprBtns.Count + 1);
+			float fFrameWidth = vDialogSize.x + rectSide.height * 2f;
+			float fButtonGap = (fFrameWidth - rectButton.width * listSprBtns.Count) / (listSprBtns.Count + 1);
 			for (int i = 0; i < listSprBtns.Count; i++)
 			{
 				if (i == 0)
 				{
-					listSprBtns[i].SetPosition((0f - num3) / 2f + num4 + rect5.width / 2f, vector.y / 2f - rect5.height / 2f);
+					listSprBtns[i].SetPosition((0f - fFrameWidth) / 2f + fButtonGap + rectButton.width / 2f, vDialogSize.y / 2f - rectButton.height / 2f);
 				}
 				else
 				{
-					listSprBtns[i].SetPosition(listSprBtns[i - 1].GetPosition().x + (num4 + rect5.width), vector.y / 2f - rect5.height / 2f);
+					listSprBtns[i].SetPosition(listSprBtns[i - 1].GetPosition().x + (fButtonGap + rectButton.width), vDialogSize.y / 2f - rectButton.height / 2f);
 				}
 			}
 		}
@@ -248,36 +248,36 @@ public class GUIGlobalDialog : MonoBehaviour
 		panel.UpdateAnimationRecursively();
 		panel.gameObject.SetActive(true);
 		PlayObjectTransitionScale playObjectTransitionScale = PlayObjectTransitionScale.CreateTransition(panel, new Vector2(1.07f, 1.07f), 0.15f, 1000, PlayObjectTransitionEndDelegate_ScaleUP);
-		int num5 = 0;
+		int nLowestLayer = 0;
 		if (panel.parentPlayObject != PlayObjectRootGUI.shared)
 		{
-			num5 = -89999;
+			nLowestLayer = -89999;
 			for (int j = -90000; j >= -110000; j--)
 			{
 				foreach (DelegateMethod listDelegateMethod in InputControl.listDelegateMethod)
 				{
-					if (listDelegateMethod.iLayerIndex == j && num5 > listDelegateMethod.iLayerIndex)
+					if (listDelegateMethod.iLayerIndex == j && nLowestLayer > listDelegateMethod.iLayerIndex)
 					{
-						num5 = listDelegateMethod.iLayerIndex;
+						nLowestLayer = listDelegateMethod.iLayerIndex;
 						break;
 					}
 				}
 			}
-			if (num5 == -110000)
+			if (nLowestLayer == -110000)
 			{
 				for (int k = -90000; k >= -110000; k--)
 				{
-					bool flag = false;
+					bool bLayerUsed = false;
 					foreach (DelegateMethod listDelegateMethod2 in InputControl.listDelegateMethod)
 					{
-						if (listDelegateMethod2.iLayerIndex == k && num5 > listDelegateMethod2.iLayerIndex)
+						if (listDelegateMethod2.iLayerIndex == k && nLowestLayer > listDelegateMethod2.iLayerIndex)
 						{
-							num5 = listDelegateMethod2.iLayerIndex;
-							flag = true;
+							nLowestLayer = listDelegateMethod2.iLayerIndex;
+							bLayerUsed = true;
 							break;
 						}
 					}
-					if (!flag)
+					if (!bLayerUsed)
 					{
 						inputLayerID = k;
 						break;
@@ -286,40 +286,40 @@ public class GUIGlobalDialog : MonoBehaviour
 			}
 			else
 			{
-				inputLayerID = num5 - 1;
+				inputLayerID = nLowestLayer - 1;
 			}
 			InputControl.shared.ADD_DelegateMethod(TouchBegin, TouchMove, TouchEnd, inputLayerID);
 			InputControl.shared.ADD_DelegateMethod_BackPressed(BackPressed, inputLayerID);
 		}
 		else
 		{
-			num5 = -8999;
-			for (int num6 = -9000; num6 >= -11000; num6--)
+			nLowestLayer = -8999;
+			for (int m = -9000; m >= -11000; m--)
 			{
 				foreach (DelegateMethod listDelegateMethod_Override_GUI in InputControl.listDelegateMethod_Override_GUI)
 				{
-					if (listDelegateMethod_Override_GUI.iLayerIndex == num6 && num5 > listDelegateMethod_Override_GUI.iLayerIndex)
+					if (listDelegateMethod_Override_GUI.iLayerIndex == m && nLowestLayer > listDelegateMethod_Override_GUI.iLayerIndex)
 					{
-						num5 = listDelegateMethod_Override_GUI.iLayerIndex;
+						nLowestLayer = listDelegateMethod_Override_GUI.iLayerIndex;
 						break;
 					}
 				}
 			}
-			if (num5 == -11000)
+			if (nLowestLayer == -11000)
 			{
 				for (int l = -9000; l >= -11000; l--)
 				{
-					bool flag2 = false;
+					bool bLayerUsed = false;
 					foreach (DelegateMethod listDelegateMethod_Override_GUI2 in InputControl.listDelegateMethod_Override_GUI)
 					{
-						if (listDelegateMethod_Override_GUI2.iLayerIndex == l && num5 > listDelegateMethod_Override_GUI2.iLayerIndex)
+						if (listDelegateMethod_Override_GUI2.iLayerIndex == l && nLowestLayer > listDelegateMethod_Override_GUI2.iLayerIndex)
 						{
-							num5 = listDelegateMethod_Override_GUI2.iLayerIndex;
-							flag2 = true;
+							nLowestLayer = listDelegateMethod_Override_GUI2.iLayerIndex;
+							bLayerUsed = true;
 							break;
 						}
 					}
-					if (!flag2)
+					if (!bLayerUsed)
 					{
 						inputLayerID = l;
 						break;
@@ -328,7 +328,7 @@ public class GUIGlobalDialog : MonoBehaviour
 			}
 			else
 			{
-				inputLayerID = num5 - 1;
+				inputLayerID = nLowestLayer - 1;
 			}
 			InputControl.shared.ADD_DelegateMethod_Override_GUI(TouchBegin, TouchMove, TouchEnd, inputLayerID, false);
 			InputControl.shared.ADD_DelegateMethod_BackPressed(BackPressed, inputLayerID);

@@ -50,50 +50,50 @@ public class GUIGlobalDialogWindow : GUIGlobalDialog
 		sprMain.GetBoundaryRect(out rect2);
 		SERect rect3;
 		sprEdges[0].GetBoundaryRect(out rect3);
-		SERect rect4;
-		sprSides[0].GetBoundaryRect(out rect4);
-		Vector2 vector = new Vector2(size.x, size.y + 86f);
-		SERect rect5 = new SERect(0f, 0f, 0f, 0f);
+		SERect rectSide;
+		sprSides[0].GetBoundaryRect(out rectSide);
+		Vector2 vDialogSize = new Vector2(size.x, size.y + 86f);
+		SERect rectButton = new SERect(0f, 0f, 0f, 0f);
 		if (listSprBtns.Count == 0)
 		{
 			text.SetPosition(Vector2.zero);
-			vector = new Vector2(size.x, size.y);
+			vDialogSize = new Vector2(size.x, size.y);
 		}
 		else
 		{
-			listSprBtns[0].GetBoundaryRect(out rect5);
-			int num = listSprBtns.Count;
-			float num2 = (rect5.width + rect4.height * 2f) * (float)num + rect4.height * 2f;
-			text.SetPosition(new Vector2(0f, (0f - (rect5.height + rect4.height)) / 2f));
-			vector = new Vector2(Mathf.Max(size.x, num2), size.y + rect5.height + rect4.height);
+			listSprBtns[0].GetBoundaryRect(out rectButton);
+			int nButtonCount = listSprBtns.Count;
+			float fButtonsWidth = (rectButton.width + rectSide.height * 2f) * nButtonCount + rectSide.height * 2f;
+			text.SetPosition(new Vector2(0f, (0f - (rectButton.height + rectSide.height)) / 2f));
+			vDialogSize = new Vector2(Mathf.Max(size.x, fButtonsWidth), size.y + rectButton.height + rectSide.height);
 		}
-		Vector2 vector2 = vector / 2f;
-		sprMain.SetPosition(-vector2);
-		sprMain.SetScalePixel(vector);
-		sprEdges[0].SetPosition(-vector2);
-		sprSides[0].SetScalePixel(new Vector2(vector.x, rect4.height));
+		Vector2 vHalfSize = vDialogSize / 2f;
+		sprMain.SetPosition(-vHalfSize);
+		sprMain.SetScalePixel(vDialogSize);
+		sprEdges[0].SetPosition(-vHalfSize);
+		sprSides[0].SetScalePixel(new Vector2(vDialogSize.x, rectSide.height));
 		sprEdges[1].SetRotate(90f);
-		sprEdges[1].SetPosition(new Vector2(vector2.x, 0f - vector2.y));
-		sprSides[1].SetScalePixel(new Vector2(vector.y, rect4.height));
+		sprEdges[1].SetPosition(new Vector2(vHalfSize.x, 0f - vHalfSize.y));
+		sprSides[1].SetScalePixel(new Vector2(vDialogSize.y, rectSide.height));
 		sprEdges[2].SetRotate(180f);
-		sprEdges[2].SetPosition(vector2);
-		sprSides[2].SetScalePixel(new Vector2(vector.x, rect4.height));
+		sprEdges[2].SetPosition(vHalfSize);
+		sprSides[2].SetScalePixel(new Vector2(vDialogSize.x, rectSide.height));
 		sprEdges[3].SetRotate(270f);
-		sprEdges[3].SetPosition(new Vector2(0f - vector2.x, vector2.y));
-		sprSides[3].SetScalePixel(new Vector2(vector.y, rect4.height));
+		sprEdges[3].SetPosition(new Vector2(0f - vHalfSize.x, vHalfSize.y));
+		sprSides[3].SetScalePixel(new Vector2(vDialogSize.y, rectSide.height));
 		if (listSprBtns.Count > 0)
 		{
-			float num3 = vector.x + rect4.height * 2f;
-			float num4 = (num3 - rect5.width * (float)listSprBtns.Count) / (float)(listSprBtns.Count + 1);
+			float fFrameWidth = vDialogSize.x + rectSide.height * 2f;
+			float fButtonGap = (fFrameWidth - rectButton.width * listSprBtns.Count) / (listSprBtns.Count + 1);
 			for (int i = 0; i < listSprBtns.Count; i++)
 			{
 				if (i == 0)
 				{
-					listSprBtns[i].SetPosition((0f - num3) / 2f + num4 + rect5.width / 2f, vector.y / 2f - rect5.height / 2f);
+					listSprBtns[i].SetPosition((0f - fFrameWidth) / 2f + fButtonGap + rectButton.width / 2f, vDialogSize.y / 2f - rectButton.height / 2f);
 				}
 				else
 				{
-					listSprBtns[i].SetPosition(listSprBtns[i - 1].GetPosition().x + (num4 + rect5.width), vector.y / 2f - rect5.height / 2f);
+					listSprBtns[i].SetPosition(listSprBtns[i - 1].GetPosition().x + (fButtonGap + rectButton.width), vDialogSize.y / 2f - rectButton.height / 2f);
 				}
 			}
 		}
