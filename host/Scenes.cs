@@ -359,19 +359,19 @@ namespace BF2
 		// AnglerInfo: each angler's animation (Data/03_CHARACTERS/<ResourceFile>.ANI), place on the stage and abilities.
 		static void Anglers(AnglerInfo info)
 		{
-			info.joe = Angler("CHARACTER_JOE", 100, 500f);
-			info.branden = Angler("CHARACTER_BRANDEN", 110, 450f);
-			info.ariel = Angler("CHARACTER_ARIEL", 90, 550f);
+			info.joe = Angler("CHARACTER_JOE", 100, 500);
+			info.branden = Angler("CHARACTER_BRANDEN", 110, 450);
+			info.ariel = Angler("CHARACTER_ARIEL", 90, 550);
 		}
 
-		static AnglerInfoData Angler(string resource, int stamina, float maxDistance)
+		static AnglerInfoData Angler(string resource, int stamina, int maxDistance)
 		{
 			AnglerInfoData a = Serialized(new AnglerInfoData());
 			a.ResourceFile = resource;
 			a.CutSceneFile = resource + ".ISP";
 			a.Position = new Vector2(480f, 520f);
 			a.stamina = stamina;
-			a.maxDistance = (int)maxDistance;
+			a.maxDistance = maxDistance;
 			a.accuracy_Step1 = 80;
 			a.accuracy_Step2 = 60;
 			a.accuracy_NoStamina_Step1 = 50;

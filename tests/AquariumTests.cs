@@ -35,8 +35,7 @@ public class AquariumTests
 			TapGui("OK", "Your fish made 20 coins!");
 			AquariumUI ui = AquariumPlay.shared.AquariumUIShared;
 			Tap(Control("FishFoodButton"));
-			UIButton ff = Field<UIButton[]>(ui, "btnArrFF")[0];
-			Tap(ff);
+			Tap(Field<UIButton[]>(ui, "btnArrFF")[0]);
 			Expect(() => AquariumFishObjectManager.shared.ListFishObject.Count == 1);
 			AquariumFishObject fish = AquariumFishObjectManager.shared.ListFishObject[0].GetComponent<AquariumFishObject>();
 			CatchedFishInfo kept = AquariumPlay.shared.GetAquariumInfo().dicCatchedFishInfo[sn];

@@ -173,7 +173,7 @@ namespace BF2.Servers
 
 	public class Store
 	{
-		public const uint GameCode = 100010001;		// ProxyServer.BIGFISH2_GAME_CODE: the ranking of the RANK_MODE modes
+		public const uint GameCode = BF2Global.server_gameCode;		// ProxyServer.BIGFISH2_GAME_CODE: the ranking of the RANK_MODE modes
 		public const uint ResetRankingFish = 1;		// ProxyServer's reset ranking codes: biggest fish, aquarium points
 		public const uint ResetRankingAqua = 2;
 
@@ -214,7 +214,7 @@ namespace BF2.Servers
 
 		public ulong NewSession()
 		{
-			return ((ulong)(uint)m_random.Next() << 32) | (uint)m_random.Next();
+			return ((ulong)m_random.Next() << 32) | (uint)m_random.Next();
 		}
 
 		public ulong NewItemSN()
