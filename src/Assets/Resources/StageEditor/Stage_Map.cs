@@ -114,14 +114,14 @@ public class BF2Stage_Map
       gameData = new BF2Stage_GameData();
       gameData.Load(br);
       BGM.Load(br);
-      int num2 = br.ReadInt32();
+      int nLayerCount = br.ReadInt32();
       if (!bDontCreateHierarchy)
       {
-        GameObject gameObject = new GameObject("Map : " + (object)mapIndex);
+        GameObject gameObject = new GameObject("Map : " + mapIndex);
         stageTransform = gameObject.AddComponent<BF2Stage_Transform>();
-        PlayObjectRoot.shared.playObjectManager.Insert(0, (IPlayObjectManager)stageTransform);
+        PlayObjectRoot.shared.playObjectManager.Insert(0, stageTransform);
       }
-      for (int index = 0; index < num2; ++index)
+      for (int index = 0; index < nLayerCount; ++index)
       {
         BF2Stage_Map_Layer mapLayer = new BF2Stage_Map_Layer(string.Empty, bDontCreateHierarchy);
         mapLayer.Load(br);

@@ -75,18 +75,18 @@ public class GUIPopupFishingPlayInfo : MonoBehaviour
 		this.textAdvantage.SetPosition(0f, 125f);
 		UserStagePlayInfo stageInfo = UserStageInfo.shared.GetStageInfo(StageManager.shared.tableStage.UIID);
 		int starRecord = stageInfo.GetStarRecord(StageManager.shared.playMode);
-		bool flag = false;
+		bool bAllStars = false;
 		if (starRecord == 6)
 		{
-			flag = true;
+			bAllStars = true;
 			starRecord = 5;
 		}
 		this.aniStar = new AnimationPlay[starRecord];
-		float num = 55f;
-		float num2 = (float)(starRecord - 1) * num / 2f;
+		float fStarGap = 55f;
+		float fStarsHalfWidth = (starRecord - 1) * fStarGap / 2f;
 		for (int i = 0; i < starRecord; i++)
 		{
-			if (flag)
+			if (bAllStars)
 			{
 				this.aniStar[i] = AnimationPlay.CreateAnimationPlay(this.textYourBestScore, BF2FilePath.EFFECT + "UI_STAR.ANI", 2);
 			}
@@ -96,7 +96,7 @@ public class GUIPopupFishingPlayInfo : MonoBehaviour
 			}
 			this.aniStar[i].bEndAnimation = true;
 			this.aniStar[i].SetMaxLoopCnt(1);
-			this.aniStar[i].SetPosition(new Vector2(-num2 + num * (float)i, 50f));
+			this.aniStar[i].SetPosition(new Vector2(-fStarsHalfWidth + fStarGap * i, 50f));
 		}
 		if (starRecord == 0)
 		{
@@ -238,7 +238,7 @@ public class GUIPopupFishingPlayInfo : MonoBehaviour
 
 	public void TransitionColorEnd_Hide(enPLAYOBJECT_TRANSITION transitionType, PlayObjectBase playObjectBase)
 	{
-		bool flag = true;
+		bool bOfferGuideBook = true;
 		this.panel.Destroy();
 		this.panel = null;
 		this.textTitle = null;
@@ -253,7 +253,7 @@ public class GUIPopupFishingPlayInfo : MonoBehaviour
 			base.enabled = true;
 			ProAssistant.Speech(407500020u);
 			this.bWaitingSpeechEnd = true;
-			flag = false;
+			bOfferGuideBook = false;
 		}
 		else
 		{
@@ -264,8 +264,8 @@ public class GUIPopupFishingPlayInfo : MonoBehaviour
 				GUIStageSinglePoint.shared.Show();
 			}
 		}
-		bool flag2 = UserProfileInfo.shared.level == enPLAYER_LEVEL.NOVICE || UserProfileInfo.shared.level == enPLAYER_LEVEL.BRONZE || UserProfileInfo.shared.level == enPLAYER_LEVEL.SILVER;
-		if (flag2)
+		bool bLowLevel = UserProfileInfo.shared.level == enPLAYER_LEVEL.NOVICE || UserProfileInfo.shared.level == enPLAYER_LEVEL.BRONZE || UserProfileInfo.shared.level == enPLAYER_LEVEL.SILVER;
+		if (bLowLevel)
 		{
 			if (StageManager.shared.playMode == enSTAGE_PLAY_MODE.SIMULATION)
 			{
@@ -299,7 +299,7 @@ public class GUIPopupFishingPlayInfo : MonoBehaviour
 		StageInvenItem.shared.AutoUseEquipItemByType(enTABLE_EQUIP_SUB.EQUIP_FLOAT);
 		StageInvenItem.shared.AutoUseEquipItemByType(enTABLE_EQUIP_SUB.EQUIP_REEL);
 		StageInvenItem.shared.AutoUseEquipItemByType(enTABLE_EQUIP_SUB.CHARM_WOOD);
-		if (flag)
+		if (bOfferGuideBook)
 		{
 			BF2TableElementEquip tableGuideBook = StageManager.shared.tableStage.GetTableGuideBook();
 			if (UserStagePlayingData.shared.GetPlayingData().bGuideBook)
