@@ -207,13 +207,14 @@ public class GUIUserInfo_Scroll : MonoBehaviour
             ++nCount;
 
             SETextMesh_Play textLevelAchievement;
-            if (UserAchievement.shared.GetAchievementState(element.UIID) == enACHIEVEMENT_STATE.COMPLETE)
+            bool bComplete = UserAchievement.shared.GetAchievementState(element.UIID) == enACHIEVEMENT_STATE.COMPLETE;
+            if (bComplete)
                 textLevelAchievement = SETextMesh_Play.CreateTextMeshPlay(panel_LevelAchievement, element.EleStrExplain_Complete);
             else
                 textLevelAchievement = SETextMesh_Play.CreateTextMeshPlay(panel_LevelAchievement, element.EleStrExplain);
             textLevelAchievement.SetLeftUpAlignment();
             textLevelAchievement.SetPosition(0.0f, fHeightStart);
-            textLevelAchievement.textMesh.SetText(nCount + ". " + (UserAchievement.shared.GetAchievementState(element.UIID) == enACHIEVEMENT_STATE.COMPLETE ? element.EleStrExplain_Complete : element.EleStrExplain).GetString());
+            textLevelAchievement.textMesh.SetText(nCount + ". " + (bComplete ? element.EleStrExplain_Complete : element.EleStrExplain).GetString());
             fHeightStart += textLevelAchievement.GetSize().y + 5.0f;
         }
         //==================================================================
