@@ -206,14 +206,6 @@ public class GUIStageLightTutorial : MonoBehaviour
 		{
 			aniFinger.gameObject.SetActive(false);
 		}
-		
-		if (aniTutorial.gameObject.activeSelf)
-		{
-            if (prevFishDirection == fishDirection && prevFishShake == fishShake)
-            {
-                return;
-            }
-		}
 
         prevFishDirection = fishDirection;
         prevFishShake = fishShake;
