@@ -83,7 +83,7 @@ public class StageTests
 	// reel held (a finger down anywhere: arcade) draws the line in, tightens it (the Tension gauge) and tires the fish;
 	// let go, the fish takes line and the tension eases. Held in short pulls, the fish tires out and is caught: the catch
 	// result shows it (its points, the line under them; the HUD its points caption), the Good gauge grows by its weight,
-	// the angler's Stamina gauge has paid for the cast.
+	// the angler's Stamina gauge has paid for the cast. Sold; the next catch, kept, goes to the server's aquarium.
 	[Fact]
 	public void HeldReelTiresTheFishUntilItIsCaught()
 	{
@@ -112,6 +112,21 @@ public class StageTests
 			Assert.InRange(UserStagePlayingData.shared.GetPlayingData().good - good, SmartFish.shared.fWeight, SmartFish.shared.fWeight + 0.1f);
 			Assert.True(Field<float>(GUIFishingGaugeGood.shared, "fToGauge") > 0f);
 			Assert.True(Field<float>(GUIFishingGaugeStamina.shared, "fToGauge") < 1f);
+
+			// sold, then the next catch kept: it goes to the aquarium, not sold as the one before
+			Tap(Field<SpritePlay>(GUIPopupFishingResult.shared, "sprBtnSell"));
+			Expect(() => ProAngler.shared.state == enANGLER_ACTION_STATE.STAND);
+			Hook();
+			Reel();
+			Expect(() => Field<SpritePlay>(GUIPopupFishingResult.shared, "sprBtnKeep") != null);
+			Tap(Field<SpritePlay>(GUIPopupFishingResult.shared, "sprBtnKeep"));
+			Expect(() =>
+			{
+				lock (servers.Store.Lock)
+				{
+					return servers.Store.FindByNickname("Angler1").Aquariums[0].Fishes.Count == 1 && !GUIGlobalWaitingServerResponse.Shared().IsWaiting();
+				}
+			});
 			Assert.Empty(Exceptions(log));
 		});
 	}

@@ -112,8 +112,8 @@ public class GUIPopupFishingResult : BFPacketHandler
             
             if(keepCount + aquariumCount < maxKeepCount)
             {
-                Hide();
                 bIsForSelling = false;
+                Hide();
             }
             else
             {
