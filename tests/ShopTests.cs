@@ -139,15 +139,34 @@ public class ShopTests
 		});
 	}
 
-	// The inventory's tabs: a tap on the second (the server holds it unlocked) shows it; a tap on a locked one asks to buy
-	// one (BUY_GOODS 239) for the table's 300 coins: the server unlocks the third tab and debits them.
+	// The inventory's tabs: the rod dragged from its slot onto the second tab (the server holds it unlocked, two boxes in
+	// its first slots) shows that tab, and the rod goes to its first empty slot (MOVE_ITEM); a tap on the second tab shows
+	// it; a tap on a locked one asks to buy one (BUY_GOODS 239) for the table's 300 coins: the server unlocks the third
+	// tab and debits them.
 	[Fact]
 	public void InventoryTabsSwitchAndALockedTabIsBought()
 	{
 		Play(servers =>
 		{
-			ToInventory(servers, user => user.Inventories[1].Unlock = true);
+			ToInventory(servers, user =>
+			{
+				user.AddItem(Rod, 1);
+				user.Inventories[1].Unlock = true;
+				user.Inventories[1].Slots[0].Item = user.Inventories[1].Slots[1].Item = Box;
+				user.Inventories[1].Slots[0].Qty = user.Inventories[1].Slots[1].Qty = 1;
+			});
 			List<InventorySpriteTab> tabs = GUIInventory_Tabs.shared.GetListSprInventoryTabs();
+			SERect tab;
+			tabs[1].spriteTab.GetBoundaryRect(out tab);
+			Game.Drag(584f, 188f, tab.center.x, tab.center.y, 10);
+			Expect(() =>
+			{
+				lock (servers.Store.Lock)
+				{
+					return servers.Store.FindByNickname("Angler1").Inventories[1].Slots[2].Item == Rod && !GUIGlobalWaitingServerResponse.Shared().IsWaiting();
+				}
+			});
+			Assert.Equal(1, GUIInventory_Tabs.shared.GetCurrentActiveTabIndex());
 			Tap(tabs[1].spriteTab);
 			Expect(() => GUIInventory_Tabs.shared.GetCurrentActiveTabIndex() == 1 && tabs[0].GetTabState() == INVENTORY_TAB_STATE.IDX_NORMAL);
 

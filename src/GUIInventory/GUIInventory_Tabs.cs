@@ -557,9 +557,9 @@ public class GUIInventory_Tabs
                 if (rect.IntersectionRect(touch.GetLTScreenPositionRateRect(3.0f)))
                 {
                     bIsUsedItem = true;
-                    if (!shared.GatheringItem(i))
+                    int emptySlotIndex = shared.GetEmptyInventoryItemIndex();
+                    if (emptySlotIndex == -1 || !shared.GatheringItem(emptySlotIndex))
                     {
-                        int emptySlotIndex = shared.GetEmptyInventoryItemIndex();
                         if (emptySlotIndex > -1)
                         {
                             shared.SwapItem(emptySlotIndex);
@@ -962,7 +962,14 @@ public class GUIInventory_Tabs
     // 빈 슬롯 인덱스를 찾는다.
     public int GetEmptyInventoryItemIndex()
     {
-        return 0;
+        for (int i = 0; i < this.currentActiveTab.invenSlots.Length; i++)
+        {
+            if (currentActiveTab.invenSlots[i].GetID() == 0)
+            {
+                return i;
+            }
+        }
+        return -1;
     }
 
     // 선택 슬롯내에 이동 가능한 모든 슬롯을 이동한다.
