@@ -84,13 +84,16 @@ public class SEEntireFade : MonoBehaviour {
 				if (Time.time - fStartTime >= fFadeTime)
 				{
 					color.a = 0f;
-					
-					if (delegate_FadeInEnd != null)
-					{
-						delegate_FadeInEnd();
-						delegate_FadeInEnd = null;
-					}
+					guiWhite.color = color;
 					gameObject.SetActive(false);
+					
+					DelegateMethod_FadeInEnd fadeInEnd = delegate_FadeInEnd;
+					delegate_FadeInEnd = null;
+					if (fadeInEnd != null)
+					{
+						fadeInEnd();
+					}
+					break;
 				}
 				else
 				{	
@@ -108,11 +111,14 @@ public class SEEntireFade : MonoBehaviour {
 				if (Time.time - fStartTime >= fFadeTime)
 				{
 					color.a = 0.5f;
-					if (delegate_FadeOutEnd != null)
+					guiWhite.color = color;
+					DelegateMethod_FadeOutEnd fadeOutEnd = delegate_FadeOutEnd;
+					delegate_FadeOutEnd = null;
+					if (fadeOutEnd != null)
 					{
-						delegate_FadeOutEnd();
-						delegate_FadeOutEnd = null;
+						fadeOutEnd();
 					}
+					break;
 				}
 				else
 				{	
