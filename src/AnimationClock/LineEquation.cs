@@ -130,7 +130,7 @@ public class LineEquation
         {// 垂直
             parallel = LINE_EQUATION_PARALLEL.Y;
             m = 0.0f;
-            Vector2 vt = new Vector2(p2.x, p2.y + 10);
+            Vector2 vt = new Vector2(p2.x + 10, p2.y);
             if (-1 == GetDirection(vt))
             {// 方向を変える
                 BF2Math.Swap(ref p1, ref p2);
@@ -140,7 +140,7 @@ public class LineEquation
         {// 水平
             parallel = LINE_EQUATION_PARALLEL.X;
             m = 0.0f;
-            Vector2 vt = new Vector2(p2.x + 10, p2.y);
+            Vector2 vt = new Vector2(p2.x, p2.y - 10);
             if (-1 == GetDirection(vt))
             {// 方向を変える
                 BF2Math.Swap(ref p1, ref p2);
