@@ -476,7 +476,7 @@ public struct SERect //rectµøĻ≠
 	}
 
 	// SourceRC∑Œ IntersectionLocalRect ∑őƬ√ « ĶįŃ »ę◊ŲÕ≥«“ľŲ ņ÷¥Ŕį» √Ō∂Ű
-	public bool GetLocalRect_Intersection(SERect SourceRC, SERect IntersectionLocalRect)		
+	public bool GetLocalRect_Intersection(SERect SourceRC, ref SERect IntersectionLocalRect)		
 	{
 		if( IntersectionRect(SourceRC) == false )
 		{
