@@ -50,7 +50,7 @@ public class TableElementDataRangeInt : TableElementDataBase
 
 	public override enTABLE_ELEMENT_DATA_TYPE GetDataType()
 	{
-		return enTABLE_ELEMENT_DATA_TYPE.RANGE_FLOAT;
+		return enTABLE_ELEMENT_DATA_TYPE.RANGE_INT;
 	}
 
 	public override void Load(SEBinaryReader br)
