@@ -163,7 +163,8 @@ public class ShopTests
 			{
 				lock (servers.Store.Lock)
 				{
-					return servers.Store.FindByNickname("Angler1").Inventories[1].Slots[2].Item == Rod && !GUIGlobalWaitingServerResponse.Shared().IsWaiting();
+					return servers.Store.FindByNickname("Angler1").Inventories[1].Slots[2].Item == Rod && !GUIGlobalWaitingServerResponse.Shared().IsWaiting()
+						&& UserInventoryInfo.shared.GetInvenInfoItemTabs()[1, 2].id == Rod;
 				}
 			});
 			Assert.Equal(1, GUIInventory_Tabs.shared.GetCurrentActiveTabIndex());

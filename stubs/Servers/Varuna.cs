@@ -165,9 +165,11 @@ namespace BF2.Servers
 				break;
 			case 18:	// MOVE_ITEM
 			{
-				InvenSlot src = Slot(u, q.Decode1(), q.Decode1());
+				byte[] from = { q.Decode1(), q.Decode1() };
+				InvenSlot src = Slot(u, from[0], from[1]);
 				byte cnt = q.Decode1();
-				InvenSlot dst = Slot(u, q.Decode1(), q.Decode1());
+				byte[] to = { q.Decode1(), q.Decode1() };
+				InvenSlot dst = Slot(u, to[0], to[1]);
 				if (src == null || dst == null || src.Qty < cnt || (dst.Item != 0 && dst.Item != src.Item) || dst.Qty + cnt > 255)
 					r = (uint)BFNetworkErrorCode.INVALID_INVENNUM_OR_SLOTNUM;
 				else if (cnt > 0 && src != dst)
@@ -183,6 +185,8 @@ namespace BF2.Servers
 					}
 				}
 				c.SendT(18, o => o.Encode4(r));
+				if (r == 0 && cnt > 0 && src != dst)	// the client learns the moved slots as after a use or sale
+					InventorySlotUpdated(c, new List<byte[]> { from, to });
 				break;
 			}
 			case 19:	// USE_ITEM
