@@ -55,6 +55,7 @@ public class MultiplayerTests
 			Assert.Equal(2, closed.Decode1());		// the rival lost
 			// a regame asked and the rival never answers: when the wait runs out, Exit stands again
 			Tap(GUIStageMultiResult.shared.btnRestart);
+			Expect(() => Shows("Angler1 wants a rematch."));		// (the server's echo of the ask, in real time)
 			Game.Frames(17 * 30);
 			Tap(GUIStageMultiResult.shared.btnExit);
 			Expect(() => Game.Scene == SCENE_LEVEL_NAME.MAIN_TITLE && PlayObjectRoot.prevShared == null);
