@@ -550,7 +550,6 @@ public class GUIInventory_Tabs
 		
         if (IsMoveTabArea(touch) == true)
         {
-            int i = 0;
             foreach (InventorySpriteTab spriteTab in GUIInventory_Tabs.shared.GetListSprInventoryTabs())
             {
                 spriteTab.spriteTab.GetBoundaryRect(out rect);
@@ -573,7 +572,6 @@ public class GUIInventory_Tabs
 
                     goto TouchEnd;
                 }
-                i++;
             }
         }
 
