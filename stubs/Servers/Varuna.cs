@@ -183,10 +183,9 @@ namespace BF2.Servers
 						src.Item = 0;
 						src.Flag = 0;
 					}
+					InventorySlotUpdated(c, new List<byte[]> { from, to });	// the client learns the moved slots as after a use or sale
 				}
 				c.SendT(18, o => o.Encode4(r));
-				if (r == 0 && cnt > 0 && src != dst)	// the client learns the moved slots as after a use or sale
-					InventorySlotUpdated(c, new List<byte[]> { from, to });
 				break;
 			}
 			case 19:	// USE_ITEM
